@@ -1,0 +1,7 @@
+namespace OnePF
+{
+	public interface IAmazonIAPV2
+	{
+
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Pluto.Menu
+{
+	/// <summary>
+	/// ボタン処理.
+	/// </summary>
+	public class WarningFriendAgreementConfirm : MonoBehaviour 
+	{
+
+		private FriendMenuData		_friendmenuData;
+
+		void Awake()
+		{
+			_friendmenuData = GameObject.Find("FriendMenuData").GetComponent<FriendMenuData>();
+		}
+
+
+		public void	OnYesClick()
+		{
+			_friendmenuData.AcceptFriendRequest();
+
+		}
+
+		/// <summary>
+		/// ボタンをクリックした際の処理
+		/// No
+		/// </summary>
+		public void OnNoClick()
+		{
+			SceneFriendMenu		gameMain	= GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
+			gameMain.WarningDisp(false,"WarningFriendAgreementConfirm",string.Empty);
+		}
+	}
+}

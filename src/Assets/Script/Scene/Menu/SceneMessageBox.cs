@@ -1,0 +1,22 @@
+using UnityEngine;
+using Pluto.Network;
+using Pluto.Network.DB;
+using Pluto.Model;
+using Pluto.Utility;
+using Pluto.Common;
+
+namespace Pluto.Menu {
+	public class SceneMessageBox : ScenePlutoBase {
+
+		protected override void Start()
+		{
+
+		}
+
+		protected override void Update()
+		{
+
+		}
+
+	}
+}

@@ -1,0 +1,89 @@
+using UnityEngine;
+
+namespace Pluto.RaidRanking
+{
+public class RankingAnimationController : MonoBehaviour 
+{
+
+	private enum MODE
+	{
+		None,
+		Start,
+		End,
+	}
+	private MODE _mode = MODE.None;
+
+
+	public string _startTrigger;
+
+	public string _endTrigger;
+
+	private bool _tweenMoveFlag = false;
+	public bool TweenMoveFlag{ get{ return _tweenMoveFlag; } }
+
+	private Animator _animator;
+
+	public float _startDelayTime;
+	public float _endDelayTime;
+
+	private float _delayTime;
+
+	void Awake()
+	{	
+		_tweenMoveFlag = false;
+		_animator = gameObject.GetComponent<Animator>();
+	}
+	
+	// Use this for initialization
+	void Start () 
+	{
+
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		if( 0.0f < _delayTime )
+		{
+			_delayTime -= Director.DeltaTime;
+
+			if( _delayTime <= 0.0f )
+			{
+				if( _mode == MODE.Start )
+				{
+					_animator.SetTrigger( "monsterboxLoop" );
+				}
+
+				_delayTime = 0.0f;
+				_tweenMoveFlag = false;
+				_mode = MODE.None;
+			}
+		}
+
+	}
+	
+	public void StartMainContent()
+	{
+		if( _animator )
+		{
+			_tweenMoveFlag = true;
+			_animator.SetTrigger( _startTrigger );
+
+			_delayTime = _startDelayTime;
+			_mode = MODE.Start;
+		}
+	}
+	
+	public void EndMainContent()
+	{
+		if( _animator )
+		{
+			_tweenMoveFlag = true;
+			_animator.SetTrigger( _endTrigger );
+
+			_delayTime = _endDelayTime;
+			_mode = MODE.End;
+		}
+	}
+}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Pluto.RaidRanking;
+using Pluto.Model;
+
+
+namespace Pluto.Raid
+{
+public class WarningNoTicket : MonoBehaviour 
+{
+
+	public void OnYesClick()
+	{
+		SceneRaidMenu rDmenu = GameObject.Find ("RaidMenu").GetComponent<SceneRaidMenu>();
+		rDmenu.WarningDisp (false, "WarningNoTicket", string.Empty);
+	}
+	
+}
+}

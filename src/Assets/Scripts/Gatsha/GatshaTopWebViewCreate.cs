@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Pluto.Gatsha {
+
+	public class GatshaTopWebViewCreate : MonoBehaviour {
+
+		public void OnWebViewCreate() {
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Network;
+using Pluto.Network;
+using UniLinq;
+
+namespace Pluto.Network {
+	/**
+	 * チュートリアルフラグの登録
+	 */
+	public class TutorialResponse {
+		public TutorialResponse(TutorialListener.IEventListener listener, Dictionary<string, object> response) {
+			RequestHelper.updateTables(response["tables"] as Dictionary<string, object>);
+			
+			listener.onTutorial(this);
+		}
+	}
+}

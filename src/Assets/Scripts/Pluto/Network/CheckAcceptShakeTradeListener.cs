@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using SylaVo.Network;
+
+namespace Pluto.Network
+{
+	public class CheckAcceptShakeTradeListener : DefaultRequestListener
+	{
+		public CheckAcceptShakeTradeListener(IEventListener listener){
+			this.EventListener = listener;
+		}
+		
+		private IEventListener EventListener{get;set;}
+		
+		public override void onSuccess (DefaultHttpRequest.DefaultField field, Dictionary<string, object> result)
+		{
+			new CheckAcceptShakeTradeResponse (EventListener, result);
+		}   
+	
+		public override void onError (HttpResponse response)
+		{
+			Dictionary<string, object> jsonDict = MiniJSON.Json.Deserialize (response.Body) as Dictionary<string, object>;
+			DefaultHttpRequest.DefaultField field = new DefaultHttpRequest.DefaultField (jsonDict);
+			this.EventListener.onCheckAcceptShakeTradeFailed (field.Code);
+		}
+	
+		public interface IEventListener {
+			void onCheckAcceptShakeTrade (CheckAcceptShakeTradeResponse response);
+			void onCheckAcceptShakeTradeFailed (int errorCode);
+		}
+	}
+}

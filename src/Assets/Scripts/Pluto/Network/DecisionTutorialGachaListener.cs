@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using SylaVo.Network;
+
+namespace Pluto.Network
+{
+	public class DecisionTutorialGachaListener : DefaultRequestListener
+	{
+		public DecisionTutorialGachaListener(IEventListener listener){
+			this.EventListener = listener;
+		}
+		
+		private IEventListener EventListener{get;set;}
+		
+		public override void onSuccess (DefaultHttpRequest.DefaultField field, Dictionary<string, object> result)
+		{
+			new DecisionTutorialGachaResponse (EventListener, result);
+		}   
+	
+		public override void onError (HttpResponse response)
+		{
+			Dictionary<string, object> jsonDict = MiniJSON.Json.Deserialize (response.Body) as Dictionary<string, object>;
+			DefaultHttpRequest.DefaultField field = new DefaultHttpRequest.DefaultField (jsonDict);
+			this.EventListener.onDecisionTutorialGachaFailed (field.Code);
+		}
+	
+		public interface IEventListener {
+			void onDecisionTutorialGacha (DecisionTutorialGachaResponse response);
+			void onDecisionTutorialGachaFailed (int errorCode);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using SylaVo.Network;
+
+namespace Pluto.Network
+{
+	public class DeniedRequestFriendListener : DefaultRequestListener
+	{
+		public DeniedRequestFriendListener(IEventListener listener){
+			this.EventListener = listener;
+		}
+		
+		private IEventListener EventListener{get;set;}
+		
+		public override void onSuccess (DefaultHttpRequest.DefaultField field, Dictionary<string, object> result)
+		{
+			new DeniedRequestFriendResponse (EventListener, result);
+		}   
+	
+		public override void onError (HttpResponse response)
+		{
+			Dictionary<string, object> jsonDict = MiniJSON.Json.Deserialize (response.Body) as Dictionary<string, object>;
+			DefaultHttpRequest.DefaultField field = new DefaultHttpRequest.DefaultField (jsonDict);
+			this.EventListener.onDeniedRequestFriendFailed (field.Code);
+		}
+	
+		public interface IEventListener {
+			void onDeniedRequestFriend (DeniedRequestFriendResponse response);
+			void onDeniedRequestFriendFailed (int errorCode);
+		}
+	}
+}

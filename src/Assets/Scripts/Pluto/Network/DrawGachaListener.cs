@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using SylaVo.Network;
+
+namespace Pluto.Network
+{
+	public class DrawGachaListener : DefaultRequestListener
+	{
+		public DrawGachaListener(IEventListener listener){
+			this.EventListener = listener;
+		}
+		
+		private IEventListener EventListener{get;set;}
+		
+		public override void onSuccess (DefaultHttpRequest.DefaultField field, Dictionary<string, object> result)
+		{
+			new DrawGachaResponse (EventListener, result);
+		}   
+	
+		public override void onError (HttpResponse response)
+		{
+			Dictionary<string, object> jsonDict = MiniJSON.Json.Deserialize (response.Body) as Dictionary<string, object>;
+			DefaultHttpRequest.DefaultField field = new DefaultHttpRequest.DefaultField (jsonDict);
+			this.EventListener.onDrawGachaFailed (field.Code);
+		}
+	
+		public interface IEventListener {
+			void onDrawGacha (DrawGachaResponse response);
+			void onDrawGachaFailed (int errorCode);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using System;
+using External.Serialize;
+
+namespace Dalledex.Engine
+{
+	[Serializable]
+	public class PLObjScalePair : InspectorKeyAndValue<UnityEngine.Object, float>
+	{
+		public PLObjScalePair(UnityEngine.Object key, float value) : base(key, value) {}
+	}
+
+	[Serializable]
+	public class PLObjScaleList : InspectorDictionary<UnityEngine.Object, float, PLObjScalePair>
+	{
+	}
+
+}

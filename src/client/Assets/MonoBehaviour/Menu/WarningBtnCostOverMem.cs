@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Pluto
+{
+	namespace Menu
+	{
+		public class WarningBtnCostOverMem : MonoBehaviour {
+			public void OnYesClick() {
+				SceneMonsterBox _monsterData = GameObject.Find("MonsterBox").GetComponent<SceneMonsterBox>();
+				_monsterData.WarningDisp(false, "WarningCostOverMemberSel");
+			}
+		}
+	}
+}

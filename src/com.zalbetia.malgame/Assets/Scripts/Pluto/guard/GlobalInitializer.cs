@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GlobalInitializer : MyMonoBehaviour
+{
+
+	// Use this for initialization
+	void Awake()
+	{
+		this.suicide();
+	}
+}
