@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: Color, RGBA floats from 0 to 1.
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+
+        public static bool operator ==(Color lhs, Color rhs) { return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a; }
+
+        public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
+
+        public override bool Equals(object other) { return other is Color c && this == c; }
+
+        public override int GetHashCode() { return (r, g, b, a).GetHashCode(); }
+    }
+}

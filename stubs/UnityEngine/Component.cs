@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour, the parts a GameObject holds.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+
+        public Transform transform { get { return gameObject.transform; } }
+
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+
+        internal override void DestroyNow()
+        {
+            if (Destroyed) return;
+            gameObject.Components.Remove(this);
+            PlayerLoop.Send(this, "OnDestroy");
+            base.DestroyNow();
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool Awoken { get; set; }
+        internal bool Started { get; set; }
+
+        /// <summary>Runs the routine at once up to its first yield, then once a frame in the player loop.</summary>
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            var coroutine = new Coroutine(this, routine);
+            PlayerLoop.Start(coroutine);
+            return coroutine;
+        }
+    }
+
+    public sealed class Coroutine
+    {
+        internal readonly MonoBehaviour Owner;
+        internal readonly System.Collections.Generic.Stack<IEnumerator> Routines = new System.Collections.Generic.Stack<IEnumerator>();
+        internal bool Done { get; set; }
+        internal int StartFrame { get; set; }
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            Owner = owner;
+            Routines.Push(routine);
+        }
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for the Unity engine: GameObject, a named holder of components that lives in the loaded scene.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> Components = new List<Component>();
+        bool _activeSelf = true;
+
+        internal bool KeptOnLoad { get; set; }
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name)
+        {
+            this.name = name;
+            AddComponent<Transform>();
+            PlayerLoop.Objects.Add(this);
+        }
+
+        public Transform transform { get { return (Transform)Components[0]; } }
+
+        public int layer { get; set; }
+
+        public bool activeSelf { get { return _activeSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            bool was = activeInHierarchy;
+            _activeSelf = value;
+            if (!was && activeInHierarchy) PlayerLoop.Activated(this);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            var component = (Component)Activator.CreateInstance(type, true);
+            component.gameObject = this;
+            Components.Add(component);
+            if (activeInHierarchy) PlayerLoop.Awaken(component);
+            return component;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in Components) if (type.IsInstanceOfType(c) && !c.Destroyed) return c;
+            return null;
+        }
+
+        internal override void DestroyNow()
+        {
+            if (Destroyed) return;
+            foreach (Transform child in transform.Children.ToArray()) child.gameObject.DestroyNow();
+            foreach (var c in Components.ToArray()) c.DestroyNow();
+            transform.SetParent(null);
+            PlayerLoop.Objects.Remove(this);
+            base.DestroyNow();
+        }
+    }
+}

@@ -1,0 +1,54 @@
+// Stand-in for the Unity engine: UnityEngine.Object, the base of every engine object,
+// with Unity's "destroyed objects compare equal to null" rule.
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int _lastId;
+        readonly int _id = ++_lastId;
+        string _name = string.Empty;
+
+        internal bool Destroyed { get; set; }
+
+        public virtual string name { get { return _name; } set { _name = value ?? string.Empty; } }
+
+        public int GetInstanceID() { return _id; }
+
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        public override bool Equals(object other) { return this == other as Object; }
+
+        public override int GetHashCode() { return _id; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.Destroyed; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            return an || bn ? an && bn : ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.KeptOnLoad = true;
+        }
+
+        /// <summary>Destroy takes effect at the end of the frame, as in Unity.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj) PlayerLoop.QueueDestroy(obj);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj) obj.DestroyNow();
+        }
+
+        internal virtual void DestroyNow() { Destroyed = true; }
+    }
+}

@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine: the player loop. Each frame: Start once before a behaviour's first Update,
+// Update, the coroutines, LateUpdate, then the frame's destroys. An exception thrown from one message is
+// logged and the frame goes on, as in Unity. The host program and the tests drive it with RunFrame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class PlayerLoop
+    {
+        internal static readonly List<GameObject> Objects = new List<GameObject>();
+        static readonly List<Coroutine> Coroutines = new List<Coroutine>();
+        static readonly List<Object> Destroys = new List<Object>();
+        internal static int Frame { get; private set; }
+        static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
+
+        /// <summary>Runs one frame of the game.</summary>
+        public static void RunFrame()
+        {
+            ++Frame;
+            foreach (var b in LiveBehaviours())
+            {
+                if (!b.Started)
+                {
+                    b.Started = true;
+                    Send(b, "Start");
+                }
+            }
+            foreach (var b in LiveBehaviours()) Send(b, "Update");
+            foreach (var c in Coroutines.ToArray())
+            {
+                if (c.StartFrame != Frame) Step(c);
+            }
+            foreach (var b in LiveBehaviours()) Send(b, "LateUpdate");
+            foreach (var o in Destroys.ToArray()) o.DestroyNow();
+            Destroys.Clear();
+        }
+
+        /// <summary>Runs the given count of frames.</summary>
+        public static void RunFrames(int count)
+        {
+            for (int n = 0; n < count; ++n) RunFrame();
+        }
+
+        static List<MonoBehaviour> LiveBehaviours()
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (var go in Objects.ToArray())
+            {
+                if (go.Destroyed || !go.activeInHierarchy) continue;
+                foreach (var c in go.Components)
+                {
+                    if (c is MonoBehaviour b && b.enabled && b.Awoken) list.Add(b);
+                }
+            }
+            return list;
+        }
+
+        internal static void Awaken(Component component)
+        {
+            if (component is MonoBehaviour b && !b.Awoken)
+            {
+                b.Awoken = true;
+                Send(b, "Awake");
+            }
+        }
+
+        internal static void Activated(GameObject go)
+        {
+            foreach (var c in go.Components.ToArray()) Awaken(c);
+            foreach (var child in go.transform.Children.ToArray())
+            {
+                if (child.gameObject.activeSelf) Activated(child.gameObject);
+            }
+        }
+
+        internal static void QueueDestroy(Object obj)
+        {
+            if (!Destroys.Contains(obj)) Destroys.Add(obj);
+        }
+
+        /// <summary>Calls the message method (public or not, declared on the type or a base) when the object has one.</summary>
+        internal static void Send(Component target, string message)
+        {
+            MethodInfo method = Find(target.GetType(), message);
+            if (method == null) return;
+            try
+            {
+                var result = method.Invoke(target, null);
+                if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+            }
+            catch (TargetInvocationException e)
+            {
+                Console.Error.WriteLine(e.InnerException);
+            }
+        }
+
+        static MethodInfo Find(Type type, string message)
+        {
+            MethodInfo method;
+            if (Messages.TryGetValue((type, message), out method)) return method;
+            for (var t = type; t != null && method == null; t = t.BaseType)
+            {
+                method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            }
+            Messages[(type, message)] = method;
+            return method;
+        }
+
+        internal static void Start(Coroutine coroutine)
+        {
+            coroutine.StartFrame = Frame;
+            Coroutines.Add(coroutine);
+            Step(coroutine);
+        }
+
+        /// <summary>Resumes a coroutine when what it waits for is over; a nested routine runs inside its parent.</summary>
+        static void Step(Coroutine c)
+        {
+            while (!c.Done)
+            {
+                if (!c.Owner || !c.Owner.gameObject.activeInHierarchy)
+                {
+                    Finish(c);
+                    return;
+                }
+                IEnumerator top = c.Routines.Peek();
+                if (top.Current is Coroutine inner && !inner.Done) return;
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(e);
+                    Finish(c);
+                    return;
+                }
+                if (!more)
+                {
+                    c.Routines.Pop();
+                    if (c.Routines.Count == 0) Finish(c);
+                    continue;
+                }
+                if (top.Current is IEnumerator nested)
+                {
+                    c.Routines.Push(nested);
+                    continue;
+                }
+                if (top.Current is Coroutine waiting && !waiting.Done) return;
+                if (top.Current is Coroutine) continue;
+                return;
+            }
+        }
+
+        static void Finish(Coroutine c)
+        {
+            c.Done = true;
+            Coroutines.Remove(c);
+        }
+    }
+}

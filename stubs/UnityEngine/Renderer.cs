@@ -1,0 +1,49 @@
+// Stand-in for the Unity engine: renderers and what they draw with. Nothing is drawn: each holds what is set on it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        Material _material;
+
+        /// <summary>The renderer's own material, made on first use as in Unity.</summary>
+        public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
+
+        public int sortingOrder { get; set; }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
+        readonly Dictionary<string, Matrix4x4> _matrices = new Dictionary<string, Matrix4x4>();
+
+        public Color color { get; set; } = Color.white;
+
+        public void SetVector(string propertyName, Vector4 vector) { _vectors[propertyName] = vector; }
+
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { _matrices[propertyName] = matrix; }
+    }
+
+    public class Sprite : Object
+    {
+        public Bounds bounds { get; set; }
+    }
+
+    public class ParticleSystem : Component { }
+
+    public class Camera : Behaviour
+    {
+        /// <summary>The camera rendering now: none, since the stand-in renders nothing.</summary>
+        public static Camera current { get { return null; } }
+
+        public Matrix4x4 worldToCameraMatrix { get; set; } = Matrix4x4.identity;
+    }
+}

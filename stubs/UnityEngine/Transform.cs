@@ -1,0 +1,42 @@
+// Stand-in for the Unity engine: Transform, a GameObject's place in the hierarchy and in space (held as values).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        internal readonly List<Transform> Children = new List<Transform>();
+        Transform _parent;
+
+        public Vector3 localPosition { get; set; }
+
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Transform parent { get { return _parent; } set { SetParent(value); } }
+
+        public void SetParent(Transform value)
+        {
+            if (_parent != null) _parent.Children.Remove(this);
+            _parent = value;
+            if (value != null) value.Children.Add(this);
+        }
+
+        public Transform root { get { return _parent == null ? this : _parent.root; } }
+
+        public Vector3 lossyScale
+        {
+            get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
+        }
+
+        public Vector3 position
+        {
+            get { return _parent == null ? localPosition : _parent.position + Vector3.Scale(_parent.lossyScale, localPosition); }
+            set
+            {
+                if (_parent == null) { localPosition = value; return; }
+                Vector3 s = _parent.lossyScale, d = value - _parent.position;
+                localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
+            }
+        }
+    }
+}
