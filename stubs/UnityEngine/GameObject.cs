@@ -24,6 +24,8 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        public string tag { get; set; } = "Untagged";
+
         public bool activeSelf { get { return _activeSelf; } }
 
         public bool activeInHierarchy

@@ -38,6 +38,19 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.KeptOnLoad = true;
         }
 
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (var go in PlayerLoop.Objects)
+            {
+                if (go.Destroyed || !go.activeInHierarchy) continue;
+                foreach (var c in go.Components)
+                {
+                    if (c is T found && !c.Destroyed) return found;
+                }
+            }
+            return null;
+        }
+
         /// <summary>Destroy takes effect at the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj)
         {

@@ -20,6 +20,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             ++Frame;
+            Time.time += Time.deltaTime;
             foreach (var b in LiveBehaviours())
             {
                 if (!b.Started)
@@ -127,7 +128,7 @@ namespace UnityEngine
                     return;
                 }
                 IEnumerator top = c.Routines.Peek();
-                if (top.Current is Coroutine inner && !inner.Done) return;
+                if (Waiting(top.Current)) return;
                 bool more;
                 try
                 {
@@ -150,10 +151,21 @@ namespace UnityEngine
                     c.Routines.Push(nested);
                     continue;
                 }
-                if (top.Current is Coroutine waiting && !waiting.Done) return;
-                if (top.Current is Coroutine) continue;
+                if (top.Current is Coroutine || top.Current is WWW)
+                {
+                    if (Waiting(top.Current)) return;
+                    continue;
+                }
                 return;
             }
+        }
+
+        /// <summary>Whether what a coroutine yielded still holds it: an unfinished coroutine or WWW.</summary>
+        static bool Waiting(object yielded)
+        {
+            if (yielded is Coroutine coroutine) return !coroutine.Done;
+            if (yielded is WWW www) return !www.isDone;
+            return false;
         }
 
         static void Finish(Coroutine c)

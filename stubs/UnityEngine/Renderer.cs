@@ -34,8 +34,17 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
+        Texture2D _texture;
+
         public Bounds bounds { get; set; }
+
+        /// <summary>The texture the sprite is cut from: a blank one of the sprite's name unless set.</summary>
+        public Texture2D texture { get { return _texture ?? (_texture = new Texture2D { name = name }); } set { _texture = value; } }
     }
+
+    public class Texture : Object { }
+
+    public class Texture2D : Texture { }
 
     public class ParticleSystem : Component { }
 

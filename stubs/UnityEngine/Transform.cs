@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine: Transform, a GameObject's place in the hierarchy and in space (held as values).
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> Children = new List<Transform>();
         Transform _parent;
@@ -20,6 +21,9 @@ namespace UnityEngine
             _parent = value;
             if (value != null) value.Children.Add(this);
         }
+
+        /// <summary>The children, as foreach over a Transform gives them.</summary>
+        public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
 

@@ -1,7 +1,7 @@
 using System;
 using UnityLibs;
 using System.Collections.Generic;
-using gv;
+using static gv;
 
 namespace Pluto.Model
 {

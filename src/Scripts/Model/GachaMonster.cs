@@ -1,6 +1,6 @@
 using UnityLibs;
 using System.Collections.Generic;
-using gv;
+using static gv;
 
 namespace Pluto.Model
 {

@@ -1,4 +1,3 @@
-using gv = GlobalVariables;
 using System.Collections.Generic;
 using UnityLibs;
 

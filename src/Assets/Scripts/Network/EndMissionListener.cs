@@ -23,7 +23,7 @@ namespace Pluto.Network
 		public override void onError (HttpResponse response)
 		{
 			var body = Json.Deserialize (response.Body) as Dictionary<string, object>;
-			var f = new EndMissionRequest.DefaultField (body);          
+			var f = new DefaultHttpRequest.DefaultField (body);          
 			EventListener.onEndMissionFailed (f.Code);
 		}
 

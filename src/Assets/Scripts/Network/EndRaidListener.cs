@@ -24,7 +24,7 @@ namespace Pluto.Network
 		public override void onError (HttpResponse response)
 		{
 			var body = Json.Deserialize (response.Body) as Dictionary<string, object>;
-			var f = new EndRaidRequest.DefaultField (body);          
+			var f = new DefaultHttpRequest.DefaultField (body);          
 			EventListener.onEndRaidFailed (f.Code);
 		}
 

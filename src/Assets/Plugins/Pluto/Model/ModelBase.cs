@@ -54,7 +54,7 @@ namespace Pluto.Model
 
         /// EntityをDictionaryに変換します.
         /// @return   Table => Column構造.
-        public abstract List<Column> serialize();
+        public virtual List<Column> serialize() { return serialize(new List<Column>()); }
 
         /// DictionaryをEntityの値に変換します.
         /// @param data Dictionary<string, object>.

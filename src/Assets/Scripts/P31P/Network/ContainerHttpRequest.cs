@@ -1,5 +1,4 @@
 using System.Collections;
-using Network;
 
 namespace Pluto.Network
 {
@@ -28,6 +27,15 @@ namespace Pluto.Network
 		}
 
 		public Hashtable Data { get; set; }
+
+		public interface IEventListener : DefaultHttpRequest.IEventListener
+		{
+		}
+
+		protected static void send(ContainerHttpRequest request, DefaultHttpRequest.IEventListener target)
+		{
+			DefaultHttpRequest.send(request, target);
+		}
 
 		public virtual void build()
 		{

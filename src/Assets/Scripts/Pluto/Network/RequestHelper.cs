@@ -131,7 +131,7 @@ namespace Pluto.Network {
 			}
 
 			Database.Instance.get<UpdateTime>(delegate(UpdateTime result) {
-				Network.LoginRequest.send(new LoginListener(listener), result == null ? string.Empty : result.Time);
+				LoginRequest.send(new LoginListener(listener), result == null ? string.Empty : result.Time);
 			},
 			new Column("name", "server_time", Column.ConditionType.Equal, Column.ConjuctionType.None)
 			);
@@ -150,7 +150,7 @@ namespace Pluto.Network {
 		/* 【ユーザー】生存確認 */
 		public static void keepAlive(KeepAliveListener.IEventListener listener) {
 			Database.Instance.get<UpdateTime>(delegate(UpdateTime result) {
-				Network.KeepAliveRequest.send(new KeepAliveListener(listener), result == null ? string.Empty : result.Time);
+				KeepAliveRequest.send(new KeepAliveListener(listener), result == null ? string.Empty : result.Time);
 			},
 			new Column("name", "server_time", Column.ConditionType.Equal, Column.ConjuctionType.None)
 			);
@@ -378,13 +378,13 @@ namespace Pluto.Network {
 
 		/* 【チュートリアル】キャラクター設定 */
 		public static void createCharacter(CreateCharacterListener.IEventListener listener, string name) {
-			Network.CreateCharacterRequest.send(new CreateCharacterListener(listener), name);
+			CreateCharacterRequest.send(new CreateCharacterListener(listener), name);
 		}
 
         /* 【モンスター】フラグ変更 */
         public static void changeMonsterFlag(ChangeMonsterFlagListener.IEventListener listener, List<Monster> monsters, gv.MonsterFlag flag)
         {
-            Network.ChangeMonsterFlagRequest.send(new ChangeMonsterFlagListener(listener), monsters, flag);
+            ChangeMonsterFlagRequest.send(new ChangeMonsterFlagListener(listener), monsters, flag);
         }
 
         // ================== 世界ボス ================== //
@@ -538,8 +538,7 @@ namespace Pluto.Network {
 
 					if(resetFirstFlag) {
 						foreach(Monster m in r) {
-							m.IsFirstGet = false;
-                            m.NowFirstGet = false;
+							m.IsFirst = false;
                             Database.Instance.replace(m.TableName, m.serialize().ToArray());
 						}
 					}
@@ -614,17 +613,17 @@ namespace Pluto.Network {
 
         /* 【もんすたー】成長・合成 */
         public static void strengthenMonster(StrengthenMonsterListener.IEventListener listener, Monster baseMonster, List<Monster> materialMonsters) {
-			Network.StrengthenMonsterRequest.send(new StrengthenMonsterListener(listener), baseMonster, materialMonsters);
+			StrengthenMonsterRequest.send(new StrengthenMonsterListener(listener), baseMonster, materialMonsters);
 		}
 
 		/* 【もんすたー】進化 */
 		public static void evolveMonster(EvolveMonsterListener.IEventListener listener, Monster baseMonster) {
-			Network.EvolveMonsterRequest.send(new EvolveMonsterListener(listener), baseMonster);
+			EvolveMonsterRequest.send(new EvolveMonsterListener(listener), baseMonster);
 		}
 
 		/* 【もんすたー】売る */
 		public static void sellMonster(SellMonsterListener.IEventListener listener, List<Monster> sellMonsters) {
-			Network.SellMonsterRequest.send(new SellMonsterListener(listener), sellMonsters);
+			SellMonsterRequest.send(new SellMonsterListener(listener), sellMonsters);
 		}
 
 		/* 【でっき】デッキ参照 */

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using SylaVo.Network;
 using Pluto.Model;
-using Pluto.Util;
 using UnityEngine;
 
 namespace Pluto.Network {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Pluto.Model;
-using Pluto.Util;
 using UnityEngine;
-using gv = Pluto.gv;
 using MiniJSON;
 
 namespace Pluto.Network {

@@ -123,7 +123,7 @@ namespace Pluto.Model {
           new Column( "rank", Rank.ToString() ),
           new Column( "monster_model_id", MonsterModelId ),
           new Column( "type", ((long)Type).ToString() ),
-          new Column( "name", UnityLibs.ModelBase.encodeBase64( Name.ToString() ) ),
+          new Column( "name", ModelBase.encodeBase64( Name.ToString() ) ),
           new Column( "level", Level.ToString() ),
           new Column( "max_level", MaxLevel.ToString() ),
           new Column( "experience", Experience.ToString() ),
@@ -150,13 +150,13 @@ namespace Pluto.Model {
           new Column( "cost", Cost.ToString() ),
           new Column( "gear", Gear.ToString() ),
           new Column( "tap_skill_id", TapSkillId.ToString() ),
-          new Column( "tap_skill_name", UnityLibs.ModelBase.encodeBase64( TapSkillName.ToString() ) ),
+          new Column( "tap_skill_name", ModelBase.encodeBase64( TapSkillName.ToString() ) ),
           new Column( "tap_skill_type", TapSkillType.ToString() ),
-          new Column( "tap_skill_description", UnityLibs.ModelBase.encodeBase64( TapSkillDescription.ToString() ) ),
+          new Column( "tap_skill_description", ModelBase.encodeBase64( TapSkillDescription.ToString() ) ),
           new Column( "leader_skill_id", LeaderSkillId.ToString() ),
-          new Column( "leader_skill_name", UnityLibs.ModelBase.encodeBase64( LeaderSkillName.ToString() ) ),
-          new Column( "leader_skill_effect_name", UnityLibs.ModelBase.encodeBase64( LeaderSkillEffectName.ToString() ) ),
-          new Column( "leader_skill_description", UnityLibs.ModelBase.encodeBase64( LeaderSkillDescription.ToString() ) ),
+          new Column( "leader_skill_name", ModelBase.encodeBase64( LeaderSkillName.ToString() ) ),
+          new Column( "leader_skill_effect_name", ModelBase.encodeBase64( LeaderSkillEffectName.ToString() ) ),
+          new Column( "leader_skill_description", ModelBase.encodeBase64( LeaderSkillDescription.ToString() ) ),
           new Column( "leader_skill_effect_type", LeaderSkillEffectType.ToString() ),
           new Column( "leader_skill_effect_type2", LeaderSkillEffectType2.ToString() ),
           new Column( "leader_skill_effect_type3", LeaderSkillEffectType3.ToString() ),
@@ -222,12 +222,12 @@ namespace Pluto.Model {
     }
 
     public override void decode() {
-      Name = UnityLibs.ModelBase.decodeBase64( Name );
-      TapSkillName = UnityLibs.ModelBase.decodeBase64( TapSkillName );
-      TapSkillDescription = UnityLibs.ModelBase.decodeBase64( TapSkillDescription );
-      LeaderSkillName = UnityLibs.ModelBase.decodeBase64( LeaderSkillName );
-      LeaderSkillEffectName = UnityLibs.ModelBase.decodeBase64( LeaderSkillEffectName );
-      LeaderSkillDescription = UnityLibs.ModelBase.decodeBase64( LeaderSkillDescription );
+      Name = ModelBase.decodeBase64( Name );
+      TapSkillName = ModelBase.decodeBase64( TapSkillName );
+      TapSkillDescription = ModelBase.decodeBase64( TapSkillDescription );
+      LeaderSkillName = ModelBase.decodeBase64( LeaderSkillName );
+      LeaderSkillEffectName = ModelBase.decodeBase64( LeaderSkillEffectName );
+      LeaderSkillDescription = ModelBase.decodeBase64( LeaderSkillDescription );
     }
 
     public void copyParam( MonsterBase dst ) {

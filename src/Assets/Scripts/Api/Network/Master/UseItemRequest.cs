@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Network;
 using Pluto.Network;
 using MiniJSON;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using MiniJSON;
-using Network;
 using Pluto.Model;
 using Pluto.Network;
-using UniLinq;
 using UnityEngine;
 
 namespace Pluto.Network

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Network;
 using Pluto.Network;
-using UniLinq;
 
 namespace Pluto.Network {
 	/**

@@ -67,7 +67,7 @@ namespace Pluto.Network
 										UniqueComponent<gv>.Instance.Raid.IsRequestRescue = false;
 										UniqueComponent<gv>.Instance.Raid.EndStatus = gv.RaidEndStatus.None;
 								},
-								new Column ("delete_flag", 0, Column.ConditionType.EQUAL)
+								new Column ("delete_flag", 0, Column.ConditionType.Equal)
 						);
 				}
 		

@@ -1,0 +1,10 @@
+public partial class QuestMenu
+{
+	public	enum	DifficultType
+	{
+		EASY = 1,
+		NORMAL,
+		HARD,
+		NONE,
+	}
+}

@@ -1,0 +1,283 @@
+// Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
+// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+
+namespace PlutoServer
+{
+    public static class Server
+    {
+        public const string ApiUrl = "http://127.0.0.1:8080/";
+        public const string AssetUrl = "http://127.0.0.1:8082/";
+        const int AssetPort = 8082;
+        const string ApiPath = "/index.php/api/";
+
+        // Result codes, as Pluto.Network.ErrorCode names them.
+        const int Error_None = 0;
+        const int Error_Invalid_Params = 4;
+        const int Error_Unknown = 5;
+        const int Error_Session_Time_Out = 6;
+
+        // The APIs whose requests are built without a session id (ContainerHttpRequest's SessionIdUsage.None).
+        static readonly string[] WithoutSession = { "launch", "login", "input_takeover" };
+
+        static readonly Regex ApiName = new Regex("^[a-z0-9_]+$");
+        static readonly Regex DataField = new Regex(@"^\$data\.(.+)$");
+        static readonly JsonSerializerOptions Output = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        static readonly object Gate = new object();
+        static readonly HashSet<string> Sessions = new HashSet<string>();
+        static HttpListener _listener;
+
+        /// <summary>The folder of the answer files: answers/ next to the program.</summary>
+        public static string AnswersDirectory
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "answers"); }
+        }
+
+        /// <summary>Starts listening in the background; does nothing when already started.</summary>
+        public static void Start()
+        {
+            lock (Gate)
+            {
+                if (_listener != null) return;
+                HttpListener listener = new HttpListener();
+                listener.Prefixes.Add(ApiUrl);
+                listener.Prefixes.Add(AssetUrl);
+                listener.Start();
+                _listener = listener;
+                Task.Run(() => Accept(listener));
+            }
+        }
+
+        /// <summary>Stops listening and forgets the sessions handed out.</summary>
+        public static void Stop()
+        {
+            lock (Gate)
+            {
+                if (_listener == null) return;
+                _listener.Close();
+                _listener = null;
+                lock (Sessions) Sessions.Clear();
+            }
+        }
+
+        static async Task Accept(HttpListener listener)
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await listener.GetContextAsync().ConfigureAwait(false);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                _ = Task.Run(() => Handle(context));
+            }
+        }
+
+        static void Handle(HttpListenerContext context)
+        {
+            try
+            {
+                if (context.Request.LocalEndPoint.Port == AssetPort)
+                {
+                    AnswerAsset(context);
+                }
+                else
+                {
+                    AnswerApi(context);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(context.Request.Url.AbsolutePath + " failed: " + e.Message);
+                try { context.Response.StatusCode = 500; } catch (Exception) { }
+            }
+            finally
+            {
+                try { context.Response.Close(); } catch (Exception) { }
+            }
+        }
+
+        // Asset bundles: any GET answers 200 with an empty body.
+        static void AnswerAsset(HttpListenerContext context)
+        {
+            bool get = context.Request.HttpMethod == "GET" || context.Request.HttpMethod == "HEAD";
+            context.Response.StatusCode = get ? 200 : 405;
+            context.Response.ContentLength64 = 0;
+            Console.WriteLine("asset " + context.Request.Url.AbsolutePath + " " + context.Response.StatusCode);
+        }
+
+        static void AnswerApi(HttpListenerContext context)
+        {
+            string path = context.Request.Url.AbsolutePath;
+            if (!path.StartsWith(ApiPath, StringComparison.Ordinal))
+            {
+                context.Response.StatusCode = 404;
+                context.Response.ContentLength64 = 0;
+                Console.WriteLine(path + " 404");
+                return;
+            }
+            string name = path.Substring(ApiPath.Length).Trim('/');
+
+            string body;
+            using (StreamReader reader = new StreamReader(context.Request.InputStream))
+            {
+                body = reader.ReadToEnd();
+            }
+
+            string appVersion = "0.0.0";
+            JsonNode result = null;
+            int code;
+            JsonObject request = ReadRequest(body);
+            if (request == null)
+            {
+                code = Error_Invalid_Params;
+            }
+            else
+            {
+                appVersion = Text(request["app_version"]) ?? appVersion;
+                string file = Path.Combine(AnswersDirectory, name + ".json");
+                if (!ApiName.IsMatch(name) || !File.Exists(file))
+                {
+                    code = Error_Unknown;
+                    result = new JsonObject();
+                }
+                else if (Array.IndexOf(WithoutSession, name) < 0 && !KnownSession(Text(request["session_id"])))
+                {
+                    code = Error_Session_Time_Out;
+                }
+                else
+                {
+                    code = Error_None;
+                    result = Fill(JsonNode.Parse(File.ReadAllText(file)), request["data"]);
+                    if (name == "login") Remember(result);
+                }
+            }
+
+            JsonObject envelope = new JsonObject
+            {
+                ["app_version"] = appVersion,
+                ["result_code"] = code,
+                ["server_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+            };
+            if (result != null) envelope["result"] = result;
+
+            byte[] answer = Crypt.Encrypt(envelope.ToJsonString(Output));
+            context.Response.StatusCode = 200;
+            context.Response.ContentType = "application/octet-stream";
+            context.Response.ContentLength64 = answer.Length;
+            context.Response.OutputStream.Write(answer, 0, answer.Length);
+            Console.WriteLine("/" + name + " " + code);
+        }
+
+        // The form field `param`: Base64 of the AES-encrypted JSON body. Null when it does not decrypt or parse.
+        static JsonObject ReadRequest(string form)
+        {
+            try
+            {
+                foreach (string pair in form.Split('&'))
+                {
+                    int equals = pair.IndexOf('=');
+                    if (equals < 0 || Uri.UnescapeDataString(pair.Substring(0, equals)) != "param") continue;
+                    // Base64 holds no spaces, so a '+' left unescaped is a '+'.
+                    string param = Uri.UnescapeDataString(pair.Substring(equals + 1));
+                    return JsonNode.Parse(Crypt.Decrypt(Convert.FromBase64String(param))) as JsonObject;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return null;
+        }
+
+        static string Text(JsonNode node)
+        {
+            if (node == null) return null;
+            string text;
+            if (node is JsonValue && node.AsValue().TryGetValue(out text)) return text;
+            return node.ToJsonString();
+        }
+
+        static bool KnownSession(string sessionId)
+        {
+            if (sessionId == null) return false;
+            lock (Sessions) return Sessions.Contains(sessionId);
+        }
+
+        static void Remember(JsonNode result)
+        {
+            JsonObject answer = result as JsonObject;
+            string sessionId = answer == null ? null : Text(answer["session_id"]);
+            if (sessionId == null) return;
+            lock (Sessions) Sessions.Add(sessionId);
+        }
+
+        // Replaces each string "$data.<field>" by the request's data field of that name (a dotted name goes
+        // into nested objects), keeping its JSON type. A field the request did not send leaves the string as it is.
+        static JsonNode Fill(JsonNode node, JsonNode data)
+        {
+            JsonObject obj = node as JsonObject;
+            if (obj != null)
+            {
+                foreach (string key in new List<string>(Keys(obj)))
+                {
+                    JsonNode child = obj[key];
+                    JsonNode filled = Fill(child, data);
+                    if (!ReferenceEquals(filled, child)) obj[key] = filled;
+                }
+                return obj;
+            }
+            JsonArray array = node as JsonArray;
+            if (array != null)
+            {
+                for (int i = 0; i < array.Count; i++)
+                {
+                    JsonNode child = array[i];
+                    JsonNode filled = Fill(child, data);
+                    if (!ReferenceEquals(filled, child)) array[i] = filled;
+                }
+                return array;
+            }
+            string text;
+            if (node is JsonValue && node.AsValue().TryGetValue(out text))
+            {
+                Match match = DataField.Match(text);
+                JsonNode value;
+                if (match.Success && TryField(data, match.Groups[1].Value, out value))
+                {
+                    return value == null ? null : value.DeepClone();
+                }
+            }
+            return node;
+        }
+
+        static IEnumerable<string> Keys(JsonObject obj)
+        {
+            foreach (KeyValuePair<string, JsonNode> pair in obj) yield return pair.Key;
+        }
+
+        static bool TryField(JsonNode data, string field, out JsonNode value)
+        {
+            value = data;
+            foreach (string part in field.Split('.'))
+            {
+                JsonObject obj = value as JsonObject;
+                if (obj == null || !obj.TryGetPropertyValue(part, out value)) return false;
+            }
+            return true;
+        }
+    }
+}

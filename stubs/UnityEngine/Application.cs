@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine: Application. The player is this machine; persistentDataPath is a folder the
+// host program chooses (by default one under the system's temporary folder).
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+    }
+
+    public static class Application
+    {
+        static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "PlutoPersistentData");
+
+        /// <summary>Where the game keeps its files; the stand-in lets the host set it.</summary>
+        public static string persistentDataPath
+        {
+            get { Directory.CreateDirectory(_persistentDataPath); return _persistentDataPath; }
+            set { _persistentDataPath = value; }
+        }
+
+        /// <summary>The files shipped with the game: StreamingAssets beside the running program.</summary>
+        public static string streamingAssetsPath { get { return Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets"); } }
+
+        /// <summary>The name of the scene last loaded.</summary>
+        public static string loadedLevelName { get; internal set; } = string.Empty;
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+    }
+}
