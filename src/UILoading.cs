@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Dalledex.UI
+namespace Pluto.UI
 {
     public class UILoading : MonoBehaviour
     {

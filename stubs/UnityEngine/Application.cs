@@ -12,7 +12,7 @@ namespace UnityEngine
         LinuxPlayer = 13,
     }
 
-    public static class Application
+    public static partial class Application
     {
         static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "PlutoPersistentData");
 
@@ -28,6 +28,8 @@ namespace UnityEngine
 
         /// <summary>The name of the scene last loaded.</summary>
         public static string loadedLevelName { get; internal set; } = string.Empty;
+
+        public static int targetFrameRate { get; set; } = -1;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
     }

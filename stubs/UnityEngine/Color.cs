@@ -10,6 +10,10 @@ namespace UnityEngine
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
+        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
         public static bool operator ==(Color lhs, Color rhs) { return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a; }

@@ -8,10 +8,13 @@ namespace UnityEngine
         /// <summary>The stand-in runs as a development player.</summary>
         public static bool isDebugBuild { get { return true; } }
 
-        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message) { Console.WriteLine(Stamp + message); }
 
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message) { Console.WriteLine(Stamp + "Warning: " + message); }
 
-        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+        public static void LogError(object message) { Console.WriteLine(Stamp + "Error: " + message); }
+
+        /// <summary>The frame and game time of a line of the log.</summary>
+        static string Stamp { get { return string.Format("[{0} {1:F2}s] ", PlayerLoop.Frame, Time.time); } }
     }
 }

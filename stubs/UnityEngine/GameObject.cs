@@ -26,6 +26,8 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
+        public bool isStatic { get; set; }
+
         public bool activeSelf { get { return _activeSelf; } }
 
         public bool activeInHierarchy
@@ -40,6 +42,9 @@ namespace UnityEngine
             _activeSelf = value;
             if (!was && activeInHierarchy) PlayerLoop.Activated(this);
         }
+
+        /// <summary>Sets activeSelf without the messages (a copy is woken as a whole).</summary>
+        internal void SetActiveQuiet(bool value) { _activeSelf = value; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -63,9 +68,10 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (Destroyed) return;
-            foreach (Transform child in transform.Children.ToArray()) child.gameObject.DestroyNow();
+            Transform t = transform;
+            t.SetParent(null);
+            foreach (Transform child in t.Children.ToArray()) child.gameObject.DestroyNow();
             foreach (var c in Components.ToArray()) c.DestroyNow();
-            transform.SetParent(null);
             PlayerLoop.Objects.Remove(this);
             base.DestroyNow();
         }

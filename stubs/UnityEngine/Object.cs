@@ -2,10 +2,10 @@
 // with Unity's "destroyed objects compare equal to null" rule.
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         static int _lastId;
-        readonly int _id = ++_lastId;
+        int _id = ++_lastId;
         string _name = string.Empty;
 
         internal bool Destroyed { get; set; }
@@ -13,6 +13,9 @@ namespace UnityEngine
         public virtual string name { get { return _name; } set { _name = value ?? string.Empty; } }
 
         public int GetInstanceID() { return _id; }
+
+        /// <summary>A copy made by MemberwiseClone gets an id of its own.</summary>
+        internal void NewInstanceID() { _id = ++_lastId; }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -37,6 +38,7 @@ namespace UnityEngine
             foreach (var b in LiveBehaviours()) Send(b, "LateUpdate");
             foreach (var o in Destroys.ToArray()) o.DestroyNow();
             Destroys.Clear();
+            Application.LoadPendingLevel();
         }
 
         /// <summary>Runs the given count of frames.</summary>
@@ -83,13 +85,13 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the message method (public or not, declared on the type or a base) when the object has one.</summary>
-        internal static void Send(Component target, string message)
+        internal static void Send(Component target, string message, params object[] args)
         {
-            MethodInfo method = Find(target.GetType(), message);
+            MethodInfo method = Find(target.GetType(), message, args.Length);
             if (method == null) return;
             try
             {
-                var result = method.Invoke(target, null);
+                var result = method.Invoke(target, args.Length == 0 ? null : args);
                 if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
@@ -98,15 +100,16 @@ namespace UnityEngine
             }
         }
 
-        static MethodInfo Find(Type type, string message)
+        static MethodInfo Find(Type type, string message, int arity)
         {
             MethodInfo method;
-            if (Messages.TryGetValue((type, message), out method)) return method;
+            if (Messages.TryGetValue((type, message + "/" + arity), out method)) return method;
             for (var t = type; t != null && method == null; t = t.BaseType)
             {
-                method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == arity);
             }
-            Messages[(type, message)] = method;
+            Messages[(type, message + "/" + arity)] = method;
             return method;
         }
 
@@ -151,7 +154,7 @@ namespace UnityEngine
                     c.Routines.Push(nested);
                     continue;
                 }
-                if (top.Current is Coroutine || top.Current is WWW)
+                if (top.Current is Coroutine || top.Current is WWW || top.Current is AsyncOperation)
                 {
                     if (Waiting(top.Current)) return;
                     continue;
@@ -165,6 +168,7 @@ namespace UnityEngine
         {
             if (yielded is Coroutine coroutine) return !coroutine.Done;
             if (yielded is WWW www) return !www.isDone;
+            if (yielded is AsyncOperation operation) return !operation.isDone;
             return false;
         }
 

@@ -38,13 +38,51 @@ namespace UnityEngine
 
         public Bounds bounds { get; set; }
 
+        public Rect rect { get; set; }
+
         /// <summary>The texture the sprite is cut from: a blank one of the sprite's name unless set.</summary>
         public Texture2D texture { get { return _texture ?? (_texture = new Texture2D { name = name }); } set { _texture = value; } }
     }
 
-    public class Texture : Object { }
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
 
-    public class Texture2D : Texture { }
+        public int height { get; protected set; }
+    }
+
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4,
+    }
+
+    /// <summary>A texture holding its pixels in memory (nothing is uploaded anywhere).</summary>
+    public class Texture2D : Texture
+    {
+        Color[] _pixels = new Color[0];
+
+        public Texture2D() { }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        {
+            this.width = width;
+            this.height = height;
+            _pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color) { _pixels[y * width + x] = color; }
+
+        /// <summary>Uploads the pixels to the graphics card: there is none.</summary>
+        public void Apply() { }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class TextAsset : Object
+    {
+        public string text { get; set; } = string.Empty;
+    }
 
     public class ParticleSystem : Component { }
 

@@ -15,6 +15,8 @@ namespace UnityEngine
 
         public static float deltaTime { get { return FrameStep * timeScale; } }
 
+        public static float unscaledDeltaTime { get { return FrameStep; } }
+
         public static float time { get; internal set; }
 
         public static float realtimeSinceStartup { get { return (float)Clock.Elapsed.TotalSeconds; } }

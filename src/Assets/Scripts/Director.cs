@@ -1,28 +1,150 @@
+using System.Collections.Generic;
 using UnityEngine;
 
-// ゲーム全体の進行役: シーンをまたいで持つデータと資源
+using Pluto.Network;
+
+// ゲーム全体の進行役: シーンの遷移、シーンをまたいで持つデータと資源、音
+// シーンに置かれていなければ、最初に使われたときに自分のオブジェクトを作る (シーンをまたいで残る)
 public class Director : SingletonBase<Director>
 {
+    // シーン遷移の見せ方
+    public enum TransitionModes
+    {
+        None,           // 黒でフェード
+        Transparent,    // 画面を隠さない
+        WhiteFade,      // 白でフェード
+    }
+
+    // Bootシーンからやり直す理由
+    public enum RebootReasons
+    {
+        None,
+        AppUpdate,
+        AccountLock,
+        Maintenance,
+        FatalError,
+    }
+
     // 通信・読み込みの待ち時間の上限 (秒)
     public const float TimeOutSeconds = 30.0f;
+
+    // UIの基準の大きさ (NGUIのUIRootの高さ)
+    public const int UIWidth = 640;
+    public const int UIHeight = 1136;
 
     private static GameData _gameData = new GameData();
     private static UserData _userData = new UserData();
     private static ResourceCache _iconResource = new ResourceCache();
+    private static ResourceCache _effectResource = new ResourceCache();
+    private static ResourceCache _textResource = new ResourceCache();
+    private static ResourceCache _tutorialResource = new ResourceCache();
+    private static ResourceCache _stageResource = new ResourceCache();
 
-    public static GameData GameData
+    private Dictionary<string, ResourceCache> _questMenuResourceCache = new Dictionary<string, ResourceCache>();
+    private Dictionary<string, ResourceCache> _homeResourceCache = new Dictionary<string, ResourceCache>();
+
+    // 自分 (なければ作る)
+    private static Director Self
     {
-        get { return _gameData; }
+        get
+        {
+            if (Instance == null) {
+                GameObject go = new GameObject("Director");
+                DontDestroyOnLoad(go);
+                go.AddComponent<Director>();
+            }
+            return Instance;
+        }
     }
 
-    public static UserData UserData
+    public static GameData GameData { get { return _gameData; } }
+    public static UserData UserData { get { return _userData; } }
+
+    public static ResourceCache IconResource { get { return _iconResource; } }
+    public static ResourceCache EffectResource { get { return _effectResource; } }
+    public static ResourceCache TextResource { get { return _textResource; } }
+    public static ResourceCache TutorialResource { get { return _tutorialResource; } }
+    public static ResourceCache StageResource { get { return _stageResource; } }
+
+    public static RebootReasons RebootReason { get; set; }
+
+    // サーバーと同期するシーンか
+    public static bool IsServerSync { get; set; }
+
+    // ログインしてユーザー情報を受け取ったか
+    public static bool IsLoggedIn
     {
-        get { return _userData; }
+        get { return UniqueComponent<gv>.Instance.My != null; }
     }
 
-    public static ResourceCache IconResource
+    public static string ThisScene { get { return Application.loadedLevelName; } }
+    public static string PrevScene { get; private set; }
+
+    public static int ScreenWidth { get { return Screen.width; } }
+    public static int ScreenHeight { get { return Screen.height; } }
+
+    // ゲームの速さ
+    public static float TimeScale
     {
-        get { return _iconResource; }
+        get { return Time.timeScale; }
+        set { Time.timeScale = value; }
+    }
+
+    // ゲーム内の経過時間 (TimeScaleがかかる)
+    public static float DeltaTime { get { return Time.deltaTime; } }
+
+    // 実際の経過時間
+    public static float RealTime { get { return Time.unscaledDeltaTime; } }
+
+    public static TransitionBase TransitionBase
+    {
+        get
+        {
+            TransitionBase transition = SingletonBase<TransitionBase>.Instance;
+            if (transition == null) {
+                transition = Self.gameObject.AddComponent<FadeTransition>();
+            }
+            return transition;
+        }
+    }
+
+    public static MusicManager MusicManager
+    {
+        get { return Self.GetComponent<MusicManager>() ?? Self.gameObject.AddComponent<MusicManager>(); }
+    }
+
+    public static SoundManager SoundManager
+    {
+        get { return Self.GetComponent<SoundManager>() ?? Self.gameObject.AddComponent<SoundManager>(); }
+    }
+
+    // シーン遷移
+    public static void LoadLevel(string scene, TransitionModes mode = TransitionModes.None, float transTime = 0.5f, bool wakeUpFlag = true)
+    {
+        PrevScene = ThisScene;
+        GameHelper.Log("LoadLevel " + PrevScene + " -> " + scene);
+
+        TransitionBase transition = TransitionBase;
+        FadeTransition fade = transition as FadeTransition;
+        if (fade != null) {
+            fade.BaseColor = (mode == TransitionModes.WhiteFade) ? Color.white : Color.black;
+        }
+        float alphaRatio = (mode == TransitionModes.Transparent) ? 0.0f : 1.0f;
+        transition.LoadLevel(scene, transTime, alphaRatio, wakeUpFlag);
+    }
+
+    public static void LoadLevel(string scene, float transTime, bool wakeUpFlag = true)
+    {
+        LoadLevel(scene, TransitionModes.None, transTime, wakeUpFlag);
+    }
+
+    // Bootからやり直すために、ログイン状態と受け取ったデータを捨てる (RebootReasonは残す)
+    public static void Reboot()
+    {
+        UniqueComponent<gv>.Instance.My = null;
+        UniqueComponent<gv>.Instance.SessionId = null;
+        _gameData = new GameData();
+        _userData = new UserData();
     }
 
     // アセットバンドルのサーバー上の場所
@@ -41,5 +163,38 @@ public class Director : SingletonBase<Director>
     public static string RelativeToDocumentUri( string path )
     {
         return "file://" + System.IO.Path.Combine(Application.persistentDataPath, path);
+    }
+
+    // クエスト画面の資源
+    public void ClearQuestMenuResourceCache()
+    {
+        foreach (ResourceCache cache in _questMenuResourceCache.Values) {
+            cache.ClearResources();
+        }
+        _questMenuResourceCache.Clear();
+    }
+
+    // ホーム画面の資源 (名前を省くとすべて)
+    public void ClearHomeResourceCache(string name = "")
+    {
+        if (string.IsNullOrEmpty(name)) {
+            foreach (ResourceCache cache in _homeResourceCache.Values) {
+                cache.ClearResources();
+            }
+            _homeResourceCache.Clear();
+        } else if (_homeResourceCache.ContainsKey(name)) {
+            _homeResourceCache[name].ClearResources();
+            _homeResourceCache.Remove(name);
+        }
+    }
+
+    // 読み込みを進める
+    void Update()
+    {
+        _iconResource.Update();
+        _effectResource.Update();
+        _textResource.Update();
+        _tutorialResource.Update();
+        _stageResource.Update();
     }
 }

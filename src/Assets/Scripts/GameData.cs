@@ -44,8 +44,67 @@ public class GameData
         }
     }
 
-    // 起動 (launch) の結果
-    public LaunchResponse LaunchData { get; set; }
+    private LaunchResponse _launchData;
+    private List<AssetInfo> _assetInfos = new List<AssetInfo>();
+
+    // 起動 (launch) の結果: アセットバンドルの一覧を持つ
+    public LaunchResponse LaunchData
+    {
+        get { return _launchData; }
+        set
+        {
+            _launchData = value;
+            _assetInfos = new List<AssetInfo>();
+            if (value == null || value.AssetBundle == null) {
+                return;
+            }
+            foreach (AssetBundleCatalog catalog in value.AssetBundle) {
+                AssetInfo info = new AssetInfo();
+                info.Path = catalog.Path;
+                info.Name = System.IO.Path.GetFileNameWithoutExtension(catalog.Path).ToLower();
+                info.Version = catalog.Version;
+                info.Type = catalog.Type;
+                _assetInfos.Add(info);
+            }
+        }
+    }
+
+    // 名前 (パスのファイル名) のアセットバンドル (なければnull)
+    public AssetInfo FindAssetInfoWithName(string name)
+    {
+        return _assetInfos.Find(x => x.Name == name.ToLower());
+    }
+
+    // 種類のアセットバンドルすべて
+    public List<AssetInfo> CollectAssetInfoWithType(gv.AssetBundleType type)
+    {
+        return _assetInfos.FindAll(x => x.Type == type);
+    }
+
+    // 名前のアセットバンドルすべて (一覧にない名前は除く)
+    public List<AssetInfo> CollectAssetInfoWithStrings(string[] names)
+    {
+        List<AssetInfo> list = new List<AssetInfo>();
+        foreach (string name in names) {
+            AssetInfo info = FindAssetInfoWithName(name);
+            if (info != null) {
+                list.Add(info);
+            }
+        }
+        return list;
+    }
+
+    // チュートリアルの進み具合 (gv.TutorialStep)
+    public long TutorialProgress
+    {
+        get { return UniqueComponent<gv>.Instance.My == null ? 0 : UniqueComponent<gv>.Instance.My.TutorialProgress; }
+    }
+
+    // チュートリアルのバトル中か
+    public bool IsTutorialBattle
+    {
+        get { return TutorialProgress < (long)gv.TutorialStep.MissionEnd; }
+    }
 
     // ログイン (login) の結果
     public LoginResponse LoginData { get; set; }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using gv;
+using static gv;
 using Pluto.Network;
 using Pluto.UI;
 
@@ -838,7 +838,7 @@ public class ScenePlutoBase : SceneNetworkBase
 		{
 	        StateStack.Result result = StateStack.Result.Yield;
 
-		    if (_naviDialog.Result != NaviMessageBox.Results.Yield)
+		    if (_naviDialog.Result != NaviDialog.Results.Yield)
 		    { this.State.Pull(); PushStateWaitForSeconds(0.25f); }
 	        return result;
 		}

@@ -1,4 +1,3 @@
-using Pluto.Menu.Title;
 using System.Collections.Generic;
 using UnityEngine;
 

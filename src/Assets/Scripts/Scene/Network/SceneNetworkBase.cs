@@ -381,7 +381,7 @@ public class SceneNetworkBase : SceneBase
 		}
 
 		if (State.Phase == Phases.Start) {
-			if (_dialog.Result != DialogCommon.ResultType.NONE) {
+			if (_dialog.Result != DialogCommon.Results.None) {
 				State.Pull();
 
 				// wait for closing dialog's animation

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Pluto.UI
+{
+    // 画面全体を覆うUI
+    public class UIOverlay : MonoBehaviour
+    {
+    }
+}

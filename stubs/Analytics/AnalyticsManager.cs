@@ -1,0 +1,23 @@
+// Stand-in for the analytics service: it is ready at once and keeps the events logged to it (sent nowhere).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AnalyticsManager
+{
+    public const string INIT_APP = "init_app";
+
+    static AnalyticsManager _instance;
+
+    /// <summary>The events logged, oldest first.</summary>
+    public readonly List<string> Events = new List<string>();
+
+    public static AnalyticsManager Instance { get { return _instance ?? (_instance = new AnalyticsManager()); } }
+
+    public bool IsInited() { return true; }
+
+    public static void LogEvent(string eventName)
+    {
+        Instance.Events.Add(eventName);
+        Debug.Log("Analytics: " + eventName);
+    }
+}

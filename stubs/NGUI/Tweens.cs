@@ -1,0 +1,149 @@
+// Replacement for NGUI's tweens: a tween moves its value from `from` to `to` over `duration` seconds (after
+// `delay`) in Update, eased by `method`; PlayForward/PlayReverse start it, ResetToBeginning rewinds it, and when
+// it ends it disables itself and runs onFinished.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public abstract class UITweener : MonoBehaviour
+{
+    public enum Method
+    {
+        Linear,
+        EaseIn,
+        EaseOut,
+        EaseInOut,
+        BounceIn,
+        BounceOut,
+    }
+
+    public enum Style
+    {
+        Once,
+        Loop,
+        PingPong,
+    }
+
+    public Method method = Method.Linear;
+    public Style style = Style.Once;
+    public float duration = 1f;
+    public float delay = 0f;
+    public List<EventDelegate> onFinished = new List<EventDelegate>();
+
+    float _factor;
+    float _delayLeft;
+    float _direction = 1f;
+
+    /// <summary>How far the tween has gone, 0 to 1 (before easing).</summary>
+    public float tweenFactor { get { return _factor; } }
+
+    public void PlayForward() { Play(true); }
+
+    public void PlayReverse() { Play(false); }
+
+    public void Play(bool forward)
+    {
+        _direction = forward ? 1f : -1f;
+        _delayLeft = delay;
+        enabled = true;
+    }
+
+    public void ResetToBeginning()
+    {
+        _factor = _direction > 0f ? 0f : 1f;
+        Sample(_factor, false);
+    }
+
+    protected virtual void Update()
+    {
+        float delta = Time.deltaTime;
+        if (_delayLeft > 0f)
+        {
+            _delayLeft -= delta;
+            return;
+        }
+        _factor += (duration > 0f ? delta / duration : 1f) * _direction;
+        bool finished = false;
+        if (style == Style.Loop)
+        {
+            if (_factor > 1f) _factor -= (float)Math.Floor(_factor);
+        }
+        else if (style == Style.PingPong)
+        {
+            if (_factor > 1f) { _factor = 2f - _factor; _direction = -1f; }
+            else if (_factor < 0f) { _factor = -_factor; _direction = 1f; }
+        }
+        else if (_factor >= 1f || _factor <= 0f)
+        {
+            _factor = Mathf.Clamp01(_factor);
+            finished = true;
+        }
+        Sample(_factor, finished);
+        if (finished)
+        {
+            enabled = false;
+            EventDelegate.Execute(onFinished);
+        }
+    }
+
+    void Sample(float factor, bool isFinished)
+    {
+        OnUpdate(Ease(factor), isFinished);
+    }
+
+    float Ease(float f)
+    {
+        switch (method)
+        {
+            case Method.EaseIn: return 1f - (float)Math.Sin(0.5f * Math.PI * (1f - f));
+            case Method.EaseOut: return (float)Math.Sin(0.5f * Math.PI * f);
+            case Method.EaseInOut: return f - (float)Math.Sin(2f * Math.PI * f) / (2f * (float)Math.PI);
+            case Method.BounceIn: return Bounce(f);
+            case Method.BounceOut: return 1f - Bounce(1f - f);
+            default: return f;
+        }
+    }
+
+    static float Bounce(float f)
+    {
+        if (f < 0.363636f) return 7.5625f * f * f;
+        if (f < 0.727272f) { f -= 0.545454f; return 7.5625f * f * f + 0.75f; }
+        if (f < 0.909090f) { f -= 0.818181f; return 7.5625f * f * f + 0.9375f; }
+        f -= 0.9545454f;
+        return 7.5625f * f * f + 0.984375f;
+    }
+
+    /// <summary>Applies the eased factor to the tweened value.</summary>
+    protected abstract void OnUpdate(float factor, bool isFinished);
+
+    /// <summary>Adds (or reuses) a tween of the type on the object and plays it forward from the start.</summary>
+    protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+    {
+        T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
+        tween.duration = duration;
+        tween._factor = 0f;
+        tween._direction = 1f;
+        tween._delayLeft = tween.delay;
+        tween.enabled = true;
+        return tween;
+    }
+}
+
+public class TweenScale : UITweener
+{
+    public Vector3 from = Vector3.one;
+    public Vector3 to = Vector3.one;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        transform.localScale = from * (1f - factor) + to * factor;
+    }
+
+    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+    {
+        TweenScale tween = Begin<TweenScale>(go, duration);
+        tween.from = go.transform.localScale;
+        tween.to = scale;
+        return tween;
+    }
+}

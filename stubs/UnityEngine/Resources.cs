@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: Resources. The game's resources (art) are missing: loads give blank placeholders.
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        /// <summary>Frees assets nothing uses: the stand-in holds none apart from live objects.</summary>
+        public static void UnloadUnusedAssets() { }
+    }
+}

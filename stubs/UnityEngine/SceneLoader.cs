@@ -1,0 +1,67 @@
+// Stand-in for the Unity engine: Application.LoadLevel and LoadLevelAsync. Engine scenes are not here: loading
+// a scene destroys what DontDestroyOnLoad did not keep, then makes the scene's GameObject with its scene class,
+// found by name among the game's classes ("Scene<name>", else "<name>"); a scene with no class is not loaded, with
+// an error, as Unity does for a scene missing from the build. The scene's other objects and its serialized fields
+// stay empty. As in Unity, the load happens at the end of the frame.
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class AsyncOperation
+    {
+        internal AsyncOperation(string sceneName) { SceneName = sceneName; }
+
+        internal string SceneName { get; private set; }
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public bool isDone { get; internal set; }
+    }
+
+    public static partial class Application
+    {
+        static AsyncOperation _pending;
+
+        public static void LoadLevel(string name) { _pending = new AsyncOperation(name); }
+
+        public static AsyncOperation LoadLevelAsync(string name) { return _pending = new AsyncOperation(name); }
+
+        /// <summary>Called by the player loop at the end of a frame.</summary>
+        internal static void LoadPendingLevel()
+        {
+            if (_pending == null || !_pending.allowSceneActivation) return;
+            AsyncOperation operation = _pending;
+            _pending = null;
+            Type sceneClass = FindSceneClass(operation.SceneName);
+            if (sceneClass == null)
+            {
+                Debug.LogError("Scene '" + operation.SceneName + "' couldn't be loaded: no scene class of that name is in the build");
+                return;
+            }
+            foreach (var go in PlayerLoop.Objects.ToArray())
+            {
+                if (!go.Destroyed && go.transform.parent == null && !go.KeptOnLoad) go.DestroyNow();
+            }
+            loadedLevelName = operation.SceneName;
+            Debug.Log("LoadLevel: " + operation.SceneName + " (" + sceneClass.FullName + ")");
+            new GameObject(operation.SceneName).AddComponent(sceneClass);
+            foreach (var go in PlayerLoop.Objects.ToArray())
+            {
+                foreach (var c in go.Components.ToArray()) PlayerLoop.Send(c, "OnLevelWasLoaded", 0);
+            }
+            operation.isDone = true;
+        }
+
+        static Type FindSceneClass(string name)
+        {
+            var types = AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => !a.IsDynamic)
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract)
+                .ToList();
+            return types.FirstOrDefault(t => t.Name == "Scene" + name) ?? types.FirstOrDefault(t => t.Name == name);
+        }
+    }
+}
