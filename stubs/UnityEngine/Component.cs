@@ -4,7 +4,7 @@ using System.Collections;
 
 namespace UnityEngine
 {
-    public class Component : Object
+    public partial class Component : Object
     {
         public GameObject gameObject { get; internal set; }
 
@@ -25,7 +25,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         public bool enabled { get; set; } = true;
     }

@@ -2,7 +2,7 @@
 // with Unity's "destroyed objects compare equal to null" rule.
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         static int _lastId;
         readonly int _id = ++_lastId;

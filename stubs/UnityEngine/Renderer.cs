@@ -7,6 +7,8 @@ namespace UnityEngine
     {
         Material _material;
 
+        public bool enabled { get; set; } = true;
+
         /// <summary>The renderer's own material, made on first use as in Unity.</summary>
         public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
 
@@ -38,6 +40,9 @@ namespace UnityEngine
 
         public Bounds bounds { get; set; }
 
+        /// <summary>The sprite's rectangle on its texture, in pixels.</summary>
+        public Rect textureRect { get; set; }
+
         /// <summary>The texture the sprite is cut from: a blank one of the sprite's name unless set.</summary>
         public Texture2D texture { get { return _texture ?? (_texture = new Texture2D { name = name }); } set { _texture = value; } }
     }
@@ -46,7 +51,29 @@ namespace UnityEngine
 
     public class Texture2D : Texture { }
 
-    public class ParticleSystem : Component { }
+    /// <summary>A particle system: nothing is emitted, it holds whether it plays or is paused.</summary>
+    public class ParticleSystem : Component
+    {
+        internal bool Playing { get; private set; }
+
+        internal bool Paused { get; private set; }
+
+        /// <summary>Plays this system and, when asked, those of its children.</summary>
+        public void Play(bool withChildren = true)
+        {
+            foreach (var ps in Systems(withChildren)) { ps.Playing = true; ps.Paused = false; }
+        }
+
+        public void Pause(bool withChildren = true)
+        {
+            foreach (var ps in Systems(withChildren)) { if (ps.Playing) { ps.Playing = false; ps.Paused = true; } }
+        }
+
+        ParticleSystem[] Systems(bool withChildren)
+        {
+            return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        }
+    }
 
     public class Camera : Behaviour
     {
@@ -54,5 +81,33 @@ namespace UnityEngine
         public static Camera current { get { return null; } }
 
         public Matrix4x4 worldToCameraMatrix { get; set; } = Matrix4x4.identity;
+
+        /// <summary>Half the height of the view in world units (an orthographic camera).</summary>
+        public float orthographicSize { get; set; } = 5f;
+
+        public int pixelWidth { get; set; } = 640;
+
+        public int pixelHeight { get; set; } = 1136;
+
+        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
+
+        /// <summary>World to pixels for the orthographic camera: the view's centre is the screen's centre; z is the depth.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 c = transform.position;
+            float h = orthographicSize, w = h * aspect;
+            return new Vector3((position.x - c.x) / (2f * w) * pixelWidth + pixelWidth * 0.5f,
+                               (position.y - c.y) / (2f * h) * pixelHeight + pixelHeight * 0.5f,
+                               position.z - c.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Vector3 c = transform.position;
+            float h = orthographicSize, w = h * aspect;
+            return new Vector3(c.x + (position.x - pixelWidth * 0.5f) / pixelWidth * 2f * w,
+                               c.y + (position.y - pixelHeight * 0.5f) / pixelHeight * 2f * h,
+                               c.z + position.z);
+        }
     }
 }

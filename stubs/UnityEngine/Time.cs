@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 namespace UnityEngine
 {
-    public static class Time
+    public static partial class Time
     {
         /// <summary>The fixed length of one frame of the stand-in's player loop, in seconds.</summary>
         public const float FrameStep = 1f / 60f;

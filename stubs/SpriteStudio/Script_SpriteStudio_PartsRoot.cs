@@ -1,0 +1,61 @@
+// Stand-in for SpriteStudio's Script_SpriteStudio_PartsRoot, the root of one SpriteStudio animation. It keeps
+// the play state: the frame advances with time in Update at FramePerSecond times RateSpeed, from FrameNoStart to
+// FrameNoEnd, PlayTimes times (0: forever); then the play stops and FunctionPlayEnd is called (false destroys the
+// object). Nothing is drawn.
+using UnityEngine;
+
+public class Script_SpriteStudio_PartsRoot : MonoBehaviour
+{
+    public int FramePerSecond = 60;
+    public int FrameNoStart = 0;
+    public int FrameNoEnd = 0;
+    public int PlayTimes = 1;
+    public float RateSpeed = 1.0f;
+
+    public Library_SpriteStudio.FunctionCallBackPlayEnd FunctionPlayEnd = null;
+
+    bool _playing;
+    bool _paused;
+    int _playedTimes;
+    float _frame;
+
+    void Start()
+    {
+        AnimationPlay();
+    }
+
+    /// <summary>Starts the play from the first frame: a negative count of times keeps the current one.</summary>
+    public bool AnimationPlay(int No = -1, int TimesPlay = -1)
+    {
+        if (TimesPlay >= 0) PlayTimes = TimesPlay;
+        _frame = FrameNoStart;
+        _playedTimes = 0;
+        _playing = true;
+        _paused = false;
+        return true;
+    }
+
+    public void AnimationPause(bool FlagSwitch)
+    {
+        _paused = FlagSwitch;
+    }
+
+    void Update()
+    {
+        if (!_playing || _paused) return;
+        _frame += Time.deltaTime * FramePerSecond * RateSpeed;
+        float length = FrameNoEnd - FrameNoStart + 1;
+        while (_playing && _frame > FrameNoEnd)
+        {
+            ++_playedTimes;
+            if (PlayTimes > 0 && _playedTimes >= PlayTimes)
+            {
+                _frame = FrameNoEnd;
+                _playing = false;
+                if (FunctionPlayEnd != null && !FunctionPlayEnd(gameObject)) Destroy(gameObject);
+                return;
+            }
+            _frame -= length;
+        }
+    }
+}
