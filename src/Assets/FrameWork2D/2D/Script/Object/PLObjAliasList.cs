@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using External.Serialize;
 
-namespace Dalledex.Engine
+namespace Pluto.Engine
 {
 	[Serializable]
 	public class PLObjAliasPair : InspectorKeyAndValue<string, UnityEngine.Object>

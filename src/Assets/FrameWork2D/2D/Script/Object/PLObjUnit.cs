@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using External.Serialize;
 
-namespace Dalledex.Engine
+namespace Pluto.Engine
 {
 	public class PLObjUnit : PLObject
 	{
