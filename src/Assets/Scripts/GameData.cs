@@ -4,7 +4,7 @@ using Pluto.Model;
 using Pluto.Network;
 
 // サーバーから受け取ったゲームのデータ
-public class GameData
+public partial class GameData
 {
     // アセットバンドルの情報と読み込み状態
     public class AssetInfo
@@ -62,4 +62,72 @@ public class GameData
         GachaTable = new Table<string, GachaInfo>();
         RankingTable = new Table<string, RankingInfo>();
     }
+
+    // 出撃するクエストの内容 (開始 API の結果から作る)
+    public Pluto.Battle.BattleMaster MissionMaster { get; private set; }
+
+    public void SetMissionMaster(StartMissionResponse response)
+    {
+        MissionMaster = new Pluto.Battle.BattleMaster(response);
+    }
+
+    public void SetMissionMaster(StartRaidResponse response)
+    {
+        MissionMaster = new Pluto.Battle.BattleMaster(response);
+    }
+
+    public StageInfo GetMissionStageInfo()
+    {
+        return MissionMaster != null ? MissionMaster.StageData : null;
+    }
+
+    public WaveGroup GetMissionWaveAt(long index)
+    {
+        return MissionMaster != null ? MissionMaster.WaveAt(index) : null;
+    }
+
+    // 起動時に受け取ったアセットバンドルの一覧から、名前 (パスまたは拡張子を除いたファイル名) で探す
+    public AssetInfo FindAssetInfoWithName(string name)
+    {
+        if (string.IsNullOrEmpty(name) || LaunchData == null || LaunchData.AssetBundle == null) {
+            return null;
+        }
+        foreach (AssetBundleCatalog catalog in LaunchData.AssetBundle) {
+            string file = System.IO.Path.GetFileNameWithoutExtension(catalog.Path);
+            if (string.Equals(catalog.Path, name, System.StringComparison.OrdinalIgnoreCase) ||
+                string.Equals(file, name, System.StringComparison.OrdinalIgnoreCase)) {
+                return new AssetInfo { Name = name, Path = catalog.Path, Version = catalog.Version, Type = catalog.Type };
+            }
+        }
+        return null;
+    }
+
+    // 敵のデータをモンスターのデータにする (戦闘ユニットはモンスターとして扱う)
+    public Monster ConvertToMonster(Enemy enemy)
+    {
+        Monster monster = new Monster();
+        monster.Id = enemy.Id;
+        monster.MonsterId = enemy.MonsterId;
+        monster.MonsterModelId = enemy.MonsterModelId;
+        monster.Type = enemy.Type;
+        monster.Name = enemy.Name;
+        monster.Level = enemy.Level;
+        monster.Experience = enemy.Experience;
+        monster.Hp = enemy.Hp;
+        monster.HpAddition = enemy.HpAddition;
+        monster.Attack = enemy.Attack;
+        monster.AttackAddition = enemy.AttackAddition;
+        monster.Defence = enemy.Defence;
+        monster.DefenceAddition = enemy.DefenceAddition;
+        monster.SkillUpCount = enemy.SkillUpCount;
+        monster.Element = enemy.Element;
+        return monster;
+    }
+
+    // 音量 (0〜1): 全体と効果音
+    public float MasterVolume { get; set; } = 1.0f;
+    public float SEVolume { get; set; } = 1.0f;
+
+    // チュートリアルの2回目の戦闘中か
+    public bool IsTutorialBattleSecond { get; set; }
 }
