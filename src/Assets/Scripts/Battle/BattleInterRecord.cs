@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using gv;
+using static gv;
 using Pluto.Model;
 using Pluto.Engine;
 using Pluto.Network;
@@ -459,7 +459,7 @@ namespace Pluto.Battle
 			{
 				if (endMissionState != null)
 				{
-					if (!endMissionState.IsSend && endMissionState.Error != Pluto.Network.ErrorCode.None)
+					if (!endMissionState.IsSend && endMissionState.Error != Pluto.Network.ErrorCode.Error_None)
 					{
 						return true;
 					}

@@ -964,25 +964,25 @@ public	bool	ChallengeCheck()
 	case gv.ChallengeType.TargetLast:
 		IsChallengeCleared = (this.DefeatLast == v);
 		break;
-	case gv.ChallengeType.CoinDefeat:
+	case gv.ChallengeType.CoinComplete:
 		IsChallengeCleared = (CoinsInTheWave <= 0);
 		break;
-	case gv.ChallengeType.WeakDefeat:
+	case gv.ChallengeType.BossWeakDefeat:
 		IsChallengeCleared = (DefeatBossWithWeak);
 		break;
-	case gv.ChallengeType.DamageLessDefeat:
+	case gv.ChallengeType.NoDamage:
 		IsChallengeCleared = (DefeatCount >= DefeatMax && !IsDamaged);
 		break;
-	case gv.ChallengeType.ItemLessDefeat:
+	case gv.ChallengeType.NoItem:
 		IsChallengeCleared = (DefeatCount >= DefeatMax && !IsItemUsed);
 		break;
-	case gv.ChallengeType.DefeatLastWithTap:
+	case gv.ChallengeType.TapOrChainLast:
 		IsChallengeCleared = (DefeatLastWithTap || DefeatLastWithChain == true);
 		break;
-	case gv.ChallengeType.DefeatLastWithAttack:
+	case gv.ChallengeType.AttackLast:
 		IsChallengeCleared = (DefeatLastWithAttack);
 		break;
-	case gv.ChallengeType.TurnLimit:
+	case gv.ChallengeType.TurnsWithin:
 		IsChallengeCleared = (DefeatCount >= DefeatMax || DefeatBoss) && WaveTurn < v;
 		break;
 
@@ -1037,19 +1037,19 @@ public	static string	GetChallengeText(gv.ChallengeType type, int param)
 		return Localized.Text("CH_01");
 	case gv.ChallengeType.TargetLast:
 		return Localized.Text("CH_02");
-	case gv.ChallengeType.CoinDefeat:
+	case gv.ChallengeType.CoinComplete:
 		return Localized.Text("CH_03");
-	case gv.ChallengeType.WeakDefeat:
+	case gv.ChallengeType.BossWeakDefeat:
 		return Localized.Text("CH_04");
-	case gv.ChallengeType.DamageLessDefeat:
+	case gv.ChallengeType.NoDamage:
 		return Localized.Text("CH_05");
-	case gv.ChallengeType.ItemLessDefeat:
+	case gv.ChallengeType.NoItem:
 		return Localized.Text("CH_06");
-	case gv.ChallengeType.DefeatLastWithTap:
+	case gv.ChallengeType.TapOrChainLast:
 		return Localized.Text("CH_07");
-	case gv.ChallengeType.DefeatLastWithAttack:
+	case gv.ChallengeType.AttackLast:
 		return Localized.Text("CH_08");
-	case gv.ChallengeType.TurnLimit:
+	case gv.ChallengeType.TurnsWithin:
 		return string.Format(Localized.Text("CH_09"), param);
 	case gv.ChallengeType.TapOrChainDefeat:
 		return string.Format(Localized.Text("CH_10"), param);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using gv;
+using static gv;
 
 namespace Pluto.Battle
 {

@@ -1,6 +1,6 @@
 using Pluto.Battle;
 using Pluto.Model;
-using gv;
+using static gv;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -1497,7 +1497,7 @@ namespace Pluto.Engine
             case gv.EnemyType.Boss:
                 this.Role = PLBtlUnit.Roles.Boss;
                 break;
-            case gv.EnemyType.Raid:
+            case gv.EnemyType.RaidBoss:
                 this.Role = PLBtlUnit.Roles.Raid;
                 break;
             case gv.EnemyType.Treasure:

@@ -213,10 +213,10 @@ namespace Pluto
 
                         int aff = BattleUtils.GetAttributeAffinity(target, spawner);
                         float ratio = _ratio * 0.01f * BattleUtils.GetAttributeMagnification(target, spawner);
-                        if (Sequence.DamageType == DamageTypes.Tap) {
+                        if (Sequence.DamageType == PLObject.DamageTypes.Tap) {
                             ratio *= 1.0f + spawner.TapRatio;
                         }
-                        if (Sequence.DamageType == DamageTypes.Chain) {
+                        if (Sequence.DamageType == PLObject.DamageTypes.Chain) {
                             ratio *= 1.0f + spawner.ChainRatio;
                         }
 
