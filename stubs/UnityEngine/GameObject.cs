@@ -64,8 +64,8 @@ namespace UnityEngine
         {
             if (Destroyed) return;
             foreach (Transform child in transform.Children.ToArray()) child.gameObject.DestroyNow();
-            foreach (var c in Components.ToArray()) c.DestroyNow();
             transform.SetParent(null);
+            foreach (var c in Components.ToArray()) c.DestroyNow();
             PlayerLoop.Objects.Remove(this);
             base.DestroyNow();
         }
