@@ -30,6 +30,9 @@ public abstract class UITweener : MonoBehaviour
     public float delay = 0f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
+    /// <summary>A tag telling the game's tweens on one object apart (the game's copy of NGUI carries it).</summary>
+    public string tweenTagId = string.Empty;
+
     float _factor;
     float _delayLeft;
     float _direction = 1f;
@@ -145,5 +148,16 @@ public class TweenScale : UITweener
         tween.from = go.transform.localScale;
         tween.to = scale;
         return tween;
+    }
+}
+
+public class TweenPosition : UITweener
+{
+    public Vector3 from;
+    public Vector3 to;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        transform.localPosition = from * (1f - factor) + to * factor;
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class GameObject : Object
+    public sealed partial class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
         bool _activeSelf = true;
@@ -42,9 +42,6 @@ namespace UnityEngine
             _activeSelf = value;
             if (!was && activeInHierarchy) PlayerLoop.Activated(this);
         }
-
-        /// <summary>Sets activeSelf without the messages (a copy is woken as a whole).</summary>
-        internal void SetActiveQuiet(bool value) { _activeSelf = value; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 

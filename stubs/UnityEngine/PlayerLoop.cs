@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the player loop. Each frame: Start once before a behaviour's first Update,
-// Update, the coroutines, LateUpdate, then the frame's destroys. An exception thrown from one message is
+// FixedUpdate for each physics step the frame covers, Update, the coroutines, LateUpdate, then the frame's
+// destroys and a scene load asked for. An exception thrown from one message is
 // logged and the frame goes on, as in Unity. The host program and the tests drive it with RunFrame.
 using System;
 using System.Collections;
@@ -15,6 +16,7 @@ namespace UnityEngine
         static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         static readonly List<Object> Destroys = new List<Object>();
         internal static int Frame { get; private set; }
+        static float _fixedTime;
         static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Runs one frame of the game.</summary>
@@ -29,6 +31,10 @@ namespace UnityEngine
                     b.Started = true;
                     Send(b, "Start");
                 }
+            }
+            for (_fixedTime += Time.deltaTime; _fixedTime >= Time.fixedDeltaTime; _fixedTime -= Time.fixedDeltaTime)
+            {
+                foreach (var b in LiveBehaviours()) Send(b, "FixedUpdate");
             }
             foreach (var b in LiveBehaviours()) Send(b, "Update");
             foreach (var c in Coroutines.ToArray())

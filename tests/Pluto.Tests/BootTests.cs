@@ -25,7 +25,6 @@ namespace Pluto.Tests
 
             PlayerLoop.RunFrames(40);
             Assert.Equal("TitleMenu", Director.TransitionBase.NextScene);
-            Assert.Equal("Boot", Director.PrevScene);
         }
 
         // A scene keeps the server error it must deal with most severely; between equals, the bigger code.

@@ -77,9 +77,6 @@ public class Director : SingletonBase<Director>
         get { return UniqueComponent<gv>.Instance.My != null; }
     }
 
-    public static string ThisScene { get { return Application.loadedLevelName; } }
-    public static string PrevScene { get; private set; }
-
     public static int ScreenWidth { get { return Screen.width; } }
     public static int ScreenHeight { get { return Screen.height; } }
 
@@ -121,8 +118,7 @@ public class Director : SingletonBase<Director>
     // シーン遷移
     public static void LoadLevel(string scene, TransitionModes mode = TransitionModes.None, float transTime = 0.5f, bool wakeUpFlag = true)
     {
-        PrevScene = ThisScene;
-        GameHelper.Log("LoadLevel " + PrevScene + " -> " + scene);
+        GameHelper.Log("LoadLevel " + ThisScene + " -> " + scene);
 
         TransitionBase transition = TransitionBase;
         FadeTransition fade = transition as FadeTransition;
@@ -196,5 +192,37 @@ public class Director : SingletonBase<Director>
         _textResource.Update();
         _tutorialResource.Update();
         _stageResource.Update();
+    }
+
+    // 物理演算の回数 (FixedUpdate ごとに進む)
+    public static int FixedCount { get; private set; }
+
+    private void FixedUpdate()
+    {
+        ++FixedCount;
+    }
+
+    private static string _thisScene = string.Empty;
+    private static string _prevScene = string.Empty;
+
+    // 今のシーンの名前
+    public static string ThisScene
+    {
+        get { TrackScene_(); return _thisScene; }
+    }
+
+    // ひとつ前のシーンの名前
+    public static string PrevScene
+    {
+        get { TrackScene_(); return _prevScene; }
+    }
+
+    private static void TrackScene_()
+    {
+        string now = Application.loadedLevelName;
+        if (now != _thisScene) {
+            _prevScene = _thisScene;
+            _thisScene = now;
+        }
     }
 }

@@ -1,54 +1,101 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// BGMの再生 (一度に一曲)
+// BGMの再生役: 曲をアセットバンドルから読み込み、一度に一曲を名前で流す
 public class MusicManager : MonoBehaviour
 {
     // テーマBGMを流すときの音量
     private const float ThemeVolume = 1.0f;
 
+    private AudioSource _source;
+    private ResourceCache _cache = new ResourceCache();
+    private Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
     private string _playing = string.Empty;
-    private AudioBundles _bundles = new AudioBundles();
+    private bool _isLoading;
+    private bool _isError;
 
-    // 再生中の曲名 (なければ空)
+    private AudioSource Source
+    {
+        get
+        {
+            if (_source == null) {
+                _source = gameObject.AddComponent<AudioSource>();
+                _source.loop = true;
+            }
+            return _source;
+        }
+    }
+
+    // 流している曲の名前 (なければ空)
     public string Playing
     {
         get { return _playing; }
     }
 
-    public float Volume { get; set; }
-
-    public bool Loop { get; set; }
-
-    public bool IsReady { get { return _bundles.IsReady; } }
-
-    public bool IsError { get { return _bundles.IsError; } }
-
-    // 曲のアセットバンドルを読み込む
-    public void RequestAssetBundle(List<string> bgms)
+    public float Volume
     {
-        _bundles.Request(bgms);
+        get { return Source.volume; }
+        set { Source.volume = value; }
     }
 
-    void Update()
+    // 読み込みが終わって流せる
+    public bool IsReady
     {
-        _bundles.Update();
+        get { return !_isLoading && !_isError; }
+    }
+
+    // 読み込みに失敗した
+    public bool IsError
+    {
+        get { return _isError; }
+    }
+
+    // 曲のアセットバンドルを読み込む (一覧にないものは飛ばす)
+    public void RequestAssetBundle(List<string> bgms)
+    {
+        List<GameData.AssetInfo> infos = Director.GameData.CollectAssetInfoWithStrings(bgms.ToArray());
+        if (infos.Count <= 0) {
+            return;
+        }
+        _isLoading = true;
+        _isError = false;
+        _cache.RequestAssetBundle(infos, ResourceCache.LoadTypes.All, ResourceCache.Dependencies.No, (bool success) => {
+            _isLoading = false;
+            _isError = !success;
+            foreach (ResourceCache.AssetItem item in _cache.TotalItems) {
+                AudioClip clip = item.Data as AudioClip;
+                if (clip != null) {
+                    _clips[item.Name] = clip;
+                }
+            }
+        });
+    }
+
+    private void Update()
+    {
+        if (_isLoading) {
+            _cache.Update();
+        }
     }
 
     // テーマBGM (タイトル) を流す設定にする: 音量を戻して繰り返し再生
     public void SetThemeBGM()
     {
         Volume = ThemeVolume;
-        Loop = true;
+        Source.loop = true;
     }
 
-    // 指定の曲に切り替える (再生中の曲ならそのまま)
+    // 指定の曲に切り替える (流している曲ならそのまま)
     public void Play(string bgm)
     {
         if (_playing == bgm) {
             return;
         }
         _playing = bgm;
+        AudioClip clip = null;
+        _clips.TryGetValue(bgm.ToLower(), out clip);
+        Source.clip = clip;
+        Source.Play();
         GameHelper.Log("BGM " + bgm);
     }
 }
