@@ -1,7 +1,8 @@
 // Stand-in for SpriteStudio's Script_SpriteStudio_PartsRoot, the root of one SpriteStudio animation. It keeps
 // the play state: the frame advances with time in Update at FramePerSecond times RateSpeed, from FrameNoStart to
 // FrameNoEnd, PlayTimes times (0: forever); then the play stops and FunctionPlayEnd is called (false destroys the
-// object). Nothing is drawn.
+// object). The label names are held; without the animation's data the frames run over the whole range. Nothing is
+// drawn.
 using UnityEngine;
 
 public class Script_SpriteStudio_PartsRoot : MonoBehaviour
@@ -11,6 +12,8 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     public int FrameNoEnd = 0;
     public int PlayTimes = 1;
     public float RateSpeed = 1.0f;
+    public string NameLabelStart = string.Empty;
+    public string NameLabelEnd = string.Empty;
 
     /// <summary>The materials the animation's parts are drawn with.</summary>
     public Material[] TableMaterial = new Material[0];
@@ -22,9 +25,13 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     int _playedTimes;
     float _frame;
 
+    /// <summary>The frame shown now.</summary>
+    public int FrameNoNow { get { return (int)_frame; } }
+
+    /// <summary>Plays from the start unless a script has already started (or paused) the play.</summary>
     void Start()
     {
-        AnimationPlay();
+        if (!_playing) AnimationPlay();
     }
 
     /// <summary>Starts the play from the first frame: a negative count of times keeps the current one.</summary>

@@ -4,6 +4,14 @@ using Pluto.Engine;
 // 一度きりのSSA: 再生し終えたら消える (ExitCallbackがtrueを返せば残る).
 public class OneShotSSA : SSABase
 {
+	// 描画キューの決め方: シェーダーのまま、最前面、ユーザー指定.
+	public enum RenderModes
+	{
+		ShaderSetting,
+		Overlay,
+		UserSetting,
+	}
+
 	public static OneShotSSA Factory(GameObject prefab, GameObject parent = null, bool useParentLayer = false)
 	{
 		return Create<OneShotSSA>(prefab, parent, useParentLayer);

@@ -7,9 +7,20 @@ public abstract class SSABase : MonoBehaviour
 	protected Script_SpriteStudio_PartsRoot _ssRoot = null;
 	protected Script_SpriteStudio_DrawManagerView _ssView = null;
 	protected int _playTimes = 1;
+	protected float _delayTime = 0.0f;
+	protected bool _isStarted = false;
+	protected int _stopFrame = -1;
+	protected bool _isStopped = false;
+	protected OneShotSSA.RenderModes _renderMode = OneShotSSA.RenderModes.ShaderSetting;
 
 	// 再生し終えたときに呼ぶ.
 	public Func<bool> ExitCallback { get; set; }
+
+	// 再生を始めたときに呼ぶ (DelayTime の後).
+	public Action PlayCallback { get; set; }
+
+	// StopFrame で止まったときに呼ぶ.
+	public Action StopCallback { get; set; }
 
 	public Script_SpriteStudio_PartsRoot SSRoot
 	{
@@ -30,11 +41,105 @@ public abstract class SSABase : MonoBehaviour
 			_playTimes = value;
 			if (_ssRoot != null) {
 				_ssRoot.AnimationPlay(-1, _playTimes);
+				_ssRoot.AnimationPause(!_isStarted);
 			}
 		}
 	}
 
-	// プレハブを実体化して自分の下に置き、再生を始める.
+	// 再生を始めるまでの秒数.
+	public float DelayTime
+	{
+		get { return _delayTime; }
+		set { _delayTime = value; }
+	}
+
+	// このフレームまで来たら止めて StopCallback を呼ぶ (負なら止めない).
+	public int StopFrame
+	{
+		get { return _stopFrame; }
+		set
+		{
+			_stopFrame = value;
+			_isStopped = false;
+		}
+	}
+
+	// 表示のレイヤー (下のオブジェクトすべて).
+	public int Layer
+	{
+		get { return gameObject.layer; }
+		set { GameHelper.SetLayerToAllGameObjects(gameObject, value); }
+	}
+
+	// 描画キューの決め方.
+	public OneShotSSA.RenderModes RenderMode
+	{
+		get { return _renderMode; }
+		set
+		{
+			_renderMode = value;
+			if (_ssView != null) {
+				_ssView.KindRenderQueueBase = ToDrawQueue_(value);
+			}
+		}
+	}
+
+	// ラベルの区間を再生し直す.
+	public void PlayWithLabel(string labelStart, string labelEnd)
+	{
+		if (_ssRoot == null) {
+			return;
+		}
+		_ssRoot.NameLabelStart = labelStart;
+		_ssRoot.NameLabelEnd = labelEnd;
+		_ssRoot.AnimationPlay(-1, _playTimes);
+		_ssRoot.AnimationPause(!_isStarted);
+	}
+
+	// もう一度再生する: StopFrame で止まっていればそこから続け、そうでなければ最初から. 止めるフレームは解く.
+	public void ApplyReplaySSA(int playTimes)
+	{
+		_playTimes = playTimes;
+		_stopFrame = -1;
+		if (_ssRoot == null) {
+			return;
+		}
+		if (_isStopped) {
+			_ssRoot.PlayTimes = playTimes;
+			_ssRoot.AnimationPause(false);
+		}
+		else {
+			_ssRoot.AnimationPlay(-1, playTimes);
+			_ssRoot.AnimationPause(!_isStarted);
+		}
+		_isStopped = false;
+	}
+
+	protected virtual void Update()
+	{
+		if (!_isStarted) {
+			if (_delayTime > 0.0f) {
+				_delayTime -= Director.DeltaTime;
+				return;
+			}
+			_isStarted = true;
+			if (_ssRoot != null) {
+				_ssRoot.AnimationPause(false);
+			}
+			if (PlayCallback != null) {
+				PlayCallback();
+			}
+		}
+		if (_ssRoot != null && _stopFrame >= 0 && !_isStopped && _ssRoot.FrameNoNow >= _stopFrame) {
+			_isStopped = true;
+			_ssRoot.AnimationPause(true);
+			if (StopCallback != null) {
+				StopCallback();
+			}
+		}
+	}
+
+	// プレハブを実体化して自分の下に置き、再生の準備をする (最初の Update で始まる).
 	protected void Setup(GameObject prefab, GameObject parent, bool useParentLayer)
 	{
 		name = prefab.name;
@@ -61,6 +166,7 @@ public abstract class SSABase : MonoBehaviour
 		if (_ssRoot != null) {
 			_ssRoot.FunctionPlayEnd = OnPlayEnd_;
 			_ssRoot.AnimationPlay(-1, _playTimes);
+			_ssRoot.AnimationPause(true);
 		}
 	}
 
@@ -68,6 +174,18 @@ public abstract class SSABase : MonoBehaviour
 	{
 		OnExit();
 		return true;
+	}
+
+	private static Library_SpriteStudio.DrawManager.KindDrawQueue ToDrawQueue_(OneShotSSA.RenderModes mode)
+	{
+		switch (mode) {
+		case OneShotSSA.RenderModes.Overlay:
+			return Library_SpriteStudio.DrawManager.KindDrawQueue.OVERLAY;
+		case OneShotSSA.RenderModes.UserSetting:
+			return Library_SpriteStudio.DrawManager.KindDrawQueue.USER_SETTING;
+		default:
+			return Library_SpriteStudio.DrawManager.KindDrawQueue.SHADER_SETTING;
+		}
 	}
 
 	// 再生し終えたときの振る舞い.
