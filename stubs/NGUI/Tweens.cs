@@ -1,5 +1,5 @@
 // Replacement for NGUI's tweens: a tween moves its value from `from` to `to` over `duration` seconds (after
-// `delay`) in Update, eased by `method`; PlayForward/PlayReverse start it, ResetToBeginning rewinds it, and when
+// `delay`) in Update, eased by `method`; PlayForward and Play start it, ResetToBeginning rewinds it, and when
 // it ends it disables itself and runs onFinished.
 using System;
 using System.Collections.Generic;
@@ -37,12 +37,7 @@ public abstract class UITweener : MonoBehaviour
     float _delayLeft;
     float _direction = 1f;
 
-    /// <summary>How far the tween has gone, 0 to 1 (before easing).</summary>
-    public float tweenFactor { get { return _factor; } }
-
     public void PlayForward() { Play(true); }
-
-    public void PlayReverse() { Play(false); }
 
     public void Play(bool forward)
     {

@@ -32,8 +32,6 @@ namespace UnityEngine
             return original is GameObject ? root : map[original];
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
         /// <summary>Copies the objects, inactive, with their transforms' values and blank components.</summary>
         static GameObject CopyHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {

@@ -3,22 +3,22 @@ namespace UnityEngine
 {
     public struct Matrix4x4
     {
-        public float m00;
-        public float m01;
-        public float m02;
-        public float m03;
-        public float m10;
-        public float m11;
-        public float m12;
-        public float m13;
-        public float m20;
-        public float m21;
-        public float m22;
-        public float m23;
-        public float m30;
-        public float m31;
-        public float m32;
-        public float m33;
+        float m00;
+        float m01;
+        float m02;
+        float m03;
+        float m10;
+        float m11;
+        float m12;
+        float m13;
+        float m20;
+        float m21;
+        float m22;
+        float m23;
+        float m30;
+        float m31;
+        float m32;
+        float m33;
 
         public float this[int row, int column]
         {
