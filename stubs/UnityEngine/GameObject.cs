@@ -65,11 +65,15 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (Destroyed) return;
+            PlayerLoop.Objects.Remove(this);
             Transform t = transform;
             t.SetParent(null);
             foreach (Transform child in t.Children.ToArray()) child.gameObject.DestroyNow();
-            foreach (var c in Components.ToArray()) c.DestroyNow();
-            PlayerLoop.Objects.Remove(this);
+            foreach (var c in Components.ToArray())
+            {
+                if (c != t) c.DestroyNow();
+            }
+            t.DestroyNow();
             base.DestroyNow();
         }
     }

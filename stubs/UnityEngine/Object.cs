@@ -43,7 +43,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var go in PlayerLoop.Objects)
+            foreach (var go in PlayerLoop.Objects.ToArray())
             {
                 if (go.Destroyed || !go.activeInHierarchy) continue;
                 foreach (var c in go.Components)

@@ -6,12 +6,12 @@ using Pluto.Network;
 using UnityEngine;
 using UnityLibs;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Pluto.Tests
 {
     // The client's requests against the game server's stand-in on this machine (NetworkConfig's "Local Sandbox").
-    public class NetworkTests : LaunchListener.IEventListener, LoginListener.IEventListener,
-        CreateCharacterListener.IEventListener, KeepAliveListener.IEventListener
+    public class NetworkTests : KeepAliveListener.IEventListener
     {
         readonly List<object> _answers = new List<object>();
 
@@ -32,28 +32,35 @@ namespace Pluto.Tests
             return _answers[_answers.Count - 1];
         }
 
-        [Fact]
-        public void LaunchLoginAndCreateCharacterStoreTheServersAnswers()
+        // A scene connecting as the scenes do (State.Push(StateConnect)): SceneNetworkBase's launch, login and
+        // create-character requests.
+        class ConnectingScene : ScenePlutoBase
         {
-            RequestHelper.launch(this);
-            var launch = Assert.IsType<LaunchResponse>(Answer());
-            Assert.NotEmpty(launch.AssetBundle);
+            protected override void Start() { State.Push(StateConnect); }
+        }
 
-            RequestHelper.login(this);
-            var login = Assert.IsType<LoginResponse>(Answer());
-            Assert.True(login.IsNewUser);
-            Assert.False(string.IsNullOrEmpty(UniqueComponent<gv>.Instance.SessionId));
+        [Fact]
+        public void ConnectingStoresLaunchLoginAndTheNewCharacter()
+        {
+            Director.Reboot();
+            var scene = new GameObject("Scene").AddComponent<ConnectingScene>();
+            var deadline = DateTime.Now.AddSeconds(20);
+            do PlayerLoop.RunFrame(); while (!scene.IsConnected && !scene.HasServerError() && DateTime.Now < deadline);
+            while (scene.IsConnecting && DateTime.Now < deadline) PlayerLoop.RunFrame();
+
+            Assert.False(scene.HasServerError());
+            Assert.NotEmpty(Director.GameData.LaunchData.AssetBundle);
+            Assert.True(Director.GameData.LoginData.IsNewUser);
+            Assert.True(Director.IsLoggedIn);
+            Assert.Equal("怪物劇團", UniqueComponent<gv>.Instance.My.Name); // Strings.DEFAULT_USER_NAME, sent by create_character
             Assert.True(UniqueComponent<gv>.Instance.Config.KeepAliveInterval > 0);
-
-            RequestHelper.createCharacter(this, "Tester");
-            Assert.IsType<CreateCharacterResponse>(Answer());
-            Assert.Equal("Tester", UniqueComponent<gv>.Instance.My.Name);
             List<Monster> monsters = null;
             Database.Instance.getList<Monster>(r => monsters = r);
             Assert.NotEmpty(monsters);
             UpdateTime time = null;
             Database.Instance.get<UpdateTime>(r => time = r, new Column("name", "server_time"));
             Assert.NotNull(time);
+            Object.DestroyImmediate(scene.gameObject);
         }
 
         [Fact]
@@ -64,12 +71,6 @@ namespace Pluto.Tests
             Assert.Equal((int)ErrorCode.Error_Session_Time_Out, Answer());
         }
 
-        void LaunchListener.IEventListener.OnLaunch(LaunchResponse response) { _answers.Add(response); }
-        void LaunchListener.IEventListener.OnLaunchFailed(int errorCode) { _answers.Add(errorCode); }
-        void LoginListener.IEventListener.OnLogin(LoginResponse response) { _answers.Add(response); }
-        void LoginListener.IEventListener.OnLoginFailed(int errorCode) { _answers.Add(errorCode); }
-        void CreateCharacterListener.IEventListener.OnCreateCharacter(CreateCharacterResponse response) { _answers.Add(response); }
-        void CreateCharacterListener.IEventListener.OnCreateCharacterFailed(int errorCode) { _answers.Add(errorCode); }
         void KeepAliveListener.IEventListener.onKeepAlive() { _answers.Add("alive"); }
         void KeepAliveListener.IEventListener.onKeepAliveFailed(int errorCode) { _answers.Add(errorCode); }
     }
