@@ -160,11 +160,8 @@ namespace UnityEngine
                     c.Routines.Push(nested);
                     continue;
                 }
-                if (top.Current is Coroutine || top.Current is WWW || top.Current is AsyncOperation)
-                {
-                    if (Waiting(top.Current)) return;
-                    continue;
-                }
+                // A finished coroutine hands back at once; anything else resumes in a later frame.
+                if (top.Current is Coroutine inner && inner.Done) continue;
                 return;
             }
         }

@@ -22,10 +22,11 @@ namespace Pluto.Tests
             NetworkConfig.changeServer("Local Sandbox");
         }
 
-        // Runs frames until a callback has come (the requests go over real HTTP).
-        object Answer()
+        // Sends the request and runs frames until a callback has come (the requests go over real HTTP).
+        object Answer(Action request)
         {
             int count = _answers.Count;
+            request();
             var deadline = DateTime.Now.AddSeconds(20);
             while (_answers.Count == count && DateTime.Now < deadline) PlayerLoop.RunFrame();
             Assert.True(_answers.Count > count, "no answer from the server");
@@ -67,8 +68,7 @@ namespace Pluto.Tests
         public void ARefusedRequestReachesTheFailedCallbackWithTheErrorCode()
         {
             UniqueComponent<gv>.Instance.SessionId = "not-a-session";
-            RequestHelper.keepAlive(this);
-            Assert.Equal((int)ErrorCode.Error_Session_Time_Out, Answer());
+            Assert.Equal((int)ErrorCode.Error_Session_Time_Out, Answer(() => RequestHelper.keepAlive(this)));
         }
 
         void KeepAliveListener.IEventListener.onKeepAlive() { _answers.Add("alive"); }
