@@ -9,7 +9,7 @@ public class AnalyticsManager
     static AnalyticsManager _instance;
 
     /// <summary>The events logged, oldest first.</summary>
-    public readonly List<string> Events = new List<string>();
+    readonly List<string> _events = new List<string>();
 
     public static AnalyticsManager Instance { get { return _instance ?? (_instance = new AnalyticsManager()); } }
 
@@ -17,7 +17,7 @@ public class AnalyticsManager
 
     public static void LogEvent(string eventName)
     {
-        Instance.Events.Add(eventName);
+        Instance._events.Add(eventName);
         Debug.Log("Analytics: " + eventName);
     }
 }

@@ -5,14 +5,12 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-    Action<string> _callback;
+    string Url { get; set; }
 
-    public string Url { get; private set; }
+    bool Visible { get; set; }
 
-    public bool Visible { get; private set; }
-
-    /// <summary>Sets the addresses the page may open and the callback for the page's messages to the game.</summary>
-    public void Init(string[] internalUrls, Action<string> callback) { _callback = callback; }
+    /// <summary>Sets the addresses a page may open and the callback for its messages: no page runs here, so none comes.</summary>
+    public void Init(string[] internalUrls, Action<string> callback) { }
 
     public void LoadURL(string url) { Url = url; }
 

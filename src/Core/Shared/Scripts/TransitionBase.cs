@@ -10,8 +10,6 @@ public class TransitionBase : SingletonBase<TransitionBase>
     // 遷移中のシーン名
     public string NextScene { get; private set; }
 
-    public TransitionBase() {}
-
     // 指定のシーンへ遷移する関数.
     public virtual void LoadLevel(string nextScene, float transTime = 0.5f, float alphaRatio = 1.0f, bool wakeUpFlag = true) {
         NextScene = nextScene;
