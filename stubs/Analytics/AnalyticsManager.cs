@@ -5,6 +5,8 @@ using UnityEngine;
 public class AnalyticsManager
 {
     public const string INIT_APP = "init_app";
+    public const string SCENE_LOGIN_UI = "scene_login_ui";
+    public const string CLICK_TAP_SCREEN = "click_tap_screen";
 
     static AnalyticsManager _instance;
 

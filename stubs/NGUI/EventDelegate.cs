@@ -17,6 +17,14 @@ public class EventDelegate
         list.Add(new EventDelegate(callback));
     }
 
+    /// <summary>Makes the callback the list's only one.</summary>
+    public static void Set(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return;
+        list.Clear();
+        list.Add(new EventDelegate(callback));
+    }
+
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;

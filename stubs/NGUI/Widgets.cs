@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class UIRect : MonoBehaviour
 {
+    /// <summary>Places the rect with its lower left corner at (x, y) and the given size; a plain rect has no area to place.</summary>
+    public virtual void SetRect(float x, float y, float width, float height) { }
 }
 
 public class UIWidget : UIRect
@@ -18,6 +20,13 @@ public class UIWidget : UIRect
         width = w;
         height = h;
     }
+
+    /// <summary>A widget's pivot is its centre: the centre moves to the middle of the rect.</summary>
+    public override void SetRect(float x, float y, float width, float height)
+    {
+        SetDimensions(Mathf.RoundToInt(width), Mathf.RoundToInt(height));
+        transform.localPosition = new Vector3(x + width * 0.5f, y + height * 0.5f, transform.localPosition.z);
+    }
 }
 
 public class UILabel : UIWidget
@@ -27,6 +36,11 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
+}
+
+public class UITexture : UIWidget
+{
+    public Texture mainTexture { get; set; }
 }
 
 public class UI2DSprite : UIWidget

@@ -5,4 +5,6 @@ using UnityEngine;
 public class Script_SpriteStudio_DrawManagerView : MonoBehaviour
 {
     public Library_SpriteStudio.DrawManager.KindDrawQueue KindRenderQueueBase = Library_SpriteStudio.DrawManager.KindDrawQueue.SHADER_SETTING;
+
+    public int OffsetDrawQueue;
 }

@@ -23,5 +23,8 @@ namespace UnityEngine
     public static class Caching
     {
         public static bool ready { get { return true; } }
+
+        /// <summary>Deletes the cached bundles: the stand-in caches none. True, as when the cache was cleaned.</summary>
+        public static bool CleanCache() { return true; }
     }
 }

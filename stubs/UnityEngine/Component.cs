@@ -42,6 +42,18 @@ namespace UnityEngine
             PlayerLoop.Start(coroutine);
             return coroutine;
         }
+
+        /// <summary>Calls the method of that name after the given seconds of game time.</summary>
+        public void Invoke(string methodName, float time)
+        {
+            StartCoroutine(InvokeAfter(methodName, time));
+        }
+
+        IEnumerator InvokeAfter(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            PlayerLoop.Send(this, methodName);
+        }
     }
 
     public sealed class Coroutine
@@ -57,4 +69,15 @@ namespace UnityEngine
             Routines.Push(routine);
         }
     }
+
+    /// <summary>Holds a coroutine until the game clock (Time.time) has run the given seconds.</summary>
+    public sealed class WaitForSeconds
+    {
+        internal readonly float Until;
+
+        public WaitForSeconds(float seconds) { Until = Time.time + seconds; }
+    }
+
+    /// <summary>Holds a coroutine until the frame is over: it resumes in the next frame.</summary>
+    public sealed class WaitForEndOfFrame { }
 }

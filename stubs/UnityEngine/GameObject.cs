@@ -43,6 +43,16 @@ namespace UnityEngine
             if (!was && activeInHierarchy) PlayerLoop.Activated(this);
         }
 
+        /// <summary>The first active object of that name, as Unity's Find gives it; null when there is none.</summary>
+        public static GameObject Find(string name)
+        {
+            foreach (var go in PlayerLoop.Objects.ToArray())
+            {
+                if (!go.Destroyed && go.activeInHierarchy && go.name == name) return go;
+            }
+            return null;
+        }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)

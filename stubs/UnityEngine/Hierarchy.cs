@@ -121,6 +121,8 @@ namespace UnityEngine
             return current;
         }
 
+        public Transform Find(string name) { return FindChild(name); }
+
         public Quaternion localRotation { get; set; } = Quaternion.identity;
 
         public Quaternion rotation

@@ -29,5 +29,21 @@ namespace UnityEngine
         public static int touchCount { get { return Touches.Count; } }
 
         public static Touch GetTouch(int index) { return Touches[index]; }
+
+        /// <summary>The keys held down this frame; a test may set them.</summary>
+        public static readonly List<KeyCode> Keys = new List<KeyCode>();
+
+        public static bool GetKey(KeyCode key) { return Keys.Contains(key); }
+    }
+
+    public enum KeyCode
+    {
+        Escape = 27,
+    }
+
+    /// <summary>The on-screen keyboard: there is none; it holds what is set on it.</summary>
+    public static class TouchScreenKeyboard
+    {
+        public static bool hideInput { get; set; }
     }
 }

@@ -60,7 +60,7 @@ namespace UnityEngine
             if (obj) PlayerLoop.QueueDestroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
         {
             if (obj) obj.DestroyNow();
         }

@@ -166,12 +166,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Whether what a coroutine yielded still holds it: an unfinished coroutine or WWW.</summary>
+        /// <summary>Whether what a coroutine yielded still holds it: an unfinished coroutine, WWW or load, or a wait not over.</summary>
         static bool Waiting(object yielded)
         {
             if (yielded is Coroutine coroutine) return !coroutine.Done;
             if (yielded is WWW www) return !www.isDone;
             if (yielded is AsyncOperation operation) return !operation.isDone;
+            if (yielded is WaitForSeconds wait) return Time.time < wait.Until;
             return false;
         }
 

@@ -30,5 +30,18 @@ namespace UnityEngine
             prefs[key] = value;
             File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs));
         }
+
+        public static bool HasKey(string key) { return Load().ContainsKey(key); }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            int value;
+            return int.TryParse(GetString(key, null), out value) ? value : defaultValue;
+        }
+
+        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
+
+        /// <summary>Each Set writes the file at once: nothing is left to save.</summary>
+        public static void Save() { }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the native web view plug-in: there is no browser to show a page in. It keeps the page asked for,
-// whether it is shown, and reports the page loaded at once.
+// Stand-in for the native web view plug-in: there is no browser to show a page in. It keeps the page asked for
+// and those before it, its margins, whether it is shown, and reports the page loaded at once.
 using System;
 using UnityEngine;
 
@@ -12,7 +12,24 @@ public class WebViewObject : MonoBehaviour
     /// <summary>Sets the addresses a page may open and the callback for its messages: no page runs here, so none comes.</summary>
     public void Init(string[] internalUrls, Action<string> callback) { }
 
-    public void LoadURL(string url) { Url = url; }
+    readonly System.Collections.Generic.Stack<string> _history = new System.Collections.Generic.Stack<string>();
+
+    public void LoadURL(string url)
+    {
+        if (Url != null) _history.Push(Url);
+        Url = url;
+    }
+
+    /// <summary>Back to the page before, when there is one.</summary>
+    public void GoBack()
+    {
+        if (_history.Count > 0) Url = _history.Pop();
+    }
+
+    /// <summary>The view's distances from the screen's edges, in pixels.</summary>
+    public void SetMargins(int left, int top, int right, int bottom) { Margins = (left, top, right, bottom); }
+
+    (int left, int top, int right, int bottom) Margins { get; set; }
 
     public void SetVisibility(bool visibility) { Visible = visibility; }
 

@@ -23,6 +23,7 @@ public class Director : SingletonBase<Director>
         AccountLock,
         Maintenance,
         FatalError,
+        DataTakeover,   // データ引継ぎを終えた
     }
 
     // 通信・読み込みの待ち時間の上限 (秒)

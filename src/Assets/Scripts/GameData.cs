@@ -173,4 +173,81 @@ public partial class GameData
 
     // チュートリアルの2回目の戦闘中か
     public bool IsTutorialBattleSecond { get; set; }
+
+    // 起動 (launch) を終えたか
+    public bool IsLaunched
+    {
+        get { return _launchData != null; }
+    }
+
+    // クエスト画面の開き方: エリアの一覧から / ステージの一覧から
+    public enum QuestModes
+    {
+        AreaSelect,
+        StageSelect,
+    }
+
+    // クエストの種類: 通常 / イベント
+    public enum QuestTypes
+    {
+        Normal,
+        Event,
+    }
+
+    // 出撃するクエストの選択 (クエスト画面で選び、出撃で送る)
+    public class StartMissionInfo
+    {
+        public QuestModes QuestMode { get; set; }
+        public QuestTypes QuestType { get; set; }
+        public string AreaId { get; set; }
+        public string StageId { get; set; }
+        public long Difficulty { get; set; }
+    }
+
+    private StartMissionInfo _missionInfo = new StartMissionInfo();
+
+    public StartMissionInfo MissionInfo
+    {
+        get { return _missionInfo; }
+    }
+
+    // ガチャ画面で開くメニュー (バナーやWebからの遷移先)
+    public enum MenuTypes
+    {
+        None,
+        Gatsha,
+        GemShop,
+        GearShop,
+    }
+
+    // ガチャ画面で開くガチャ (None の次からガチャ画面の下ボタンの順)
+    public enum GatshaTypes
+    {
+        None,
+        Premium,
+        Friend,
+        Special,
+        Limit,
+        Raid = 6,
+    }
+
+    public class TransitionInfo
+    {
+        public MenuTypes MenuType { get; set; }
+        public GatshaTypes GatshaType { get; set; }
+    }
+
+    private TransitionInfo _transitionInfo = new TransitionInfo();
+
+    // 次のガチャ画面で開くメニューとガチャ
+    public void SetTransitionInfo(MenuTypes menuType, GatshaTypes gatshaType)
+    {
+        _transitionInfo.MenuType = menuType;
+        _transitionInfo.GatshaType = gatshaType;
+    }
+
+    public TransitionInfo GetTransitionInfo()
+    {
+        return _transitionInfo;
+    }
 }

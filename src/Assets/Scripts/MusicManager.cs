@@ -98,4 +98,19 @@ public class MusicManager : MonoBehaviour
         Source.Play();
         GameHelper.Log("BGM " + bgm);
     }
+
+    // 繰り返すかと音量を決めて、指定の曲に切り替える
+    public void Play(string bgm, bool loop, float volume)
+    {
+        Source.loop = loop;
+        Volume = volume;
+        Play(bgm);
+    }
+
+    // 次の曲に切り替える (空なら止める)
+    public void Enqueue(string bgm, bool loop)
+    {
+        Source.loop = loop;
+        Play(bgm);
+    }
 }

@@ -75,7 +75,14 @@ public class DialogCommon : MonoBehaviour
 	{
 		Result = Results.None;
 		gameObject.SetActive(true);
+		DialogUpdate();
+		_customTitle = null;
+		_customMessage = null;
+	}
 
+	// 表示を Id・書式の値・ボタンの設定に合わせる
+	public void DialogUpdate()
+	{
 		if (_titleLabel != null) {
 			_titleLabel.text = _customTitle ?? string.Empty;
 		}
@@ -97,8 +104,6 @@ public class DialogCommon : MonoBehaviour
 		if (_noLabel != null) {
 			_noLabel.text = Localized.Text(NoBtnLabel);
 		}
-		_customTitle = null;
-		_customMessage = null;
 	}
 
 	// はいボタン

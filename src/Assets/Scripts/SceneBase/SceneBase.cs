@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class SceneBase : MonoBehaviour
 {
-	private StateStack _state = new StateStack();
+	protected StateStack _stateStack = new StateStack();
 
 	protected StateStack State
 	{
-		get { return _state; }
+		get { return _stateStack; }
 	}
 
 	protected virtual void Awake()
@@ -22,7 +22,7 @@ public class SceneBase : MonoBehaviour
 
 	protected virtual void Update()
 	{
-		_state.Update();
+		_stateStack.Update();
 	}
 
 	// ゲーム内の時間 (Director.TimeScale がかかる) で待つ

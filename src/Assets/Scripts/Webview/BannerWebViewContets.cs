@@ -139,7 +139,7 @@ namespace Dalledex.Webview
 							case "menuType":
 								switch (sd[1]) {
 								case "GatshaTop":
-									menuType = (int)GameData.MenuTypes.Sumon;
+									menuType = (int)GameData.MenuTypes.Gatsha;
 									break;
 								case "GemShop":
 									menuType = (int)GameData.MenuTypes.GemShop;

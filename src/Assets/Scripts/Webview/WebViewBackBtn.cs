@@ -1,4 +1,5 @@
 using UnityEngine;
+using Pluto.Webview;
 
 namespace Dalledex.Webview
 {

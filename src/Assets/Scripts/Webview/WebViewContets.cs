@@ -35,6 +35,11 @@ namespace Pluto.Webview
 			webViewObject.SetVisibility (true);
 		}
 
+		// ひとつ前のページへ戻る
+		public void getBack () {
+			webViewObject.GoBack ();
+		}
+
 		private void OnDisable () {
 			if (webViewObject != null) {
 				webViewObject.SetVisibility (false);

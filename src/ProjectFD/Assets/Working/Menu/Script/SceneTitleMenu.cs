@@ -164,7 +164,7 @@ namespace Pluto.Menu
         StateStack.Result StateTitleMenu_()
         {
             //　エラー検出
-            if (ServerError != ErrorCode.None)
+            if (ServerError != ErrorCode.Error_None)
             {
                 State.Phase = 0;
                 State.Push(StateClearServerError);

@@ -116,7 +116,7 @@ public class TitleMenuData : ScenePlutoBase,
             State.Phase = 1;
             StartCoroutine(CoroutineServerInputTakeover_((r) =>
             {
-                if (r == ErrorCode.None)
+                if (r == ErrorCode.Error_None)
                 {
                     State.Phase = 3;
                     GameHelper.Log("<color=YELLOW>TakeOver Finish...</color>");
@@ -161,7 +161,7 @@ public class TitleMenuData : ScenePlutoBase,
                 State.Phase = 0;
             }
 
-            else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Quit)
+            else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot)
             {
                 State.Phase = 1;
             }

@@ -1,11 +1,9 @@
-using Dalledex.Database;
 using Dalledex.Movie;
-using Dalledex.Localization;
-using Dalledex.Network;
+using Pluto.Network;
 using Dalledex;
 
 namespace Dalledex.Movie {
-public class SceneTitleMovie: SceneDalledexBase {
+public class SceneTitleMovie: ScenePlutoBase {
 
     //--------------------
     //define
@@ -92,7 +90,7 @@ public class SceneTitleMovie: SceneDalledexBase {
     }
     public bool GetDialogEnd() {
         if( _dialog == null ) { return true; }
-        if( _dialog.Result != DialogCommon.Results.Undefined ) {
+        if( _dialog.Result != DialogCommon.Results.None ) {
             return true;
         }
         return false;

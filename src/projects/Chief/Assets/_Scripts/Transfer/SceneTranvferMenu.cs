@@ -1,11 +1,9 @@
-using Dalledex.Database;
-using Dalledex.Localization;
-using Dalledex.Network;
+using Pluto.Network;
 using Dalledex;
 using System;
 
 namespace Dalledex.Menu {
-public class SceneTransferMenu : SceneDalledexBase {
+public class SceneTransferMenu : ScenePlutoBase {
 
     //--------------------
     //define
@@ -124,7 +122,7 @@ public class SceneTransferMenu : SceneDalledexBase {
             if( _transfermenudata.ServerLoaded ) {
                 SetLoadDeactivate();
                 ServerErrorCheck = false;
-                if( _severErrorCode == ErrorCode.NONE ) {
+                if( _severErrorCode == ErrorCode.Error_None ) {
                     return true;
                 }
                 root_id = (int)TransferMenu_ROOT_ID.NONE;
@@ -156,14 +154,14 @@ public class SceneTransferMenu : SceneDalledexBase {
     //ダイアログ出しから返事があったか検索する
     public bool GetDialogEnd() {
         if( _dialog == null ) { return true; }
-        if( _dialog.Result != DialogCommon.Results.Undefined ) {
+        if( _dialog.Result != DialogCommon.Results.None ) {
             return true;
         }
         return false;
     }
     public bool GetDialogOpenEnd() {
         if( _dialog == null ) { return true; }
-        if( _dialog.Result == DialogCommon.Results.Undefined ) {
+        if( _dialog.Result == DialogCommon.Results.None ) {
             return true;
         }
         return false;

@@ -2,13 +2,11 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Dalledex.Localization;
-using Dalledex.Network;
-using Dalledex.Database;
+using Pluto.Network;
 using Dalledex.Menu;
 using Dalledex;
 
-public class TransferMenuData : SceneDalledexBase, TakeoverListener.IEventListener
+public class TransferMenuData : ScenePlutoBase, TakeoverListener.IEventListener
 {
     /// <summary>
     /// 遷移モード
@@ -169,7 +167,7 @@ public class TransferMenuData : SceneDalledexBase, TakeoverListener.IEventListen
         if( State.Phase == 0 ) {
             State.Phase++;
             base.StartCoroutine( CoroutineServerTakeOverCheck_( ( ErrorCode code ) => {
-                if( code == ErrorCode.NONE ) {
+                if( code == ErrorCode.Error_None ) {
                     State.Phase = 3;    //処理を抜ける
                 }else {
                     //エラー処理
@@ -243,7 +241,7 @@ public class TransferMenuData : SceneDalledexBase, TakeoverListener.IEventListen
             State.Phase = 1;
             ClearServerError(false);
             base.StartCoroutine( CoroutineServerTakeOver_( ( ErrorCode code ) => {
-                if( code == ErrorCode.NONE ) {
+                if( code == ErrorCode.Error_None ) {
                     State.Phase = 3;    //処理を抜ける
                     this._takeoverID = this._takeoverResponse.TakeoverId;
                     _maskLayer.SetActive(false);
@@ -276,7 +274,7 @@ public class TransferMenuData : SceneDalledexBase, TakeoverListener.IEventListen
             if( _sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
                 _sceneBase.SetLoadActive();
                 State.Phase = 0;
-            }else if( _sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.GameRestart) {
+            }else if( _sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
                 State.Phase = 1;
             }else if( _sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
                 State.Phase = 0;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Dalledex;
 using Dalledex.Menu;
+using Pluto.Menu;
 
 namespace Dalledex.Menu {
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Dalledex.Menu;
 
 namespace Pluto.Menu
 {
@@ -24,7 +25,7 @@ namespace Pluto.Menu
 			_transferData.SetMaskDisp(false);
 			_transferData.SePlay(_seName);
 			SceneTransferMenu sene = GameObject.Find("TransferMenu").GetComponent<SceneTransferMenu>();
-			sene.root_id = (int)SceneTransferMenu.MODE.TransferMenu;
+			sene.root_id = (int)SceneTransferMenu.TransferMenu_ROOT_ID.TRANSFER_MENU;
 		}
 	
 		/* 引き継ぎ情報 */
