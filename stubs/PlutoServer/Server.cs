@@ -1,5 +1,6 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
-// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules.
+// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
+// only each device's player (the last user row answered to it), which its next login hands back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,7 +35,11 @@ namespace PlutoServer
         static readonly JsonSerializerOptions Output = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         static readonly object Gate = new object();
-        static readonly HashSet<string> Sessions = new HashSet<string>();
+        // Session id -> the device that logged in with it; device -> its player's user row.
+        static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
+        static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
+        static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
+        static int _logins;
         static HttpListener _listener;
 
         /// <summary>The folder of the answer files: answers/ next to the program.</summary>
@@ -66,7 +71,17 @@ namespace PlutoServer
                 if (_listener == null) return;
                 _listener.Close();
                 _listener = null;
-                lock (Sessions) Sessions.Clear();
+                lock (Sessions) { Sessions.Clear(); Players.Clear(); LastData.Clear(); }
+            }
+        }
+
+        /// <summary>The data the client last sent to the API (a copy), or null when it sent none.</summary>
+        public static JsonObject Received(string api)
+        {
+            lock (Sessions)
+            {
+                JsonNode data;
+                return LastData.TryGetValue(api, out data) && data != null ? (JsonObject)data.DeepClone() : null;
             }
         }
 
@@ -162,8 +177,10 @@ namespace PlutoServer
                 else
                 {
                     code = Error_None;
+                    lock (Sessions) LastData[name] = request["data"] == null ? null : request["data"].DeepClone();
                     result = Fill(JsonNode.Parse(File.ReadAllText(file)), request["data"]);
-                    if (name == "login") Remember(result);
+                    if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
+                    else KeepPlayer(result, Text(request["session_id"]));
                 }
             }
 
@@ -214,15 +231,39 @@ namespace PlutoServer
         static bool KnownSession(string sessionId)
         {
             if (sessionId == null) return false;
-            lock (Sessions) return Sessions.Contains(sessionId);
+            lock (Sessions) return Sessions.ContainsKey(sessionId);
         }
 
-        static void Remember(JsonNode result)
+        // Hands out a session id of its own for the device; a device whose player was made gets that player back.
+        static void LogIn(JsonNode result, string device)
         {
             JsonObject answer = result as JsonObject;
             string sessionId = answer == null ? null : Text(answer["session_id"]);
             if (sessionId == null) return;
-            lock (Sessions) Sessions.Add(sessionId);
+            lock (Sessions)
+            {
+                sessionId += "-" + (++_logins);
+                answer["session_id"] = sessionId;
+                Sessions[sessionId] = device ?? string.Empty;
+                JsonNode player;
+                if (device == null || !Players.TryGetValue(device, out player)) return;
+                answer["is_new_user"] = false;
+                JsonObject tables = answer["tables"] as JsonObject;
+                if (tables == null) answer["tables"] = tables = new JsonObject();
+                tables["user"] = new JsonArray(player.DeepClone());
+            }
+        }
+
+        // Keeps the user row an answer holds as the player of the session's device.
+        static void KeepPlayer(JsonNode result, string sessionId)
+        {
+            JsonArray users = result?["tables"]?["user"] as JsonArray;
+            if (users == null || users.Count == 0 || sessionId == null) return;
+            lock (Sessions)
+            {
+                string device;
+                if (Sessions.TryGetValue(sessionId, out device) && device.Length > 0) Players[device] = users[0].DeepClone();
+            }
         }
 
         // Replaces each string "$data.<field>" by the request's data field of that name (a dotted name goes

@@ -41,6 +41,7 @@ namespace UnityEngine
             bool was = activeInHierarchy;
             _activeSelf = value;
             if (!was && activeInHierarchy) PlayerLoop.Activated(this);
+            if (was && !activeInHierarchy) PlayerLoop.Deactivated(this);
         }
 
         /// <summary>The first active object of that name, as Unity's Find gives it; null when there is none.</summary>

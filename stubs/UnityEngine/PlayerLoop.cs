@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: the player loop. Each frame: Start once before a behaviour's first Update,
+// Stand-in for the Unity engine: the player loop. Awake and OnEnable when a behaviour becomes active, OnDisable
+// when it becomes inactive. Each frame: Start once before a behaviour's first Update,
 // FixedUpdate for each physics step the frame covers, Update, the coroutines, LateUpdate, then the frame's
 // destroys and a scene load asked for. An exception thrown from one message is
 // logged and the frame goes on, as in Unity. The host program and the tests drive it with RunFrame.
@@ -67,21 +68,41 @@ namespace UnityEngine
             return list;
         }
 
+        /// <summary>Awake once, then OnEnable, as when a behaviour first becomes active.</summary>
         internal static void Awaken(Component component)
         {
             if (component is MonoBehaviour b && !b.Awoken)
             {
                 b.Awoken = true;
                 Send(b, "Awake");
+                if (b.enabled) Send(b, "OnEnable");
             }
         }
 
+        /// <summary>The object became active: its behaviours and its active children's wake, or are enabled again.</summary>
         internal static void Activated(GameObject go)
         {
-            foreach (var c in go.Components.ToArray()) Awaken(c);
+            foreach (var c in go.Components.ToArray())
+            {
+                if (c is MonoBehaviour b && b.Awoken) { if (b.enabled) Send(b, "OnEnable"); }
+                else Awaken(c);
+            }
             foreach (var child in go.transform.Children.ToArray())
             {
                 if (child.gameObject.activeSelf) Activated(child.gameObject);
+            }
+        }
+
+        /// <summary>The object became inactive: OnDisable for its behaviours and its active children's.</summary>
+        internal static void Deactivated(GameObject go)
+        {
+            foreach (var c in go.Components.ToArray())
+            {
+                if (c is MonoBehaviour b && b.Awoken && b.enabled) Send(b, "OnDisable");
+            }
+            foreach (var child in go.transform.Children.ToArray())
+            {
+                if (child.gameObject.activeSelf) Deactivated(child.gameObject);
             }
         }
 

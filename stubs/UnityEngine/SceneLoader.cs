@@ -2,7 +2,8 @@
 // a scene destroys what DontDestroyOnLoad did not keep, then makes the scene's GameObject with its scene class,
 // found by name among the game's classes ("Scene<name>", else "<name>"); a scene with no class is not loaded, with
 // an error, as Unity does for a scene missing from the build. The scene's other objects and its serialized fields
-// stay empty. As in Unity, the load happens at the end of the frame.
+// stay empty, unless SceneContents (a test) gives them, before the scene wakes, as the scene file would. As in
+// Unity, the load happens at the end of the frame.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -23,6 +24,10 @@ namespace UnityEngine
     public static partial class Application
     {
         static AsyncOperation _pending;
+
+        /// <summary>What the engine scene would hold: called with the scene's object, before it wakes, to give it
+        /// its serialized fields and objects. None by default: the scene's fields stay empty.</summary>
+        public static Action<GameObject> SceneContents { get; set; }
 
         public static void LoadLevel(string name) { _pending = new AsyncOperation(name); }
 
@@ -46,7 +51,11 @@ namespace UnityEngine
             }
             loadedLevelName = operation.SceneName;
             Debug.Log("LoadLevel: " + operation.SceneName + " (" + sceneClass.FullName + ")");
-            new GameObject(operation.SceneName).AddComponent(sceneClass);
+            var scene = new GameObject(operation.SceneName);
+            scene.SetActive(false);
+            scene.AddComponent(sceneClass);
+            if (SceneContents != null) SceneContents(scene);
+            scene.SetActive(true);
             foreach (var go in PlayerLoop.Objects.ToArray())
             {
                 foreach (var c in go.Components.ToArray()) PlayerLoop.Send(c, "OnLevelWasLoaded", 0);

@@ -8,12 +8,14 @@ namespace UnityEngine
 {
     public static class SystemInfo
     {
-        /// <summary>A hex MD5 of this machine's and user's names, as stable as a device's id.</summary>
+        /// <summary>A hex MD5 of this machine's and user's names and the game's data folder: a player with a data
+        /// folder of its own (a host, a test) is a device of its own.</summary>
         public static string deviceUniqueIdentifier
         {
             get
             {
-                byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+                string device = Environment.MachineName + "/" + Environment.UserName + "/" + Application.persistentDataPath;
+                byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(device));
                 return Convert.ToHexString(hash).ToLowerInvariant();
             }
         }

@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using Pluto.Menu;
+using Pluto.Network;
+using Pluto.Webview;
+using Dalledex.Movie;
+using UnityEngine;
+using Xunit;
+using Server = PlutoServer.Server;
+
+namespace Pluto.Tests
+{
+    // The title (TitleMenu scene) and the opening movie (TitleMovie scene) under the engine's stand-in, with the
+    // game server's stand-in on this machine.
+    public class TitleMenuTests : IDisposable, TutorialListener.IEventListener
+    {
+        BootWebView _webView;
+
+        public TitleMenuTests()
+        {
+            Server.Start();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pluto-tests-" + Guid.NewGuid().ToString("N"));
+            NetworkConfig.changeServer("Local Sandbox");
+            Director.Reboot();
+            Application.SceneContents = Contents;
+        }
+
+        public void Dispose() { Application.SceneContents = null; }
+
+        // The scenes' objects that the scripts look for, as blank placeholders.
+        void Contents(GameObject scene)
+        {
+            if (scene.name == "TitleMenu")
+            {
+                GameObject window = Placeholders.Add(scene, "WebViewWindow");
+                var contents = Placeholders.Add<WebViewContets>(window, "WebViewContents");
+                _webView = Placeholders.Fill(Placeholders.Add<BootWebView>(scene, "WebView"), window, contents);
+                var menu = Placeholders.Fill(scene.GetComponent<SceneTitleMenu>(), _webView);
+                Placeholders.Add(scene, "TitleMenuTitle");
+                Placeholders.Add(scene, "TitleMenuTransfer");
+                Placeholders.Add(scene, "WarningTransfer");
+                Placeholders.Add(scene, "WarningNoInput");
+                Placeholders.Add(scene, "TouchScreenFont", typeof(TitleTimer));
+                Placeholders.Fill(Placeholders.Add<TitleMenuData>(scene, "TitleMenuData"), menu);
+                GameObject input = Placeholders.Add(scene, "TransConfirmInput");
+                Placeholders.Add(input, "InputPW1", typeof(UIInput));
+                Placeholders.Add(input, "InputPW2", typeof(UIInput));
+                Placeholders.Add(scene, "Buttons", typeof(TitleMenuStartBtn), typeof(TitleMenuTransferBtn), typeof(TitleMenuOKBtn));
+            }
+            else if (scene.name == "TitleMovie")
+            {
+                scene.name = "TitleMenu"; // the scene's object holding SceneTitleMovie bears this name
+                Placeholders.Add(scene, "TitleMenuRoot");
+                Placeholders.Add(scene, "TitleMenuMovie", typeof(TitleMovie));
+            }
+        }
+
+        SceneTitleMenu LoadTitle()
+        {
+            Application.LoadLevel("TitleMenu");
+            PlayerLoop.RunFrame();
+            Assert.Equal("TitleMenu", Application.loadedLevelName);
+            return GameObject.Find("TitleMenu").GetComponent<SceneTitleMenu>();
+        }
+
+        // Touching the screen: the title connects, asks for the terms to be agreed, loads and moves on.
+        void TouchTheTitle()
+        {
+            Placeholders.RunUntil(() => Director.IsLoggedIn, "login");
+            GameObject.Find("Buttons").GetComponent<TitleMenuStartBtn>().OnHomeBtnClick();
+            if (PlayerPrefs.GetInt("agreement", 0) == 0)
+            {
+                Placeholders.RunUntil(() => _webView.LoadingMode > 0, "the terms shown");
+                _webView.OnAgreeClicked();
+            }
+        }
+
+        [Fact]
+        public void ANewPlayerIsMadeAndWatchesTheOpeningMovieOnTheWayHome()
+        {
+            LoadTitle();
+            TouchTheTitle();
+            Assert.True(Director.GameData.LoginData.IsNewUser);
+            Assert.Equal("怪物劇團", (string)Server.Received("create_character")["name"]); // Strings.DEFAULT_USER_NAME
+
+            Placeholders.RunUntil(() => Application.loadedLevelName == "TitleMovie", "the opening movie");
+            Assert.Equal(1, PlayerPrefs.GetInt("agreement", 0));
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "the home");
+        }
+
+        [Fact]
+        public void AReturningPlayerPastTheTutorialGoesStraightHome()
+        {
+            LoadTitle();
+            TouchTheTitle();
+            Placeholders.RunUntil(() => Application.loadedLevelName == "TitleMovie", "the opening movie");
+            RequestHelper.tutorial(this, (long)gv.TutorialStep.MissionEnd);
+            Placeholders.RunUntil(() => Director.GameData.TutorialProgress > 0, "the tutorial step stored");
+
+            Director.Reboot(); // the game starts again on the same device
+            LoadTitle();
+            TouchTheTitle();
+            Assert.False(Director.GameData.LoginData.IsNewUser);
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "the home");
+            Assert.Equal("TitleMenu", Application.loadedLevelName);
+        }
+
+        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
+        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
+    }
+}
