@@ -33,13 +33,6 @@ namespace Pluto.Tests
             return _answers[_answers.Count - 1];
         }
 
-        // A scene connecting as the scenes do (State.Push(StateConnect)): SceneNetworkBase's launch, login and
-        // create-character requests.
-        class ConnectingScene : ScenePlutoBase
-        {
-            protected override void Start() { State.Push(StateConnect); }
-        }
-
         [Fact]
         public void ConnectingStoresLaunchLoginAndTheNewCharacter()
         {

@@ -1,5 +1,5 @@
 using System;
-using System.IO;
+using System.Text.Json.Nodes;
 using Pluto.Menu;
 using Pluto.Network;
 using Pluto.Webview;
@@ -18,10 +18,7 @@ namespace Pluto.Tests
 
         public TitleMenuTests()
         {
-            Server.Start();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pluto-tests-" + Guid.NewGuid().ToString("N"));
-            NetworkConfig.changeServer("Local Sandbox");
-            Director.Reboot();
+            Placeholders.NewDevice();
             Application.SceneContents = Contents;
         }
 
@@ -38,8 +35,8 @@ namespace Pluto.Tests
                 var menu = Placeholders.Fill(scene.GetComponent<SceneTitleMenu>(), _webView);
                 Placeholders.Add(scene, "TitleMenuTitle");
                 Placeholders.Add(scene, "TitleMenuTransfer");
-                Placeholders.Add(scene, "WarningTransfer");
-                Placeholders.Add(scene, "WarningNoInput");
+                Placeholders.Add<DialogCommon>(Placeholders.Add(scene, "WarningTransfer", typeof(WarningTransfer)), "Dialog").gameObject.SetActive(false);
+                Placeholders.Add<DialogCommon>(Placeholders.Add(scene, "WarningNoInput"), "Dialog").gameObject.SetActive(false);
                 Placeholders.Add(scene, "TouchScreenFont", typeof(TitleTimer));
                 Placeholders.Fill(Placeholders.Add<TitleMenuData>(scene, "TitleMenuData"), menu);
                 GameObject input = Placeholders.Add(scene, "TransConfirmInput");
@@ -75,6 +72,49 @@ namespace Pluto.Tests
             }
         }
 
+        // Opens the title's transfer page and types the takeover ID and password.
+        void TypeTakeover(string id, string password)
+        {
+            LoadTitle();
+            Placeholders.RunUntil(() => Director.IsLoggedIn, "login");
+            GameObject.Find("Buttons").GetComponent<TitleMenuTransferBtn>().OnBtnClick();
+            Placeholders.RunUntil(() => GameObject.Find("TitleMenuTransfer") != null, "the transfer page");
+            Transform input = GameObject.Find("TransConfirmInput").transform;
+            input.Find("InputPW1").GetComponent<UIInput>().value = id;
+            input.Find("InputPW2").GetComponent<UIInput>().value = password;
+            GameObject.Find("Buttons").GetComponent<TitleMenuOKBtn>().OnOKBtnClick();
+        }
+
+        static bool Warned(string warning)
+        {
+            return GameObject.Find("TitleMenu").transform.FindChild(warning + "/Dialog").gameObject.activeSelf;
+        }
+
+        [Fact]
+        public void TheTypedTakeoverIsSentAndTheTakenOverGameStartsAgainFromBoot()
+        {
+            TypeTakeover("TAKEOVER01", "secret");
+            Placeholders.RunUntil(() => Warned("WarningTransfer"), "the takeover");
+            JsonObject sent = Server.Received("input_takeover");
+            Assert.Equal("TAKEOVER01", (string)sent["takeover_id"]);
+            Assert.Equal("secret", (string)sent["password"]);
+
+            GameObject.Find("WarningTransfer").GetComponent<WarningTransfer>().OnYesClick();
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Boot", "the reboot");
+            Assert.Equal(Director.RebootReasons.DataTakeover, Director.RebootReason);
+            Assert.False(Director.IsLoggedIn);
+        }
+
+        [Fact]
+        public void AnEmptyTakeoverPasswordIsWarnedAndNothingIsSent()
+        {
+            string before = Server.Received("input_takeover")?.ToJsonString();
+            TypeTakeover("TAKEOVER01", "");
+            Assert.True(Warned("WarningNoInput"));
+            PlayerLoop.RunFrames(30);
+            Assert.Equal(before, Server.Received("input_takeover")?.ToJsonString());
+        }
+
         [Fact]
         public void ANewPlayerIsMadeAndWatchesTheOpeningMovieOnTheWayHome()
         {
@@ -91,9 +131,7 @@ namespace Pluto.Tests
         [Fact]
         public void AReturningPlayerPastTheTutorialGoesStraightHome()
         {
-            LoadTitle();
-            TouchTheTitle();
-            Placeholders.RunUntil(() => Application.loadedLevelName == "TitleMovie", "the opening movie");
+            Placeholders.Connect(); // the player was made on this device
             RequestHelper.tutorial(this, (long)gv.TutorialStep.MissionEnd);
             Placeholders.RunUntil(() => Director.GameData.TutorialProgress > 0, "the tutorial step stored");
 
