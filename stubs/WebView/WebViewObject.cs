@@ -1,5 +1,6 @@
 // Stand-in for the native web view plug-in: there is no browser to show a page in. It keeps the page asked for
-// and those before it, its margins, whether it is shown, and reports the page loaded at once.
+// and those before it, its margins, whether it is shown, and reports the page loaded at once; a page's message
+// comes only from a test (CallFromJS).
 using System;
 using UnityEngine;
 
@@ -9,8 +10,16 @@ public class WebViewObject : MonoBehaviour
 
     bool Visible { get; set; }
 
-    /// <summary>Sets the addresses a page may open and the callback for its messages: no page runs here, so none comes.</summary>
-    public void Init(string[] internalUrls, Action<string> callback) { }
+    Action<string> _callback;
+
+    /// <summary>Sets the addresses a page may open and the callback for its messages.</summary>
+    public void Init(string[] internalUrls, Action<string> callback) { _callback = callback; }
+
+    /// <summary>A message from the page, as the native view hands it on: no page runs here, so only a test sends one.</summary>
+    public void CallFromJS(string message)
+    {
+        if (_callback != null) _callback(message);
+    }
 
     readonly System.Collections.Generic.Stack<string> _history = new System.Collections.Generic.Stack<string>();
 
