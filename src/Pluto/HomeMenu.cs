@@ -739,7 +739,7 @@ namespace Pluto.Menu
                 case 0:
                     this.m_percentageView.SetPercentageRange(0x4b, 0x4b);
                     base.StartCoroutine(this.CoroutineGetEventInfo(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this._stateStack.Phase++;
                         }
@@ -765,7 +765,7 @@ namespace Pluto.Menu
                     {
                         base.State.Phase = 0;
                     }
-                    else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Error000))
+                    else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                     {
                         base.State.Phase++;
                     }
@@ -847,7 +847,7 @@ namespace Pluto.Menu
             {
                 GameHelper.Log("/**************** StartCampaignCodeAPI Input Phase1 **************/");
                 base.StartCoroutine(this.CoroutineCampaignCodeAPI(delegate (ErrorCode r) {
-                    if (r == ErrorCode.OK)
+                    if (r == ErrorCode.Error_None)
                     {
                         this.State.Phase = 3;
                     }
@@ -954,7 +954,7 @@ namespace Pluto.Menu
             if (base.State.Phase == 0)
             {
                 base.StartCoroutine(this.CoroutineGetLoginBonus(delegate (ErrorCode r) {
-                    if (r == ErrorCode.OK)
+                    if (r == ErrorCode.Error_None)
                     {
                         this.State.Phase++;
                     }
@@ -991,7 +991,7 @@ namespace Pluto.Menu
                 {
                     base.State.Phase = this._retryPhase;
                 }
-                else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Error000))
+                else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                 {
                     base.State.Phase++;
                 }
@@ -1093,7 +1093,7 @@ namespace Pluto.Menu
                 if (base.State.Phase == 0)
                 {
                     base.StartCoroutine(this.CoroutineGetParty(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1228,7 +1228,7 @@ namespace Pluto.Menu
                     {
                         base.State.Phase = this._retryPhase;
                     }
-                    else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Error000))
+                    else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                     {
                         base.State.Phase++;
                     }
@@ -1282,7 +1282,7 @@ namespace Pluto.Menu
             {
                 case 0:
                     base.StartCoroutine(this.PresentLoadCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1298,7 +1298,7 @@ namespace Pluto.Menu
 
                 case 2:
                     base.StartCoroutine(this.MessageLoadCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1342,7 +1342,7 @@ namespace Pluto.Menu
                         base.State.Phase = this._retryPhase;
                         break;
                     }
-                    if (this.GetDialogEnd() && (base.GetErrorDealing(base.ServerError) >= ErrorDealings.Error000))
+                    if (this.GetDialogEnd() && (base.GetErrorDealing(base.ServerError) >= ErrorDealings.Reboot))
                     {
                         base.State.Phase++;
                         break;
@@ -1372,7 +1372,7 @@ namespace Pluto.Menu
 
                 case 1:
                     base.StartCoroutine(this.CoroutineServerRaidInfoConnector_(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this._stateStack.Phase++;
                         }
@@ -1391,7 +1391,7 @@ namespace Pluto.Menu
 
                 case 3:
                     base.StartCoroutine(this.CoroutineCheckRaidAppearance(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this._stateStack.Phase++;
                         }
@@ -1444,7 +1444,7 @@ namespace Pluto.Menu
                         base.State.Phase = this._retryPhase;
                         break;
                     }
-                    if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Error000))
+                    if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                     {
                         base.State.Phase++;
                         break;
@@ -1605,7 +1605,7 @@ namespace Pluto.Menu
                 case 0:
                     base.State.Phase++;
                     base.StartCoroutine(this.TutorialFlgCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1639,7 +1639,7 @@ namespace Pluto.Menu
                 case 4:
                     base.State.Phase++;
                     base.StartCoroutine(this.TutorialStartMissionCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1734,7 +1734,7 @@ namespace Pluto.Menu
                     }
                     base.State.Phase++;
                     base.StartCoroutine(this.TutorialNameCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1760,7 +1760,7 @@ namespace Pluto.Menu
                 case 0x130:
                     base.State.Phase++;
                     base.StartCoroutine(this.TutorialFlgCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase = 400;
                         }
@@ -1925,7 +1925,7 @@ namespace Pluto.Menu
                 case 0x322:
                     base.State.Phase++;
                     base.StartCoroutine(this.TutorialFlgCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -1965,7 +1965,7 @@ namespace Pluto.Menu
                 case 0x7d2:
                     base.State.Phase++;
                     base.StartCoroutine(this.TutorialFlgCoroutine(delegate (ErrorCode r) {
-                        if (r == ErrorCode.OK)
+                        if (r == ErrorCode.Error_None)
                         {
                             this.State.Phase++;
                         }
@@ -2040,7 +2040,7 @@ namespace Pluto.Menu
                     {
                         base.State.Phase = this._retryPhase;
                     }
-                    else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Error000))
+                    else if (this.GetDialogEnd() && (this.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                     {
                         base.State.Phase++;
                     }

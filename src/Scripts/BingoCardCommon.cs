@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Pluto.Model;
 using Pluto.Network.DB;
+using UnityLibs;
 
 public partial class BingoCardCommon : ScenePlutoBase,
 	Pluto.Network.ChangeBingoFlagListener.IEventListener,
@@ -251,7 +252,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 		_newMonsterMenu.FadeCallBack = null;
 		_newMonsterMenu.FadeCallBack = (r) =>
 		{
-			if (r == NewMonsterMenu.ActionBack.BEGIN)
+			if (r == NewMonsterMenu.ActionBack.START)
 			{
 				_collider.gameObject.SetActive(false);
 				_base.gameObject.SetActive(false);
@@ -850,7 +851,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 					State.Pull();
 				}
 			}
-			else if(_serverError != Pluto.Network.ErrorCode.PlutoSucceed)
+			else if(_serverError != Pluto.Network.ErrorCode.Error_None)
 			{
 				State.Count = State.Phase;
 				State.Phase = 1000;
@@ -1293,7 +1294,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 						State.Phase = 100;
 					}
 				}
-				else if(_serverError != Pluto.Network.ErrorCode.PlutoSucceed)
+				else if(_serverError != Pluto.Network.ErrorCode.Error_None)
 				{
 					State.Count = State.Phase;
 					State.Phase = 1000;
@@ -1359,7 +1360,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 					setupNumberLayer("UI");
 					State.Pull();
 				}
-				else if(_serverError != Pluto.Network.ErrorCode.PlutoSucceed)
+				else if(_serverError != Pluto.Network.ErrorCode.Error_None)
 				{
 					State.Count = State.Phase;
 					State.Phase = 1000;
@@ -1518,7 +1519,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 					State.Pull();
 				}
 			}
-			else if(_serverError != Pluto.Network.ErrorCode.PlutoSucceed)
+			else if(_serverError != Pluto.Network.ErrorCode.Error_None)
 			{
 				State.Count = State.Phase;
 				State.Phase = 1000;
@@ -1591,7 +1592,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 				LoadingDeactivate();
 				State.Phase += 1;
 			}
-			else if(_serverError != Pluto.Network.ErrorCode.PlutoSucceed)
+			else if(_serverError != Pluto.Network.ErrorCode.Error_None)
 			{
 				State.Count = State.Phase;
 				State.Phase = 1000;

@@ -1,4 +1,6 @@
-// Replacement for NGUI's controls: buttons run their click delegates, toggles and inputs hold their value.
+// Replacement for NGUI's controls: buttons run their click delegates, toggles and inputs hold their value (an input
+// its default text too); a scroll view moves its panel and goes back to its start, UICenterOnChild brings a child
+// to the middle, UIGrid lays its active children out in cells.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,4 +31,71 @@ public class UIInput : MonoBehaviour
     public UILabel label;
 
     public string value { get; set; } = string.Empty;
+
+    /// <summary>The text shown while nothing is typed (held; nothing is drawn).</summary>
+    public string defaultText { get; set; } = string.Empty;
+}
+
+public class UIScrollView : MonoBehaviour
+{
+    /// <summary>The panel that clips the view's content.</summary>
+    public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+
+    /// <summary>Moves the content back to its start: the view moves back by the panel's clip offset, which goes
+    /// back to zero (scrolling moves the view and the offset by opposite amounts).</summary>
+    public void ResetPosition()
+    {
+        UIPanel p = panel;
+        if (p == null) return;
+        Vector2 offset = p.clipOffset;
+        transform.localPosition += new Vector3(offset.x, offset.y, 0f);
+        p.clipOffset = Vector2.zero;
+    }
+}
+
+/// <summary>Keeps one of its children in the middle of the scroll view above it.</summary>
+public class UICenterOnChild : MonoBehaviour
+{
+    public GameObject centeredObject { get; private set; }
+
+    /// <summary>Moves the children so that the target stands at this object's origin.</summary>
+    public void CenterOn(Transform target)
+    {
+        Vector3 offset = target.localPosition;
+        foreach (Transform child in transform) child.localPosition -= offset;
+        centeredObject = target.gameObject;
+    }
+}
+
+/// <summary>Lays its active children out in cells of cellWidth by cellHeight: left to right from this object's
+/// origin, a new row down after maxPerLine of them (0: all in one row).</summary>
+public class UIGrid : MonoBehaviour
+{
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public int maxPerLine = 0;
+
+    /// <summary>Set to lay the children out in the next Update.</summary>
+    public bool repositionNow = false;
+
+    /// <summary>Places each active child, in the children's order, in its cell (its z is kept).</summary>
+    public void Reposition()
+    {
+        int index = 0;
+        foreach (Transform child in transform)
+        {
+            if (!child.gameObject.activeSelf) continue;
+            int column = maxPerLine > 0 ? index % maxPerLine : index;
+            int row = maxPerLine > 0 ? index / maxPerLine : 0;
+            child.localPosition = new Vector3(column * cellWidth, -row * cellHeight, child.localPosition.z);
+            ++index;
+        }
+    }
+
+    void Update()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
 }

@@ -1,15 +1,49 @@
-// Replacement for NGUI's EventDelegate: a callback kept in a list; Execute runs the list.
+// Replacement for NGUI's EventDelegate: a callback kept in a list; Execute runs the list. A callback is a delegate,
+// or a method named on a target behaviour, called with the values of its parameters.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
 
 public class EventDelegate
 {
     public delegate void Callback();
 
+    /// <summary>One argument of a method named on a target: the value it is called with.</summary>
+    public class Parameter
+    {
+        public object value;
+    }
+
     readonly Callback _callback;
+    readonly MonoBehaviour _target;
+    readonly MethodInfo _method;
+
+    /// <summary>The arguments of the named method, one a parameter it takes (none when it is not found).</summary>
+    public Parameter[] parameters = new Parameter[0];
 
     public EventDelegate(Callback callback) { _callback = callback; }
 
-    public void Execute() { if (_callback != null) _callback(); }
+    /// <summary>Calls the target's method of that name (public or not) with the parameters' values; a destroyed
+    /// target is not called.</summary>
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        _target = target;
+        if (target == null || string.IsNullOrEmpty(methodName)) return;
+        _method = Array.Find(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
+                             m => m.Name == methodName);
+        if (_method == null) return;
+        parameters = new Parameter[_method.GetParameters().Length];
+        for (int i = 0; i < parameters.Length; ++i) parameters[i] = new Parameter();
+    }
+
+    public void Execute()
+    {
+        if (_callback != null) { _callback(); return; }
+        if (_method == null || _target == null) return;
+        object[] args = Array.ConvertAll(parameters, p => p.value);
+        _method.Invoke(_target, BindingFlags.DoNotWrapExceptions, null, args, null);
+    }
 
     public static void Add(List<EventDelegate> list, Callback callback)
     {

@@ -56,3 +56,19 @@ public static class Localization
         return Texts.TryGetValue(key, out text) ? text : key;
     }
 }
+
+/// <summary>A label's text by its key (the key's text in the language loaded).</summary>
+public class UILocalize : MonoBehaviour
+{
+    public string key;
+
+    /// <summary>The text shown, set on the label of the same object.</summary>
+    public string value
+    {
+        set
+        {
+            UILabel label = GetComponent<UILabel>();
+            if (label != null) label.text = value;
+        }
+    }
+}

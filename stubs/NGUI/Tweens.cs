@@ -1,6 +1,7 @@
 // Replacement for NGUI's tweens: a tween moves its value from `from` to `to` over `duration` seconds (after
 // `delay`) in Update, eased by `method`; PlayForward and Play start it, ResetToBeginning rewinds it, and when
-// it ends it disables itself and runs onFinished.
+// it ends it disables itself and runs onFinished. TweenScale, TweenPosition and TweenAlpha (a widget's or panel's
+// alpha) are the tweens.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,6 +33,9 @@ public abstract class UITweener : MonoBehaviour
 
     /// <summary>A tag telling the game's tweens on one object apart (the game's copy of NGUI carries it).</summary>
     public string tweenTagId = string.Empty;
+
+    /// <summary>A number the game's scripts group their tweens by, to play a group together.</summary>
+    public int tweenGroup = 0;
 
     float _factor;
     float _delayLeft;
@@ -154,5 +158,21 @@ public class TweenPosition : UITweener
     protected override void OnUpdate(float factor, bool isFinished)
     {
         transform.localPosition = from * (1f - factor) + to * factor;
+    }
+}
+
+/// <summary>Moves the alpha of the widget (or else the panel) on the same object.</summary>
+public class TweenAlpha : UITweener
+{
+    public float from = 1f;
+    public float to = 1f;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        float alpha = from * (1f - factor) + to * factor;
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget != null) { widget.alpha = alpha; return; }
+        UIPanel panel = GetComponent<UIPanel>();
+        if (panel != null) panel.alpha = alpha;
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for SpriteStudio's Script_SpriteStudio_PartsRoot, the root of one SpriteStudio animation. It keeps
 // the play state: the frame advances with time in Update at FramePerSecond times RateSpeed, from FrameNoStart to
 // FrameNoEnd, PlayTimes times (0: forever); then the play stops and FunctionPlayEnd is called (false destroys the
-// object). The label names are held; without the animation's data the frames run over the whole range. Nothing is
-// drawn.
+// object). AnimationStop stops the play where it is. The label names are held; without the animation's data the
+// frames run over the whole range. Nothing is drawn.
 using UnityEngine;
 
 public class Script_SpriteStudio_PartsRoot : MonoBehaviour
@@ -48,6 +48,13 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     public void AnimationPause(bool FlagSwitch)
     {
         _paused = FlagSwitch;
+    }
+
+    /// <summary>Stops the play at the frame shown, without calling FunctionPlayEnd.</summary>
+    public void AnimationStop()
+    {
+        _playing = false;
+        _paused = false;
     }
 
     void Update()

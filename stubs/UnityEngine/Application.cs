@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Application. The player is this machine; persistentDataPath is a folder the
-// host program chooses (by default one under the system's temporary folder).
+// host program chooses (by default one under the system's temporary folder). There is no browser: OpenURL opens
+// nothing and keeps the address.
 using System.IO;
 
 namespace UnityEngine
@@ -32,5 +33,11 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+
+        /// <summary>The address last given to OpenURL; null until one is.</summary>
+        public static string OpenedURL { get; private set; }
+
+        /// <summary>Opens the address in the browser: there is none, the address is kept in OpenedURL.</summary>
+        public static void OpenURL(string url) { OpenedURL = url; }
     }
 }

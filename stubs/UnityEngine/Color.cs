@@ -10,9 +10,15 @@ namespace UnityEngine
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
+        /// <summary>An opaque colour: alpha is 1.</summary>
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+
+        /// <summary>The same colour as gray, under its other spelling.</summary>
+        public static Color grey { get { return gray; } }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 

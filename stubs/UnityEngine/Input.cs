@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input. There is no screen to touch: no touches unless a test gives them.
+// Stand-in for the Unity engine: Input. There is no screen to touch, no key, no mouse, no GPS: no touches, keys,
+// mouse clicks or location unless a test gives them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,6 +35,13 @@ namespace UnityEngine
         public static readonly List<KeyCode> Keys = new List<KeyCode>();
 
         public static bool GetKey(KeyCode key) { return Keys.Contains(key); }
+
+        /// <summary>The mouse buttons (0 left, 1 right, 2 middle) pressed down this frame; a test may set them.</summary>
+        public static readonly List<int> MouseButtonsDown = new List<int>();
+
+        public static bool GetMouseButtonDown(int button) { return MouseButtonsDown.Contains(button); }
+
+        public static LocationService location { get; } = new LocationService();
     }
 
     public enum KeyCode
@@ -45,5 +53,38 @@ namespace UnityEngine
     public static class TouchScreenKeyboard
     {
         public static bool hideInput { get; set; }
+    }
+
+    public enum LocationServiceStatus
+    {
+        Stopped = 0,
+        Initializing = 1,
+        Running = 2,
+        Failed = 3,
+    }
+
+    public struct LocationInfo
+    {
+        public float latitude { get; set; }
+        public float longitude { get; set; }
+        public float altitude { get; set; }
+        public float horizontalAccuracy { get; set; }
+        public float verticalAccuracy { get; set; }
+        public double timestamp { get; set; }
+    }
+
+    /// <summary>The device's location: there is no GPS here; the player has not allowed it unless a test does,
+    /// and then it runs at once with the location the test gives.</summary>
+    public sealed class LocationService
+    {
+        public bool isEnabledByUser { get; set; }
+
+        public LocationServiceStatus status { get; private set; }
+
+        public LocationInfo lastData { get; set; }
+
+        public void Start() { status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
+
+        public void Stop() { status = LocationServiceStatus.Stopped; }
     }
 }

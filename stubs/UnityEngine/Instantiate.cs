@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Object.Instantiate. A GameObject is copied with its children and components
 // as Unity does: each component is made anew (its field initializers run) and then gets the original's
 // serialized fields (public or [SerializeField]), with references to objects inside the copied hierarchy
-// pointing at their copies; lists, arrays and [Serializable] classes are copied, not shared.
+// pointing at their copies; lists, arrays and [Serializable] classes are copied, not shared. A copy may be placed
+// at a position and rotation in world space.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,6 +31,19 @@ namespace UnityEngine
             }
             if (go.activeSelf) root.SetActive(true);
             return original is GameObject ? root : map[original];
+        }
+
+        /// <summary>A copy placed at the position with the rotation, in world space.</summary>
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object copy = Instantiate(original);
+            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+            if (t != null)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            return copy;
         }
 
         /// <summary>Copies the objects, inactive, with their transforms' values and blank components.</summary>

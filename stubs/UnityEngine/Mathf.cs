@@ -13,6 +13,8 @@ namespace UnityEngine
 
         public const float Epsilon = float.Epsilon;
 
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -33,6 +35,8 @@ namespace UnityEngine
         public static float Max(float a, float b) { return a > b ? a : b; }
 
         public static int Min(int a, int b) { return a < b ? a : b; }
+
+        public static int Max(int a, int b) { return a > b ? a : b; }
 
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 

@@ -1,7 +1,18 @@
 // Stand-in for the Unity engine: UnityEngine.Object, the base of every engine object,
-// with Unity's "destroyed objects compare equal to null" rule.
+// with Unity's "destroyed objects compare equal to null" rule, its hide flags (held) and the lookups of live objects.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+    /// <summary>Where an object is hidden in the editor; there is no editor, the flags are held.</summary>
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+    }
+
     public partial class Object
     {
         static int _lastId;
@@ -13,6 +24,8 @@ namespace UnityEngine
         public virtual string name { get { return _name; } set { _name = value ?? string.Empty; } }
 
         public int GetInstanceID() { return _id; }
+
+        public HideFlags hideFlags { get; set; }
 
         /// <summary>A copy made by MemberwiseClone gets an id of its own.</summary>
         internal void NewInstanceID() { _id = ++_lastId; }
@@ -52,6 +65,25 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        /// <summary>The live active objects of the type (game objects, or the components they hold), in an array of
+        /// that type.</summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>();
+            foreach (var go in PlayerLoop.Objects.ToArray())
+            {
+                if (go.Destroyed || !go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                foreach (var c in go.Components)
+                {
+                    if (!c.Destroyed && type.IsInstanceOfType(c)) found.Add(c);
+                }
+            }
+            var array = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(array);
+            return array;
         }
 
         /// <summary>Destroy takes effect at the end of the frame, as in Unity.</summary>

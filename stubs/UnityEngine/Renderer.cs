@@ -29,6 +29,9 @@ namespace UnityEngine
 
         public Color color { get; set; } = Color.white;
 
+        /// <summary>The place in the drawing order of the objects drawn with this material (held; nothing is drawn).</summary>
+        public int renderQueue { get; set; }
+
         public void SetVector(string propertyName, Vector4 vector) { _vectors[propertyName] = vector; }
 
         public void SetMatrix(string propertyName, Matrix4x4 matrix) { _matrices[propertyName] = matrix; }

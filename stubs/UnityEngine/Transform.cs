@@ -42,5 +42,25 @@ namespace UnityEngine
                 localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
             }
         }
+
+        /// <summary>A point in this transform's space in world space: scaled by lossyScale, turned by rotation, moved
+        /// to position.</summary>
+        public Vector3 TransformPoint(Vector3 position)
+        {
+            return this.position + Rotate(rotation, Vector3.Scale(lossyScale, position));
+        }
+
+        /// <summary>The vector turned by the unit quaternion q (v + 2w(u x v) + 2u x (u x v), u the vector part).</summary>
+        static Vector3 Rotate(Quaternion q, Vector3 v)
+        {
+            Vector3 u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = Cross(u, v) * 2f;
+            return v + t * q.w + Cross(u, t);
+        }
+
+        static Vector3 Cross(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        }
     }
 }

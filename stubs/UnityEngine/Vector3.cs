@@ -11,6 +11,9 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
+        /// <summary>A vector in the plane: z is 0.</summary>
+        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
+
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
@@ -18,6 +21,8 @@ namespace UnityEngine
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
+
+        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 

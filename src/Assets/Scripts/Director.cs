@@ -26,6 +26,37 @@ public class Director : SingletonBase<Director>
         DataTakeover,   // データ引継ぎを終えた
     }
 
+    // アプリを開いたURL (URLスキームで起動されたとき、端末が PlayerPrefs の "URLScheme" に置く)
+    public static string URLScheme
+    {
+        get { return PlayerPrefs.GetString("URLScheme", string.Empty); }
+        set { PlayerPrefs.SetString("URLScheme", value); }
+    }
+
+    // URLスキームで渡されたキャンペーンコード (URLの code=... 、なければ空)
+    public static string CampaignCode
+    {
+        get
+        {
+            string url = URLScheme;
+            int query = url.IndexOf('?');
+            if (query < 0) {
+                return string.Empty;
+            }
+            foreach (string pair in url.Substring(query + 1).Split('&')) {
+                if (pair.StartsWith("code=")) {
+                    return System.Uri.UnescapeDataString(pair.Substring(5));
+                }
+            }
+            return string.Empty;
+        }
+    }
+
+    public static bool IsValidCampaignCode
+    {
+        get { return !string.IsNullOrEmpty(CampaignCode); }
+    }
+
     // 通信・読み込みの待ち時間の上限 (秒)
     public const float TimeOutSeconds = 30.0f;
 
@@ -169,6 +200,32 @@ public class Director : SingletonBase<Director>
             cache.ClearResources();
         }
         _questMenuResourceCache.Clear();
+    }
+
+    // ホーム画面の資源 (なければnull)
+    public ResourceCache GetHomeResourceCache(string name)
+    {
+        ResourceCache cache;
+        return _homeResourceCache.TryGetValue(name, out cache) ? cache : null;
+    }
+
+    public void AppendHomeResourceCache(string name, ResourceCache cache)
+    {
+        _homeResourceCache[name] = cache;
+    }
+
+    // プレハブひとつを資源として持つ
+    public void AppendHomeResourceCache(string name, GameObject prefab)
+    {
+        ResourceCache cache = new ResourceCache();
+        cache.AddResource(prefab);
+        _homeResourceCache[name] = cache;
+    }
+
+    // ホーム画面の資源の名前すべて
+    public List<string> GetHomeResoucesKey()
+    {
+        return new List<string>(_homeResourceCache.Keys);
     }
 
     // ホーム画面の資源 (名前を省くとすべて)

@@ -95,15 +95,65 @@ public partial class GameData
     }
 
     // チュートリアルの進み具合 (gv.TutorialStep)
-    public long TutorialProgress
+    public int TutorialProgress
     {
-        get { return UniqueComponent<gv>.Instance.My == null ? 0 : UniqueComponent<gv>.Instance.My.TutorialProgress; }
+        get { return UniqueComponent<gv>.Instance.My == null ? 0 : (int)UniqueComponent<gv>.Instance.My.TutorialProgress; }
     }
 
     // チュートリアルのバトル中か
     public bool IsTutorialBattle
     {
         get { return TutorialProgress < (long)gv.TutorialStep.MissionEnd; }
+    }
+
+    // チュートリアル中か (完全終了の前)
+    public bool IsTutorial
+    {
+        get { return TutorialProgress < (long)gv.TutorialStep.End; }
+    }
+
+    // チュートリアルのガチャの前か
+    public bool IsTutorialGatsha
+    {
+        get { return TutorialProgress < (long)gv.TutorialStep.GachaEnd; }
+    }
+
+    // チュートリアルの名前入力の前か
+    public bool IsTutorialNameEntry
+    {
+        get { return TutorialProgress < (long)gv.TutorialStep.NameChangeEnd; }
+    }
+
+    // チュートリアルのクエスト選択・パーティ編成の前か
+    public bool IsTutorialQuestAndPartySelect
+    {
+        get { return TutorialProgress < (long)gv.TutorialStep.QuestEnd; }
+    }
+
+    // チュートリアルのクエストを終え、完全終了だけが残っているか
+    public bool IsTutorialEnd
+    {
+        get { return TutorialProgress >= (long)gv.TutorialStep.QuestEnd && TutorialProgress < (long)gv.TutorialStep.End; }
+    }
+
+    // ビンゴの説明をまだ見ていないか
+    public bool IsTutorialBingoStart
+    {
+        get { return !IsTutorialFlagDone(gv.TutorialStep.BingoStart); }
+    }
+
+    // ビンゴ達成の説明をまだ見ていないか
+    public bool IsTutorialBingoAchieve
+    {
+        get { return !IsTutorialFlagDone(gv.TutorialStep.BingoAchieve); }
+    }
+
+    // 特殊なチュートリアル (gv.User.TutorialFlag) を終えたか
+    private bool IsTutorialFlagDone(gv.TutorialStep step)
+    {
+        gv.User my = UniqueComponent<gv>.Instance.My;
+        bool done;
+        return my != null && my.TutorialFlag != null && my.TutorialFlag.TryGetValue((long)step, out done) && done;
     }
 
     // ログイン (login) の結果
@@ -133,6 +183,20 @@ public partial class GameData
     public void SetMissionMaster(StartRaidResponse response)
     {
         MissionMaster = new Pluto.Battle.BattleMaster(response);
+    }
+
+    // 出撃するクエストの内容をログに出す
+    public void DumpMissionMaster()
+    {
+        if (MissionMaster == null) {
+            GameHelper.Log("MissionMaster: none");
+            return;
+        }
+        GameHelper.Log(string.Format("MissionMaster: {0} stage {1}, {2} waves, {3} party monsters",
+            MissionMaster.Type,
+            MissionMaster.StageData != null ? MissionMaster.StageData.StageId : "-",
+            MissionMaster.WaveData != null ? MissionMaster.WaveData.Length : 0,
+            MissionMaster.PartyMonsters != null ? MissionMaster.PartyMonsters.Length : 0));
     }
 
     public StageInfo GetMissionStageInfo()
@@ -167,9 +231,21 @@ public partial class GameData
         return monster;
     }
 
-    // 音量 (0〜1): 全体と効果音
+    // 音量 (0〜1): 全体、BGMと効果音
     public float MasterVolume { get; set; } = 1.0f;
+    public float BGMVolume { get; set; } = 1.0f;
     public float SEVolume { get; set; } = 1.0f;
+
+    // スタミナ回復をローカル通知で知らせるか
+    public bool StaminaNotify { get; set; } = true;
+
+    // プレイヤーのモンスター (一覧を読んだときのもの)
+    public List<Monster> Monsters { get; set; } = new List<Monster>();
+
+    public Monster GetMonsterWithId(string id)
+    {
+        return Monsters.Find(x => x.Id == id);
+    }
 
     // チュートリアルの2回目の戦闘中か
     public bool IsTutorialBattleSecond { get; set; }

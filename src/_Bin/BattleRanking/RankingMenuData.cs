@@ -337,7 +337,7 @@ namespace Pluto.BattleRanking
                 StartCoroutine(CoroutineServerEventInfoConnector_(
                     (r) =>
                     {
-                        if (r == P.ErrorCode.SUCCESS)
+                        if (r == P.ErrorCode.Error_None)
                         {
                             State.Phase = 2;
                             _eventInfoLoaded = true;
@@ -373,7 +373,7 @@ namespace Pluto.BattleRanking
                 {
                     State.Phase = 0;
                 }
-                else if (_sceneBase.GetDialogEnd() && (_sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.ReHead))
+                else if (_sceneBase.GetDialogEnd() && (_sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                 {
                     State.Phase = 1;
                 }
@@ -446,7 +446,7 @@ namespace Pluto.BattleRanking
                 StartCoroutine(CoroutineServerRankingLiveListConnector_(
                     (r) =>
                     {
-                        if (r == P.ErrorCode.SUCCESS)
+                        if (r == P.ErrorCode.Error_None)
                         {
                             State.Phase = 2;
                             SetMaskDisp(false);
@@ -482,7 +482,7 @@ namespace Pluto.BattleRanking
                 {
                     State.Phase = 0;
                 }
-                else if (_sceneBase.GetDialogEnd() && (_sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.ReHead))
+                else if (_sceneBase.GetDialogEnd() && (_sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                 {
                     State.Phase = 1;
                 }
@@ -573,7 +573,7 @@ namespace Pluto.BattleRanking
                 StartCoroutine(CoroutineServerRankingListConnector_(
                     (r) =>
                     {
-                        if (r == P.ErrorCode.SUCCESS)
+                        if (r == P.ErrorCode.Error_None)
                         {
                             State.Phase = 2;
                             RankingAction_();
@@ -608,7 +608,7 @@ namespace Pluto.BattleRanking
                 {
                     State.Phase = 0;
                 }
-                else if (_sceneBase.GetDialogEnd() && (_sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.ReHead))
+                else if (_sceneBase.GetDialogEnd() && (_sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot))
                 {
                     State.Phase = 1;
                 }
@@ -679,7 +679,7 @@ namespace Pluto.BattleRanking
 				StartCoroutine( CoroutineServerRankingListConnector_(
 				(r) =>
 				{
-					if ( r == P.ErrorCode.SUCCESS )
+					if ( r == P.ErrorCode.Error_None )
 					{
 						State.Phase = 2;
 						RankingAction_();
@@ -718,7 +718,7 @@ namespace Pluto.BattleRanking
 				{
 					State.Phase = 0;
 				}
-				else if ( _sceneBase.GetDialogEnd() && ( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.ReHead ) )
+				else if ( _sceneBase.GetDialogEnd() && ( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot ) )
 				{
 					State.Phase = 1;
 				}

@@ -31,7 +31,6 @@ public class DialogCommon : MonoBehaviour
 
 	private string _customTitle = null;
 	private string _customMessage = null;
-	private string[] _messageArgs = new string[0];
 
 	// メッセージのID
 	public string Id { get; set; }
@@ -48,6 +47,15 @@ public class DialogCommon : MonoBehaviour
 
 	public Results Result { get; private set; }
 
+	// メッセージの書式に埋める値
+	public List<string> MessageArgs { get; set; }
+
+	// 幅 (0なら Base の幅のまま)
+	public int Width { get; set; }
+
+	// 閉じたときに結果 (OnYesClick / OnNoClick) を知らせる先
+	public GameObject SignalObject { get; set; }
+
 	public DialogCommon()
 	{
 		Id = string.Empty;
@@ -55,12 +63,13 @@ public class DialogCommon : MonoBehaviour
 		NoBtnDisp = true;
 		YesBtnLabel = "UI_YES";
 		NoBtnLabel = "UI_NO";
+		MessageArgs = new List<string>();
 	}
 
 	// メッセージの書式に埋める値
 	public void SetMessageArgs(string[] args)
 	{
-		_messageArgs = args;
+		MessageArgs = new List<string>(args);
 	}
 
 	// Id によらないタイトルとメッセージ
@@ -87,7 +96,7 @@ public class DialogCommon : MonoBehaviour
 			_titleLabel.text = _customTitle ?? string.Empty;
 		}
 		if (_messageLabel != null) {
-			_messageLabel.text = _customMessage ?? Localized.TextFormat(Id, _messageArgs);
+			_messageLabel.text = _customMessage ?? Localized.TextFormat(Id, MessageArgs.ToArray());
 			Vector3 position = _messageLabel.transform.localPosition;
 			position.y = MessageYPivot;
 			_messageLabel.transform.localPosition = position;
@@ -103,6 +112,11 @@ public class DialogCommon : MonoBehaviour
 		}
 		if (_noLabel != null) {
 			_noLabel.text = Localized.Text(NoBtnLabel);
+		}
+		Transform frame = transform.Find("Base");
+		UIWidget widget = frame != null ? frame.GetComponent<UIWidget>() : null;
+		if (widget != null && Width > 0) {
+			widget.width = Width;
 		}
 	}
 
@@ -122,5 +136,8 @@ public class DialogCommon : MonoBehaviour
 	{
 		Result = result;
 		gameObject.SetActive(false);
+		if (SignalObject != null) {
+			SignalObject.SendMessage(result == Results.Yes ? "OnYesClick" : "OnNoClick", null, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }

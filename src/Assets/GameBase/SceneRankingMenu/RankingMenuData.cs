@@ -239,7 +239,7 @@ namespace Pluto.RaidRanking
 				State.Phase = 1;
 				ClearServerError(false);
 				StartCoroutine(CoroutineServerEventInfoConnector_((r) => {
-					if (r == ErrorCode.Ok) {
+					if (r == ErrorCode.Error_None) {
 						State.Phase = 2;
 						_eventInfoLoaded = true;
 						
@@ -308,7 +308,7 @@ namespace Pluto.RaidRanking
 				State.Phase = 1;
 				ClearServerError(false);
 				StartCoroutine(CoroutineServerRankingLiveListConnector_((r) => {
-					if (r == ErrorCode.Ok) {
+					if (r == ErrorCode.Error_None) {
 						State.Phase = 2;
 						SetMaskDisp(false); // マスクを外してタップを有効化する
 						_rankingListUpdateFlag = true;
@@ -331,7 +331,7 @@ namespace Pluto.RaidRanking
 				if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 					//リトライ
 					State.Phase = 0;
-				} else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.ToBoot) {
+				} else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 					//復帰不可能なエラー 
 					State.Phase = 1;
 				} else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
@@ -397,7 +397,7 @@ namespace Pluto.RaidRanking
 				State.Phase = 1;
 				ClearServerError(false);
 				StartCoroutine(CoroutineServerRankingListConnector_((r) => {
-					if (r == ErrorCode.Ok) {
+					if (r == ErrorCode.Error_None) {
 						State.Phase = 2;
 						// ランキングの順位からランキング表示の初期位置を決定する
 						RankingAction_();
@@ -464,7 +464,7 @@ namespace Pluto.RaidRanking
 				State.Phase = 1;
 				ClearServerError(false);
 				StartCoroutine(CoroutineServerRankingListConnector_((r) => {
-					if (r == ErrorCode.Ok) {
+					if (r == ErrorCode.Error_None) {
 						State.Phase = 2;
 						// ランキングの順位からランキング表示の初期位置を決定する
 						
@@ -493,7 +493,7 @@ namespace Pluto.RaidRanking
 					//リトライ
 					_sceneBase.SetLoadActive ();
 					State.Phase = 0;
-				} else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.ToBoot) {
+				} else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 					//復帰不可能なエラー
 					State.Phase = 1;
 				} else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {

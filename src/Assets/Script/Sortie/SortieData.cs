@@ -257,7 +257,7 @@ public class SortieData : ScenePlutoBase
 			this.State.Phase = 1;
 			this._maskLayer.SetActive(true);
 			StartCoroutine(this.CoroutineServerFriendConnector_((Pluto.Network.ErrorCode r) => {
-				if(r==ErrorCode.Success){
+				if(r==ErrorCode.Error_None){
 					this._maskLayer.SetActive(false);
 					this.State.Phase = 3;
 					return;
@@ -288,7 +288,7 @@ public class SortieData : ScenePlutoBase
 					this._sceneBase.SetLoadActive ();
 					// やり直し
 					this.State.Phase = 0;
-				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.GoTop) {
+				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.Reboot) {
 					// トップへ行く(デフォルトがトップへ行く)
 					this._maskLayer.SetActive(true);
 					this.State.Phase = 1;
@@ -330,7 +330,7 @@ public class SortieData : ScenePlutoBase
 			this.State.Phase = 1;
 			this._maskLayer.SetActive(true);
 			StartCoroutine(this.CoroutineServerFriendTutorial((Pluto.Network.ErrorCode r) => {
-				if(r==ErrorCode.Success){
+				if(r==ErrorCode.Error_None){
 					this._maskLayer.SetActive(false);
 					this.State.Phase = 3;
 					return;
@@ -361,7 +361,7 @@ public class SortieData : ScenePlutoBase
 					this._sceneBase.SetLoadActive ();
 					// やり直し
 					this.State.Phase = 0;
-				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.GoTop) {
+				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.Reboot) {
 					// トップへ行く(デフォルトがトップへ行く)
 					this._maskLayer.SetActive(true);
 					this.State.Phase = 1;
@@ -418,7 +418,7 @@ public class SortieData : ScenePlutoBase
 			this.State.Phase = 1;
 			this._maskLayer.SetActive(true);
 			StartCoroutine(this.CoroutineServerUseStaminaItem((Pluto.Network.ErrorCode r) => {
-				if(r==ErrorCode.Success){
+				if(r==ErrorCode.Error_None){
 					this._maskLayer.SetActive(false);
 					this._foreignGoFlag = false;
 					this.State.Phase = 3;
@@ -450,7 +450,7 @@ public class SortieData : ScenePlutoBase
 					this._sceneBase.SetLoadActive ();
 					// やり直し
 					this.State.Phase = 0;
-				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.GoTop) {
+				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.Reboot) {
 					// トップへ行く(デフォルトがトップへ行く)
 					this._maskLayer.SetActive(true);
 					this.State.Phase = 1;
@@ -482,7 +482,7 @@ public class SortieData : ScenePlutoBase
 			this.State.Phase = 1;
 			this._maskLayer.SetActive(true);
 			StartCoroutine(this.CoroutineServerUseStaminaGem((Pluto.Network.ErrorCode r) => {
-				if(r==ErrorCode.Success){
+				if(r==ErrorCode.Error_None){
 					this._maskLayer.SetActive(false);
 					this._foreignGoFlag = false;
 					this.State.Phase = 3;
@@ -514,7 +514,7 @@ public class SortieData : ScenePlutoBase
 					this._sceneBase.SetLoadActive ();
 					// やり直し
 					this.State.Phase = 0;
-				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.GoTop) {
+				} else if (this._sceneBase.GetMainBaseErrorDealing ()>=Pluto.Network.ErrorDealings.Reboot) {
 					// トップへ行く(デフォルトがトップへ行く)
 					this._maskLayer.SetActive(true);
 					this.State.Phase = 1;
@@ -560,7 +560,7 @@ public class SortieData : ScenePlutoBase
 			}));
 
 			// モンスターリスト取得成功したらパーティリストの情報を更新
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				mon = true;
 			}
 
@@ -574,11 +574,11 @@ public class SortieData : ScenePlutoBase
 				yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 					return (this._teamCount<=0);
 				}));
-				if(this._serverError != ErrorCode.Success ){
+				if(this._serverError != ErrorCode.Error_None ){
 					break;
 				}
 			}
-			if(this._serverError == ErrorCode.Success && mon == true ){
+			if(this._serverError == ErrorCode.Error_None && mon == true ){
 				this._loadStep = 1;
 			}
 		}else{
@@ -595,10 +595,10 @@ public class SortieData : ScenePlutoBase
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false );
 			}));
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				this._loadStep = 2;
 			}
-		}else if(this._serverError == ErrorCode.Success ){
+		}else if(this._serverError == ErrorCode.Error_None ){
 			this._loadStep = 2;
 		}
 
@@ -611,10 +611,10 @@ public class SortieData : ScenePlutoBase
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false);
 			}));
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				this._loadStep = 3;
 			}
-		}else if(this._serverError == ErrorCode.Success ){
+		}else if(this._serverError == ErrorCode.Error_None ){
 			this._loadStep = 3;
 		}
 
@@ -627,7 +627,7 @@ public class SortieData : ScenePlutoBase
 				return (this._monsterLoaded==false);
 			}));
 
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				if(Director.PrevScene=="BattleLoader"){
 					this._selectPartyId = (int)Director.GameData.MissionInfo.PartyNo;
 					this.PartyStageInfoUpdateFlag = true;
@@ -640,7 +640,7 @@ public class SortieData : ScenePlutoBase
 				}
 				this._loadStep = 4;
 			}
-		}else if(this._serverError == ErrorCode.Success ){
+		}else if(this._serverError == ErrorCode.Error_None ){
 			this._loadStep = 4;
 		}
 
@@ -656,7 +656,7 @@ public class SortieData : ScenePlutoBase
 		}
 
 		//全部うまくいったら
-		if( this._serverError == ErrorCode.Success) {
+		if( this._serverError == ErrorCode.Error_None) {
 			this._serverLoaded = true;
 		}
 
@@ -676,7 +676,7 @@ public class SortieData : ScenePlutoBase
 		}));
 
 		//全部うまくいったら
-		if( this._serverError == ErrorCode.Success) {
+		if( this._serverError == ErrorCode.Error_None) {
 			this._serverLoaded = true;
 		}
 		callback(this._serverError);
@@ -694,7 +694,7 @@ public class SortieData : ScenePlutoBase
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false);
 			}));
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				this._loadStep = 1;
 			}
 		}else{
@@ -711,15 +711,15 @@ public class SortieData : ScenePlutoBase
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false );
 			}));
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				this._loadStep = 2;
 			}
-		}else if(this._serverError == ErrorCode.Success ){
+		}else if(this._serverError == ErrorCode.Error_None ){
 			this._loadStep = 2;
 		}
 
 		//全部うまくいったら
-		if( this._serverError == ErrorCode.Success) {
+		if( this._serverError == ErrorCode.Error_None) {
 			this._serverLoaded = true;
 		}
 		callback(this._serverError);
@@ -737,7 +737,7 @@ public class SortieData : ScenePlutoBase
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false);
 			}));
-			if(this._serverError == ErrorCode.Success ){
+			if(this._serverError == ErrorCode.Error_None ){
 				this._loadStep = 1;
 			}
 		}else{
@@ -745,7 +745,7 @@ public class SortieData : ScenePlutoBase
 		}
 
 		//全部うまくいったら
-		if( this._serverError == ErrorCode.Success) {
+		if( this._serverError == ErrorCode.Error_None) {
 			this._serverLoaded = true;
 		}
 		callback(this._serverError);

@@ -1154,7 +1154,7 @@ public class SceneResultMenu : SceneStageLoaderBase, EndMissionListener.IEventLi
                     State.Phase = 1;
                     StartCoroutine(resultMenuData.CoroutineBingoCheck_((r) =>
                         {
-                            if (r == ErrorCode.OK)
+                            if (r == ErrorCode.Error_None)
                             {
                                 State.Phase = 2;
                             }
@@ -1221,7 +1221,7 @@ public class SceneResultMenu : SceneStageLoaderBase, EndMissionListener.IEventLi
             CoroutineEndBattle_((r) =>
             {
                 LoadingDeactivate();
-                if (r == ErrorCode.OK)
+                if (r == ErrorCode.Error_None)
                 {
                     if (report.NeedsSaveMissionInterruption == true)
                     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Pluto.Network;
-using gv;
+using static gv;
 
 namespace Pluto.Menu
 {
@@ -131,7 +131,7 @@ namespace Pluto.Menu
                     SetLoadDeactivate();
 
                     ServerErrorCheck = false;
-                    if (_severErrorCode == ErrorCode.SUCCEED)
+                    if (_severErrorCode == ErrorCode.Error_None)
                     {
                         return true;
                     }
@@ -164,14 +164,14 @@ namespace Pluto.Menu
         public bool GetDialogEnd()
         {
             if(_dialog == null) return true;
-            if(_dialog.Result != RESULT.INIT) return true;
+            if(_dialog.Result != DialogCommon.Results.None) return true;
             return false;
         }
 
         public bool GetDialogOpenEnd()
         {
             if(_dialog == null) return true;
-            if(_dialog.Result == RESULT.INIT) return true;
+            if(_dialog.Result == DialogCommon.Results.None) return true;
             return false;
         }
 

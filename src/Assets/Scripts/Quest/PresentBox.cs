@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using Pluto.Network;
 
-public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, DB.IGetGiftListListener
+public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, Pluto.Network.DB.IGetGiftListListener
 {
     #region Define
 
@@ -120,7 +120,7 @@ public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, DB
                 m_nowState = StateType.GET_LIST;
                 StartCoroutine(PresentLoadCoroutine(r =>
                 {
-                    if (r == ErrorCode.SUCCEED) _stateStack.Phase++;
+                    if (r == ErrorCode.Error_None) _stateStack.Phase++;
                     else { _stateStack.Phase = 10; State.Push(StateConnectionError); }
                 }));
                 _stateStack.Phase++;
@@ -159,7 +159,7 @@ public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, DB
                 {
                     State.Phase = 0;
                 }
-                else if (GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.AppReloadRequest)
+                else if (GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.Reboot)
                 {
                     State.Phase++;
                 }
@@ -241,7 +241,7 @@ public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, DB
                 LoadingActivate(0, true);
                 StartCoroutine(OnePresentGetCoroutine(r =>
                 {
-                    if (r == ErrorCode.SUCCEED) _stateStack.Phase++;
+                    if (r == ErrorCode.Error_None) _stateStack.Phase++;
                     else { _stateStack.Phase = 10; State.Push(StateConnectionError); }
                     LoadingDeactivate();
                 }));
@@ -261,7 +261,7 @@ public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, DB
                 {
                     State.Phase = 0;
                 }
-                else if (GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.AppReloadRequest)
+                else if (GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.Reboot)
                 {
                     State.Phase++;
                 }
@@ -428,7 +428,7 @@ public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, DB
     public bool GetDialogEnd()
     {
         if (_dialog == null) return true;
-        if (_dialog.Result != RESULT.INIT) return true;
+        if (_dialog.Result != DialogCommon.Results.None) return true;
         return false;
     }
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using gv;
+using static gv;
 using Pluto.Model;
 
 

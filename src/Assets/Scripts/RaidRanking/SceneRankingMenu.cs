@@ -135,7 +135,7 @@ namespace Pluto.BattleRanking
 					
 					ServerErrorCheck = false;
 					
-					if( _severErrorCode != Pluto.Network.ErrorCode.Success)
+					if( _severErrorCode != Pluto.Network.ErrorCode.Error_None)
 					{
 						//	Error出力
 						root_id = (int)Ranking_ROOT_ID.NONE;

@@ -22,6 +22,9 @@ public abstract class SSABase : MonoBehaviour
 	// StopFrame で止まったときに呼ぶ.
 	public Action StopCallback { get; set; }
 
+	// 実体化したプレハブ.
+	public GameObject Prefab { get; set; }
+
 	public Script_SpriteStudio_PartsRoot SSRoot
 	{
 		get { return _ssRoot; }
@@ -143,6 +146,7 @@ public abstract class SSABase : MonoBehaviour
 	protected void Setup(GameObject prefab, GameObject parent, bool useParentLayer)
 	{
 		name = prefab.name;
+		Prefab = prefab;
 		GameObject body = UnityEngine.Object.Instantiate(prefab) as GameObject;
 		body.name = prefab.name;
 		body.transform.parent = transform;

@@ -190,7 +190,7 @@ namespace Pluto.RaidRanking{
 				if( this._rankingmenudata.ServerLoaded) {
 					this.SetLoadDeactivate();
 					this.ServerErrorCheck = false;
-					if(_severErrorCode == Pluto.Network.ErrorCode.NONE){
+					if(_severErrorCode == Pluto.Network.ErrorCode.Error_None){
 						return true;
 					}else{
 						root_id = ( int )Ranking_ROOT_ID.NONE;			

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Dalledex.Menu;
 
 namespace Pluto.Menu
 {
@@ -427,7 +428,7 @@ namespace Pluto.Menu
 		public void OnClickShake()
 		{
 			if(ClickJudg() == true ) return;
-			string version = SystemInfo.operatingSystem.Replace ("Android OS ", string.Empty);
+			string version = UnityEngine.SystemInfo.operatingSystem.Replace ("Android OS ", string.Empty);
 			string[] versionList = version.Split ('.', ' ');
 			int versionMajor = int.Parse (versionList [0]);
 			int versionMinor = int.Parse (versionList [1]);
@@ -504,7 +505,7 @@ namespace Pluto.Menu
 				return true;
 			}
 			
-			if( _dialog.Result != DialogBoxStateMachine.Results.Neutral ) {
+			if( _dialog.Result != DialogCommon.Results.None ) {
 				return true;
 			}
 			

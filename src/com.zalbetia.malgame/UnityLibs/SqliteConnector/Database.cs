@@ -75,9 +75,9 @@ namespace UnityLibs
 		}
 
 		/// <summary>
-		/// 行の追加、同じ主キーの行があれば置き換え
+		/// 行の追加、同じ主キーの行があれば置き換え (書き終えたら callback)
 		/// </summary>
-		public void replace( string table, Column[] columns)
+		public void replace( string table, Column[] columns, Action callback = null)
 		{
 			using( var connection = Open())
 			using( var command = connection.CreateCommand()) {
@@ -88,6 +88,9 @@ namespace UnityLibs
 					command.Parameters.AddWithValue( parameters[i], Bind( columns[i].Value));
 				}
 				command.ExecuteNonQuery();
+			}
+			if( callback != null) {
+				callback();
 			}
 		}
 

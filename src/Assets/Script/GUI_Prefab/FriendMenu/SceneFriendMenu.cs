@@ -176,7 +176,7 @@ namespace Pluto.Menu
 				if(_friendmenudata.ServerLoaded){
 					SetLoadDeactivate();
 					ServerErrorCheck = false;
-					if(_severErrorCode == ErrorCode.SUCCESS){
+					if(_severErrorCode == ErrorCode.Error_None){
 						return true;
 					}else{
 						root_id = (int)FriendMenu_ROOT_ID.NONE;

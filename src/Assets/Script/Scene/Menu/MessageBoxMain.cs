@@ -118,7 +118,7 @@ public class MessageBoxMain : ScenePlutoBase, Pluto.Network.DB.IGetMessageBoxLis
 		case 0:
 			m_nowState = StateType.GET_LIST; 
 			StartCoroutine( MessageLoadCoroutine((r)=>{
-				if(r == Net.ErrorCode.None)
+				if(r == Net.ErrorCode.Error_None)
 				{
 					_stateStack.Phase++;
 				}
@@ -194,7 +194,7 @@ public class MessageBoxMain : ScenePlutoBase, Pluto.Network.DB.IGetMessageBoxLis
 		case 0:
 			m_nowState = StateType.DETAILS;
 			StartCoroutine( OpenMessageCoroutine((r)=>{
-				if(r == Net.ErrorCode.None)
+				if(r == Net.ErrorCode.Error_None)
 				{
 					_stateStack.Phase++;
 				}

@@ -124,6 +124,14 @@ public class gv : UniqueComponent<gv>
 		QuestTreasure					= 107,
 		/// <summary>クエスト開催</summary>
 		QuestOpen						= 201,
+		/// <summary>クエストエリア開放 (1〜7、番号はクライアントからは分からない)</summary>
+		QuestAreaOpenOne				= 211,
+		QuestAreaOpenTwo				= 212,
+		QuestAreaOpenThree				= 213,
+		QuestAreaOpenFour				= 214,
+		QuestAreaOpenFive				= 215,
+		QuestAreaOpenSix				= 216,
+		QuestAreaOpenSeven				= 217,
 		/// <summary>大成功開催中</summary>
 		MixBigSuccess					= 301,
 		/// <summary>超成功開催中</summary>
@@ -553,7 +561,11 @@ public class gv : UniqueComponent<gv>
 		/// <summary>ゴールド</summary>
 		Coin		= 2,
 		/// <summary>モンスター</summary>
-		Monster		= 3
+		Monster		= 3,
+		/// <summary>友情ポイント (番号はクライアントからは分からない)</summary>
+		Friendship	= 4,
+		/// <summary>アイテムのかけら (番号はクライアントからは分からない)</summary>
+		Piece		= 5,
 	}
 	/// <summary>
 	/// リーダースキルID

@@ -88,7 +88,7 @@ public class ItemBox : ScenePlutoBase, Pluto.Network.DB.IGetItemListListener
 			case 0:
 				m_nowState = StateType.GET_LIST;
 				StartCoroutine(this.ItemLoadCoroutine(r => {
-					if(r == ErrorCode.None)
+					if(r == ErrorCode.Error_None)
 					{
 						++_stateStack.Phase;	//繰り上がる
 					}
@@ -229,7 +229,7 @@ public class ItemBox : ScenePlutoBase, Pluto.Network.DB.IGetItemListListener
 	public bool GetDialogEnd()
 	{
 		if( _dialog == null ) return true;
-		if( _dialog.Result != AlertDialog.RESULT.NONE ) return true;
+		if( _dialog.Result != DialogCommon.Results.None ) return true;
 		return false;
 	}
 }

@@ -71,7 +71,7 @@ namespace Pluto.Raid
 		private string _raid_Summon04 = "se_raid_summon04";
 		private string _raid_Awake = "JINGLE_raid_awake";
 
-		private Pluto.Network.ErrorCode _severErrorCode = Pluto.Network.ErrorCode.None;
+		private Pluto.Network.ErrorCode _severErrorCode = Pluto.Network.ErrorCode.Error_None;
 
 		private UnityEngine.GameObject _skipCover;
 		private UnityEngine.GameObject _Header;
@@ -206,7 +206,7 @@ namespace Pluto.Raid
 					SetLoadDeactivate();
 					ServerErrorCheck = false;
 
-					if ( _severErrorCode == Pluto.Network.ErrorCode.None )
+					if ( _severErrorCode == Pluto.Network.ErrorCode.Error_None )
 					{
 						return true;
 					}

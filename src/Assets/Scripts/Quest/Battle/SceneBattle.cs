@@ -604,7 +604,7 @@ public partial class SceneBattle : SceneStageLoaderBase, ContinueMissionListener
 			CoroutineGetContinueItem_(
 			(ErrorCode r)=>
 			{ // Response action
-				State.Phase = r == ErrorCode.None ? 20 : 50;
+				State.Phase = r == ErrorCode.Error_None ? 20 : 50;
 
 			 }));
 		}
@@ -647,7 +647,7 @@ public partial class SceneBattle : SceneStageLoaderBase, ContinueMissionListener
 				CoroutineContinue_(
 				(ErrorCode r)=>
 				{ // Response action
-					State.Phase = r == ErrorCode.None ? 40 : 60;
+					State.Phase = r == ErrorCode.Error_None ? 40 : 60;
 
 				 }));
 			}
@@ -1013,7 +1013,7 @@ public partial class SceneBattle : SceneStageLoaderBase, ContinueMissionListener
 				StartCoroutine(CoroutineGetTestMonster_(party[_testMonsterIndex].MonsterModelId, party[_testMonsterIndex].Level,
 													(ErrorCode result) =>
 													{ // delegate
-														State.Phase = result == ErrorCode.None ? 2 : 9;
+														State.Phase = result == ErrorCode.Error_None ? 2 : 9;
 													}));
 			}
 		}
@@ -1038,7 +1038,7 @@ public partial class SceneBattle : SceneStageLoaderBase, ContinueMissionListener
 												enemies[_testMonsterWaves][_testMonsterIndex].Level,
 												(ErrorCode result) =>
 												{ // delegate
-													State.Phase = result == ErrorCode.None ? 12 : 19;
+													State.Phase = result == ErrorCode.Error_None ? 12 : 19;
 												}));
 		}
 		else if(State.Phase == 11)

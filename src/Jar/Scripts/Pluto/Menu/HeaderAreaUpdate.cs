@@ -50,28 +50,28 @@ namespace Pluto.Menu {
 				_noLogin = false;
 				UpdateUserInfo();
 				//名前表示
-				_name = _playerNameLabel.text = UniqueComponent<MyUser>.Instance.My.Name;
+				_name = _playerNameLabel.text = UniqueComponent<gv>.Instance.My.Name;
 				//レベルの表示
-				if (UniqueComponent<MyUser>.Instance.My.Level >= UniqueComponent<MyUser>.Instance.My.MaxLevel) {
+				if (UniqueComponent<gv>.Instance.My.Level >= UniqueComponent<gv>.Instance.My.MaxLevel) {
 					transform.FindChild("RankMaxLabel").gameObject.SetActive(true);
 				}
 				else {
 					transform.FindChild("RankMaxLabel").gameObject.SetActive(false);
 				}
-				_levelLabel.text = UniqueComponent<MyUser>.Instance.My.Level.ToString();
-				_level = UniqueComponent<MyUser>.Instance.My.Level;
+				_levelLabel.text = UniqueComponent<gv>.Instance.My.Level.ToString();
+				_level = UniqueComponent<gv>.Instance.My.Level;
 				//ジェムの表示
-				_gemNumLabel.text = UniqueComponent<MyUser>.Instance.My.Gem.ToString();
-				_gemNum = UniqueComponent<MyUser>.Instance.My.Gem;
+				_gemNumLabel.text = UniqueComponent<gv>.Instance.My.Gem.ToString();
+				_gemNum = UniqueComponent<gv>.Instance.My.Gem;
 				//-----------------
 				//経験値ゲージの表示
 				//----------------
 				float _gaugeRatio = 
-					(UniqueComponent<MyUser>.Instance.My.Experience - UniqueComponent<MyUser>.Instance.My.NowLevelExperience)/((UniqueComponent<MyUser>.Instance.My.NextExperience - UniqueComponent<MyUser>.Instance.My.NowLevelExperience) / 100.0f);
+					(UniqueComponent<gv>.Instance.My.Experience - UniqueComponent<gv>.Instance.My.NowLevelExperience)/((UniqueComponent<gv>.Instance.My.NextExperience - UniqueComponent<gv>.Instance.My.NowLevelExperience) / 100.0f);
 				_expGauge.StartGauge = _expGauge.EndGauge = _gaugeRatio;
 				_expGauge.StartGauge -= 0.1f;
-				_experience = UniqueComponent<MyUser>.Instance.My.Experience;
-				_maxExperience = UniqueComponent<MyUser>.Instance.My.NextExperience;
+				_experience = UniqueComponent<gv>.Instance.My.Experience;
+				_maxExperience = UniqueComponent<gv>.Instance.My.NextExperience;
 				//---------------
 				//コインの表示
 				//--------------
@@ -87,7 +87,7 @@ namespace Pluto.Menu {
 					TimeSpan t; 
 					double minives; 
 					double seconds;
-					t = _recoveryTime - UniqueComponent<MyUser>.Instance.Now.ServerTime;
+					t = _recoveryTime - UniqueComponent<gv>.Instance.Now.ServerTime;
 					minives = t.Minutes;
 					minives = minives % RecoveryInterval;
 					seconds = t.Seconds;
@@ -134,7 +134,7 @@ namespace Pluto.Menu {
 
 		void StaminaGaugeDisp()
 		{
-			TimeSpan time = _recoveryTime - UniqueComponent<MyUser>.Instance.Now.DateTimeNow; 
+			TimeSpan time = _recoveryTime - UniqueComponent<gv>.Instance.Now.DateTimeNow; 
 			//今の体力は回復時間から計算
 			//最大体力
 			_maxStaminaLabel.text = _maxStamina.ToString();
@@ -172,10 +172,10 @@ namespace Pluto.Menu {
 	
 		void UpdateUserInfo()
 		{
-			_nowStamina = UniqueComponent<MyUser>.Instance.My.Stamina;
-			_maxStamina = UniqueComponent<MyUser>.Instance.My.MaxStamina;
-			_recoveryTime = UniqueComponent<MyUser>.Instance.My.RecoveryTime;
-			_nowCoin = UniqueComponent<MyUser>.Instance.My.Coin;
+			_nowStamina = UniqueComponent<gv>.Instance.My.Stamina;
+			_maxStamina = UniqueComponent<gv>.Instance.My.MaxStamina;
+			_recoveryTime = UniqueComponent<gv>.Instance.My.RecoveryTime;
+			_nowCoin = UniqueComponent<gv>.Instance.My.Coin;
 		}
 		// Update is called once per frame
 		void Update () {
@@ -189,12 +189,12 @@ namespace Pluto.Menu {
 				}else{
 					UpdateUserInfo();
 				}
-				if(_name != UniqueComponent<MyUser>.Instance.My.Name)
+				if(_name != UniqueComponent<gv>.Instance.My.Name)
 				{
-					_name = _playerNameLabel.text = UniqueComponent<MyUser>.Instance.My.Name;
+					_name = _playerNameLabel.text = UniqueComponent<gv>.Instance.My.Name;
 				}
 				long level = 0;
-				if(UniqueComponent<MyUser>.Instance.My.Level >= UniqueComponent<MyUser>.Instance.My.MaxLevel)
+				if(UniqueComponent<gv>.Instance.My.Level >= UniqueComponent<gv>.Instance.My.MaxLevel)
 				{
 					transform.FindChild("RankMaxLabel").gameObject.SetActive(true);
 				}else
@@ -202,7 +202,7 @@ namespace Pluto.Menu {
 					transform.FindChild("RankMaxLabel").gameObject.SetActive(false);
 					
 				}
-				level = UniqueComponent<MyUser>.Instance.My.Level;
+				level = UniqueComponent<gv>.Instance.My.Level;
 				if(_level != level)
 				{
 					_levelLabel.text = level.ToString();
@@ -212,7 +212,7 @@ namespace Pluto.Menu {
 				//最大以下なら
 				if(_nowStamina < _maxStamina)
 				{
-					TimeSpan time = _recoveryTime - UniqueComponent<MyUser>.Instance.Now.DateTimeNow;; 
+					TimeSpan time = _recoveryTime - UniqueComponent<gv>.Instance.Now.DateTimeNow;; 
 					//最大フラグ立ってる状態で最大からスタミナが減った
 					_staminaMaxFlag = true;
 					double minives = time.Minutes;
@@ -264,21 +264,21 @@ namespace Pluto.Menu {
 					_coin = _nowCoin;
 				}
 				//ジェムを獲得したとき
-				if(_gemNum != UniqueComponent<MyUser>.Instance.My.Gem)
+				if(_gemNum != UniqueComponent<gv>.Instance.My.Gem)
 				{
-					_gemNumLabel.text = UniqueComponent<MyUser>.Instance.My.Gem.ToString();
-					_gemNum = UniqueComponent<MyUser>.Instance.My.Gem;
+					_gemNumLabel.text = UniqueComponent<gv>.Instance.My.Gem.ToString();
+					_gemNum = UniqueComponent<gv>.Instance.My.Gem;
 				}
 				//経験値に変動があったら
-				if(_experience != UniqueComponent<MyUser>.Instance.My.Experience || _maxExperience != UniqueComponent<MyUser>.Instance.My.NextExperience)
+				if(_experience != UniqueComponent<gv>.Instance.My.Experience || _maxExperience != UniqueComponent<gv>.Instance.My.NextExperience)
 				{
 					//経験値ゲージの表示
 					float _gaugeRatio = 
-						(UniqueComponent<MyUser>.Instance.My.Experience - UniqueComponent<MyUser>.Instance.My.NowLevelExperience)/((UniqueComponent<MyUser>.Instance.My.NextExperience - UniqueComponent<MyUser>.Instance.My.NowLevelExperience) / 100.0f);
+						(UniqueComponent<gv>.Instance.My.Experience - UniqueComponent<gv>.Instance.My.NowLevelExperience)/((UniqueComponent<gv>.Instance.My.NextExperience - UniqueComponent<gv>.Instance.My.NowLevelExperience) / 100.0f);
 					_expGauge.StartGauge = _expGauge.EndGauge = _gaugeRatio;
 					_expGauge.StartGauge -= 0.1f;
-					_experience = UniqueComponent<MyUser>.Instance.My.Experience;
-					_maxExperience = UniqueComponent<MyUser>.Instance.My.NextExperience;
+					_experience = UniqueComponent<gv>.Instance.My.Experience;
+					_maxExperience = UniqueComponent<gv>.Instance.My.NextExperience;
 				}
 			}
 		}

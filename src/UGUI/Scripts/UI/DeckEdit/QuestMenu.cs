@@ -174,7 +174,7 @@ public partial class QuestMenu : ScenePlutoBase
 		case 0:
 			_stateStack.Phase++;
 			StartCoroutine(CoroutineCheckInfoQuest(r => {
-				if (r == ErrorCode.OK) {
+				if (r == ErrorCode.Error_None) {
 					_stateStack.Phase++;
 				} else {
 					_stateStack.Phase  = 10;
@@ -210,7 +210,7 @@ public partial class QuestMenu : ScenePlutoBase
 		{
 		case 0:
 			StartCoroutine( QuestLoadCoroutine( r=> {
-				if(r == ErrorCode.OK)
+				if(r == ErrorCode.Error_None)
 				{
 					_stateStack.Phase++;
 					
@@ -238,7 +238,7 @@ public partial class QuestMenu : ScenePlutoBase
 
 		case 2:
 			StartCoroutine(QuestRankingLoadCoroutine(r => {
-				if(r == ErrorCode.OK)
+				if(r == ErrorCode.Error_None)
 				{
 					_stateStack.Phase++;
 				}
@@ -257,7 +257,7 @@ public partial class QuestMenu : ScenePlutoBase
 		case 4:
 			StartCoroutine(CoroutineGetEventInfo(r => 
 				{
-					if(r == ErrorCode.OK)
+					if(r == ErrorCode.Error_None)
 					{
 						_stateStack.Phase++;
 					}
@@ -283,7 +283,7 @@ public partial class QuestMenu : ScenePlutoBase
 			if(m_RaidOpen)
 			{
 				StartCoroutine(CoroutineServerRaidInfoConnector_(r => {
-					if(r == ErrorCode.OK)
+					if(r == ErrorCode.Error_None)
 					{
 						_stateStack.Phase++;
 					}
@@ -306,7 +306,7 @@ public partial class QuestMenu : ScenePlutoBase
 
 		case 8:
 			StartCoroutine(CoroutineCheckRaidAppearance(r => {
-				if (r == ErrorCode.OK) {
+				if (r == ErrorCode.Error_None) {
 					_stateStack.Phase++;
 					if(raidAppearance) {
 						buttonData.raidType = 2;
@@ -1250,7 +1250,7 @@ public partial class QuestMenu : ScenePlutoBase
 		else if ( State.Phase == 1)
 		{
 			StartCoroutine(TutorialFlgCoroutine(r => {
-				if(r == ErrorCode.OK)
+				if(r == ErrorCode.Error_None)
 				{
 					State.Phase ++;
 				}else{
@@ -1320,7 +1320,7 @@ public partial class QuestMenu : ScenePlutoBase
 				break;
 			}
 			StartCoroutine(TutorialEndNextScene(r=> {
-				if(r == ErrorCode.OK)
+				if(r == ErrorCode.Error_None)
 				{
 					State.Phase ++;
 				}else{
@@ -1373,7 +1373,7 @@ public partial class QuestMenu : ScenePlutoBase
 		else if(State.Phase == 1)
 		{
 			StartCoroutine(TutorialFlgCoroutine(r=> {
-				if(r == ErrorCode.OK)
+				if(r == ErrorCode.Error_None)
 				{
 					State.Phase ++;
 				}else{

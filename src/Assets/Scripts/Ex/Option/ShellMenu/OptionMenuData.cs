@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pluto.Scene;
 
 public class OptionMenuData : SceneBase
 {

@@ -42,7 +42,7 @@ namespace Pluto
 			}
 
 			// 表を作り直す: キャッシュがあれば、その中のプレハブ(SSAとパーティクル)も加える.
-			public	void	Refresh( ResourceCache cache )
+			public	void	Refresh( ResourceCache cache = null )
 			{
 				if( cache != null )
 				{

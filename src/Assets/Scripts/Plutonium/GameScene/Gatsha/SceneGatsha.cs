@@ -120,7 +120,7 @@ namespace Pluto.Gatsha
         bool _objInCheck = false;
 
         private bool _serverErrorCheck = false;
-        private ErrorCode _severErrorCode = ErrorCode.NONE;
+        private ErrorCode _severErrorCode = ErrorCode.Error_None;
 
         [SerializeField]
         private List<GameObject> _warningObjList = new List<GameObject>();
@@ -399,7 +399,7 @@ namespace Pluto.Gatsha
                     ServerErrorCheck = false;
 
                     //エラーコードが OK だったら
-                    if( _severErrorCode == ErrorCode.NONE )
+                    if( _severErrorCode == ErrorCode.Error_None )
                     {
                         return true;
                     }

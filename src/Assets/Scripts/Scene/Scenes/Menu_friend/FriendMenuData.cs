@@ -599,7 +599,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 				ClearServerError (false);
 				StartCoroutine(CoroutineServerKeepAlive_(r =>
 				{
-					if (r == ErrorCode.None)
+					if (r == ErrorCode.Error_None)
 					{
 						State.Phase = 3;
 					}
@@ -674,7 +674,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerFriendRequestList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					if (0 < (_friendrquestList.Count)) {
 						SortRequestFriends ();
@@ -746,7 +746,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerFriendList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					_friendLoading = false;
 					_sceneBase.SetLoadDeactivate();
@@ -810,7 +810,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerAcceptFriendRequestList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					GameHelper.Log("リクエスト承諾処理終了");
 					RefreshFriendListAccept();
@@ -913,7 +913,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerFriendRequestList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					GameHelper.Log ("リクエストフレンド再読み込み");
 					SortRequestFriendsBase ();
@@ -980,7 +980,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerFriendList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					GameHelper.Log ("フレンドリスト再読み込み処理終了");
 					SortFriendsBase();
@@ -1050,7 +1050,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerDeniedFriendRequestList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					GameHelper.Log("リクエスト拒否処理終了");
 					RefreshFriendListDenied();
@@ -1131,7 +1131,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerFriendRequestList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					GameHelper.Log ("リクエストリスト再読み込み処理終了-拒否");
 					SortRequestFriendsBase ();
@@ -1197,7 +1197,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerRemoveFriendList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					GameHelper.Log("フレンド解除処理終了");
 					RefreshFriendListRemove();
@@ -1275,7 +1275,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerFriendList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					_friendCountMaxViewFlag = true;
 				} else {
@@ -1345,7 +1345,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerSearchRequestFriend_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 				} else if (r == ErrorCode.Error_User_Not_Exist) {
 					State.Phase = 9;
@@ -1453,7 +1453,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine(CoroutineServerSearchFriend_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					if (0 < (_searchFriendList.Count)) {
 						FindFriendCheck();
@@ -1545,7 +1545,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			State.Phase = 1;
 			ClearServerError(false);
 			StartCoroutine (CoroutineServerALLRemoveFriendList_(r => {
-				if (r == ErrorCode.None) {
+				if (r == ErrorCode.Error_None) {
 					State.Phase = 2;
 					_sortFriendRequestList.Clear();
 					_friendrquestList.Clear();

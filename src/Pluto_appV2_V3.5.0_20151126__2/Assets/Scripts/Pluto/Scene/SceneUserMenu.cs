@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Pluto.Network;
-using HomeModel;
 
 
 public class SceneUserMenu : ScenePlutoBase, ChangeCommentListener.IEventListener,ChangeNameListener.IEventListener
@@ -200,7 +199,7 @@ public class SceneUserMenu : ScenePlutoBase, ChangeCommentListener.IEventListene
 			_stateStack.Phase = 1;
 			StartCoroutine(ChangeNameCoroutine(r =>
 			{
-				if(r == ErrorCode.Success)
+				if(r == ErrorCode.Error_None)
 				{
 					_stateStack.Phase++;
 				}
@@ -231,7 +230,7 @@ public class SceneUserMenu : ScenePlutoBase, ChangeCommentListener.IEventListene
 			{
 				State.Phase = 0;
 			}
-			else if(GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.Abort)
+			else if(GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.Reboot)
 			{
 				State.Phase++;
 			}
@@ -254,7 +253,7 @@ public class SceneUserMenu : ScenePlutoBase, ChangeCommentListener.IEventListene
 			_stateStack.Phase = 1;
 			StartCoroutine(ChangeCommentCoroutine(r =>
 			{
-				if(r == ErrorCode.Success)
+				if(r == ErrorCode.Error_None)
 				{
 					_stateStack.Phase++;
 				}
@@ -285,7 +284,7 @@ public class SceneUserMenu : ScenePlutoBase, ChangeCommentListener.IEventListene
 			{
 				State.Phase = 0;
 			}
-			else if(GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.Abort)
+			else if(GetDialogEnd() && (int)GetMainBaseErrorDealing() >= (int)ErrorDealings.Reboot)
 			{
 				State.Phase++;
 			}

@@ -5,6 +5,13 @@ using UnityEngine;
 /// </summary>
 public class QuestBundleLoad : ScenePlutoBase 
 {
+	// 読み込みの結果 (GetLoadFlg の値)
+	public enum LoadFlg
+	{
+		END = 1,	//成功
+		ERROR = 2,	//失敗
+	}
+
 	private string[] m_bundleString;
 	private int		m_LoadFlg = 0;
 

@@ -245,7 +245,7 @@ public class GemGoogleIABEvent : SingletonBase<GemGoogleIABEvent>
         {
             ShopData.GemBuyNow = false;
             ShopData.SetMask(false);
-            ShopData.WarningShopErrorDialogDisp("ShopBuyCancel", "UI_OK", string.Empty, null);
+            ShopData.WarningShopErrorDialogDisp("ShopBuyCancel", "UI_OK", string.Empty, (string[])null);
         }
     }
 

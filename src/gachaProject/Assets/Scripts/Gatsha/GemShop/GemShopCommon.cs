@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Prime31;
 
-using Ref;
 using Pluto.Gatsha;
-using gv;
+using static gv;
 using Pluto.Model;
 
 namespace Pluto.Gatsha
@@ -167,7 +166,7 @@ namespace Pluto.Gatsha
 				if (_shopData.ShopLineupList.Count <= 0) {
 					_shopData.SetMask(false);
 					//宝石ショップ対象外です.
-					_dialogObj = _shopData.WarningShopErrorDialogDisp("ShopNotComm", "UI_OK", string.Empty, null);
+					_dialogObj = _shopData.WarningShopErrorDialogDisp("ShopNotComm", "UI_OK", string.Empty, (string[])null);
 					gameObject.SetActive(false);
 					return;
 				}
@@ -320,7 +319,7 @@ namespace Pluto.Gatsha
 					dialogId = "ShopBuyNotMonthlyGemBox";
 					//現在有効な「○○○○○」の残り有効期限は▲日です.
 					TimeSpan span;
-					span = buyData.LastTime - UniqueComponent<ServerDateTime>.Instance.Now.ServerTime;
+					span = buyData.LastTime - UniqueComponent<gv>.Instance.Now.ServerTime;
 					int endDay;
 					endDay = (int)span.TotalDays + 1;	//切り捨てで日付が計算されるので、日付に１を加算させる.
 					dialogParam = new string[]{ productName, endDay.ToString() };
@@ -408,7 +407,7 @@ namespace Pluto.Gatsha
 			if (_dialogObj != null) {
 				DestroyImmediate(_dialogObj, true);
 			}
-			_dialogObj = _shopData.WarningShopErrorDialogDisp( dialogId, "UI_OK", string.Empty, null );
+			_dialogObj = _shopData.WarningShopErrorDialogDisp( dialogId, "UI_OK", string.Empty, (string[])null );
 			// ダイアログコンポーネント.
 			WarningBtnShopError dialog = _dialogObj.transform.GetComponent< WarningBtnShopError >();
 			// ダイアログを取得.
@@ -479,7 +478,7 @@ namespace Pluto.Gatsha
 			}
 			string str = string.Empty;
 			switch (giftType) {
-			case GiftType.Normal:
+			case GiftType.Item:
 				{
 					long itemId;
 					itemId = long.Parse(giftId);

@@ -2,13 +2,13 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using gv;
+using static gv;
 using Pluto.Gatsha;
 using Pluto.Network;
 using Pluto.Model;
 using Pluto.UI;
 
-public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckInfoEventListener.IEventListener, GetDeveloperPayloadListener.IEventListener, DB.IGetShopLineupListListener {
+public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckInfoEventListener.IEventListener, GetDeveloperPayloadListener.IEventListener, Pluto.Network.DB.IGetShopLineupListListener {
     public GameObject _maskLayer;
     [SerializeField]   
     private GameObject _warningShopError;
@@ -179,7 +179,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
         if (_dialog == null) {
             return true;
         }
-        if (_dialog.Result == DialogCommon.DialogResult.NONE) {
+        if (_dialog.Result == DialogCommon.Results.None) {
             return false;
         }
         return true;
@@ -252,7 +252,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
             SetMask(true);
             LoadingActivate(0, true);
             StartCoroutine(CoroutineServerGetShopListup((r) => {
-                if (r == ErrorCode.OK) {
+                if (r == ErrorCode.Error_None) {
                     SetMask(false);
                     LoadingDeactivate();
                     _restoreStep = 3;       
@@ -273,7 +273,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                     LoadingActivate(0, true);
                     _restoreStep = 0;    
                 }
-                else if (GetErrorDealing(ServerError) >= ErrorDealings.BackGotcha) {
+                else if (GetErrorDealing(ServerError) >= ErrorDealings.Reboot) {
                     _maskLayer.SetActive(true);
                     _restoreStep = 1;     
                 }
@@ -400,7 +400,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                 SetMask(true);
                 LoadingActivate(0, true);
                 StartCoroutine(CoroutineServerGetShopListup((r) => {
-                    if (r == ErrorCode.OK) {
+                    if (r == ErrorCode.Error_None) {
                         LoadingDeactivate();
                         State.Phase = 10;
                     }
@@ -421,7 +421,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                         LoadingActivate(0, true);
                         State.Phase = 0;
                     }
-                    else if (GetErrorDealing(ServerError) >= ErrorDealings.BackGotcha) {
+                    else if (GetErrorDealing(ServerError) >= ErrorDealings.Reboot) {
                         _maskLayer.SetActive(true);
                         State.Phase++;
                     }
@@ -459,7 +459,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                 SetMask(true);
                 LoadingActivate(0, true);
                 StartCoroutine(CoroutineServerCheckInfoEvent((r) => {
-                    if (r == ErrorCode.OK) {
+                    if (r == ErrorCode.Error_None) {
                         _shopLoaded = false;
                         State.Phase = 2;
                     }
@@ -474,7 +474,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
 
             case 2:
                 StartCoroutine(CoroutineServerGetShopListup((r) => {
-                    if (r == ErrorCode.OK) {
+                    if (r == ErrorCode.Error_None) {
                         LoadingDeactivate();
                         State.Phase = 10;
                     }
@@ -495,7 +495,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                         LoadingActivate(0, true);
                         State.Phase = 0;
                     }
-                    else if (GetErrorDealing(ServerError) >= ErrorDealings.BackGotcha) {
+                    else if (GetErrorDealing(ServerError) >= ErrorDealings.Reboot) {
                         _maskLayer.SetActive(true);
                         State.Phase++;
                     }
@@ -564,7 +564,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
             SetMask(true);
             LoadingActivate(0, true);
             StartCoroutine(CoroutineServerBuyGem((r) => {
-                if (r == ErrorCode.OK) {
+                if (r == ErrorCode.Error_None) {
                     SetMask(false);
                     LoadingDeactivate();
                     State.Phase = 3;
@@ -585,7 +585,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                     LoadingActivate(0, true);
                     State.Phase = 0;
                 }
-                else if (GetErrorDealing(ServerError) >= ErrorDealings.BackGotcha) {
+                else if (GetErrorDealing(ServerError) >= ErrorDealings.Reboot) {
                     _maskLayer.SetActive(true);
                     State.Phase = 1;
                 }
@@ -624,7 +624,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
             SetMask(true);
             LoadingActivate(0, true);
             StartCoroutine(CoroutineServerGetDeveloperPayload((r) => {
-                if (r == ErrorCode.OK) {
+                if (r == ErrorCode.Error_None) {
                     LoadingDeactivate();
                     State.Phase = 3;
                 }
@@ -644,7 +644,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                     LoadingActivate(0, true);
                     State.Phase = 0;
                 }
-                else if (GetErrorDealing(ServerError) >= ErrorDealings.BackGotcha) {
+                else if (GetErrorDealing(ServerError) >= ErrorDealings.Reboot) {
                     _maskLayer.SetActive(true);
                     State.Phase = 1;
                 }
@@ -672,7 +672,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
         Debug.Log("Get shop lineup request...");
         RequestHelper.getShopLineupList(this, ShopType.BuyGem);
         yield return StartCoroutine(CoroutineTimeOut(() => { return (_shopLoaded == false); }));
-        if(_serverError == ErrorCode.OK)_serverLoaded = true;
+        if(_serverError == ErrorCode.Error_None)_serverLoaded = true;
         callback(_serverError); 
     }
 
@@ -685,7 +685,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                 Debug.Log("Get shop lineup request...");
                 RequestHelper.getShopLineupList(this, ShopType.BuyGem);
                 yield return StartCoroutine(CoroutineTimeOut(() => { return (_shopLoaded == false); }));
-                if (_serverError == ErrorCode.OK) {
+                if (_serverError == ErrorCode.Error_None) {
                     _loadStep = 1;
                 }
             }
@@ -714,14 +714,14 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
                 do {
                     yield return null;
                 } while (_shopLoaded == false);
-                if (_serverError == ErrorCode.OK) {
+                if (_serverError == ErrorCode.Error_None) {
                     Receipt = string.Empty;
                     Signature = string.Empty;
                     PurchaseInfo = string.Empty;
                 }
             }
         }
-        if (_serverError == ErrorCode.OK) {
+        if (_serverError == ErrorCode.Error_None) {
 			ShopSaveTransaction = false;
             _serverLoaded = true;
         }
@@ -733,7 +733,7 @@ public class GemShopLoad : ScenePlutoBase, BuyGemListener.IEventListener, CheckI
         Debug.Log("Get shop lineup request...");
         RequestHelper.getDeveloperPayload(this, GemGoogleIABEvent.ShopData.ShopBuyData.ProductId);
         yield return StartCoroutine(CoroutineTimeOut(() => { return (_shopLoaded == false); }));
-        if (_serverError == ErrorCode.OK) {
+        if (_serverError == ErrorCode.Error_None) {
             _shopLineupList.Clear();
             _serverLoaded = true;
         }
