@@ -1,6 +1,7 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
 // /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
-// only each device's player (the last user row answered to it), which its next login hands back.
+// only each device's player (the last user row answered to it), which its next login hands back, and the campaign
+// codes each device entered: a code is taken once.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +27,7 @@ namespace PlutoServer
         const int Error_Invalid_Params = 4;
         const int Error_Unknown = 5;
         const int Error_Session_Time_Out = 6;
+        const int Error_Is_Already_Input_Code = 94;
 
         // The APIs whose requests are built without a session id (ContainerHttpRequest's SessionIdUsage.None).
         static readonly string[] WithoutSession = { "launch", "login", "input_takeover" };
@@ -39,6 +41,8 @@ namespace PlutoServer
         static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
         static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
+        // "device/code" of the campaign codes each device has entered.
+        static readonly HashSet<string> CodesEntered = new HashSet<string>();
         static int _logins;
         static HttpListener _listener;
 
@@ -71,7 +75,7 @@ namespace PlutoServer
                 if (_listener == null) return;
                 _listener.Close();
                 _listener = null;
-                lock (Sessions) { Sessions.Clear(); Players.Clear(); LastData.Clear(); }
+                lock (Sessions) { Sessions.Clear(); Players.Clear(); LastData.Clear(); CodesEntered.Clear(); }
             }
         }
 
@@ -174,6 +178,10 @@ namespace PlutoServer
                 {
                     code = Error_Session_Time_Out;
                 }
+                else if (name == "input_campaign_code" && !EnterCode(Text(request["session_id"]), Text(request["data"]?["code"])))
+                {
+                    code = Error_Is_Already_Input_Code;
+                }
                 else
                 {
                     code = Error_None;
@@ -251,6 +259,17 @@ namespace PlutoServer
                 JsonObject tables = answer["tables"] as JsonObject;
                 if (tables == null) answer["tables"] = tables = new JsonObject();
                 tables["user"] = new JsonArray(player.DeepClone());
+            }
+        }
+
+        // A campaign code is taken once from each device; false when the device has entered it before.
+        static bool EnterCode(string sessionId, string campaignCode)
+        {
+            lock (Sessions)
+            {
+                string device;
+                Sessions.TryGetValue(sessionId, out device);
+                return CodesEntered.Add(device + "/" + campaignCode);
             }
         }
 

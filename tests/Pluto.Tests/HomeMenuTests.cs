@@ -1,0 +1,110 @@
+using System;
+using Pluto.Menu;
+using Pluto.Network;
+using UnityEngine;
+using Xunit;
+using Server = PlutoServer.Server;
+
+namespace Pluto.Tests
+{
+    // The home (HomeMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
+    public class HomeMenuTests : IDisposable, TutorialListener.IEventListener, InputCampaignCodeListener.IEventListener
+    {
+        HomeMenu _home;
+        HomeLoginBonus _loginBonus;
+        GameObject _presentButton, _messageButton;
+        DialogCommon _dialog;
+
+        // A player past the tutorial, on a device of its own.
+        public HomeMenuTests()
+        {
+            Placeholders.NewDevice();
+            Application.SceneContents = Contents;
+            Placeholders.Connect();
+            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
+            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+        }
+
+        public void Dispose() { Application.SceneContents = null; }
+
+        // The scene's objects that the scripts look for, as blank placeholders.
+        void Contents(GameObject scene)
+        {
+            if (scene.name != "HomeMenu") return;
+            Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
+            Placeholders.Add(scene, "GemShop", typeof(GemShopLoad), typeof(GemGoogleIABEvent));
+            var header = Placeholders.Add<TweenPosition>(scene, "HeaderIn");
+            Placeholders.Add<BingoCardCommon>(Placeholders.Add(header.gameObject, "BingoBtn"), "BingoCard");
+            _loginBonus = Placeholders.Add(scene, "LoginBonus", typeof(QuestBundleLoad), typeof(HomeLoginBonus)).GetComponent<HomeLoginBonus>();
+            foreach (string tag in new[] { "LoginBonusIn", "LoginBonusOut" })
+            {
+                var tween = Placeholders.Add<TweenScale>(_loginBonus.gameObject, tag);
+                tween.tweenTagId = tag;
+                EventDelegate.Add(tween.onFinished, _loginBonus.TweenEnd);
+            }
+            var item = Placeholders.Fill(Placeholders.Add<HomeLoginBonusItemData>(scene, "LoginBonusItem"));
+            Placeholders.Set(_loginBonus, "itemBoxPref", item.gameObject);
+            Placeholders.Fill(Placeholders.Set(_loginBonus, "getDialog", Dialog(_loginBonus.gameObject)));
+            _presentButton = Placeholders.Add(scene, "PresentButton");
+            _messageButton = Placeholders.Add(scene, "MessageButton");
+            foreach (GameObject button in new[] { _presentButton, _messageButton }) Placeholders.Add<UILabel>(Placeholders.Add(button, "Sprite"), "Label");
+            _home = scene.GetComponent<HomeMenu>();
+            Placeholders.Set(_home, "m_presentBt", _presentButton);
+            Placeholders.Set(_home, "m_messageBt", _messageButton);
+            Placeholders.Set(_home, "_dialog", _dialog = Dialog(scene));
+            Placeholders.Fill(_home, header, _loginBonus);
+        }
+
+        // A dialog, hidden until it is opened.
+        static DialogCommon Dialog(GameObject parent)
+        {
+            var dialog = Placeholders.Add<DialogCommon>(parent, "Dialog");
+            dialog.gameObject.SetActive(false);
+            return dialog;
+        }
+
+        // The home as the game opens it, up to the login bonus it shows.
+        DialogCommon LoadHomeUpToTheLoginBonus()
+        {
+            Application.LoadLevel("HomeMenu");
+            Placeholders.RunUntil(() => _loginBonus != null && _loginBonus.GetComponentsInChildren<HomeLoginBonusItemData>().Length > 0, "the login bonus");
+            DialogCommon bonus = _loginBonus.transform.Find("Dialog").GetComponent<DialogCommon>();
+            // the player taps the bonus's frame until it closes and the dialog of what was got opens
+            Placeholders.RunUntil(() => { _loginBonus.OnClickCloseFrame(); return bonus.gameObject.activeSelf; }, "the login bonus's dialog");
+            return bonus;
+        }
+
+        [Fact]
+        public void TheHomeShowsTheLoginBonusReadsThePresentsAndMessagesAndSendsAButtonToItsScene()
+        {
+            DialogCommon bonus = LoadHomeUpToTheLoginBonus();
+            Assert.Equal("HomeGetItemLoginBonus", bonus.Id);
+            Assert.Equal("1000", bonus.MessageArgs[1]); // the coins of get_login_bonus
+            bonus.OnYes();
+
+            Placeholders.RunUntil(() => _presentButton.activeSelf && _messageButton.activeSelf, "the present and message counts");
+            Assert.Equal("1", _presentButton.transform.Find("Sprite/Label").GetComponent<UILabel>().text); // the login's gift table
+            Assert.Equal("1", _messageButton.transform.Find("Sprite/Label").GetComponent<UILabel>().text); // its unread message
+
+            Placeholders.RunUntil(() => { _home.OnClickMonster(); return Director.TransitionBase.NextScene == "MonsterBox"; }, "the monster box");
+        }
+
+        [Fact]
+        public void ACampaignCodeEnteredBeforeIsRefusedAndForgotten()
+        {
+            Director.URLScheme = "pluto://campaign?code=SPRING2015";
+            RequestHelper.inputCampaignCode(this, "SPRING2015"); // entered once already
+            Placeholders.RunUntil(() => Server.Received("input_campaign_code") != null, "the first entry");
+
+            Application.LoadLevel("HomeMenu");
+            Placeholders.RunUntil(() => _dialog != null && _dialog.gameObject.activeSelf, "the answer to the code");
+            Assert.Equal("HomeCampaignAlready", _dialog.Id);
+            Assert.Equal(string.Empty, Director.URLScheme);
+        }
+
+        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
+        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
+        void InputCampaignCodeListener.IEventListener.onInputCampaignCode(InputCampaignCodeResponse response) { }
+        void InputCampaignCodeListener.IEventListener.onInputCampaignCodeFailed(int errorCode) { }
+    }
+}
