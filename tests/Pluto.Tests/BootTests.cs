@@ -13,7 +13,7 @@ namespace Pluto.Tests
         [Fact]
         public void BootRunsItsStatesAndAsksForTheTitleMenu()
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pluto-tests-" + Guid.NewGuid().ToString("N"));
+            Placeholders.NewDevice();
             Director.RebootReason = Director.RebootReasons.None;
             Application.LoadLevel("Boot");
             PlayerLoop.RunFrame();
