@@ -68,9 +68,9 @@ namespace Menu
 			}
 
 			long totalCost = 0;
-			if (UniqueComponent<UserDataManager>.Instance.My != null)
+			if (UniqueComponent<gv>.Instance.My != null)
 			{
-			totalCost = UniqueComponent<UserDataManager>.Instance.My.Cost;
+			totalCost = UniqueComponent<gv>.Instance.My.Cost;
 			}
 			else{
 				totalCost = _monsterData.PartyMaxCost;
@@ -84,7 +84,7 @@ namespace Menu
 			{
 				Pluto.Model.Monster monster = _monsterData.SortMonsterList[(int)i];
 
-				if (monster.Type > 4)
+				if ((long)monster.Type > 4)
 				{
 					continue;
 				}
@@ -125,7 +125,7 @@ namespace Menu
 						continue;
 					}
 					
-					if (monster.Type > 4)
+					if ((long)monster.Type > 4)
 					{
 						continue;
 					}

@@ -69,7 +69,7 @@ namespace Menu
 						}
 					}
 					
-					if (totalCost > UniqueComponent<UserDataManager>.Instance.My.Cost)
+					if (totalCost > UniqueComponent<gv>.Instance.My.Cost)
 					{
 						_btnOn = false;
 						monsterData.WarningDisp(true, "WarningCostOver");
@@ -96,7 +96,7 @@ namespace Menu
 					}
 					
 					
-					if (totalCost > UniqueComponent<UserDataManager>.Instance.My.Cost)
+					if (totalCost > UniqueComponent<gv>.Instance.My.Cost)
 					{
 						_btnOn = false;
 						monsterData.WarningDisp(true, "WarningCostOver");
@@ -151,7 +151,7 @@ namespace Menu
 				}
 				
 				
-				if (totalCost > UniqueComponent<UserDataManager>.Instance.My.Cost)
+				if (totalCost > UniqueComponent<gv>.Instance.My.Cost)
 				{
 					_btnOn = false;
 					monsterData.WarningDisp(true, "WarningCostOver");
@@ -197,7 +197,7 @@ namespace Menu
 				}
 				
 				
-				if (totalCost > UniqueComponent<UserDataManager>.Instance.My.Cost)
+				if (totalCost > UniqueComponent<gv>.Instance.My.Cost)
 				{
 					_btnOn = false;
 					monsterData.WarningDisp(true, "WarningCostOver");

@@ -18,6 +18,33 @@ public class NguiSimpleNumber : SimpleNumber
         }
     }
 
+    // 数字の終わり (いちばん上の桁) の位置
+    public Vector3 NumEndPos
+    {
+        get
+        {
+            Vector3 pos = Offset;
+            foreach (SimpleDigit digit in Numbers)
+            {
+                if (digit != null && digit.IsVisible)
+                {
+                    pos = digit.transform.localPosition;
+                }
+            }
+            return pos;
+        }
+    }
+
+    // 最初の桁 (一の位) の絵の幅
+    public float FirstDiditsSizeX
+    {
+        get
+        {
+            UIWidget widget = Numbers.Count > 0 && Numbers[0] != null ? Numbers[0].GetComponent<UIWidget>() : null;
+            return widget != null ? widget.width : 0f;
+        }
+    }
+
     // 次の更新で描き直す
     public void Invalidate()
     {

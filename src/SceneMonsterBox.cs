@@ -2,12 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using Pluto;
 using Pluto.Menu;
-using Monster;
 using Pluto.Engine;
-using Boomlagoon.JSON;
 using Pluto.Network.DB;
-using Pluto.Menu.DeckEdit;
-using FarmHelper;
 
 namespace Pluto.Menu
 {
@@ -353,7 +349,7 @@ namespace Pluto.Menu
 					//NaviMessageだけチュートリアルが終わったでゲーム画面に飛べます。
 					if(_monsterData.TutorialFlag && 
 						_monsterData.ArrowTuObj != null &&
-						_naviDialog.Result != NaviMessageBox.Results.Cancel)
+						_naviDialog.Result != NaviDialog.Results.Cancel)
 					{
 						_monsterData.SetMaskDisp(false);
 						

@@ -1,5 +1,6 @@
 using UnityEngine;
-using Dalledex.Model;
+using Pluto.Gatsha;
+using Pluto.Model;
 
 namespace Dalledex.Gatsha
 {

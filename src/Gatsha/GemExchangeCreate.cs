@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Dalledex.Model;
+using Pluto.Model;
 
 namespace Dalledex.Gatsha
 {

@@ -15,6 +15,8 @@ public class AnalyticsManager
     public const string CLICK_FRIEND_BTN = "click_friend_btn";
     public const string CLICK_SHAKE_BTN = "click_shake_btn";
     public const string PURCHASE_COMPLETE = "purchase_complete";
+    public const string SCENE_MONSTER_UI = "scene_monster_ui";
+    public const string SCENE_GACHA_UI = "scene_gacha_ui";
 
     static AnalyticsManager _instance;
 

@@ -1,11 +1,21 @@
-// Replacement for NGUI's controls: buttons run their click delegates, toggles and inputs hold their value (an input
-// its default text too); a scroll view moves its panel and goes back to its start, UICenterOnChild brings a child
-// to the middle, UIGrid lays its active children out in cells.
+// Replacement for NGUI's controls: buttons run their click delegates and hold their colours and normal sprite's name,
+// toggles and inputs hold their value (an input its default text too); a scroll view moves its panel and goes back to
+// its start, a spring panel moves its panel to a target over time, UICenterOnChild brings a child to the middle,
+// UIGrid lays its active children out in cells.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>The colours a button is tinted with in its states (held; nothing is drawn).</summary>
 public class UIButtonColor : MonoBehaviour
 {
+    /// <summary>The colour while nothing touches the button.</summary>
+    public Color defaultColor { get; set; } = Color.white;
+
+    /// <summary>The colour while a pointer is over it.</summary>
+    public Color hover { get; set; } = Color.white;
+
+    /// <summary>The colour while it is pressed.</summary>
+    public Color pressed { get; set; } = Color.white;
 }
 
 public class UIButton : UIButtonColor
@@ -13,6 +23,9 @@ public class UIButton : UIButtonColor
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     public bool isEnabled { get; set; } = true;
+
+    /// <summary>The name of the sprite the button shows while nothing touches it (held).</summary>
+    public string normalSprite { get; set; }
 
     /// <summary>NGUI's click message: an enabled button runs its delegates.</summary>
     void OnClick()
@@ -50,6 +63,29 @@ public class UIScrollView : MonoBehaviour
         Vector2 offset = p.clipOffset;
         transform.localPosition += new Vector3(offset.x, offset.y, 0f);
         p.clipOffset = Vector2.zero;
+    }
+}
+
+/// <summary>Moves its object's local position towards target a share of the way left each frame, moving the clipped
+/// area of the panel on it back by as much (as a scroll does); once there it stops and disables itself.</summary>
+public class SpringPanel : MonoBehaviour
+{
+    /// <summary>The local position the object moves to.</summary>
+    public Vector3 target = Vector3.zero;
+
+    /// <summary>How fast it moves: the larger, the bigger the share of the way covered each second.</summary>
+    public float strength = 10f;
+
+    void Update()
+    {
+        Vector3 before = transform.localPosition;
+        Vector3 after = Vector3.Lerp(before, target, 1f - (float)System.Math.Exp(-strength * Time.deltaTime));
+        bool arrived = (after - target).sqrMagnitude < 0.0001f;
+        if (arrived) after = target;
+        transform.localPosition = after;
+        UIPanel panel = GetComponent<UIPanel>();
+        if (panel != null) panel.clipOffset -= new Vector2(after.x - before.x, after.y - before.y);
+        if (arrived) enabled = false;
     }
 }
 
@@ -98,4 +134,10 @@ public class UIGrid : MonoBehaviour
         repositionNow = false;
         Reposition();
     }
+}
+
+/// <summary>Lets a drag on this object scroll the scroll view it belongs to.</summary>
+public class UIDragScrollView : MonoBehaviour
+{
+    public UIScrollView scrollView;
 }

@@ -13,6 +13,13 @@ public class EventDelegate
     public class Parameter
     {
         public object value;
+
+        /// <summary>An engine object as the value (null when the value is none).</summary>
+        public UnityEngine.Object obj
+        {
+            get { return value as UnityEngine.Object; }
+            set { this.value = value; }
+        }
     }
 
     readonly Callback _callback;

@@ -1,7 +1,8 @@
 // Replacement for NGUI's tweens: a tween moves its value from `from` to `to` over `duration` seconds (after
-// `delay`) in Update, eased by `method`; PlayForward and Play start it, ResetToBeginning rewinds it, and when
-// it ends it disables itself and runs onFinished. TweenScale, TweenPosition and TweenAlpha (a widget's or panel's
-// alpha) are the tweens.
+// `delay`) of game time, or of unscaled time with `ignoreTimeScale`, in Update, eased by `method` then shaped by
+// `animationCurve`; PlayForward and Play start it, ResetToBeginning rewinds it, and when it ends it disables itself
+// and runs onFinished. TweenScale, TweenPosition, TweenAlpha (a widget's or panel's alpha) and TweenColor (a
+// widget's colour) are the tweens.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,6 +32,13 @@ public abstract class UITweener : MonoBehaviour
     public float delay = 0f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
+    /// <summary>True: the tween runs on unscaled time (Time.unscaledDeltaTime), not on game time.</summary>
+    public bool ignoreTimeScale = false;
+
+    /// <summary>Shapes the eased factor (its value at the factor is used); the default is a straight line from
+    /// (0, 0) to (1, 1), which leaves it as it is. Null: not shaped.</summary>
+    public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+
     /// <summary>A tag telling the game's tweens on one object apart (the game's copy of NGUI carries it).</summary>
     public string tweenTagId = string.Empty;
 
@@ -58,7 +66,7 @@ public abstract class UITweener : MonoBehaviour
 
     protected virtual void Update()
     {
-        float delta = Time.deltaTime;
+        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         if (_delayLeft > 0f)
         {
             _delayLeft -= delta;
@@ -90,7 +98,8 @@ public abstract class UITweener : MonoBehaviour
 
     void Sample(float factor, bool isFinished)
     {
-        OnUpdate(Ease(factor), isFinished);
+        float eased = Ease(factor);
+        OnUpdate(animationCurve != null ? animationCurve.Evaluate(eased) : eased, isFinished);
     }
 
     float Ease(float f)
@@ -174,5 +183,27 @@ public class TweenAlpha : UITweener
         if (widget != null) { widget.alpha = alpha; return; }
         UIPanel panel = GetComponent<UIPanel>();
         if (panel != null) panel.alpha = alpha;
+    }
+}
+
+/// <summary>Moves the colour of the widget on the same object.</summary>
+public class TweenColor : UITweener
+{
+    public Color from = Color.white;
+    public Color to = Color.white;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget != null) widget.color = new Color(from.r + (to.r - from.r) * factor, from.g + (to.g - from.g) * factor, from.b + (to.b - from.b) * factor, from.a + (to.a - from.a) * factor);
+    }
+
+    public static TweenColor Begin(GameObject go, float duration, Color color)
+    {
+        TweenColor tween = Begin<TweenColor>(go, duration);
+        UIWidget widget = go.GetComponent<UIWidget>();
+        tween.from = widget != null ? widget.color : Color.white;
+        tween.to = color;
+        return tween;
     }
 }

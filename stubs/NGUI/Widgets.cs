@@ -1,6 +1,6 @@
 // Replacement for NGUI's widgets: they hold what is set on them (text, sprite, colour, alpha, size, depth, clip
 // region, anchor offset) and draw nothing. A widget's size is its width and height around its centre; a sprite takes
-// its pixel size from its atlas's data for its sprite name.
+// its pixel size from its atlas's data for its sprite name, which the atlas finds by name.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -87,8 +87,7 @@ public class UISprite : UIWidget
     /// <summary>The atlas's data for the sprite name, or null.</summary>
     public UISpriteData GetAtlasSprite()
     {
-        if (atlas == null) return null;
-        return atlas.spriteList.Find(s => s.name == spriteName);
+        return atlas != null ? atlas.GetSprite(spriteName) : null;
     }
 
     /// <summary>Sizes the widget to the sprite's pixels when the atlas has the sprite.</summary>
@@ -128,6 +127,12 @@ public class UIAtlas : MonoBehaviour
 {
     /// <summary>The data of the sprites on the sheet: none unless a test gives them.</summary>
     public List<UISpriteData> spriteList = new List<UISpriteData>();
+
+    /// <summary>The data of the sprite of that name, or null.</summary>
+    public UISpriteData GetSprite(string name)
+    {
+        return spriteList.Find(s => s.name == name);
+    }
 }
 
 /// <summary>One sprite of an atlas: its name and size in pixels.</summary>

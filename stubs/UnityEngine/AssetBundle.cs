@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine: AssetBundle and Caching. Bundles hold no art here: a bundle is a blank
-// placeholder whose main asset is an empty object of the bundle's name.
+// placeholder whose main asset is an empty object of the bundle's name, and an asset loaded from it by name an
+// empty object of that name.
 namespace UnityEngine
 {
     public sealed class AssetBundle : Object
     {
         readonly Object _mainAsset;
+        readonly System.Collections.Generic.Dictionary<string, Object> _assets = new System.Collections.Generic.Dictionary<string, Object>();
 
         internal AssetBundle(string bundleName)
         {
@@ -15,6 +17,14 @@ namespace UnityEngine
         public Object mainAsset { get { return _mainAsset; } }
 
         public Object[] LoadAll() { return new[] { _mainAsset }; }
+
+        /// <summary>The asset of that name: an empty object of the name (the same one each time it is asked for).</summary>
+        public Object Load(string name)
+        {
+            Object asset;
+            if (!_assets.TryGetValue(name, out asset)) _assets[name] = asset = new Object { name = name };
+            return asset;
+        }
 
         /// <summary>Frees the bundle; the stand-in holds nothing to free.</summary>
         public void Unload(bool unloadAllLoadedObjects) { Destroyed = true; }

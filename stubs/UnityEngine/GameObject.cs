@@ -58,11 +58,33 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (GetComponent(required.m_Type0) == null) AddComponent(required.m_Type0);
+            }
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             Components.Add(component);
             if (activeInHierarchy) PlayerLoop.Awaken(component);
             return component;
+        }
+
+        /// <summary>Adds a component of the class of that name (its simple name, as Unity's old AddComponent(string)
+        /// takes it); null when no component class has the name.</summary>
+        public Component AddComponent(string className)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (var type in types)
+                {
+                    if (type != null && type.Name == className && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
+                        return AddComponent(type);
+                }
+            }
+            return null;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

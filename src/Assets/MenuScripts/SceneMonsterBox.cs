@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Pluto.Network;
-using Logger;
-using UnityEngine.SocialPlatforms;
+using static Logger;
 using Pluto.Network.DB;
-using Pluto.Network.GameDB;
-using Pluto.Account;
 using Pluto.Model;
 
 namespace Pluto.Menu

@@ -100,6 +100,23 @@ public class Director : SingletonBase<Director>
 
     public static RebootReasons RebootReason { get; set; }
 
+    // ボタンから画面の上に開くもの (eventId: ガチャ 1、ジェムショップ、ビンゴ...) を始めてよいか: シーンの遷移中は不可
+    public static bool RequestEvent(int eventId)
+    {
+        FadeTransition fade = TransitionBase as FadeTransition;
+        bool allowed = fade == null || !fade.IsBusy();
+        if (!allowed) {
+            GameHelper.Log("RequestEvent " + eventId + " refused during the transition to " + fade.NextScene);
+        }
+        return allowed;
+    }
+
+    // 画面の大きさ (UIの基準の大きさ)
+    public static Vector2 ScreenSize
+    {
+        get { return new Vector2(UIWidth, UIHeight); }
+    }
+
     // サーバーと同期するシーンか
     public static bool IsServerSync { get; set; }
 

@@ -247,6 +247,86 @@ public partial class GameData
         return Monsters.Find(x => x.Id == id);
     }
 
+    // 一覧の index 番目のモンスター (なければnull)
+    public Monster GetMonsterAt(int index)
+    {
+        return index >= 0 && index < Monsters.Count ? Monsters[index] : null;
+    }
+
+    // パーティ: 番号と5枠のモンスター (空き枠はnull)
+    public class Team
+    {
+        public const int MemberCount = 5;
+
+        public Team(int number)
+        {
+            Number = number;
+            Monsters = new List<Monster>(new Monster[MemberCount]);
+        }
+
+        public int Number { get; private set; }
+        public List<Monster> Monsters { get; set; }
+    }
+
+    // パーティの一覧 (番号順)
+    public List<Team> Teams { get; private set; } = new List<Team>();
+
+    // number 番のパーティ (なければ作る)
+    public Team GetTeamAt(int number)
+    {
+        while (Teams.Count <= number) {
+            Teams.Add(new Team(Teams.Count));
+        }
+        return Teams[number];
+    }
+
+    public void SetTeamMonsterAt(int number, int slot, Monster monster)
+    {
+        GetTeamAt(number).Monsters[slot] = monster;
+    }
+
+    public Monster GetTeamMonsterAt(int number, int slot)
+    {
+        return GetTeamAt(number).Monsters[slot];
+    }
+
+    // 進化素材のアイテム (持っていないものは0個で入る)
+    public List<Item> EvolveItems { get; private set; } = new List<Item>();
+
+    public void ClearEvolveItemData()
+    {
+        EvolveItems.Clear();
+    }
+
+    // 進化素材のアイテム (なければnull)
+    public Item GetEvolveItemId(string itemId)
+    {
+        return EvolveItems.Find(x => x.ItemId == itemId);
+    }
+
+    // プレイヤーのデータ (モンスター、パーティ、進化素材) を読み直す前に捨てる
+    public void ClearUserData()
+    {
+        Monsters.Clear();
+        Teams.Clear();
+        EvolveItems.Clear();
+    }
+
+    // 神々 (レイド) への出撃の選択
+    public class RaidWork
+    {
+        public string RaidID { get; set; }
+        // 全力攻撃か
+        public bool IsFullAttack { get; set; }
+    }
+
+    private RaidWork _raidWork = new RaidWork();
+
+    public RaidWork GetRaidWork()
+    {
+        return _raidWork;
+    }
+
     // チュートリアルの2回目の戦闘中か
     public bool IsTutorialBattleSecond { get; set; }
 
@@ -278,6 +358,10 @@ public partial class GameData
         public string AreaId { get; set; }
         public string StageId { get; set; }
         public long Difficulty { get; set; }
+        public long PartyNo { get; set; }
+        public string FriendUserId { get; set; }
+        // チュートリアルなど、サーバーに送らずに遊ぶ出撃か
+        public bool IsStandalone { get; set; }
     }
 
     private StartMissionInfo _missionInfo = new StartMissionInfo();

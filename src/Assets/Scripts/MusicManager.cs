@@ -108,7 +108,7 @@ public class MusicManager : MonoBehaviour
     }
 
     // 次の曲に切り替える (空なら止める)
-    public void Enqueue(string bgm, bool loop)
+    public void Enqueue(string bgm, bool loop = true)
     {
         Source.loop = loop;
         Play(bgm);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Dalledex.Gatsha;
+using Pluto.Gatsha;
 
 public class GemShopBtnClick : MonoBehaviour
 {

@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Pluto.Menu;
+using Pluto.Model;
+using Pluto.Engine;
 
-using Dalledex.Engine;
-using Dalledex.Model;
 
 namespace Dalledex.Menu
 {
@@ -63,7 +64,7 @@ namespace Dalledex.Menu
 		private int _timeLineEndFrame = 210;				// ステージエンド開始
 
 		private SceneMonsterBox _monsterData;				// 親のデータ
-		private Dalledex.Engine.AssetsController assetsControl;
+		private Pluto.Engine.AssetsController assetsControl;
 
 		private string _seMboxCompStart = "se_mbox_compstart";
 		private string _seMboxCompNow = "se_mbox_compnow";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Pluto.Model;
 using Pluto.Menu;
-using gv;
+using static gv;
 using Pluto.Engine;
 
 namespace Pluto.Menu
@@ -313,7 +313,7 @@ namespace Pluto.Menu
 					icon2.SetActive( false );
 					icon.transform.localPosition = new Vector3(-20.000f , -39.000f , 1.000f);
 					MonsterType type = monster.Type;
-					if ((type >= MonsterType.Attack) && (type <= MonsterType.Sp10)) 
+					if ((type >= MonsterType.Attack) && (type <= MonsterType.Normal)) 
 					{
 						switch ((int)(type - MonsterType.Attack))
 						{

@@ -7,7 +7,6 @@ using Pluto.Sortie;
 using Pluto.Network;
 using Pluto.Network.DB;
 using Pluto.Model;
-using Pluto.Loader;
 
 public class SortieData : ScenePlutoBase
 	, Pluto.Network.GetAssistantListener.IEventListener
@@ -224,7 +223,7 @@ public class SortieData : ScenePlutoBase
 		string lastTime = info.LastTime.ToString();
 		bool complete = false;
 		if( lastTime != string.Empty ){
-			var now = UniqueComponent<Master>.Instance.Now.ServerTime;
+			var now = UniqueComponent<gv>.Instance.Now.ServerTime;
 			var end = DateTime.Parse(lastTime);
 			TimeSpan sa = end - now;
 			if( !(sa.Days>0 || sa.Hours>0 || sa.Minutes>0 || sa.Seconds>0) ){
@@ -591,7 +590,7 @@ public class SortieData : ScenePlutoBase
 
 			// 全種類取得
 			GameHelper.Log("Get item request...");
-			Pluto.Network.RequestHelper.getItemList(this, Master.ItemType.All);
+			Pluto.Network.RequestHelper.getItemList(this, gv.ItemType.All);
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false );
 			}));
@@ -707,7 +706,7 @@ public class SortieData : ScenePlutoBase
 
 			// 全種類取得
 			GameHelper.Log("Get item request...");
-			Pluto.Network.RequestHelper.getItemList(this, Master.ItemType.All);
+			Pluto.Network.RequestHelper.getItemList(this, gv.ItemType.All);
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false );
 			}));
@@ -779,7 +778,7 @@ public class SortieData : ScenePlutoBase
 			return false;
 		}
 
-		TimeSpan sa =	info.LastTime - UniqueComponent<Master>.Instance.Now.ServerTime;
+		TimeSpan sa =	info.LastTime - UniqueComponent<gv>.Instance.Now.ServerTime;
 		if(sa.TotalSeconds < 0){
 			return false;
 		}
@@ -979,14 +978,14 @@ public class SortieData : ScenePlutoBase
 		foreach (var item in result) {
 			EventInfo info = item as EventInfo;
 			var type = info.Type;
-			if (type == Master.EventType.RaidGetScore) {
+			if (type == gv.EventType.RaidGetScore) {
 				this.EventInfoRaid.Add (info);
 				this._eventInfoRaidGetScore = info;
 			}
 			if (this.SelectStageProg.AreaId == info.Object2) {
 				type = info.Type;
-				if(Master.EventType.Multi <= type && type <= Master.EventType.ChangeSpecialTable){
-					switch(type - Master.EventType.Multi){
+				if(gv.EventType.QuestCostStamina <= type && type <= gv.EventType.QuestTreasure){
+					switch(type - gv.EventType.QuestCostStamina){
 					case 0:
 						this.EventInfoQuest.Add (info);
 						this._eventInfoQuestCostStamina = info;
@@ -1018,11 +1017,11 @@ public class SortieData : ScenePlutoBase
 					}
 				}
 			}
-			if (info.Type == Master.EventType.QuestOpen && this.SelectStageProg.AreaId == info.Object1) {
+			if (info.Type == gv.EventType.QuestOpen && this.SelectStageProg.AreaId == info.Object1) {
 				this._eventInfoQuestOpen = info;
 			}
 
-			if(info.Type == Master.EventType.RaidOpen){
+			if(info.Type == gv.EventType.RaidOpen){
 				this._openRaidFlag = true;
 			}
 		}

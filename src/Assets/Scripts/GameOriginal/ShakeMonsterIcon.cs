@@ -298,32 +298,32 @@ namespace Pluto.Menu
                     // タイプモンスターの場合は中央寄せで、画像のみ表示
                     numberObj.SetActive(false);
                     gv.MonsterType type = data.Type;
-                    if (type >= gv.MonsterType.ATK && type <= gv.MonsterType.PUZZLE_TO_ENEMY)
+                    if (type >= gv.MonsterType.Attack && type <= gv.MonsterType.Normal)
                     {
                         switch (type)
                         {
-                            case gv.MonsterType.ATK:
+                            case gv.MonsterType.Attack:
                                 // ATK、ファランクスタイプ
                                 labelObj.SetActive(true);
                                 label.spriteName = "icon_type_atk";
                                 label.width = 44;
                                 labelObj.transform.localPosition = new Vector3(-17f, 0f, 1f);
                                 break;
-                            case gv.MonsterType.HP:
+                            case gv.MonsterType.PhysicalFitness:
                                 // HP、ガーディアンタイプ
                                 labelObj.SetActive(true);
                                 label.spriteName = "icon_type_hp";
                                 label.width = 41;
                                 labelObj.transform.localPosition = new Vector3(-15f, 0f, 1f);
                                 break;
-                            case gv.MonsterType.COMBO:
+                            case gv.MonsterType.combo:
                                 // COMBO、バランスタイプ
                                 labelObj.SetActive(true);
                                 label.spriteName = "icon_type_combo";
                                 label.width = 59;
                                 labelObj.transform.localPosition = new Vector3(-24f, 0f, 1f);
                                 break;
-                            case gv.MonsterType.CHAIN:
+                            case gv.MonsterType.chain:
                                 // CHAIN、デストロイヤータイプ
                                 labelObj.SetActive(true);
                                 label.spriteName = "icon_type_chain";

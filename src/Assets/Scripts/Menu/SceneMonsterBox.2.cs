@@ -213,7 +213,7 @@ namespace Pluto.Menu
                             if (_monsterData.TutorialFlag &&
                                 _monsterData.ArrowTuObj != null &&
                                 !_monsterData.ArrowTuObj.activeSelf &&
-                                _naviDialog.Result != NaviMessageBox.DecisionTypes.None)
+                                _naviDialog.Result != NaviDialog.Results.Yield)
                             {
                                 _monsterData.ArrowTuObj.SetActive(true);
                             }

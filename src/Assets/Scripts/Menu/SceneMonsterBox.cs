@@ -4,15 +4,8 @@ using Pluto;
 using Pluto.Network;
 using Pluto.Network.DB;
 using Pluto.Model;
-using Pluto.Util;
-using Piece.Base;
-using Piece.Unique.Core;
-using Piece.Unique.Database;
-using Piece.Unique.Logger;
-using Math = Piece.Unique.Math;
+using Dalledex.Menu;
 using Color = UnityEngine.Color;
-using Tutorial=Assets.Model.Tutorial;
-using TutorialType=Assets.Model.Tutorial.TutorialStep;
 
 namespace Pluto.Menu {
 	/// <summary>

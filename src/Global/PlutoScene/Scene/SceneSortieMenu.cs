@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Monster;
 using Pluto.Network;
 using Pluto.Menu;
 using Pluto.Engine;
@@ -870,7 +869,7 @@ namespace Pluto.Sortie{
 								Director.TransitionBase.LoadLevel( "Battle", 0.5f, 1.0f);
 								_stateStack.Pull();
 							}
-							else if( _missionCode == (int)ErrorCode.Error_Stamina_Lack )
+							else if( _missionCode == (int)ErrorCode.Error_Stamina_Not_Enough )
 							{
 								_sortieData.SetMaskDisp( false );
 								_stateStack.Swap(StatePartySel_);
@@ -931,7 +930,7 @@ namespace Pluto.Sortie{
 									Director.TransitionBase.LoadLevel( "Battle", 0.5f, 1.0f);
 									_stateStack.Pull();
 								}
-								else if( _missionCode == (int)ErrorCode.Error_Stamina_Lack )
+								else if( _missionCode == (int)ErrorCode.Error_Stamina_Not_Enough )
 								{
 									LoadingDeactivate();
 									_sortieData.SetMaskDisp( false );
@@ -1018,7 +1017,7 @@ namespace Pluto.Sortie{
 							_firstDone = true;
 							_battleStep = 0;
 						}
-						else if(GetMainBaseErrorDealing() >= ErrorDealings.RedirectToLogin)
+						else if(GetMainBaseErrorDealing() >= ErrorDealings.Reboot)
 						{
 							_sortieData.SetMaskDisp( true );
 							_battleStep = 0;
@@ -1129,7 +1128,7 @@ namespace Pluto.Sortie{
 			GameHelper.Log("*** Start mission failed("+errorCode+").");
 			_missionDone = true;
 			_missionCode = errorCode;
-			if(_missionCode != (int)ErrorCode.Error_Stamina_Lack)
+			if(_missionCode != (int)ErrorCode.Error_Stamina_Not_Enough)
 			{
 				SetErrorCode( (ErrorCode)errorCode );
 				SetServerError( (ErrorCode)errorCode );

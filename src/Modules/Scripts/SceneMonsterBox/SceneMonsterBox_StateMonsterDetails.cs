@@ -1,4 +1,3 @@
-using Persistence;
 using UnityEngine;
 
 namespace Pluto.Menu

@@ -1,18 +1,9 @@
-using Build;
-using GameData;
-using LitJson;
+using static GameData;
 using Pluto.Battle;
-using Pluto.Collections;
-using Pluto.Data;
-using Pluto.Database;
 using Pluto.Model;
-using Pluto.Mst;
 using Pluto.Network;
 using Pluto.Network.DB;
-using Pluto.UIElement;
-using Pluto.UIElement.Buttons;
 using System.Collections.Generic;
-using UniLinq;
 using UnityEngine;
 
 namespace Pluto.Menu

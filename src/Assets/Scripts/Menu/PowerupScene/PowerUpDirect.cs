@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Pluto.Model.Collection;
 using Pluto.Model;
 
 //--------------------------------------- まとめて強化演出

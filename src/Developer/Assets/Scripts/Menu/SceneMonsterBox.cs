@@ -3,7 +3,6 @@ using Pluto.Model;
 using Pluto.Network.DB;
 using Pluto.Network;
 using System.Collections.Generic;
-using Pluto.Action;
 
 namespace Pluto.Menu
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Pluto.Model;
 using Pluto.Network;
+using DB = Pluto.Network.DB;
 using UnityEngine;
 
 namespace Pluto.Menu
@@ -283,7 +284,7 @@ namespace Pluto.Menu
 				State.Phase = 1;
 				LoadingActivate_();
 				StartCoroutine(CoroutineServerConnector_((r) => {
-					State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2;
+					State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2;
 				}));
 			}
 			else if (State.Phase == 1)
@@ -297,7 +298,7 @@ namespace Pluto.Menu
 					var e = GetErrorDealing(ServerError);
 					if      (e == ErrorDealings.Retry)   State.Phase = 0;
 					else if (e == ErrorDealings.Warning) State.Phase = 0;
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -337,7 +338,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineServerStrengthenMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineServerStrengthenMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -356,7 +357,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -425,7 +426,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineChangePartyMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineChangePartyMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -445,7 +446,7 @@ namespace Pluto.Menu
 						State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
 					}
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -484,7 +485,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineServerEvolveMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineServerEvolveMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -503,7 +504,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -543,7 +544,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineServerSkillUpMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineServerSkillUpMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -562,7 +563,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -601,7 +602,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineServerSellMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineServerSellMonster_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -620,7 +621,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -672,7 +673,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineServerResetNewFlag_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineServerResetNewFlag_((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -691,7 +692,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -732,7 +733,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1;
-				StartCoroutine(CoroutineChangeMonsterFlag((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineChangeMonsterFlag((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -750,7 +751,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -802,7 +803,7 @@ namespace Pluto.Menu
             if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineGetMonsterLibrary((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineGetMonsterLibrary((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -821,7 +822,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -862,7 +863,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineGetDetailsMonsterLibrary((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineGetDetailsMonsterLibrary((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -881,7 +882,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;
@@ -919,7 +920,7 @@ namespace Pluto.Menu
 			if (State.Phase == 0)
 			{
 				State.Phase = 1; LoadingActivate_();
-				StartCoroutine(CoroutineServerGetMonsterGrowthPw((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Unused) ? 9 : 2; }));
+				StartCoroutine(CoroutineServerGetMonsterGrowthPw((r) => { State.Phase = (r == Pluto.Network.ErrorCode.Error_None) ? 9 : 2; }));
 			}
 			else if (State.Phase == 1)
 			{
@@ -940,7 +941,7 @@ namespace Pluto.Menu
                         State.Phase = 9;
                         root_id = MONSTERBOX_ROOT_ID.NONE;
                     }
-					else if (e >= ErrorDealings.Maintenence) State.Phase = 1;
+					else if (e >= ErrorDealings.Reboot) State.Phase = 1;
 					else    State.Phase = 0;
 					State.Push(StateConnectionError);
 					state = StateStack.Result.Continue;

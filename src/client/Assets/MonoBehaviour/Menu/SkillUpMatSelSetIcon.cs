@@ -46,7 +46,7 @@ namespace Pluto
 					return;
 				}
 				
-				if((_targetListId == -1) && (_monsterData.SelectMonsters.Count < (Pluto.Rules.MaxSkillUpCount - _monsterData.SelectMonster.SkillUpCount))) {
+				if((_targetListId == -1) && (_monsterData.SelectMonsters.Count < (Rules.MaxSkillUpCount - _monsterData.SelectMonster.SkillUpCount))) {
 					_targetMonster = _iconData.BaseMonster;
 					_monsterData.SelectMonsters.Add(_targetMonster);
 					_monsterData.SelectNumObj.Add(gameObject);

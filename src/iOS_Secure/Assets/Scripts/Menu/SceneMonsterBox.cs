@@ -3,9 +3,8 @@ using UnityEngine;
 using Pluto.Model;
 using Pluto.Network;
 using Pluto;
-using Pluto.Analytics;
 using Pluto.Engine;
-using gv;
+using static gv;
 
 namespace Pluto
 {
@@ -933,9 +932,9 @@ namespace Pluto
                 {
 
                     EventType type = info.Type;
-                    if(type >= EventType.Mix_Big_Success && type <= EventType.Mix_Cost_SkillUp)
+                    if(type >= EventType.MixBigSuccess && type <= EventType.MixCostSkillUp)
                     {
-                        switch (type - EventType.Mix_Big_Success)
+                        switch (type - EventType.MixBigSuccess)
                         {
                             case 0:
                                 EventInfoMonster.Add(info);

@@ -435,7 +435,7 @@ namespace Pluto.Gatsha
                 return true;
             }
 
-            if( _dialog.Result == DialogResults.Pending )
+            if( _dialog.Result == DialogCommon.Results.None )
             {
                 return false;
             }
@@ -450,7 +450,7 @@ namespace Pluto.Gatsha
                 return true;
             }
 
-            if( _dialog.Result == DialogResults.Pending )
+            if( _dialog.Result == DialogCommon.Results.None )
             {
                 return true;
             }
@@ -615,34 +615,34 @@ namespace Pluto.Gatsha
                 }
                 else
                 {
-                    Pluto.GameData.TransitionInfo transitionInfo = Director.GameData.GetTransitionInfo();
+                    GameData.TransitionInfo transitionInfo = Director.GameData.GetTransitionInfo();
                     switch(transitionInfo.MenuType)
                     {
-                    case Pluto.GameData.MenuTypes.None:
+                    case GameData.MenuTypes.None:
                         _stateStack.Swap(StateGatshaTop_);
                         break;
 
-                    case Pluto.GameData.MenuTypes.Gatsha:
+                    case GameData.MenuTypes.Gatsha:
                         _stateStack.Swap(StateGatshaTop_);
                         break;
 
-                    case Pluto.GameData.MenuTypes.GemShop:
+                    case GameData.MenuTypes.GemShop:
                         _gatshaData.IconUpdateFlag = true;
                         _stateStack.Swap(StateGemExchange_);
                         break;
 
-                    case Pluto.GameData.MenuTypes.GearShop:
+                    case GameData.MenuTypes.GearShop:
                         _gatshaData.IconUpdateFlag = true;
                         _stateStack.Swap(StateGearExchange_);
                         break;
                     }
 
-                    if(transitionInfo.GatshaType != Pluto.GameData.GatshaTypes.None)
+                    if(transitionInfo.GatshaType != GameData.GatshaTypes.None)
                     {
                         _gatshaData.UnderBtnId = (GatshaData.UnderBtnIdType)(transitionInfo.GatshaType - 1);
                     }
 
-                    Director.GameData.SetTransitionInfo(Pluto.GameData.MenuTypes.None, Pluto.GameData.GatshaTypes.None);
+                    Director.GameData.SetTransitionInfo(GameData.MenuTypes.None, GameData.GatshaTypes.None);
                 }
 
                 result = StateStack.Result.Continue;

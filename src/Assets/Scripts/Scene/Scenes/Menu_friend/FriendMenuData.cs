@@ -714,7 +714,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				_sceneBase.SetLoadActive();
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -778,7 +778,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -850,7 +850,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -947,7 +947,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				_sceneBase.SetLoadActive();
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1018,7 +1018,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				_sceneBase.SetLoadActive();
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1081,7 +1081,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1165,7 +1165,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				_sceneBase.SetLoadActive();
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1228,7 +1228,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1311,7 +1311,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1389,7 +1389,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1500,7 +1500,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;
@@ -1584,7 +1584,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		case 4:
 			if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Retry) {
 				State.Phase = 0;
-			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.maintenance) {
+			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot) {
 				State.Phase = 1;
 			}else if (_sceneBase.GetDialogEnd() && _sceneBase.GetMainBaseErrorDealing() == ErrorDealings.Warning) {
 				State.Phase = 0;

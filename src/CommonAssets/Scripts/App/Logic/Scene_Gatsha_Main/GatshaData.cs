@@ -780,7 +780,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -856,7 +856,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -943,7 +943,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1030,7 +1030,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1116,7 +1116,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1202,7 +1202,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1298,7 +1298,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1369,7 +1369,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1452,7 +1452,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;
@@ -1535,7 +1535,7 @@ public class GatshaData : ScenePlutoBase,
 					_sceneBase.SetLoadActive();
 					State.Phase = 0;
 				}
-				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.UpgradeNeeded )
+				else if( _sceneBase.GetMainBaseErrorDealing() >= ErrorDealings.Reboot )
 				{
 					_maskLayer.SetActive(true);
 					State.Phase = 1;

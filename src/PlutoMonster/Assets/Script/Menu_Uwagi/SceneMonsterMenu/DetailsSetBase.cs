@@ -148,9 +148,9 @@ namespace Pluto.Menu
 
                 UILocalize type_name_ui = parent_obj.transform.FindChild("TypeFont1").gameObject.GetComponent<UILocalize>();
                 gv.MonsterType type_name = _monsterData.DetailsMonster.Type;
-                if ((type_name >= gv.MonsterType.monsterTypeAll) && (type_name <= gv.MonsterType.monsterTypeRecover))
+                if ((type_name >= gv.MonsterType.Attack) && (type_name <= gv.MonsterType.Normal))
                 {
-                    switch (type_name - gv.MonsterType.monsterTypeAll)
+                    switch (type_name - gv.MonsterType.Attack)
                     {
                         case 0:
                             {

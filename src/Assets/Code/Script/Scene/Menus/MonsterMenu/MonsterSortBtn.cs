@@ -66,7 +66,7 @@ namespace Pluto
 						fontLocal.value = Localized.Text(fontLocal.key);
 						transform.Find ("SortUpFontAdlib").gameObject.SetActive (false);
 					}
-					else if( _monsterData.root_id != SceneMonsterBox.eRootState.Illustrated )
+					else if( _monsterData.root_id != SceneMonsterBox.MONSTERBOX_ROOT_ID.ILLUSTRATED_SEL )
 					{
 						if(_sortUpFont[_monsterData.GetSortFlagId()] == "MO_23" || _sortUpFont[_monsterData.GetSortFlagId()] == "MO_24")
 						{

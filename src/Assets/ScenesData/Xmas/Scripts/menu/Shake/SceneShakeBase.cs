@@ -624,7 +624,7 @@ namespace Pluto.Menu
                 return true;
             }
 
-            if(_dialog.Result != DialogCommon.DialogResult.None)
+            if(_dialog.Result != DialogCommon.Results.None)
             {
                 return true;
             }
