@@ -1,7 +1,7 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
 // /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
 // only each device's player (the last user row answered to it), which its next login hands back, and the campaign
-// codes each device entered: a code is taken once.
+// codes each device entered: a code is taken once, and its monsters, whose lock /change_monster_flag sets.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,6 +40,8 @@ namespace PlutoServer
         // Session id -> the device that logged in with it; device -> its player's user row.
         static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
+        // device -> monster id -> the row of the player's monster last answered to it (user_monster).
+        static readonly Dictionary<string, Dictionary<string, JsonNode>> Monsters = new Dictionary<string, Dictionary<string, JsonNode>>();
         static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
         // "device/code" of the campaign codes each device has entered.
         static readonly HashSet<string> CodesEntered = new HashSet<string>();
@@ -75,7 +77,7 @@ namespace PlutoServer
                 if (_listener == null) return;
                 _listener.Close();
                 _listener = null;
-                lock (Sessions) { Sessions.Clear(); Players.Clear(); LastData.Clear(); CodesEntered.Clear(); }
+                lock (Sessions) { Sessions.Clear(); Players.Clear(); Monsters.Clear(); LastData.Clear(); CodesEntered.Clear(); }
             }
         }
 
@@ -187,6 +189,7 @@ namespace PlutoServer
                     code = Error_None;
                     lock (Sessions) LastData[name] = request["data"] == null ? null : request["data"].DeepClone();
                     result = Fill(JsonNode.Parse(File.ReadAllText(file)), request["data"]);
+                    if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
                     else KeepPlayer(result, Text(request["session_id"]));
                 }
@@ -277,12 +280,42 @@ namespace PlutoServer
         static void KeepPlayer(JsonNode result, string sessionId)
         {
             JsonArray users = result?["tables"]?["user"] as JsonArray;
-            if (users == null || users.Count == 0 || sessionId == null) return;
+            JsonArray monsters = result?["tables"]?["user_monster"] as JsonArray;
+            if (sessionId == null) return;
             lock (Sessions)
             {
                 string device;
-                if (Sessions.TryGetValue(sessionId, out device) && device.Length > 0) Players[device] = users[0].DeepClone();
+                if (!Sessions.TryGetValue(sessionId, out device) || device.Length == 0) return;
+                if (users != null && users.Count > 0) Players[device] = users[0].DeepClone();
+                if (monsters == null) return;
+                if (!Monsters.ContainsKey(device)) Monsters[device] = new Dictionary<string, JsonNode>();
+                foreach (JsonNode row in monsters) Monsters[device][Text(row["id"])] = row.DeepClone();
             }
+        }
+
+        // /change_monster_flag: the named monsters of the device's player, locked (flag 1) or unlocked (flag 2),
+        // answered in the user_monster table.
+        static void FlagMonsters(JsonNode result, string sessionId, JsonNode data)
+        {
+            JsonArray ids = data?["monster_ids"] as JsonArray;
+            long flag = data?["flag"] == null ? 0 : data["flag"].GetValue<long>();
+            JsonArray rows = new JsonArray();
+            lock (Sessions)
+            {
+                string device;
+                Dictionary<string, JsonNode> monsters;
+                if (ids == null || sessionId == null || !Sessions.TryGetValue(sessionId, out device) || !Monsters.TryGetValue(device, out monsters)) return;
+                foreach (JsonNode id in ids)
+                {
+                    JsonNode row;
+                    if (!monsters.TryGetValue(Text(id), out row)) continue;
+                    if (flag == 1 || flag == 2) row["locked"] = flag == 1;
+                    rows.Add(row.DeepClone());
+                }
+            }
+            JsonObject tables = result["tables"] as JsonObject;
+            if (tables == null) result["tables"] = tables = new JsonObject();
+            tables["user_monster"] = rows;
         }
 
         // Replaces each string "$data.<field>" by the request's data field of that name (a dotted name goes
