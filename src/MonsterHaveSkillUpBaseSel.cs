@@ -18,7 +18,7 @@ namespace Menu
 		void Start ()
 		{
 			_monsterNum = Director.GameData.Monsters.Count;
-			_monsterMaxNum = (int)UniqueComponent<UserDataManager>.Instance.My.MaxMonsterBoxCount;
+			_monsterMaxNum = (int)UniqueComponent<gv>.Instance.My.MaxMonsterBoxCount;
 			
 			GameObject obj = transform.FindChild("MonsterHaveNumFont").gameObject;
 			UILabel text = obj.GetComponent<UILabel>();
@@ -56,7 +56,7 @@ namespace Menu
 		{
 			if (_monsterNum != Director.GameData.Monsters.Count)
 			{
-				_monsterMaxNum = (int)UniqueComponent<UserDataManager>.Instance.My.MaxMonsterBoxCount;
+				_monsterMaxNum = (int)UniqueComponent<gv>.Instance.My.MaxMonsterBoxCount;
 				_monsterNum = Director.GameData.Monsters.Count;
 				
 				GameObject obj = transform.FindChild("MonsterHaveNumFont").gameObject;

@@ -128,7 +128,7 @@ public abstract class UITweener : MonoBehaviour
     protected abstract void OnUpdate(float factor, bool isFinished);
 
     /// <summary>Adds (or reuses) a tween of the type on the object and plays it forward from the start.</summary>
-    protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+    public static T Begin<T>(GameObject go, float duration) where T : UITweener
     {
         T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
         tween.duration = duration;
@@ -167,6 +167,14 @@ public class TweenPosition : UITweener
     protected override void OnUpdate(float factor, bool isFinished)
     {
         transform.localPosition = from * (1f - factor) + to * factor;
+    }
+
+    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+    {
+        TweenPosition tween = Begin<TweenPosition>(go, duration);
+        tween.from = go.transform.localPosition;
+        tween.to = pos;
+        return tween;
     }
 }
 

@@ -70,11 +70,22 @@ public class UIWidget : UIRect
         SetDimensions(Mathf.RoundToInt(width), Mathf.RoundToInt(height));
         transform.localPosition = new Vector3(x + width * 0.5f, y + height * 0.5f, transform.localPosition.z);
     }
+
+    /// <summary>Puts the widget on whole pixels: its position rounded, its scale one.</summary>
+    public virtual void MakePixelPerfect()
+    {
+        Vector3 p = transform.localPosition;
+        transform.localPosition = new Vector3((float)System.Math.Round(p.x), (float)System.Math.Round(p.y), p.z);
+        transform.localScale = Vector3.one;
+    }
 }
 
 public class UILabel : UIWidget
 {
     public string text { get; set; } = string.Empty;
+
+    /// <summary>The space between the lines of the text, in pixels.</summary>
+    public int spacingY { get; set; }
 }
 
 public class UISprite : UIWidget
@@ -91,8 +102,9 @@ public class UISprite : UIWidget
     }
 
     /// <summary>Sizes the widget to the sprite's pixels when the atlas has the sprite.</summary>
-    public void MakePixelPerfect()
+    public override void MakePixelPerfect()
     {
+        base.MakePixelPerfect();
         UISpriteData data = GetAtlasSprite();
         if (data != null) SetDimensions(data.width, data.height);
     }

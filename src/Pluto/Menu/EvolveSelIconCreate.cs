@@ -71,7 +71,7 @@ namespace Pluto.Menu
 					continue;
 				}
 				// モンスター以外は表示しない
-				if (baseMonster.Type > 4)
+				if ((long)baseMonster.Type > 4)
 				{
 					continue;
 				}
@@ -119,7 +119,7 @@ namespace Pluto.Menu
 					continue;
 				}
 				// モンスター以外は表示しない
-				if (baseMonster.Type > 4)
+				if ((long)baseMonster.Type > 4)
 				{
 					continue;
 				}

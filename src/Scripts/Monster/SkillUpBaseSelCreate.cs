@@ -94,7 +94,7 @@ namespace Pluto.Menu
 					}
 					
 					// レアリティチェック
-					if( checkMonster.Type > 4 )
+					if( (long)checkMonster.Type > 4 )
 					{
 						continue;
 					}
@@ -167,7 +167,7 @@ namespace Pluto.Menu
 					}
 					
 					// レアリティチェック
-					if( checkMonster.Type > 4 )
+					if( (long)checkMonster.Type > 4 )
 					{
 						continue;
 					}
@@ -226,7 +226,7 @@ namespace Pluto.Menu
 					}
 					
 					// レアリティチェック
-					if( checkMonster.Type > 4 )
+					if( (long)checkMonster.Type > 4 )
 					{
 						continue;
 					}

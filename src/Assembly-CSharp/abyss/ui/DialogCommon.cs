@@ -50,8 +50,9 @@ public class DialogCommon : MonoBehaviour
 	// メッセージの書式に埋める値
 	public List<string> MessageArgs { get; set; }
 
-	// 幅 (0なら Base の幅のまま)
+	// 幅と高さ (0なら Base の大きさのまま)
 	public int Width { get; set; }
+	public int Height { get; set; }
 
 	// 閉じたときに結果 (OnYesClick / OnNoClick) を知らせる先
 	public GameObject SignalObject { get; set; }
@@ -117,6 +118,9 @@ public class DialogCommon : MonoBehaviour
 		UIWidget widget = frame != null ? frame.GetComponent<UIWidget>() : null;
 		if (widget != null && Width > 0) {
 			widget.width = Width;
+		}
+		if (widget != null && Height > 0) {
+			widget.height = Height;
 		}
 	}
 

@@ -65,7 +65,7 @@ namespace Pluto.Menu
                     continue;
                 }
                 //表示しないモンスター
-                if (basMonstre.Type > 4)
+                if ((long)basMonstre.Type > 4)
                 {
                     continue;
                 }
@@ -114,7 +114,7 @@ namespace Pluto.Menu
                 {
                     continue;
                 }
-                if (basMonstre.Type > 4)
+                if ((long)basMonstre.Type > 4)
                 {
                     continue;
                 }

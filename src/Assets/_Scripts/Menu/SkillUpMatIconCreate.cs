@@ -1,9 +1,4 @@
 using UnityEngine;
-using Pluto.Resource;
-using Pluto.Network.Command;
-using Pluto.Network.Command.State;
-using Pluto.Menu.Common;
-using Pluto.Define.Menu;
 
 namespace Pluto.Menu
 {

@@ -1,10 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pluto.Network.Command;
-using Pluto.Network.Command.State;
-using Pluto.Resource;
-using Pluto.Common;
-using Pluto.Menu.Common;
 
 namespace Pluto.Menu
 {

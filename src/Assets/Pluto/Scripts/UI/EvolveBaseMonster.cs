@@ -122,7 +122,7 @@ namespace Pluto.Menu
 				}
 				label.text = coinCost.ToString();
 				_costOverObj = _evolveConfirmBaseCloneObj.transform.FindChild("NeedCoinFont").gameObject;
-				if (UniqueComponent<PlayerInfo>.Instance.My != null && UniqueComponent<PlayerInfo>.Instance.My.Coin < coinCost)
+				if (UniqueComponent<gv>.Instance.My != null && UniqueComponent<gv>.Instance.My.Coin < coinCost)
 				{
 					_costOverFlag = true;
 					_delayTime = _switchTime;

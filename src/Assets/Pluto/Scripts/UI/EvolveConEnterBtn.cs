@@ -78,7 +78,7 @@ namespace Pluto.Menu
 				else
 				{
 					//ゲームコインチェック
-					My my = UniqueComponent<PlayerInfo>.Instance.My;
+					gv.User my = UniqueComponent<gv>.Instance.My;
 					if (my != null)
 					{
 						if (_monsterData.SelectMonster.EvolutionCoin > my.Coin ||

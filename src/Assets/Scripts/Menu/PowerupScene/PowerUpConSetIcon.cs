@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pluto;
 using Pluto.Model;
-using Pluto.Model.Collection;
 
 /// <summary>
 /// Pluto.PowerUpConSetIcon

@@ -31,12 +31,12 @@ namespace Pluto
 				if(_btnOn == false) { return; }
 				_btnOn = false;
 				bool onRecommnedCheck = false;
-				if(_monsterData.SelectMonsters.Count >= Pluto.Rules.MaxSkillUpCount) {
+				if(_monsterData.SelectMonsters.Count >= Rules.MaxSkillUpCount) {
 					_monsterData.SetMaskDisp(false);
 					return;
 				}
 				
-				for(int skillUpCount = _monsterData.SelectMonsters.Count; skillUpCount < (Pluto.Rules.MaxSkillUpCount - _monsterData.SelectMonster.SkillUpCount); skillUpCount++) {
+				for(int skillUpCount = _monsterData.SelectMonsters.Count; skillUpCount < (Rules.MaxSkillUpCount - _monsterData.SelectMonster.SkillUpCount); skillUpCount++) {
 					GameHelper.Log("Count " + skillUpCount);
 					int dataCount = 0;
 					bool overlapfFlag = false;
