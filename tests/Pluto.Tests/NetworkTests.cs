@@ -17,9 +17,7 @@ namespace Pluto.Tests
 
         public NetworkTests()
         {
-            PlutoServer.Server.Start();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pluto-tests-" + Guid.NewGuid().ToString("N"));
-            NetworkConfig.changeServer("Local Sandbox");
+            Placeholders.NewDevice();
         }
 
         // Sends the request and runs frames until a callback has come (the requests go over real HTTP).
