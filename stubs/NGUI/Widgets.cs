@@ -90,7 +90,9 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    public UIAtlas atlas { get; set; }
+    [SerializeField] UIAtlas mAtlas;
+
+    public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 
     /// <summary>The name of the sprite in the atlas.</summary>
     public string spriteName { get; set; }

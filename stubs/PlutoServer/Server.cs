@@ -1,7 +1,8 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
 // /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
-// only each device's player (the last user row answered to it), which its next login hands back, and the campaign
-// codes each device entered: a code is taken once, and its monsters, whose lock /change_monster_flag sets.
+// only each device's player (the last user row answered to it), which its next login hands back, its monsters
+// (whose lock /change_monster_flag sets, and which answers name by the ids sent), and the campaign codes each
+// device entered: a code is taken once.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -189,6 +190,7 @@ namespace PlutoServer
                     code = Error_None;
                     lock (Sessions) LastData[name] = request["data"] == null ? null : request["data"].DeepClone();
                     result = Fill(JsonNode.Parse(File.ReadAllText(file)), request["data"]);
+                    ExpandMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
                     else KeepPlayer(result, Text(request["session_id"]));
@@ -276,7 +278,8 @@ namespace PlutoServer
             }
         }
 
-        // Keeps the user row an answer holds as the player of the session's device.
+        // Keeps the user row an answer holds as the player of the session's device, and its user_monster rows as the
+        // device's monsters (a deleted row takes the monster away).
         static void KeepPlayer(JsonNode result, string sessionId)
         {
             JsonArray users = result?["tables"]?["user"] as JsonArray;
@@ -289,7 +292,56 @@ namespace PlutoServer
                 if (users != null && users.Count > 0) Players[device] = users[0].DeepClone();
                 if (monsters == null) return;
                 if (!Monsters.ContainsKey(device)) Monsters[device] = new Dictionary<string, JsonNode>();
-                foreach (JsonNode row in monsters) Monsters[device][Text(row["id"])] = row.DeepClone();
+                foreach (JsonNode row in monsters)
+                {
+                    if (Text(row["deleted"]) == "1") Monsters[device].Remove(Text(row["id"]));
+                    else Monsters[device][Text(row["id"])] = row.DeepClone();
+                }
+            }
+        }
+
+        // A list's element {"$monsters": "<field>", ...} stands for the device's monsters whose ids the client sent
+        // in that field (a list of ids or one id), each row with the element's other keys set ("deleted": 1 for
+        // monsters used up or sold).
+        static void ExpandMonsters(JsonNode node, string sessionId, JsonNode data)
+        {
+            if (node is JsonObject obj)
+            {
+                foreach (string key in new List<string>(Keys(obj))) ExpandMonsters(obj[key], sessionId, data);
+                return;
+            }
+            JsonArray array = node as JsonArray;
+            if (array == null) return;
+            for (int i = 0; i < array.Count; i++)
+            {
+                JsonObject element = array[i] as JsonObject;
+                JsonNode field = element == null ? null : element["$monsters"];
+                if (field == null) { ExpandMonsters(array[i], sessionId, data); continue; }
+                JsonNode named;
+                var rows = new List<JsonNode>();
+                if (TryField(data, Text(field), out named) && named != null)
+                {
+                    var ids = named is JsonArray list ? list : new JsonArray(named.DeepClone());
+                    lock (Sessions)
+                    {
+                        string device;
+                        Dictionary<string, JsonNode> monsters;
+                        if (sessionId != null && Sessions.TryGetValue(sessionId, out device) && Monsters.TryGetValue(device, out monsters))
+                        {
+                            foreach (JsonNode id in ids)
+                            {
+                                JsonNode row;
+                                if (!monsters.TryGetValue(Text(id), out row)) continue;
+                                JsonObject copy = (JsonObject)row.DeepClone();
+                                foreach (string key in Keys(element)) if (key != "$monsters") copy[key] = element[key].DeepClone();
+                                rows.Add(copy);
+                            }
+                        }
+                    }
+                }
+                array.RemoveAt(i);
+                foreach (JsonNode row in rows) array.Insert(i++, row);
+                i--;
             }
         }
 

@@ -92,7 +92,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in Components) if (type.IsInstanceOfType(c) && !c.Destroyed) return c;
-            return null;
+            return Application.MissingComponent == null ? null : Application.MissingComponent(this, type);
         }
 
         internal override void DestroyNow()

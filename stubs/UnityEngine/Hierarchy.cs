@@ -115,6 +115,7 @@ namespace UnityEngine
                 {
                     if (child.name == part) { next = child; break; }
                 }
+                if (next == null && Application.MissingChild != null) next = Application.MissingChild(current, part);
                 if (next == null) return null;
                 current = next;
             }

@@ -29,6 +29,12 @@ namespace UnityEngine
         /// its serialized fields and objects. None by default: the scene's fields stay empty.</summary>
         public static Action<GameObject> SceneContents { get; set; }
 
+        /// <summary>What an asset would hold that a test gives blank: asked for a child (Transform.FindChild) or a
+        /// component (GetComponent) that an object lacks, may give it. None by default: nothing is found.</summary>
+        public static Func<Transform, string, Transform> MissingChild { get; set; }
+
+        public static Func<GameObject, Type, Component> MissingComponent { get; set; }
+
         public static void LoadLevel(string name) { _pending = new AsyncOperation(name); }
 
         public static AsyncOperation LoadLevelAsync(string name) { return _pending = new AsyncOperation(name); }
