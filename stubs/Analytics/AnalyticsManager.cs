@@ -14,6 +14,7 @@ public class AnalyticsManager
     public const string CLICK_GACHA_BTN = "click_gacha_btn";
     public const string CLICK_FRIEND_BTN = "click_friend_btn";
     public const string CLICK_SHAKE_BTN = "click_shake_btn";
+    public const string CLICK_GEM_STORE_BTN = "click_gem_store_btn";
     public const string PURCHASE_COMPLETE = "purchase_complete";
     public const string SCENE_MONSTER_UI = "scene_monster_ui";
     public const string SCENE_GACHA_UI = "scene_gacha_ui";

@@ -7,3 +7,11 @@ namespace UnityEngine
         public static void UnloadUnusedAssets() { }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>An asset made of a script's data (as a bundle holds it).</summary>
+    public class ScriptableObject : Object
+    {
+    }
+}

@@ -73,7 +73,7 @@ namespace Pluto.Gatsha
 				}
 			} else {
 				_gatshaData.ChangeGemNoFlag = false;
-				price = _gatshaData.GemChangeData.Price;
+				price = (long)_gatshaData.GemChangeData.Price;
 			}
 
 			label = clone.transform.FindChild("HaveNum").gameObject.GetComponent<UILabel>();

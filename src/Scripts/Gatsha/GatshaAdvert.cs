@@ -1,5 +1,3 @@
-using Daltero;
-using Pluto.Web;
 using UnityEngine;
 
 namespace Pluto.Gatsha

@@ -1,9 +1,6 @@
 using UnityEngine;
-using Dalledex.Live;
+using Pluto.Gatsha;
 using Dalledex;
-using Dalledex.Exceptions;
-using Dalledex.Web;
-using Dalledex.Database;
 using MiniJSON;
 
 namespace Dalledex

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Dalledex.Live;
-using Dalledex.Database;
-using Dalledex.Web;
+using Pluto.Gatsha;
 
 namespace Dalledex
 {

@@ -2,12 +2,10 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using Pluto.Region;
 using Pluto.Model;
 using Pluto.Network;
 using Pluto.Menu;
 using Pluto.Engine;
-using Pluto.Utility;
 
 namespace Pluto.Gatsha {
 	public class GatshaGetMonsterCreate : MonoBehaviour {

@@ -35,7 +35,7 @@ namespace Pluto.Gatsha
 			if(_gatshaData.TutorialFlag){
 				SceneGatsha gatsha = GameObject.Find("GatshaMain").GetComponent<SceneGatsha>();
 				
-				if(gatsha.root_now_id != SceneGatsha.GATSHA_ROOT_ID.GATSHA_MENU){
+				if(gatsha.root_now_id != SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP){
 					return;
 				}
 			}
@@ -80,7 +80,7 @@ namespace Pluto.Gatsha
 			if(_gatshaData.TutorialHomeFlag){
 				SceneGatsha	scene = GameObject.Find("GatshaMain").GetComponent<SceneGatsha>();
 				
-				if(scene.root_now_id != SceneGatsha.GATSHA_ROOT_ID.GATSHA_MENU){
+				if(scene.root_now_id != SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP){
 					tapReaction.SetAllEnable();
 				}
 				return;
@@ -102,7 +102,7 @@ namespace Pluto.Gatsha
 			if(_gatshaData.TutorialHomeFlag){
 				SceneGatsha	scene = GameObject.Find("GatshaMain").GetComponent<SceneGatsha>();
 				
-				if(scene.root_now_id != SceneGatsha.GATSHA_ROOT_ID.GATSHA_MENU){
+				if(scene.root_now_id != SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP){
 					tapReaction.SetAllEnable();
 				}
 				return;

@@ -130,8 +130,8 @@ namespace Pluto.Gatsha{
 				UILocalize uiLoc;
 				uiLoc = parent.transform.FindChild( "TypeFont1" ).gameObject.GetComponent<UILocalize>();
 				gv.MonsterType no = _gatshaData.DetailsMonster.Type;
-				if ( gv.MonsterType.NIKUTAI_TIK <= no && no <= gv.MonsterType.HYOUTAI_DOU ){
-					switch( no - gv.MonsterType.NIKUTAI_TIK ){
+				if ( gv.MonsterType.Attack <= no && no <= gv.MonsterType.Normal ){
+					switch( no - gv.MonsterType.Attack ){
 						case 0: uiLoc.key = "MO_28"; break;
 						case 1: uiLoc.key = "MO_29"; break;
 						case 2: uiLoc.key = "MO_31"; break;

@@ -66,7 +66,7 @@ public class WarningBtnNoGearPoint : MonoBehaviour
 		GameObject	icon;
 
 		// 値段
-		long price = _gatshaData.GearChangeData.Price;
+		long price = (long)_gatshaData.GearChangeData.Price;
 
 		_objClone = childObj;
 		// アイコン

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Dalledex.Gatsha;
 namespace Pluto.Gatsha
 {
 	public class GearExchangeCreate : MonoBehaviour

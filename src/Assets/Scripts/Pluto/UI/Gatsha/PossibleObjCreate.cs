@@ -97,8 +97,8 @@ namespace Pluto.Gatsha
 					UILabel label = copy.transform.FindChild("ComboTypeFont").gameObject.GetComponent<UILabel>();
 					UILocalize localize = copy.transform.FindChild("ComboTypeFont").gameObject.GetComponent<UILocalize>();
 					gv.MonsterType val = _tmpitem.Type;
-					if( gv.MonsterType.Worker <= val && val <= gv.MonsterType.Worker + 9) {
-						switch( val - gv.MonsterType.Worker ){
+					if( gv.MonsterType.Attack <= val && val <= gv.MonsterType.Normal) {
+						switch( val - gv.MonsterType.Attack ){
 						case 0:
 							localize.key = "GA_08";//組み合わせ職人
 							break;

@@ -130,7 +130,7 @@ namespace Pluto.Gatsha
 			SceneGatsha	main		= GameObject.Find("GatshaMain").GetComponent<SceneGatsha>();
 
 			// 直前の基幹シーンがGatshaTopなら
-			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NO_ID)
+			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NONE)
 			{
 				// TOPシーンへ遷移
 				main.root_id = SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP;
@@ -194,7 +194,7 @@ namespace Pluto.Gatsha
 
 
 			// 直前の基幹シーンがGatshaTopなら
-			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NO_ID)
+			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NONE)
 			{
 				// TOPシーンへ遷移
 				main.root_id = SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP;
@@ -258,7 +258,7 @@ namespace Pluto.Gatsha
 
 
 			// 直前の基幹シーンがGatshaTopなら
-			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NO_ID)
+			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NONE)
 			{
 				// TOPシーンへ遷移
 				main.root_id = SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP;
@@ -325,7 +325,7 @@ namespace Pluto.Gatsha
 
 
 			// 直前の基幹シーンがGatshaTopなら
-			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NO_ID)
+			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NONE)
 			{
 				// TOPシーンへ遷移
 				main.root_id = SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP;
@@ -393,7 +393,7 @@ namespace Pluto.Gatsha
 
 
 			// 直前の基幹シーンがGatshaTopなら
-			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NO_ID)
+			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NONE)
 			{
 				// TOPシーンへ遷移
 				main.root_id = SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP;
@@ -460,7 +460,7 @@ namespace Pluto.Gatsha
 
 
 			// 直前の基幹シーンがGatshaTopなら
-			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NO_ID)
+			if (main.root_now_id != SceneGatsha.GATSHA_ROOT_ID.NONE)
 			{
 				// TOPシーンへ遷移
 				main.root_id = SceneGatsha.GATSHA_ROOT_ID.GATSHA_TOP;

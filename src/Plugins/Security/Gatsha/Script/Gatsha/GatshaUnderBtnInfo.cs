@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Pluto.Model;
-using Pluto.Web;
 
 namespace Pluto.Gatsha
 {
