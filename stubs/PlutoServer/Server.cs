@@ -190,7 +190,7 @@ namespace PlutoServer
                     code = Error_None;
                     lock (Sessions) LastData[name] = request["data"] == null ? null : request["data"].DeepClone();
                     result = Fill(JsonNode.Parse(File.ReadAllText(file)), request["data"]);
-                    ExpandMonsters(result, Text(request["session_id"]), request["data"]);
+                    Expand(result, Text(request["session_id"]), request["data"]);
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
                     else KeepPlayer(result, Text(request["session_id"]));
@@ -301,13 +301,14 @@ namespace PlutoServer
         }
 
         // A list's element {"$monsters": "<field>", ...} stands for the device's monsters whose ids the client sent
-        // in that field (a list of ids or one id), each row with the element's other keys set ("deleted": 1 for
-        // monsters used up or sold).
-        static void ExpandMonsters(JsonNode node, string sessionId, JsonNode data)
+        // in that field (a list of ids or one id), and {"$player": true, ...} for the device's player (its user row):
+        // each row with the element's other keys set ("deleted": 1 for monsters used up or sold), a key "+<name>"
+        // adding its number to the row's (a spending adds less than nothing).
+        static void Expand(JsonNode node, string sessionId, JsonNode data)
         {
             if (node is JsonObject obj)
             {
-                foreach (string key in new List<string>(Keys(obj))) ExpandMonsters(obj[key], sessionId, data);
+                foreach (string key in new List<string>(Keys(obj))) Expand(obj[key], sessionId, data);
                 return;
             }
             JsonArray array = node as JsonArray;
@@ -315,33 +316,47 @@ namespace PlutoServer
             for (int i = 0; i < array.Count; i++)
             {
                 JsonObject element = array[i] as JsonObject;
-                JsonNode field = element == null ? null : element["$monsters"];
-                if (field == null) { ExpandMonsters(array[i], sessionId, data); continue; }
-                JsonNode named;
+                if (element == null || (element["$monsters"] == null && element["$player"] == null)) { Expand(array[i], sessionId, data); continue; }
                 var rows = new List<JsonNode>();
-                if (TryField(data, Text(field), out named) && named != null)
+                lock (Sessions)
                 {
-                    var ids = named is JsonArray list ? list : new JsonArray(named.DeepClone());
-                    lock (Sessions)
+                    string device;
+                    if (sessionId != null && Sessions.TryGetValue(sessionId, out device))
                     {
-                        string device;
-                        Dictionary<string, JsonNode> monsters;
-                        if (sessionId != null && Sessions.TryGetValue(sessionId, out device) && Monsters.TryGetValue(device, out monsters))
+                        foreach (JsonNode row in Named(element, device, data))
                         {
-                            foreach (JsonNode id in ids)
+                            JsonObject copy = (JsonObject)row.DeepClone();
+                            foreach (string key in Keys(element))
                             {
-                                JsonNode row;
-                                if (!monsters.TryGetValue(Text(id), out row)) continue;
-                                JsonObject copy = (JsonObject)row.DeepClone();
-                                foreach (string key in Keys(element)) if (key != "$monsters") copy[key] = element[key].DeepClone();
-                                rows.Add(copy);
+                                if (key.StartsWith("$")) continue;
+                                if (key.StartsWith("+")) copy[key.Substring(1)] = (double)copy[key.Substring(1)] + (double)element[key];
+                                else copy[key] = element[key].DeepClone();
                             }
+                            rows.Add(copy);
                         }
                     }
                 }
                 array.RemoveAt(i);
                 foreach (JsonNode row in rows) array.Insert(i++, row);
                 i--;
+            }
+        }
+
+        // The rows an element names: the device's player, or its monsters of the ids sent in the element's field.
+        static IEnumerable<JsonNode> Named(JsonObject element, string device, JsonNode data)
+        {
+            JsonNode player, named;
+            Dictionary<string, JsonNode> monsters;
+            if (element["$player"] != null)
+            {
+                if (Players.TryGetValue(device, out player)) yield return player;
+                yield break;
+            }
+            if (!TryField(data, Text(element["$monsters"]), out named) || named == null || !Monsters.TryGetValue(device, out monsters)) yield break;
+            foreach (JsonNode id in named is JsonArray list ? list : new JsonArray(named.DeepClone()))
+            {
+                JsonNode row;
+                if (monsters.TryGetValue(Text(id), out row)) yield return row;
             }
         }
 

@@ -32,7 +32,9 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>The player the game runs in: this machine's, unless the host or a test names another (the game's
+        /// store is Google Play's, on Android).</summary>
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
         /// <summary>The address last given to OpenURL; null until one is.</summary>
         public static string OpenedURL { get; private set; }

@@ -114,6 +114,8 @@ namespace UnityEngine
         /// <summary>Calls the message method (public or not, declared on the type or a base) when the object has one.</summary>
         internal static void Send(Component target, string message, params object[] args)
         {
+            // A behaviour destroyed earlier in the frame gets no more messages.
+            if (target.Destroyed) return;
             MethodInfo method = Find(target.GetType(), message, args.Length);
             if (method == null) return;
             try

@@ -139,7 +139,8 @@ namespace Pluto.Tests
         }
 
         // Power-up: the base picked on its list, a material picked on the materials list (the party's monster 1001
-        // cannot be picked), sent with /strengthen_monster; the answer levels the base up and takes the material away.
+        // cannot be picked), sent with /strengthen_monster; the answer levels the base up (from 5 to 6) and takes
+        // the material away.
         [Fact]
         public void PowerUpSendsTheBaseAndItsMaterialAndTheAnswerChangesTheTables()
         {
@@ -160,7 +161,7 @@ namespace Pluto.Tests
             var sent = Server.Received("strengthen_monster");
             Assert.Equal("1003", (string)sent["base_monster_id"]);
             Assert.Equal(new[] { "1002" }, sent["material_monster_ids"].AsArray().Select(id => (string)id));
-            Assert.Equal(13, Stored("1003").Level);
+            Assert.Equal(6, Stored("1003").Level);
             Assert.True(Stored("1002").DeleteFlag);
         }
 

@@ -29,6 +29,12 @@ namespace Pluto.Gatsha
 				clone.SetActive(true);
 
 				setShopItem(clone, item);
+				//購入ボタンに商品とショップを渡す(OnGemBuyClickEndが使う).
+				foreach (GemBuyBtnClick buyBtn in clone.GetComponentsInChildren< GemBuyBtnClick >(true)) {
+					buyBtn.ShopData = _shopData;
+					buyBtn.BuyData = item;
+					buyBtn.ShopSignalObj = gameObject;
+				}
 
 				_scrollIconList.Add(clone);
 				itemCnt++;
