@@ -20,6 +20,14 @@ public static class NGUITools
         return go;
     }
 
+    /// <summary>Destroys the object at the end of the frame, taken off its parent at once.</summary>
+    public static void Destroy(Object obj)
+    {
+        GameObject go = obj as GameObject;
+        if (go != null) go.transform.parent = null;
+        Object.Destroy(obj);
+    }
+
     /// <summary>Puts the object and all below it on the layer.</summary>
     public static void SetLayer(GameObject go, int layer)
     {

@@ -16,6 +16,10 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
+        public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }
+
+        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
+
         internal override void DestroyNow()
         {
             if (Destroyed) return;

@@ -73,6 +73,19 @@ namespace UnityEngine
         /// takes it); null when no component class has the name.</summary>
         public Component AddComponent(string className)
         {
+            Type type = ComponentClass(className);
+            return type == null ? null : AddComponent(type);
+        }
+
+        /// <summary>The component of the class of that name (its simple name), as GetComponent(Type) finds it.</summary>
+        public Component GetComponent(string className)
+        {
+            Type type = ComponentClass(className);
+            return type == null ? null : GetComponent(type);
+        }
+
+        static Type ComponentClass(string className)
+        {
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;
@@ -80,8 +93,7 @@ namespace UnityEngine
                 catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
                 foreach (var type in types)
                 {
-                    if (type != null && type.Name == className && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
-                        return AddComponent(type);
+                    if (type != null && type.Name == className && !type.IsAbstract && typeof(Component).IsAssignableFrom(type)) return type;
                 }
             }
             return null;

@@ -104,6 +104,8 @@ namespace UnityEngine
     {
         public int childCount { get { return Children.Count; } }
 
+        public Transform GetChild(int index) { return Children[index]; }
+
         /// <summary>The descendant at the path of child names ("Locator/Center_flat"), or null.</summary>
         public Transform FindChild(string name)
         {

@@ -62,6 +62,7 @@ namespace UnityEngine
     {
         RGB24 = 3,
         RGBA32 = 4,
+        ARGB32 = 5,
     }
 
     /// <summary>A texture holding its pixels in memory (nothing is uploaded anywhere).</summary>

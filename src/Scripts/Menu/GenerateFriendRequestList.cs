@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pluto.Model;
 using Pluto.Network;
-using Pluto.Config;
 namespace Pluto.Menu
 {
 	public class GenerateFriendRequestList : MonoBehaviour {

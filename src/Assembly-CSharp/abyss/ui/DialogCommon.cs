@@ -68,7 +68,7 @@ public class DialogCommon : MonoBehaviour
 	}
 
 	// メッセージの書式に埋める値
-	public void SetMessageArgs(string[] args)
+	public void SetMessageArgs(params string[] args)
 	{
 		MessageArgs = new List<string>(args);
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CallbackDef;
 using Pluto.Network;
 
 namespace Pluto.Menu
@@ -36,6 +35,16 @@ namespace Pluto.Menu
 			FRIEND_MYPAGE,				///	マイページ
 			FRIEND_HOME,				///	ホームへ
 			NONE,						///	何にもなし
+		}
+
+		/// <summary>
+		/// 各状態のフェーズ
+		/// </summary>
+		public enum State_update: int
+		{
+			FIRST_PHASE = 0,	///	表示開始
+			SECOND_PHASE,		///	表示中
+			THIRD_PHASE,		///	終了
 		}
 
 //@}
@@ -211,7 +220,7 @@ namespace Pluto.Menu
 			if (_dialog == null) {
 				return true;
 			}
-			if (_dialog.Result != DialogResult.Processing) {
+			if (_dialog.Result != DialogCommon.Results.None) {
 				return true;
 			}
 			return false;
@@ -225,7 +234,7 @@ namespace Pluto.Menu
 			if (_dialog == null) {
 				return true;
 			}
-			if (_dialog.Result == DialogResult.Processing) {
+			if (_dialog.Result == DialogCommon.Results.None) {
 				return true;
 			}
 			return false;

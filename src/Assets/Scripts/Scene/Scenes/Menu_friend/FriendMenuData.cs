@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System;
 using Pluto.Menu;
 using Pluto.Model;
-using Quest;
 using Pluto;
 using Pluto.Network;
 using Pluto.Network.DB;
-using gv = Dot.GlobalVariables;
 
 public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEventListener,
 										 CheckFriendListener.IEventListener,
@@ -30,6 +28,21 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 // フレンドページ
 		AfterMain,
 // 戻りありフレンドページ
+	}
+
+	// 表示中のタブ (TabPosition): 0 がフレンド一覧
+	public enum FRIEND_TAB_POSITION : long
+	{
+		FRIEND_DETAIL = 1,
+// フレンド詳細
+		FRIEND_REQUEST,
+// 申請通知一覧
+		FRIEND_REQUEST_DETAIL,
+// 申請通知の詳細
+		FRIEND_ADD,
+// フレンド検索
+		FRIEND_ADD_RESULT,
+// フレンド検索の結果
 	}
 
 	public enum SORT_MODE
@@ -621,11 +634,11 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
                 SceneFriendMenu menu = GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
                 if (_backMode == 0)
 				{
-					menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.MEMBERCOOP;
+					menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_HOME;
 				}
 				else
 				{
-					menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.BACK;
+					menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_MYPAGE;
 				}
                 break;
 
@@ -883,7 +896,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 				State.Pull();
 				SetMaskDisp(false);
 				SceneFriendMenu menu = GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
-				menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.MEMBERCOOP;
+				menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_HOME;
 			}
 			break;
 			
@@ -1100,7 +1113,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 				State.Pull();
 				SetMaskDisp(false);
 				SceneFriendMenu menu = GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
-				menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.MEMBERCOOP;
+				menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_HOME;
 			}
 			break;
 
@@ -1292,7 +1305,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 			{
 				GameObject obj2 = GameObject.Find ("FriendMenu");
 				SceneFriendMenu menu = obj2.GetComponent<SceneFriendMenu>();
-				menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.MY_PAGE;
+				menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_MYPAGE;
 				menu.WarningDisp (false, "WarningFriendRemoveConfirm", string.Empty);
 			}
 			SetMaskDisp(false);
@@ -1422,7 +1435,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 				State.Pull();
 				SetMaskDisp(false);
 				SceneFriendMenu menu = GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
-				menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.MEMBERCOOP;
+				menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_HOME;
 			}
 			break;
 			
@@ -1863,8 +1876,8 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 				continue;
 			}
 				
-			if (int.Parse (friend.TapSkillId) >= (int)gv.TechElements.Perfect 
-				&& int.Parse (friend.TapSkillId) <= (int)gv.TechElements.Food 
+			if (int.Parse (friend.TapSkillId) >= 1 
+				&& int.Parse (friend.TapSkillId) <= 9 
 				&& !_sortTapFlag [int.Parse (friend.TapSkillId) - 1]) {
 				continue;
 			}
@@ -2289,7 +2302,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 		_searchTxtUpdateFlag = true;
 
 		SceneFriendMenu menu = GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
-		menu.root_id = (int)SceneFriendMenu.BUTTON_MODE.INFO;
+		menu.root_id = (int)SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_SEARCH_RESULT;
 	}
 
     IEnumerator CoroutineServerAcceptFriendRequestList_(Action<ErrorCode> callback)

@@ -245,56 +245,56 @@ namespace Pluto.Menu
 			gv.MonsterType type = (gv.MonsterType)this._friendmenuData.InfoLeaderType;
 
 			//属性判定
-			if ((type >= gv.MonsterType.Type0001) && (type <= gv.MonsterType.Type0010))
+			if ((type >= gv.MonsterType.Attack) && (type <= gv.MonsterType.Normal))
 			{
 				switch(type)
 				{
-					case gv.MonsterType.Type0001:
+					case gv.MonsterType.Attack:
 					{
 						localTypeText.key = "MO_28";
 					}
 					break;
-					case gv.MonsterType.Type0002:
+					case gv.MonsterType.PhysicalFitness:
 					{
 						localTypeText.key = "MO_29";
 					}
 					break;
-					case gv.MonsterType.Type0003:
+					case gv.MonsterType.combo:
 					{
 						localTypeText.key = "MO_31";
 					}
 					break;
-					case gv.MonsterType.Type0004:
+					case gv.MonsterType.chain:
 					{
 						localTypeText.key = "MO_30";
 					}
 					break;
-					case gv.MonsterType.Type0005:
+					case gv.MonsterType.HpAddition:
 					{
 						localTypeText.key = "MO_68";
 					}
 					break;
-					case gv.MonsterType.Type0006:
+					case gv.MonsterType.AtkAddition:
 					{
 						localTypeText.key = "MO_69";
 					}
 					break;
-					case gv.MonsterType.Type0007:
+					case gv.MonsterType.HpAndAtkAddition:
 					{
 						localTypeText.key = "MO_70";
 					}
 					break;
-					case gv.MonsterType.Type0008:
+					case gv.MonsterType.Ring:
 					{
 						localTypeText.key = "MO_71";
 					}
 					break;
-					case gv.MonsterType.Type0009:
+					case gv.MonsterType.Material:
 					{
 						localTypeText.key = "MO_72";
 					}
 					break;
-					case gv.MonsterType.Type0010:
+					case gv.MonsterType.Normal:
 					{
 						localTypeText.key = "MO_73";
 					}

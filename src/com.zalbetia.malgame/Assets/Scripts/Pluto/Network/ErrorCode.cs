@@ -99,6 +99,8 @@ namespace Pluto.Network {
 		Error_Friend_Request_To_The_Opponent_Is_Full = 92,
 		Error_Trade_Same_User = 93,
 		Error_Is_Already_Input_Code = 94,
+		// フレンド申請済み (the friends' scene reads it; the number is this build's own, after the last one known)
+		Error_It_Is_Already_Request_Friends = 95,
 		No_Contact = 900,
 		Error_Unknown_Client_Exception = 901,
 		Error_Commit_Table_Failed = 902,

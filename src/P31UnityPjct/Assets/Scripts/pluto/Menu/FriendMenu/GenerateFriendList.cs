@@ -1,11 +1,6 @@
 using UnityEngine;
 using Pluto;
 using Pluto.Model;
-using Pluto.Party;
-using Pluto.Unit;
-using Pluto.Quest;
-using Pluto.Adapter.Dungeon;
-using P31RestKit;
 
 namespace Pluto
 {

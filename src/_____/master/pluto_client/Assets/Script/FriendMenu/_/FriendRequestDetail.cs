@@ -1,6 +1,4 @@
 using UnityEngine;
-using Galvitia;
-using Database;
 
 namespace Pluto.Menu
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Galvitia;
-using Database;
 
 public class FriendRequestListUI : MonoBehaviour 
 {
