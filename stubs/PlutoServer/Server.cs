@@ -1,8 +1,9 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
 // /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
-// only each device's player (the last user row answered to it), which its next login hands back, its monsters
-// (whose lock /change_monster_flag sets, and which answers name by the ids sent), and the campaign codes each
-// device entered: a code is taken once.
+// only each device's player (the last user row answered to it), which its next login hands back, its monsters,
+// friends and friend requests (the rows answered to it, which answers name by the ids sent; /change_monster_flag
+// sets a monster's lock), and the campaign codes each device entered: a code is taken once. /search_friend finds
+// a player it knows by friend code.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +29,8 @@ namespace PlutoServer
         const int Error_Invalid_Params = 4;
         const int Error_Unknown = 5;
         const int Error_Session_Time_Out = 6;
+        const int Error_User_Not_Exist = 15;
+        const int Error_He_Has_Been_Selected = 50;
         const int Error_Is_Already_Input_Code = 94;
 
         // The APIs whose requests are built without a session id (ContainerHttpRequest's SessionIdUsage.None).
@@ -41,8 +44,9 @@ namespace PlutoServer
         // Session id -> the device that logged in with it; device -> its player's user row.
         static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
-        // device -> monster id -> the row of the player's monster last answered to it (user_monster).
-        static readonly Dictionary<string, Dictionary<string, JsonNode>> Monsters = new Dictionary<string, Dictionary<string, JsonNode>>();
+        // The tables kept for each device: device -> table -> row id -> the row last answered to it.
+        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend" };
+        static readonly Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>> Kept = new Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>>();
         static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
         // "device/code" of the campaign codes each device has entered.
         static readonly HashSet<string> CodesEntered = new HashSet<string>();
@@ -78,7 +82,7 @@ namespace PlutoServer
                 if (_listener == null) return;
                 _listener.Close();
                 _listener = null;
-                lock (Sessions) { Sessions.Clear(); Players.Clear(); Monsters.Clear(); LastData.Clear(); CodesEntered.Clear(); }
+                lock (Sessions) { Sessions.Clear(); Players.Clear(); Kept.Clear(); LastData.Clear(); CodesEntered.Clear(); }
             }
         }
 
@@ -162,6 +166,7 @@ namespace PlutoServer
 
             string appVersion = "0.0.0";
             JsonNode result = null;
+            JsonNode found = null;
             int code;
             JsonObject request = ReadRequest(body);
             if (request == null)
@@ -185,11 +190,16 @@ namespace PlutoServer
                 {
                     code = Error_Is_Already_Input_Code;
                 }
+                else if (name == "search_friend" && (code = SearchUser(Text(request["session_id"]), Text(request["data"]?["friend_id"]), out found)) != Error_None)
+                {
+                    lock (Sessions) LastData[name] = request["data"].DeepClone();
+                }
                 else
                 {
                     code = Error_None;
                     lock (Sessions) LastData[name] = request["data"] == null ? null : request["data"].DeepClone();
                     result = Fill(JsonNode.Parse(File.ReadAllText(file)), request["data"]);
+                    if (found != null) result["other_user"] = new JsonArray(found);
                     Expand(result, Text(request["session_id"]), request["data"]);
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
@@ -278,32 +288,73 @@ namespace PlutoServer
             }
         }
 
-        // Keeps the user row an answer holds as the player of the session's device, and its user_monster rows as the
-        // device's monsters (a deleted row takes the monster away).
+        // Keeps the user row an answer holds as the player of the session's device, and its rows of the kept tables
+        // (the monsters, friends and friend requests) as the device's (a deleted row takes the row away).
         static void KeepPlayer(JsonNode result, string sessionId)
         {
             JsonArray users = result?["tables"]?["user"] as JsonArray;
-            JsonArray monsters = result?["tables"]?["user_monster"] as JsonArray;
             if (sessionId == null) return;
             lock (Sessions)
             {
                 string device;
                 if (!Sessions.TryGetValue(sessionId, out device) || device.Length == 0) return;
                 if (users != null && users.Count > 0) Players[device] = users[0].DeepClone();
-                if (monsters == null) return;
-                if (!Monsters.ContainsKey(device)) Monsters[device] = new Dictionary<string, JsonNode>();
-                foreach (JsonNode row in monsters)
+                foreach (string table in KeptTables)
                 {
-                    if (Text(row["deleted"]) == "1") Monsters[device].Remove(Text(row["id"]));
-                    else Monsters[device][Text(row["id"])] = row.DeepClone();
+                    JsonArray rows = result?["tables"]?[table] as JsonArray;
+                    if (rows == null) continue;
+                    Dictionary<string, JsonNode> kept = KeptRows(device, table);
+                    foreach (JsonNode row in rows)
+                    {
+                        if (Text(row["deleted"]) == "1") kept.Remove(Text(row["id"]));
+                        else kept[Text(row["id"])] = row.DeepClone();
+                    }
                 }
             }
         }
 
-        // A list's element {"$monsters": "<field>", ...} stands for the device's monsters whose ids the client sent
-        // in that field (a list of ids or one id), and {"$player": true, ...} for the device's player (its user row):
-        // each row with the element's other keys set ("deleted": 1 for monsters used up or sold), a key "+<name>"
-        // adding its number to the row's (a spending adds less than nothing).
+        // The device's kept rows of the table (an empty set at first).
+        static Dictionary<string, JsonNode> KeptRows(string device, string table)
+        {
+            Dictionary<string, Dictionary<string, JsonNode>> tables;
+            if (!Kept.TryGetValue(device, out tables)) Kept[device] = tables = new Dictionary<string, Dictionary<string, JsonNode>>();
+            Dictionary<string, JsonNode> rows;
+            if (!tables.TryGetValue(table, out rows)) tables[table] = rows = new Dictionary<string, JsonNode>();
+            return rows;
+        }
+
+        // /search_friend: the player of that friend code among those the server knows (the devices' players and the
+        // friends and requests it answered); the device's own code, or a code nobody has, is refused.
+        static int SearchUser(string sessionId, string friendCode, out JsonNode found)
+        {
+            found = null;
+            lock (Sessions)
+            {
+                string device;
+                JsonNode own;
+                Sessions.TryGetValue(sessionId, out device);
+                if (device != null && Players.TryGetValue(device, out own) && Text(own["friend_code"]) == friendCode) return Error_He_Has_Been_Selected;
+                foreach (JsonNode player in Players.Values) if (Text(player["friend_code"]) == friendCode) found = player;
+                foreach (var tables in Kept.Values)
+                {
+                    foreach (string table in new[] { "friend", "user_request_friend" })
+                    {
+                        Dictionary<string, JsonNode> rows;
+                        if (!tables.TryGetValue(table, out rows)) continue;
+                        foreach (JsonNode row in rows.Values) if (found == null && Text(row["friend_code"]) == friendCode) found = row;
+                    }
+                }
+            }
+            if (found == null) return Error_User_Not_Exist;
+            found = found.DeepClone();
+            return Error_None;
+        }
+
+        // A list's element {"$rows": "<table>", ...} stands for the device's kept rows of the table, with "$ids":
+        // "<field>" only those whose ids the client sent in that field (a list of ids or one id), and
+        // {"$player": true, ...} for the device's player (its user row): each row with the element's other keys set
+        // ("deleted": 1 for monsters used up or sold), a key "+<name>" adding its number to the row's (a spending
+        // adds less than nothing).
         static void Expand(JsonNode node, string sessionId, JsonNode data)
         {
             if (node is JsonObject obj)
@@ -316,7 +367,7 @@ namespace PlutoServer
             for (int i = 0; i < array.Count; i++)
             {
                 JsonObject element = array[i] as JsonObject;
-                if (element == null || (element["$monsters"] == null && element["$player"] == null)) { Expand(array[i], sessionId, data); continue; }
+                if (element == null || (element["$rows"] == null && element["$player"] == null)) { Expand(array[i], sessionId, data); continue; }
                 var rows = new List<JsonNode>();
                 lock (Sessions)
                 {
@@ -342,21 +393,26 @@ namespace PlutoServer
             }
         }
 
-        // The rows an element names: the device's player, or its monsters of the ids sent in the element's field.
+        // The rows an element names: the device's player, or its kept rows of a table (of the ids sent in a field).
         static IEnumerable<JsonNode> Named(JsonObject element, string device, JsonNode data)
         {
             JsonNode player, named;
-            Dictionary<string, JsonNode> monsters;
             if (element["$player"] != null)
             {
                 if (Players.TryGetValue(device, out player)) yield return player;
                 yield break;
             }
-            if (!TryField(data, Text(element["$monsters"]), out named) || named == null || !Monsters.TryGetValue(device, out monsters)) yield break;
+            Dictionary<string, JsonNode> rows = KeptRows(device, Text(element["$rows"]));
+            if (element["$ids"] == null)
+            {
+                foreach (JsonNode row in rows.Values) yield return row;
+                yield break;
+            }
+            if (!TryField(data, Text(element["$ids"]), out named) || named == null) yield break;
             foreach (JsonNode id in named is JsonArray list ? list : new JsonArray(named.DeepClone()))
             {
                 JsonNode row;
-                if (monsters.TryGetValue(Text(id), out row)) yield return row;
+                if (rows.TryGetValue(Text(id), out row)) yield return row;
             }
         }
 
@@ -370,8 +426,8 @@ namespace PlutoServer
             lock (Sessions)
             {
                 string device;
-                Dictionary<string, JsonNode> monsters;
-                if (ids == null || sessionId == null || !Sessions.TryGetValue(sessionId, out device) || !Monsters.TryGetValue(device, out monsters)) return;
+                if (ids == null || sessionId == null || !Sessions.TryGetValue(sessionId, out device)) return;
+                Dictionary<string, JsonNode> monsters = KeptRows(device, "user_monster");
                 foreach (JsonNode id in ids)
                 {
                     JsonNode row;

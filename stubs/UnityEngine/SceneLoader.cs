@@ -61,7 +61,13 @@ namespace UnityEngine
             scene.SetActive(false);
             scene.AddComponent(sceneClass);
             if (SceneContents != null) SceneContents(scene);
-            scene.SetActive(true);
+            // The scene's other objects wake before the scene class (a scene script's Awake may turn them off).
+            scene.SetActiveQuietly(true);
+            foreach (Transform child in scene.transform.Children.ToArray())
+            {
+                if (child.gameObject.activeSelf) PlayerLoop.Activated(child.gameObject);
+            }
+            foreach (var c in scene.Components.ToArray()) PlayerLoop.Awaken(c);
             foreach (var go in PlayerLoop.Objects.ToArray())
             {
                 foreach (var c in go.Components.ToArray()) PlayerLoop.Send(c, "OnLevelWasLoaded", 0);

@@ -52,9 +52,7 @@ namespace Pluto.Tests
             Placeholders.Set(_box, "_homeBtnObj", Placeholders.Add(scene, "HomeBtn", typeof(MonsterBoxMainContent)));
             Placeholders.Set(_box, "_headerBtnObj", Placeholders.Add(scene, "HeaderBtn", typeof(MonsterBoxMainContent)));
             Placeholders.Fill(_box);
-            var atlas = Placeholders.Add<UIAtlas>(scene, "Atlas");
-            for (int i = 1; i <= 5; i++) atlas.spriteList.Add(new UISpriteData { name = "icon_select_" + i, width = 40, height = 40 });
-            Placeholders.Shared.Add(atlas);
+            Placeholders.Atlas(scene, Enumerable.Range(1, 5).Select(i => "icon_select_" + i));
         }
 
         // The box as the game opens it, up to its menu.
