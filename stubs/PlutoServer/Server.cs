@@ -1,8 +1,8 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
 // /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
 // only each device's player (the last user row answered to it), which its next login hands back, its monsters,
-// friends and friend requests (the rows answered to it, which answers name by the ids sent; /change_monster_flag
-// sets a monster's lock), and the campaign codes each device entered: a code is taken once. /search_friend finds
+// friends, friend requests, gifts and items (the rows answered to it, which answers name by the ids sent;
+// /change_monster_flag sets a monster's lock), and the campaign codes each device entered: a code is taken once. /search_friend finds
 // a player it knows by friend code.
 using System;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace PlutoServer
         static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
         // The tables kept for each device: device -> table -> row id -> the row last answered to it.
-        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend" };
+        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend", "gift", "item" };
         static readonly Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>> Kept = new Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>>();
         static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
         // "device/code" of the campaign codes each device has entered.
@@ -203,7 +203,7 @@ namespace PlutoServer
                     Expand(result, Text(request["session_id"]), request["data"]);
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
-                    else KeepPlayer(result, Text(request["session_id"]));
+                    KeepPlayer(result, Text(name == "login" ? result["session_id"] : request["session_id"]));
                 }
             }
 
@@ -289,7 +289,7 @@ namespace PlutoServer
         }
 
         // Keeps the user row an answer holds as the player of the session's device, and its rows of the kept tables
-        // (the monsters, friends and friend requests) as the device's (a deleted row takes the row away).
+        // (the monsters, friends, friend requests, gifts and items) as the device's (a deleted row takes the row away).
         static void KeepPlayer(JsonNode result, string sessionId)
         {
             JsonArray users = result?["tables"]?["user"] as JsonArray;

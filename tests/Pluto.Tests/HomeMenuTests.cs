@@ -53,7 +53,22 @@ namespace Pluto.Tests
             Placeholders.Set(_home, "m_messageBt", _messageButton);
             Placeholders.Set(_home, "_dialog", _dialog = Dialog(scene));
             Placeholders.Fill(_home, header, _loginBonus);
+            // The message and present boxes' rows (prefabs with their two lines of text), the present box's animations
+            // (their length), the camera and the messages' scroll panel.
+            var messageRow = Placeholders.Fill(_home.transform.Find("m_messageBox").GetComponent<MessageBoxMain>().m_messageSort.prefab_MessageData.AddComponent<MessageData>());
+            messageRow.label_description = Lines(messageRow.gameObject);
+            var presents = _home.transform.Find("m_presentBox").GetComponent<PresentBox>();
+            foreach (QuestAnimationController animation in new[] { presents.m_presentButton, presents.m_presentBoxFrame })
+            {
+                animation._startDelayTime = animation._endDelayTime = 0.1f;
+            }
+            var presentRow = Placeholders.Fill(presents.m_presentSort.prefab_PresentData.AddComponent<PresentData>());
+            presentRow.label_description = Lines(presentRow.gameObject);
+            Placeholders.Add(scene, "Camera", typeof(Camera));
+            Placeholders.Add(scene, "MessageScroll", typeof(UIPanel));
         }
+
+        static UILabel[] Lines(GameObject row) { return new[] { Placeholders.Add<UILabel>(row, "Line1"), Placeholders.Add<UILabel>(row, "Line2") }; }
 
         // A dialog, hidden until it is opened.
         static DialogCommon Dialog(GameObject parent)
@@ -100,6 +115,43 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => _dialog != null && _dialog.gameObject.activeSelf, "the answer to the code");
             Assert.Equal("HomeCampaignAlready", _dialog.Id);
             Assert.Equal(string.Empty, Director.URLScheme);
+        }
+
+        // The message box opened from the home: the login's unread message read, /read_message sent for it and its
+        // read flag stored in the table.
+        [Fact]
+        public void AMessageReadIsSentAndItsFlagStored()
+        {
+            LoadHomeUpToTheLoginBonus().OnYes();
+            var box = _home.transform.Find("m_messageBox").GetComponent<MessageBoxMain>();
+            Placeholders.RunUntil(() => { _home.OnClickMessage(); return box.gameObject.activeSelf; }, "the message box");
+            Placeholders.RunUntil(() => { box.OnClickMessageData(1); return Server.Received("read_message") != null; }, "the message read");
+
+            Assert.Equal("1", (string)Server.Received("read_message")["message_id"]);
+            Pluto.Model.MessageBox stored = null;
+            UnityLibs.Database.Instance.get<Pluto.Model.MessageBox>(r => stored = r, new UnityLibs.Column("message_id", "1"));
+            Assert.True(stored.IsOpen);
+        }
+
+        // The present box opened from the home: the login's gift of 1000 coins received with /receive_gift, the coins
+        // in the player's row and the gift gone from the gift table and the box.
+        [Fact]
+        public void AGiftReceivedLandsInTheTablesAndLeavesTheBox()
+        {
+            LoadHomeUpToTheLoginBonus().OnYes();
+            // The coin gift's icon (art, missing here): a blank sprite and its atlas in the icons the home loaded.
+            GameObject iconAtlas = Placeholders.Add(_home.gameObject, "icon_atlas", typeof(UIAtlas));
+            iconAtlas.SetActive(false);
+            Director.IconResource.AddResource(new Sprite { name = GameHelper.GenerateItemIconName("0"), texture = new Texture2D { name = iconAtlas.name } });
+            Director.IconResource.AddResource(iconAtlas);
+            long coins = gv.Instance.My.Coin;
+            var box = _home.transform.Find("m_presentBox").GetComponent<PresentBox>();
+            Placeholders.RunUntil(() => { _home.OnClickPresent(); return box.gameObject.activeSelf; }, "the present box");
+            Placeholders.RunUntil(() => { box.OnClickPresentData(1); return Server.Received("receive_gift") != null; }, "the gift received");
+            Placeholders.RunUntil(() => gv.Instance.My.Coin == coins + 1000, "the coins stored");
+
+            Assert.Equal(1L, (long)Server.Received("receive_gift")["gift_ids"][0]);
+            Assert.Empty(Director.UserData.GiftTable.ToList());
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }

@@ -2,8 +2,6 @@ using UnityEngine;
 using Pluto.Network;
 using Pluto.Network.DB;
 using Pluto.Model;
-using Pluto.Utility;
-using Pluto.Common;
 
 namespace Pluto.Menu {
 	public class SceneMessageBox : ScenePlutoBase {
