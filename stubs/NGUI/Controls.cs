@@ -39,6 +39,12 @@ public class UIToggle : MonoBehaviour
     public bool value { get; set; }
 }
 
+/// <summary>A slider: its thumb's place, from 0 to 1.</summary>
+public class UISlider : MonoBehaviour
+{
+    public float value { get; set; }
+}
+
 public class UIInput : MonoBehaviour
 {
     public UILabel label;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pluto.Scene;
 
 namespace Pluto.Menu
 {
