@@ -34,14 +34,6 @@ namespace Pluto.Tests
         {
             if (scene.name != "FriendMenu") return;
             foreach (string root in Roots) Placeholders.Add(scene, root, typeof(Blank));
-            foreach (string root in Roots.Skip(1))
-            {
-                foreach (string part in new[] { "MainContent", "MainHomeBtn", "MainBackBtn", "MainDispSortBtn", "MainCancelBtn" })
-                {
-                    var animation = Part<FriendAnimationController>(scene, root + "/" + part);
-                    animation._startDelayTime = animation._endDelayTime = 0.1f;
-                }
-            }
             Part<FriendRequestListUI>(scene, "FriendRequestList/MainContent/FriendRequestListFrame/FriendRequestListNum");
             // The lists' cells, as prefabs (kept off the grids, whose children the lists clear).
             GameObject prefabs = Placeholders.Add(scene, "Prefabs");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Pluto.Menu;
 using Pluto.Network;
 using UnityEngine;
@@ -14,6 +15,8 @@ namespace Pluto.Tests
         HomeLoginBonus _loginBonus;
         GameObject _presentButton, _messageButton;
         DialogCommon _dialog;
+        SceneOptionMenu _option;
+        SceneUserMenu _user;
 
         // A player past the tutorial, on a device of its own.
         public HomeMenuTests()
@@ -52,16 +55,29 @@ namespace Pluto.Tests
             Placeholders.Set(_home, "m_presentBt", _presentButton);
             Placeholders.Set(_home, "m_messageBt", _messageButton);
             Placeholders.Set(_home, "_dialog", _dialog = Dialog(scene));
-            Placeholders.Fill(_home, header, _loginBonus);
-            // The message and present boxes' rows (prefabs with their two lines of text), the present box's animations
-            // (their length), the camera and the messages' scroll panel.
+            // My page's option menu (its BGM slider and two notification toggles) and user menu (its inputs).
+            _option = Placeholders.Add<SceneOptionMenu>(scene, "OptionMenu");
+            GameObject optionRoot = Placeholders.Add(_option.gameObject, "OptionMenuRoot", typeof(Blank));
+            Placeholders.Fill(Placeholders.Add<OptionMenuData>(scene, "OptionMenuData"));
+            Placeholders.Add(Placeholders.Add(optionRoot, "BGMGroup", typeof(OptionMenuBGMGroup)), "BGM_Bar", typeof(UISlider), typeof(OptionMenuBGMSet));
+            GameObject notifications = Placeholders.Add(optionRoot, "NotificationGroup", typeof(OptionMenuNotificationGroup));
+            Placeholders.Add(notifications, "Toggle_Stamina", typeof(UISprite), typeof(UIButton), typeof(OptionMenuToggleSwitch));
+            Placeholders.Add(notifications, "Toggle_Offer", typeof(UISprite), typeof(UIButton), typeof(OptionMenuToggleSwitch)).GetComponent<OptionMenuToggleSwitch>()._toggleID = 1;
+            Placeholders.Fill(_option);
+            UIAtlas atlas = Placeholders.Atlas(scene, System.Linq.Enumerable.Range(0, 10).Select(digit => "icon_select_" + digit).Concat(new[] { "icon_lv", "icon_lvmax2", "icon_lvmax3" }));
+            _user = Placeholders.Fill(Placeholders.Add<SceneUserMenu>(scene, "UserMenu"), atlas);
+            foreach (MonoBehaviour page in new MonoBehaviour[] { _user.m_ChangeNamePage, _user.m_ChangeCommentPage })
+            {
+                var input = (page is UserMenuChangeNamePage ? _user.m_ChangeNamePage.m_uiInput : _user.m_ChangeCommentPage.m_uiInput).gameObject.AddComponent<UserMenuInput>();
+                input.m_PageObject = page.gameObject;
+                input.IsNameInput = page is UserMenuChangeNamePage;
+            }
+            Placeholders.Fill(_home, header, _loginBonus, _option, _user);
+            // The message and present boxes' rows (prefabs with their two lines of text), the camera and the
+            // messages' scroll panel.
             var messageRow = Placeholders.Fill(_home.transform.Find("m_messageBox").GetComponent<MessageBoxMain>().m_messageSort.prefab_MessageData.AddComponent<MessageData>());
             messageRow.label_description = Lines(messageRow.gameObject);
             var presents = _home.transform.Find("m_presentBox").GetComponent<PresentBox>();
-            foreach (QuestAnimationController animation in new[] { presents.m_presentButton, presents.m_presentBoxFrame })
-            {
-                animation._startDelayTime = animation._endDelayTime = 0.1f;
-            }
             var presentRow = Placeholders.Fill(presents.m_presentSort.prefab_PresentData.AddComponent<PresentData>());
             presentRow.label_description = Lines(presentRow.gameObject);
             Placeholders.Add(scene, "Camera", typeof(Camera));
@@ -81,6 +97,7 @@ namespace Pluto.Tests
         // The home as the game opens it, up to the login bonus it shows.
         DialogCommon LoadHomeUpToTheLoginBonus()
         {
+            _loginBonus = null;
             Application.LoadLevel("HomeMenu");
             Placeholders.RunUntil(() => _loginBonus != null && _loginBonus.GetComponentsInChildren<HomeLoginBonusItemData>().Length > 0, "the login bonus");
             DialogCommon bonus = _loginBonus.transform.Find("Dialog").GetComponent<DialogCommon>();
@@ -152,6 +169,87 @@ namespace Pluto.Tests
 
             Assert.Equal(1L, (long)Server.Received("receive_gift")["gift_ids"][0]);
             Assert.Empty(Director.UserData.GiftTable.ToList());
+        }
+
+        // My page's option menu, opened from the home.
+        MyPage OpenMyPage()
+        {
+            LoadHomeUpToTheLoginBonus().OnYes();
+            var myPage = _home.transform.Find("m_MyPage").GetComponent<MyPage>();
+            Placeholders.RunUntil(() => { _home.OnClickMyPage(); return myPage.m_fadeObj.activeSelf; }, "my page");
+            return myPage;
+        }
+
+        void OpenTheOptions()
+        {
+            MyPage myPage = OpenMyPage();
+            Placeholders.RunUntil(() => { myPage.OnClickOption(); return _option.transform.Find("OptionMenuRoot").gameObject.activeInHierarchy; }, "the options");
+            for (int i = 0; i < 5; i++) PlayerLoop.RunFrame(); // the screen's parts set up
+        }
+
+        // The BGM slider moved and a notification toggled off: the volume kept in the game's data and applied to the
+        // music, the toggle in the player's prefs; the home loaded again shows them so.
+        [Fact]
+        public void SettingsChangedAreAppliedAndStillSetAfterTheSceneIsLoadedAgain()
+        {
+            OpenTheOptions();
+            GameObject bar = GameObject.Find("BGM_Bar");
+            bar.GetComponent<UISlider>().value = 0.3f;
+            bar.GetComponent<OptionMenuBGMSet>().SetData();
+            GameObject.Find("Toggle_Offer").GetComponent<OptionMenuToggleSwitch>().OnChangeToggle();
+            PlayerLoop.RunFrame();
+            Assert.Equal(0.3f, Director.GameData.BGMVolume);
+            Assert.Equal(0.3f, Director.MusicManager.GetComponent<AudioSource>().volume, 3);
+            Assert.Equal(0, PlayerPrefs.GetInt("noffer"));
+
+            OpenTheOptions();
+            Assert.Equal(0.3f, GameObject.Find("BGM_Bar").GetComponent<UISlider>().value);
+            Assert.False(GameObject.Find("OptionMenuData").GetComponent<OptionMenuData>().NOfferFlag);
+        }
+
+        // The user menu, opened from my page, on one of its pages.
+        void OpenTheUserMenu(Action page)
+        {
+            MyPage myPage = OpenMyPage();
+            Placeholders.RunUntil(() => { myPage.OnClickUserMenu(); return _user.m_MainPage.gameObject.activeInHierarchy; }, "the user menu");
+            Placeholders.RunUntil(() => { page(); return !_user.m_MainPage.gameObject.activeSelf; }, "the page");
+            for (int i = 0; i < 5; i++) PlayerLoop.RunFrame();
+        }
+
+        // Types into a page's input as the player does: selects it, types, and leaves it.
+        static void Type(UIInput input, string text)
+        {
+            input.SendMessage("OnSelect", true);
+            input.value = text;
+            input.SendMessage("OnSelect", false);
+        }
+
+        // The name typed on the name page, its decision button pressed: /change_name sent and the name stored in the
+        // player's row; an empty name shows no decision button, and nothing is sent.
+        [Fact]
+        public void ANameChangedReachesTheServerAndTheTablesAndAnEmptyOneSendsNothing()
+        {
+            OpenTheUserMenu(() => _user.OnClickNextNamePage());
+            Type(_user.m_ChangeNamePage.m_uiInput, string.Empty);
+            Assert.False(_user.m_ChangeNamePage.m_decisionButton.activeSelf);
+
+            Type(_user.m_ChangeNamePage.m_uiInput, "Hero");
+            Assert.True(_user.m_ChangeNamePage.m_decisionButton.activeSelf);
+            _user.OnClickNameChange();
+            Placeholders.RunUntil(() => gv.Instance.My.Name == "Hero", "the name stored");
+            Assert.Equal("Hero", (string)Server.Received("change_name")["name"]);
+        }
+
+        // A comment longer than the 40 letters allowed, typed on the comment page: cut to 40 as the player leaves the
+        // input, sent with /change_comment and stored in the player's row.
+        [Fact]
+        public void ACommentIsCutToItsLimitSentAndStored()
+        {
+            OpenTheUserMenu(() => _user.OnClickNextCommentPage());
+            Type(_user.m_ChangeCommentPage.m_uiInput, new string('a', 50));
+            _user.OnClickCommentChange();
+            Placeholders.RunUntil(() => gv.Instance.My.Message == new string('a', 40), "the comment stored");
+            Assert.Equal(new string('a', 40), (string)Server.Received("change_comment")["message"]);
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }

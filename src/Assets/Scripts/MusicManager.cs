@@ -13,6 +13,7 @@ public class MusicManager : MonoBehaviour
     private string _playing = string.Empty;
     private bool _isLoading;
     private bool _isError;
+    private float _volume = ThemeVolume;
 
     private AudioSource Source
     {
@@ -32,10 +33,14 @@ public class MusicManager : MonoBehaviour
         get { return _playing; }
     }
 
+    // 曲の音量 (流すときは全体とオプションのBGM音量をかける)
     public float Volume
     {
-        get { return Source.volume; }
-        set { Source.volume = value; }
+        get { return _volume; }
+        set {
+            _volume = value;
+            Source.volume = _volume * Director.GameData.MasterVolume * Director.GameData.BGMVolume;
+        }
     }
 
     // 読み込みが終わって流せる
@@ -76,6 +81,8 @@ public class MusicManager : MonoBehaviour
         if (_isLoading) {
             _cache.Update();
         }
+        // オプションで変えた音量を反映
+        Volume = _volume;
     }
 
     // テーマBGM (タイトル) を流す設定にする: 音量を戻して繰り返し再生
