@@ -109,6 +109,19 @@ public class UICenterOnChild : MonoBehaviour
     }
 }
 
+/// <summary>A click centers the nearest UICenterOnChild above this object on it.</summary>
+public class UICenterOnClick : MonoBehaviour
+{
+    void OnClick()
+    {
+        for (Transform t = transform.parent; t != null; t = t.parent)
+        {
+            UICenterOnChild center = t.GetComponent<UICenterOnChild>();
+            if (center != null) { center.CenterOn(transform); return; }
+        }
+    }
+}
+
 /// <summary>Lays its active children out in cells of cellWidth by cellHeight: left to right from this object's
 /// origin, a new row down after maxPerLine of them (0: all in one row).</summary>
 public class UIGrid : MonoBehaviour

@@ -126,6 +126,9 @@ public class UIPanel : UIRect
 {
     public float alpha { get; set; } = 1f;
 
+    /// <summary>The render queue the panel's draw calls start at.</summary>
+    public int startingRenderQueue { get; set; } = 3000;
+
     /// <summary>The order the panel is drawn in among the others.</summary>
     public int depth { get; set; }
 

@@ -7,4 +7,21 @@ public class Script_SpriteStudio_DrawManagerView : MonoBehaviour
     public Library_SpriteStudio.DrawManager.KindDrawQueue KindRenderQueueBase = Library_SpriteStudio.DrawManager.KindDrawQueue.SHADER_SETTING;
 
     public int OffsetDrawQueue;
+
+    /// <summary>The meshes the view draws: none, as nothing is drawn.</summary>
+    public Script_SpriteStudio_DrawMeshAll ArrayListMeshDraw { get { return null; } }
+}
+
+/// <summary>The meshes a view draws, in their render queue.</summary>
+public class Script_SpriteStudio_DrawMeshAll
+{
+    public Library_SpriteStudio.DrawManager.KindDrawQueue KindRenderQueue { get; private set; }
+
+    public int OffsetRenderQueue { get; private set; }
+
+    public void RenderQueueSet(Library_SpriteStudio.DrawManager.KindDrawQueue Kind, int Offset)
+    {
+        KindRenderQueue = Kind;
+        OffsetRenderQueue = Offset;
+    }
 }

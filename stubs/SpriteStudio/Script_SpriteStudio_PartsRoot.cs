@@ -25,6 +25,12 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     int _playedTimes;
     float _frame;
 
+    /// <summary>How a play goes through its frames (NO_CHANGE: as set before).</summary>
+    public enum PlayStyle
+    {
+        NO_CHANGE = -1,
+    }
+
     /// <summary>The frame shown now.</summary>
     public int FrameNoNow { get { return (int)_frame; } }
 
@@ -44,6 +50,20 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         _paused = false;
         return true;
     }
+
+    /// <summary>Starts the play at the frame given (within the animation's frames); a rate of 0 keeps the speed.
+    /// The style and the labels' frame offsets are held by the data, which is not here.</summary>
+    public bool AnimationPlay(int No, int TimesPlay, int FrameInitial, float RateTime, PlayStyle KindStylePlay,
+        string LabelStart, int FrameOffsetStart, string LabelEnd, int FrameOffsetEnd)
+    {
+        AnimationPlay(No, TimesPlay);
+        _frame = Mathf.Clamp(FrameInitial, FrameNoStart, FrameNoEnd);
+        if (RateTime != 0f) RateSpeed = RateTime;
+        return true;
+    }
+
+    /// <summary>Shows the frame now: nothing is drawn.</summary>
+    public void AnimationFraming(bool FlagUpdate) { }
 
     public void AnimationPause(bool FlagSwitch)
     {

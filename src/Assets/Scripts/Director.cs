@@ -219,6 +219,18 @@ public class Director : SingletonBase<Director>
         _questMenuResourceCache.Clear();
     }
 
+    // クエスト画面の資源 (なければnull)
+    public ResourceCache GetQuestMenuResourceCache(string name)
+    {
+        ResourceCache cache;
+        return _questMenuResourceCache.TryGetValue(name, out cache) ? cache : null;
+    }
+
+    public void AppendQuestMenuResourceCache(string name, ResourceCache cache)
+    {
+        _questMenuResourceCache[name] = cache;
+    }
+
     // ホーム画面の資源 (なければnull)
     public ResourceCache GetHomeResourceCache(string name)
     {

@@ -67,6 +67,12 @@ public abstract class SSABase : MonoBehaviour
 		}
 	}
 
+	// 表示するか.
+	public void SetActive(bool value)
+	{
+		gameObject.SetActive(value);
+	}
+
 	// 表示のレイヤー (下のオブジェクトすべて).
 	public int Layer
 	{

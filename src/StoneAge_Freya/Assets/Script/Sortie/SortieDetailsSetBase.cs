@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using gv;
+using static gv;
 
 namespace Pluto
 {
@@ -363,9 +363,9 @@ public class SortieDetailsSetBase : MonoBehaviour {
 		
 		// タイプ
 		UILocalize localize = baseObj.transform.FindChild ("TypeFont1").gameObject.GetComponent<UILocalize> ();
-		if( mon.Type >=  gv.MonsterType.FIRE &&
-		    mon.Type <=  gv.MonsterType.STARGAZER   ){
-			switch(mon.Type-gv.MonsterType.FIRE){
+		if( mon.Type >=  gv.MonsterType.Attack &&
+		    mon.Type <=  gv.MonsterType.Normal   ){
+			switch(mon.Type-gv.MonsterType.Attack){
 				case 0:
 					localize.key = "MO_28";
 					break;
@@ -637,9 +637,9 @@ public class SortieDetailsSetBase : MonoBehaviour {
 		
 		// タイプ
 		UILocalize localize = baseObj.transform.FindChild ("TypeFont1").gameObject.GetComponent<UILocalize> ();
-		if( _sortieData.SelectAssistant.baseData.LeaderType >=  gv.MonsterType.FIRE &&
-		    _sortieData.SelectAssistant.baseData.LeaderType <=  gv.MonsterType.STARGAZER   ){
-			switch(_sortieData.SelectAssistant.baseData.LeaderType-gv.MonsterType.FIRE){
+		if( _sortieData.SelectAssistant.baseData.LeaderType >=  gv.MonsterType.Attack &&
+		    _sortieData.SelectAssistant.baseData.LeaderType <=  gv.MonsterType.Normal   ){
+			switch(_sortieData.SelectAssistant.baseData.LeaderType-gv.MonsterType.Attack){
 				case 0:
 					localize.key = "MO_28";
 					break;

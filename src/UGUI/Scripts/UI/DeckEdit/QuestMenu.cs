@@ -2470,7 +2470,7 @@ public partial class QuestMenu : ScenePlutoBase
 		{
 			return true;
 		}
-		if(_dialog.Result != DialogBase.DialogResult.NONE)
+		if(_dialog.Result != DialogCommon.Results.None)
 		{
 			return true;
 		}
