@@ -1,9 +1,9 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
-// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules; it keeps
-// only each device's player (the last user row answered to it), which its next login hands back, its monsters,
-// friends, friend requests, gifts and items (the rows answered to it, which answers name by the ids sent;
-// /change_monster_flag sets a monster's lock), and the campaign codes each device entered: a code is taken once. /search_friend finds
-// a player it knows by friend code.
+// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules but the
+// stamina a mission takes; it keeps only each device's player (the last user row answered to it), which its next
+// login hands back, its monsters, friends, friend requests, gifts, items and stages (the rows answered to it, which
+// answers name by the ids sent; /change_monster_flag sets a monster's lock), and the campaign codes each device
+// entered: a code is taken once. /search_friend finds a player it knows by friend code.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,6 +30,7 @@ namespace PlutoServer
         const int Error_Unknown = 5;
         const int Error_Session_Time_Out = 6;
         const int Error_User_Not_Exist = 15;
+        const int Error_Stamina_Not_Enough = 29;
         const int Error_He_Has_Been_Selected = 50;
         const int Error_Is_Already_Input_Code = 94;
 
@@ -45,7 +46,7 @@ namespace PlutoServer
         static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
         // The tables kept for each device: device -> table -> row id -> the row last answered to it.
-        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend", "gift", "item" };
+        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend", "gift", "item", "stage_progress" };
         static readonly Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>> Kept = new Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>>();
         static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
         // "device/code" of the campaign codes each device has entered.
@@ -190,6 +191,10 @@ namespace PlutoServer
                 {
                     code = Error_Is_Already_Input_Code;
                 }
+                else if (name == "start_mission" && (code = SpendStamina(Text(request["session_id"]), request["data"])) != Error_None)
+                {
+                    lock (Sessions) LastData[name] = request["data"].DeepClone();
+                }
                 else if (name == "search_friend" && (code = SearchUser(Text(request["session_id"]), Text(request["data"]?["friend_id"]), out found)) != Error_None)
                 {
                     lock (Sessions) LastData[name] = request["data"].DeepClone();
@@ -321,6 +326,27 @@ namespace PlutoServer
             Dictionary<string, JsonNode> rows;
             if (!tables.TryGetValue(table, out rows)) tables[table] = rows = new Dictionary<string, JsonNode>();
             return rows;
+        }
+
+        // /start_mission: the stage's stamina (of the stage_progress rows answered to the device) is taken from the
+        // player's; a player with less is refused. The player's row then goes with the answer.
+        static int SpendStamina(string sessionId, JsonNode data)
+        {
+            lock (Sessions)
+            {
+                string device;
+                JsonNode player;
+                if (sessionId == null || !Sessions.TryGetValue(sessionId, out device) || !Players.TryGetValue(device, out player)) return Error_None;
+                foreach (JsonNode stage in KeptRows(device, "stage_progress").Values)
+                {
+                    if (Text(stage["area_id"]) != Text(data?["area_id"]) || Text(stage["stage_id"]) != Text(data?["stage_id"])) continue;
+                    double cost = (double)stage["stage_stamina"], stamina = (double)player["stamina"];
+                    if (stamina < cost) return Error_Stamina_Not_Enough;
+                    player["stamina"] = stamina - cost;
+                    break;
+                }
+            }
+            return Error_None;
         }
 
         // /search_friend: the player of that friend code among those the server knows (the devices' players and the

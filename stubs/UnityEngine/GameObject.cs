@@ -7,6 +7,8 @@ namespace UnityEngine
     public sealed partial class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
+        // Components added while MissingComponent sets an asset's part up: they wake once it is set up.
+        static List<Component> _settingUp;
         bool _activeSelf = true;
 
         internal bool KeptOnLoad { get; set; }
@@ -65,7 +67,8 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             Components.Add(component);
-            if (activeInHierarchy) PlayerLoop.Awaken(component);
+            if (_settingUp != null) _settingUp.Add(component);
+            else if (activeInHierarchy) PlayerLoop.Awaken(component);
             return component;
         }
 
@@ -104,7 +107,22 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in Components) if (type.IsInstanceOfType(c) && !c.Destroyed) return c;
-            return Application.MissingComponent == null ? null : Application.MissingComponent(this, type);
+            if (Application.MissingComponent == null) return null;
+            bool outer = _settingUp == null;
+            if (outer) _settingUp = new List<Component>();
+            try
+            {
+                return Application.MissingComponent(this, type);
+            }
+            finally
+            {
+                if (outer)
+                {
+                    List<Component> made = _settingUp;
+                    _settingUp = null;
+                    foreach (var c in made) if (!c.Destroyed && c.gameObject.activeInHierarchy) PlayerLoop.Awaken(c);
+                }
+            }
         }
 
         internal override void DestroyNow()

@@ -106,10 +106,18 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return Children[index]; }
 
-        /// <summary>The descendant at the path of child names ("Locator/Center_flat"), or null.</summary>
+        /// <summary>The descendant at the path of child names ("Locator/Center_flat"), or null; a path that starts
+        /// with "/" starts at the root object of its first name.</summary>
         public Transform FindChild(string name)
         {
             Transform current = this;
+            if (name.StartsWith("/"))
+            {
+                string[] parts = name.Substring(1).Split(new[] { '/' }, 2);
+                GameObject root = PlayerLoop.Objects.Find(go => !go.Destroyed && go.transform.parent == null && go.name == parts[0]);
+                if (root == null) return null;
+                return parts.Length == 1 ? root.transform : root.transform.FindChild(parts[1]);
+            }
             foreach (string part in name.Split('/'))
             {
                 Transform next = null;

@@ -30,7 +30,8 @@ namespace UnityEngine
         public static Action<GameObject> SceneContents { get; set; }
 
         /// <summary>What an asset would hold that a test gives blank: asked for a child (Transform.FindChild) or a
-        /// component (GetComponent) that an object lacks, may give it. None by default: nothing is found.</summary>
+        /// component (GetComponent) that an object lacks, may give it (the components it adds wake once it returns,
+        /// as set up). None by default: nothing is found.</summary>
         public static Func<Transform, string, Transform> MissingChild { get; set; }
 
         public static Func<GameObject, Type, Component> MissingComponent { get; set; }

@@ -55,8 +55,7 @@ namespace Pluto.Tests
             _data = Placeholders.Fill(Placeholders.Add<FriendMenuData>(scene, "FriendMenuData"), _menu);
             Placeholders.Fill(_data.gameObject.AddComponent<FriendMenuCommon>());
             Placeholders.Fill(_menu);
-            Placeholders.Atlas(scene, Enumerable.Range(0, 31).Select(GameHelper.GetRankIconName)
-                .Concat(Enumerable.Range(0, 10).Select(digit => "icon_select_" + digit)).Concat(new[] { "icon_lv", "icon_slash" }));
+            Placeholders.Atlas(scene, Placeholders.NumberSprites);
         }
 
         // A part of the scene at its place (the path of objects above it), as the scene file holds it.

@@ -64,7 +64,7 @@ namespace Pluto.Tests
             Placeholders.Add(notifications, "Toggle_Stamina", typeof(UISprite), typeof(UIButton), typeof(OptionMenuToggleSwitch));
             Placeholders.Add(notifications, "Toggle_Offer", typeof(UISprite), typeof(UIButton), typeof(OptionMenuToggleSwitch)).GetComponent<OptionMenuToggleSwitch>()._toggleID = 1;
             Placeholders.Fill(_option);
-            UIAtlas atlas = Placeholders.Atlas(scene, System.Linq.Enumerable.Range(0, 10).Select(digit => "icon_select_" + digit).Concat(new[] { "icon_lv", "icon_lvmax2", "icon_lvmax3" }));
+            UIAtlas atlas = Placeholders.Atlas(scene, Placeholders.NumberSprites);
             _user = Placeholders.Fill(Placeholders.Add<SceneUserMenu>(scene, "UserMenu"), atlas);
             foreach (MonoBehaviour page in new MonoBehaviour[] { _user.m_ChangeNamePage, _user.m_ChangeCommentPage })
             {

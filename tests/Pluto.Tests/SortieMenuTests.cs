@@ -10,7 +10,7 @@ using Server = PlutoServer.Server;
 namespace Pluto.Tests
 {
     // The sortie (SortieMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
-    public class SortieMenuTests : IDisposable, TutorialListener.IEventListener
+    public class SortieMenuTests : IDisposable, TutorialListener.IEventListener, CheckInfoQuestListener.IEventListener
     {
         SceneSortieMenu _sortie;
         SortieData _data;
@@ -22,6 +22,10 @@ namespace Pluto.Tests
             Placeholders.Connect();
             RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
             Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            // the stages opened, as the quest menu reads them before the sortie
+            RequestHelper.checkInfoQuest(this);
+            Placeholders.RunUntil(() => Server.Received("check_info_quest") != null, "the stages");
+            for (int i = 0; i < 5; i++) PlayerLoop.RunFrame();
         }
 
         public void Dispose() { Application.SceneContents = null; }
@@ -32,38 +36,99 @@ namespace Pluto.Tests
             if (scene.name != "SortieMenu") return;
             scene.name = "SortieMain";
             foreach (string root in new[] { "ForeignSel", "PartySel", "SortieDetails" }) Placeholders.Add(scene, root, typeof(Blank));
+            Placeholders.Fill(Placeholders.Add<ForeignIconCreate>(scene.transform.Find("ForeignSel/Panel").gameObject, "Icons"));
+            Placeholders.Add(scene, "PartyScrollView");
+            Placeholders.Atlas(scene, Placeholders.NumberSprites);
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
             Placeholders.Add(scene, "BundleData", typeof(SortieBundleLoad));
             _sortie = scene.GetComponent<SceneSortieMenu>();
             _data = Placeholders.Fill(Placeholders.Add<SortieData>(scene, "SortieData"), _sortie);
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            Placeholders.Set(_sortie, "_warningObjList", new System.Collections.Generic.List<GameObject> { Placeholders.Add(prefabs, "WarningStaminaUse", typeof(WarningBtnStaminaUse)) });
+            Placeholders.Set(_sortie, "_warningObjList", new System.Collections.Generic.List<GameObject>
+            {
+                Placeholders.Add(prefabs, "WarningStaminaUse", typeof(WarningBtnStaminaUse)),
+                Placeholders.Add(prefabs, "WarningStaminaMax"),
+                Placeholders.Add(prefabs, "WarningStaminaGem", typeof(WarningBtnStaminaGem)),
+                Placeholders.Add(prefabs, "WarningStamina", typeof(WarningBtnStamina)),
+            });
             Placeholders.Fill(_sortie);
         }
 
-        void LoadTheSortie()
+        // The sortie for the stage the quest menu picked, up to its helpers.
+        void LoadTheSortieFor(string area, string stage)
         {
+            Director.GameData.MissionInfo.AreaId = area;
+            Director.GameData.MissionInfo.StageId = stage;
+            Director.GameData.MissionInfo.Difficulty = 1;
             _sortie = null;
             Application.LoadLevel("SortieMenu");
-            Placeholders.RunUntil(() => _sortie != null && _data.ServerLoaded, "the sortie");
+            Placeholders.RunUntil(() => _sortie != null && HelperIcon("2001") != null, "the sortie's helpers");
         }
 
-        // The stamina drink offered by the sortie's warning, used: /use_item sent for it and one drink fewer in the
-        // item table (the new player has two).
-        [Fact]
-        public void AStaminaDrinkUsedIsSentAndCounted()
+        // The helper's icon on the helpers' list.
+        OtherUserIconData HelperIcon(string userId)
         {
-            LoadTheSortie();
-            _sortie.WarningDisp(true, "WarningStaminaUse");
+            return _sortie.GetComponentsInChildren<OtherUserIconData>().FirstOrDefault(d => d.name == "FriendBg" && d.OtherUserData.baseData.UserId == userId);
+        }
+
+        // Picks the helper, then presses the party screen's start button, as the player does.
+        void StartWith(string helper)
+        {
+            OtherUserIconData icon = HelperIcon(helper);
+            SortieBtnClick click = icon.GetComponent<SortieBtnClick>();
+            icon.GetComponent<TapReaction>();
+            PlayerLoop.RunFrame();
+            click.PartySelBtnClick();
+            Placeholders.RunUntil(() => _sortie.transform.Find("PartySel").gameObject.activeSelf, "the party screen");
+            GameObject enter = Placeholders.Add(_sortie.gameObject, "EnterButton", typeof(Blank));
+            Placeholders.Fill(enter.AddComponent<TapReaction>());
+            var button = enter.AddComponent<SortieEnterBtn>();
+            PlayerLoop.RunFrame();
+            button.OnEnterBtn();
+        }
+
+        // Stage 1-1 (5 stamina of the new player's 20), the first party and the helper picked: /start_mission sent
+        // with them, the stamina spent and the Battle scene asked for.
+        [Fact]
+        public void AMissionStartsWithTheChosenStagePartyAndHelperAndAsksForTheBattle()
+        {
+            LoadTheSortieFor("1", "1");
+            StartWith("2001");
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Battle", "the battle");
+
+            var sent = Server.Received("start_mission");
+            Assert.Equal("1", (string)sent["area_id"]);
+            Assert.Equal("1", (string)sent["stage_id"]);
+            Assert.Equal(0L, (long)sent["party_no"]);
+            Assert.Equal("2001", (string)sent["friend_id"]);
+            Assert.Equal(15, gv.Instance.My.Stamina);
+        }
+
+        // Stage 1-2 takes 15 stamina: once, the 20 allow it; again, the 5 left do not, and the start is refused with
+        // the warning that offers a stamina drink (the player has two); the drink taken is sent with /use_item and
+        // counted.
+        [Fact]
+        public void AStartWithTooLittleStaminaIsRefusedWithItsWarningAndADrinkCanBeTaken()
+        {
+            LoadTheSortieFor("1", "2");
+            StartWith("2001");
+            Placeholders.RunUntil(() => gv.Instance.My.Stamina == 5, "the first start");
+
+            LoadTheSortieFor("1", "2");
+            StartWith("2001");
+            Placeholders.RunUntil(() => _sortie.transform.Find("WarningStaminaUse") != null, "the stamina warning");
+            Assert.Equal(5, gv.Instance.My.Stamina);
+
             PlayerLoop.RunFrame();
             _sortie.transform.Find("WarningStaminaUse").GetComponent<WarningBtnStaminaUse>().OnYesClick();
             Placeholders.RunUntil(() => Director.UserData.ItemTable.ToList().Any(i => i.ItemId == Pluto.Model.Item.Id.StaminaDrink && i.Count == 1), "one drink fewer");
-
             Assert.Equal(Pluto.Model.Item.Id.StaminaDrink, (string)Server.Received("use_item")["item_id"]);
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
         void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
+        void CheckInfoQuestListener.IEventListener.onCheckInfoQuest(CheckInfoQuestResponse response) { }
+        void CheckInfoQuestListener.IEventListener.onCheckInfoQuestFailed(int errorCode) { }
     }
 }

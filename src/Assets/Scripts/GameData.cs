@@ -355,8 +355,9 @@ public partial class GameData
     {
         public QuestModes QuestMode { get; set; }
         public QuestTypes QuestType { get; set; }
-        public string AreaId { get; set; }
-        public string StageId { get; set; }
+        // まだ選んでいなければ "0" (数値として読まれる)
+        public string AreaId { get; set; } = "0";
+        public string StageId { get; set; } = "0";
         public long Difficulty { get; set; }
         public long PartyNo { get; set; }
         public string FriendUserId { get; set; }
