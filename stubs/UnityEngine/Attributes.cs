@@ -22,4 +22,8 @@ namespace UnityEngine
         public readonly float max;
         public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
+
+    /// <summary>Marks a string field as shown on several lines in the editor (there is none here).</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class MultilineAttribute : Attribute { }
 }

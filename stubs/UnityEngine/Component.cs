@@ -14,6 +14,8 @@ namespace UnityEngine
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
         public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }

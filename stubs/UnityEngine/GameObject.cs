@@ -24,6 +24,8 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)Components[0]; } }
 
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";

@@ -36,6 +36,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The point transformed by this matrix, divided by w as in Unity.</summary>
+        public Vector3 MultiplyPoint(Vector3 p)
+        {
+            float w = this[3, 0] * p.x + this[3, 1] * p.y + this[3, 2] * p.z + this[3, 3];
+            return new Vector3(
+                (this[0, 0] * p.x + this[0, 1] * p.y + this[0, 2] * p.z + this[0, 3]) / w,
+                (this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3]) / w,
+                (this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]) / w);
+        }
+
         /// <summary>The inverse by Gauss-Jordan elimination; a singular matrix gives the zero matrix, as in Unity.</summary>
         public Matrix4x4 inverse
         {

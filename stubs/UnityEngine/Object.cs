@@ -92,6 +92,12 @@ namespace UnityEngine
             if (obj) PlayerLoop.QueueDestroy(obj);
         }
 
+        /// <summary>Destroy after the given seconds of game time.</summary>
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj) PlayerLoop.QueueDestroy(obj, Time.time + t);
+        }
+
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
         {
             if (obj) obj.DestroyNow();

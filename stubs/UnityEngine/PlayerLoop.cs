@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         static readonly List<Object> Destroys = new List<Object>();
+        static readonly Dictionary<Object, float> TimedDestroys = new Dictionary<Object, float>();
         internal static int Frame { get; private set; }
         static float _fixedTime;
         static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
@@ -43,6 +44,11 @@ namespace UnityEngine
                 if (c.StartFrame != Frame) Step(c);
             }
             foreach (var b in LiveBehaviours()) Send(b, "LateUpdate");
+            foreach (var timed in TimedDestroys.Where(t => t.Value <= Time.time).ToArray())
+            {
+                TimedDestroys.Remove(timed.Key);
+                QueueDestroy(timed.Key);
+            }
             foreach (var o in Destroys.ToArray()) o.DestroyNow();
             Destroys.Clear();
             Application.LoadPendingLevel();
@@ -110,6 +116,9 @@ namespace UnityEngine
         {
             if (!Destroys.Contains(obj)) Destroys.Add(obj);
         }
+
+        /// <summary>Destroys the object at the end of the first frame at or after the time.</summary>
+        internal static void QueueDestroy(Object obj, float time) { TimedDestroys[obj] = time; }
 
         /// <summary>Calls the message method (public or not, declared on the type or a base) when the object has one.</summary>
         internal static void Send(Component target, string message, params object[] args)

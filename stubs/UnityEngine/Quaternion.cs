@@ -71,6 +71,44 @@ namespace UnityEngine
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
 
+        /// <summary>The vector turned by this unit quaternion (v + 2w(u x v) + 2u x (u x v), u the vector part).</summary>
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            Vector3 u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = Vector3.Cross(u, v) * 2f;
+            return v + t * q.w + Vector3.Cross(u, t);
+        }
+
+        /// <summary>The rotation whose forward (z) axis looks along forward and whose y axis is as near upwards as
+        /// it can be.</summary>
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            Vector3 z = forward.normalized;
+            if (z.sqrMagnitude < 1E-10f) return identity;
+            Vector3 x = Vector3.Cross(upwards, z).normalized;
+            if (x.sqrMagnitude < 1E-10f) x = Vector3.Cross(Math.Abs(z.y) < 0.9f ? Vector3.up : new Vector3(1f, 0f, 0f), z).normalized;
+            Vector3 y = Vector3.Cross(z, x);
+            // From the rotation matrix whose columns are x, y, z.
+            float trace = x.x + y.y + z.z;
+            if (trace > 0f)
+            {
+                float s = (float)Math.Sqrt(trace + 1f) * 2f;
+                return new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, 0.25f * s);
+            }
+            if (x.x > y.y && x.x > z.z)
+            {
+                float s = (float)Math.Sqrt(1f + x.x - y.y - z.z) * 2f;
+                return new Quaternion(0.25f * s, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s);
+            }
+            if (y.y > z.z)
+            {
+                float s = (float)Math.Sqrt(1f + y.y - x.x - z.z) * 2f;
+                return new Quaternion((y.x + x.y) / s, 0.25f * s, (z.y + y.z) / s, (z.x - x.z) / s);
+            }
+            float s2 = (float)Math.Sqrt(1f + z.z - x.x - y.y) * 2f;
+            return new Quaternion((z.x + x.z) / s2, (z.y + y.z) / s2, 0.25f * s2, (x.y - y.x) / s2);
+        }
+
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
     }
 }

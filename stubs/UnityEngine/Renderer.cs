@@ -26,8 +26,22 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
         readonly Dictionary<string, Matrix4x4> _matrices = new Dictionary<string, Matrix4x4>();
+        readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 
-        public Color color { get; set; } = Color.white;
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+
+        public Vector2 mainTextureOffset { get; set; }
+
+        public void SetColor(string propertyName, Color color) { _colors[propertyName] = color; }
+
+        /// <summary>The colour set under the name; white (the shaders' default tint) when none is.</summary>
+        internal Color GetColor(string propertyName)
+        {
+            Color c;
+            return _colors.TryGetValue(propertyName, out c) ? c : Color.white;
+        }
 
         /// <summary>The place in the drawing order of the objects drawn with this material (held; nothing is drawn).</summary>
         public int renderQueue { get; set; }
@@ -95,6 +109,13 @@ namespace UnityEngine
     /// <summary>A particle system: nothing is emitted, it holds whether it plays or is paused.</summary>
     public class ParticleSystem : Component
     {
+        public float startSize { get; set; } = 1f;
+
+        public float startSpeed { get; set; } = 5f;
+
+        /// <summary>The particles' first rotation, in radians.</summary>
+        public float startRotation { get; set; }
+
         internal bool Playing { get; private set; }
 
         internal bool Paused { get; private set; }
@@ -150,5 +171,19 @@ namespace UnityEngine
                                c.y + (position.y - pixelHeight * 0.5f) / pixelHeight * 2f * h,
                                c.z + position.z);
         }
+    }
+
+    /// <summary>A line through points: it holds its points (nothing is drawn).</summary>
+    public class LineRenderer : Renderer
+    {
+        Vector3[] _positions = new Vector3[0];
+
+        public int positionCount { get { return _positions.Length; } }
+
+        public void SetVertexCount(int count) { System.Array.Resize(ref _positions, count); }
+
+        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
+
+        public Vector3 GetPosition(int index) { return _positions[index]; }
     }
 }

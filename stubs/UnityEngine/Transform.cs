@@ -47,20 +47,28 @@ namespace UnityEngine
         /// to position.</summary>
         public Vector3 TransformPoint(Vector3 position)
         {
-            return this.position + Rotate(rotation, Vector3.Scale(lossyScale, position));
+            return this.position + rotation * Vector3.Scale(lossyScale, position);
         }
 
-        /// <summary>The vector turned by the unit quaternion q (v + 2w(u x v) + 2u x (u x v), u the vector part).</summary>
-        static Vector3 Rotate(Quaternion q, Vector3 v)
+        /// <summary>The matrix taking points of this transform's space to world space (as TransformPoint does).</summary>
+        public Matrix4x4 localToWorldMatrix
         {
-            Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = Cross(u, v) * 2f;
-            return v + t * q.w + Cross(u, t);
-        }
-
-        static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+            get
+            {
+                Vector3 o = TransformPoint(Vector3.zero);
+                Vector3 ax = TransformPoint(new Vector3(1f, 0f, 0f)) - o;
+                Vector3 ay = TransformPoint(Vector3.up) - o;
+                Vector3 az = TransformPoint(Vector3.forward) - o;
+                var m = Matrix4x4.identity;
+                Vector3[] columns = { ax, ay, az, o };
+                for (int c = 0; c < 4; ++c)
+                {
+                    m[0, c] = columns[c].x;
+                    m[1, c] = columns[c].y;
+                    m[2, c] = columns[c].z;
+                }
+                return m;
+            }
         }
     }
 }

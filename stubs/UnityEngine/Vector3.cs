@@ -24,6 +24,8 @@ namespace UnityEngine
 
         public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
+        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
@@ -54,6 +56,26 @@ namespace UnityEngine
         {
             t = Mathf.Clamp01(t);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+        }
+
+        /// <summary>Between a and b at t (clamped to 0..1) along the arc: the direction turns at an even angle, the
+        /// length goes linearly from one to the other.</summary>
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float la = a.magnitude, lb = b.magnitude;
+            if (la < 1E-05f || lb < 1E-05f) return Lerp(a, b, t);
+            Vector3 na = a / la, nb = b / lb;
+            float omega = (float)Math.Acos(Mathf.Clamp(Dot(na, nb), -1f, 1f));
+            float sin = (float)Math.Sin(omega);
+            Vector3 dir = sin < 1E-05f ? Lerp(na, nb, t).normalized
+                : na * ((float)Math.Sin((1f - t) * omega) / sin) + nb * ((float)Math.Sin(t * omega) / sin);
+            return dir * (la + (lb - la) * t);
+        }
+
+        public static Vector3 Cross(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

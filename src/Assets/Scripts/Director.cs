@@ -71,6 +71,7 @@ public class Director : SingletonBase<Director>
     private static ResourceCache _textResource = new ResourceCache();
     private static ResourceCache _tutorialResource = new ResourceCache();
     private static ResourceCache _stageResource = new ResourceCache();
+    private static ResourceCache _materialResource = new ResourceCache();
 
     private Dictionary<string, ResourceCache> _questMenuResourceCache = new Dictionary<string, ResourceCache>();
     private Dictionary<string, ResourceCache> _homeResourceCache = new Dictionary<string, ResourceCache>();
@@ -97,6 +98,7 @@ public class Director : SingletonBase<Director>
     public static ResourceCache TextResource { get { return _textResource; } }
     public static ResourceCache TutorialResource { get { return _tutorialResource; } }
     public static ResourceCache StageResource { get { return _stageResource; } }
+    public static ResourceCache MaterialResource { get { return _materialResource; } }
 
     public static RebootReasons RebootReason { get; set; }
 
