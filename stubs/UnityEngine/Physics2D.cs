@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine: 2D physics, plain. Bodies and colliders hold what is set on them and forces
-// change a body's velocity by the real formulas; there is no simulation step, so nothing collides and casts
-// hit nothing.
+// change a body's velocity by the real formulas; nothing is moved by the physics. Each physics step reports the
+// solid colliders that overlap a body's (by their boxes) as its contacts, and a ray hits the first collider box
+// on its way.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum ForceMode2D
@@ -119,7 +122,16 @@ namespace UnityEngine
 
         public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
 
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+        /// <summary>The other object: the one of the body the collider moves with, else the collider's.</summary>
+        public GameObject gameObject
+        {
+            get
+            {
+                if (collider == null) return null;
+                Rigidbody2D body = Physics2D.Body(collider);
+                return body != null ? body.gameObject : collider.gameObject;
+            }
+        }
     }
 
     public struct RaycastHit2D
@@ -134,10 +146,96 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        /// <summary>The stand-in has no physics scene: a ray hits nothing.</summary>
+        static HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>The first collider of the layers in the mask whose box the ray meets within the distance (one the
+        /// ray starts in is met at its origin).</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = -5)
         {
-            return new RaycastHit2D();
+            var hit = new RaycastHit2D();
+            Vector2 d = direction.normalized;
+            float nearest = distance;
+            foreach (Collider2D c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float t;
+                if (!Meets(c.bounds, origin, d, out t) || t > nearest || (hit && t == nearest)) continue;
+                nearest = t;
+                hit = new RaycastHit2D { collider = c, point = origin + d * t };
+            }
+            return hit;
+        }
+
+        /// <summary>Where the ray enters the box (the slab method), 0 when it starts inside.</summary>
+        static bool Meets(Bounds box, Vector2 o, Vector2 d, out float enter)
+        {
+            enter = 0f;
+            float exit = float.PositiveInfinity;
+            float[] origin = { o.x, o.y }, dir = { d.x, d.y }, min = { box.min.x, box.min.y }, max = { box.max.x, box.max.y };
+            for (int i = 0; i < 2; ++i)
+            {
+                if (Mathf.Abs(dir[i]) < 1E-09f)
+                {
+                    if (origin[i] < min[i] || origin[i] > max[i]) return false;
+                    continue;
+                }
+                float t0 = (min[i] - origin[i]) / dir[i], t1 = (max[i] - origin[i]) / dir[i];
+                enter = Mathf.Max(enter, Mathf.Min(t0, t1));
+                exit = Mathf.Min(exit, Mathf.Max(t0, t1));
+            }
+            return enter <= exit;
+        }
+
+        static IEnumerable<Collider2D> LiveColliders()
+        {
+            foreach (GameObject go in PlayerLoop.Objects.ToArray())
+            {
+                if (go.Destroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.Components.ToArray())
+                {
+                    if (c is Collider2D collider && collider.enabled && !c.Destroyed) yield return collider;
+                }
+            }
+        }
+
+        /// <summary>The physics step: a body's solid collider overlapping another's solid collider (not of the same
+        /// body) sends the body's object OnCollisionEnter2D, then OnCollisionStay2D while they stay so, with one
+        /// contact whose normal points out of the other collider along the shallower overlap.</summary>
+        internal static void Step()
+        {
+            var touching = new HashSet<(Collider2D, Collider2D)>();
+            var solids = new List<Collider2D>();
+            foreach (Collider2D c in LiveColliders()) if (!c.isTrigger) solids.Add(c);
+            foreach (Collider2D a in solids)
+            {
+                Rigidbody2D body = Body(a);
+                if (body == null) continue;
+                foreach (Collider2D b in solids)
+                {
+                    if (b == a || Body(b) == body) continue;
+                    Bounds ba = a.bounds, bb = b.bounds;
+                    if (!ba.Intersects(bb)) continue;
+                    Vector3 gap = ba.center - bb.center;
+                    float dx = ba.extents.x + bb.extents.x - Mathf.Abs(gap.x), dy = ba.extents.y + bb.extents.y - Mathf.Abs(gap.y);
+                    Vector2 normal = dx < dy ? new Vector2(gap.x < 0f ? -1f : 1f, 0f) : new Vector2(0f, gap.y < 0f ? -1f : 1f);
+                    var contact = new Collision2D { collider = b, contacts = new[] { new ContactPoint2D { normal = normal } } };
+                    string message = _touching.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
+                    touching.Add((a, b));
+                    body.gameObject.SendMessage(message, contact, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            _touching = touching;
+        }
+
+        /// <summary>The body the collider moves with: on its object or above it.</summary>
+        internal static Rigidbody2D Body(Collider2D c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                Rigidbody2D body = t.GetComponent<Rigidbody2D>();
+                if (body != null) return body;
+            }
+            return null;
         }
     }
 }

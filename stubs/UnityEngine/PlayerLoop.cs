@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the player loop. Awake and OnEnable when a behaviour becomes active, OnDisable
 // when it becomes inactive. Each frame: Start once before a behaviour's first Update,
-// FixedUpdate for each physics step the frame covers, Update, the coroutines, LateUpdate, then the frame's
+// FixedUpdate and the physics (contacts) for each physics step the frame covers, Update, the coroutines, LateUpdate, then the frame's
 // destroys and a scene load asked for. An exception thrown from one message is
 // logged and the frame goes on, as in Unity. The host program and the tests drive it with RunFrame.
 using System;
@@ -37,6 +37,7 @@ namespace UnityEngine
             for (_fixedTime += Time.deltaTime; _fixedTime >= Time.fixedDeltaTime; _fixedTime -= Time.fixedDeltaTime)
             {
                 foreach (var b in LiveBehaviours()) Send(b, "FixedUpdate");
+                Physics2D.Step();
             }
             foreach (var b in LiveBehaviours()) Send(b, "Update");
             foreach (var c in Coroutines.ToArray())
