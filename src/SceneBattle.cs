@@ -27,13 +27,7 @@ public partial class SceneBattle : SceneStageLoaderBase, Pluto.Network.ContinueM
 		Invalid = -1,
 	}
 
-	private enum TutorialAPIState
-	{
-		None = 0x0,
-		Request = 0x1,
-		Success = 0x2,
-		Failure = 0x3,
-	}
+	// TutorialAPIState (None, Request, Success, Failure): src/Code/Scene/SceneBattle.cs
 
 	private struct AutoSearchData
 	{
@@ -58,6 +52,82 @@ public partial class SceneBattle : SceneStageLoaderBase, Pluto.Network.ContinueM
 		public float enemyLength;
 
 		public bool isBoss;
+	}
+
+	// オートバトル: パワーゲージを引く向きを順に試し、ボールの軌道 (ガイドと同じ放物線) が最初に当たるのが敵なら候補にする.
+	// ボスを優先し、なければ一番近い敵を狙う向きでゲージを引いたままにして callback(true)、候補がなければ callback(false).
+	private IEnumerator TargetEnemyAutoSearch(Action<bool> callback)
+	{
+		yield return null;
+
+		float pixels = _controller.PullSwipeMaxR * Screen.height / (_controller.OrthoHeight * 2.0f);
+		AutoSearchData best = new AutoSearchData();
+		best.enemyLength = float.MaxValue;
+		for (float angle = -_controller.PullBorderAngle; angle <= _controller.PullBorderAngle; angle += 10.0f)
+		{
+			if (!PullGaugeTo_(angle, pixels))
+			{
+				continue;
+			}
+			yield return null;
+
+			AutoSearchData data = new AutoSearchData();
+			data.angle = angle;
+			if (!TraceBall_(_powerGauge.Locator.transform.position, _powerGauge.Force, ref data))
+			{
+				continue;
+			}
+			if (!best.breakFlg || (data.isBoss && !best.isBoss) || (data.isBoss == best.isBoss && data.enemyLength < best.enemyLength))
+			{
+				best = data;
+			}
+		}
+
+		if (best.breakFlg)
+		{
+			PullGaugeTo_(best.angle, pixels);
+			yield return null;
+		}
+		callback(best.breakFlg);
+	}
+
+	// ゲージの中心から angle 度 (右上向きが正) の反対側へ pixels だけ引く
+	private bool PullGaugeTo_(float angle, float pixels)
+	{
+		Vector3 center = _controller.FieldToScreenPoint(_powerGauge.Locator.transform.position);
+		float a = angle * Mathf.Deg2Rad;
+		return _powerGauge.ApplyTouchMove(center - new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0.0f) * pixels);
+	}
+
+	// 初速 velocity のボールの軌道を区切って調べ、最初に当たるのが敵なら data に記録して true
+	private bool TraceBall_(Vector3 origin, Vector2 velocity, ref AutoSearchData data)
+	{
+		float gravity = Physics2D.gravity.y * _controller.BallGravity;
+		int mask = GameHelper.FieldLayerMask | GameHelper.EnemyLayerMask;
+		Vector2 prev = origin;
+		for (int i = 1; i <= 60; i++)
+		{
+			float t = i * 0.05f;
+			Vector2 next = new Vector2(origin.x + velocity.x * t, origin.y + velocity.y * t + gravity * 0.5f * t * t);
+			Vector2 step = next - prev;
+			RaycastHit2D hit = Physics2D.Raycast(prev, step, step.magnitude, mask);
+			if (hit)
+			{
+				Pluto.Engine.PLBtlUnit unit = hit.collider.gameObject.UpstreamBehaviour() as Pluto.Engine.PLBtlUnit;
+				if (unit == null || !unit.IsEnemyUnit)
+				{
+					return false;
+				}
+				data.breakFlg = true;
+				data.hitPosition = hit.point;
+				data.hitObjName = unit.name;
+				data.isBoss = unit.IsBoss;
+				data.enemyLength = ((Vector2)hit.point - (Vector2)origin).magnitude;
+				return true;
+			}
+			prev = next;
+		}
+		return false;
 	}
 
 	private IEnumerator CoroutineTutorial_(int value, Action<Pluto.Network.ErrorCode> callback)

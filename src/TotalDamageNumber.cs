@@ -5,7 +5,7 @@ public class TotalDamageNumber : SimpleNumber
 {
     float _inDelayOnce = .05f;
     [SerializeField]
-    private Dalledex.Battle.BattleComboUI comboController;
+    private Pluto.Battle.BattleComboUI comboController;
     [SerializeField]
     private SpriteRenderer totalDamageWord;
     public float InDelayOnce

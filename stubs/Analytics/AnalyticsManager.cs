@@ -20,6 +20,7 @@ public class AnalyticsManager
     public const string SCENE_GACHA_UI = "scene_gacha_ui";
     public const string SCENE_FRIEND_UI = "scene_friend_ui";
     public const string SCENE_QUEST_UI = "scene_quest_ui";
+    public const string SCENE_BATTLE_GAME = "scene_battle_game";
 
     static AnalyticsManager _instance;
 

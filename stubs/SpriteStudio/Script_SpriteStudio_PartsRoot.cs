@@ -65,6 +65,9 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     /// <summary>Shows the frame now: nothing is drawn.</summary>
     public void AnimationFraming(bool FlagUpdate) { }
 
+    /// <summary>Whether the animation is playing (paused or not), not yet at its end.</summary>
+    public bool AnimationCheckPlay() { return _playing; }
+
     public void AnimationPause(bool FlagSwitch)
     {
         _paused = FlagSwitch;

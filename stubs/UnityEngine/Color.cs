@@ -22,6 +22,19 @@ namespace UnityEngine
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
+        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+
+        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+
+        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+
+        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
+
+        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
+
+        /// <summary>Unity's yellow (1, 0.92, 0.016).</summary>
+        public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
+
         public static bool operator ==(Color lhs, Color rhs) { return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a; }
 
         public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }

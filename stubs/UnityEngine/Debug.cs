@@ -17,4 +17,16 @@ namespace UnityEngine
         /// <summary>The frame and game time of a line of the log.</summary>
         static string Stamp { get { return string.Format("[{0} {1:F2}s] ", PlayerLoop.Frame, Time.time); } }
     }
+
+    /// <summary>The editor's debug drawing: there is no editor, nothing is drawn.</summary>
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
 }

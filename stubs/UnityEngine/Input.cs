@@ -18,6 +18,9 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
+        /// <summary>How far and how long ago the touch last moved.</summary>
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
     }
 
     public static class Input

@@ -13,6 +13,13 @@ namespace UnityEngine
 
         public const float Epsilon = float.Epsilon;
 
+        public const float Infinity = float.PositiveInfinity;
+
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+
+        /// <summary>t wrapped into 0..length.</summary>
+        public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
+
         public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }

@@ -12,8 +12,25 @@ namespace UnityEngine
         Impulse = 1,
     }
 
+    public enum RigidbodySleepMode2D
+    {
+        NeverSleep = 0,
+        StartAwake = 1,
+        StartAsleep = 2,
+    }
+
+    public enum CollisionDetectionMode2D
+    {
+        None = 0,
+        Continuous = 1,
+    }
+
     public class Rigidbody2D : Component
     {
+        public RigidbodySleepMode2D sleepMode { get; set; } = RigidbodySleepMode2D.StartAwake;
+
+        public CollisionDetectionMode2D collisionDetectionMode { get; set; }
+
         public Vector2 velocity { get; set; }
 
         public float angularVelocity { get; set; }
@@ -113,6 +130,11 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 normal { get; set; }
+
+        public Vector2 point { get; set; }
+
+        /// <summary>The other collider, as the receiver sees it.</summary>
+        public Collider2D collider { get; set; }
     }
 
     /// <summary>What OnCollision*2D receives: the other object and the contact points.</summary>
@@ -140,12 +162,17 @@ namespace UnityEngine
 
         public Vector2 point { get; set; }
 
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+
         /// <summary>Whether the cast hit something.</summary>
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
     {
+        /// <summary>The world's gravity, Unity's default.</summary>
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+
         static HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
 
         /// <summary>The first collider of the layers in the mask whose box the ray meets within the distance (one the
@@ -218,7 +245,11 @@ namespace UnityEngine
                     Vector3 gap = ba.center - bb.center;
                     float dx = ba.extents.x + bb.extents.x - Mathf.Abs(gap.x), dy = ba.extents.y + bb.extents.y - Mathf.Abs(gap.y);
                     Vector2 normal = dx < dy ? new Vector2(gap.x < 0f ? -1f : 1f, 0f) : new Vector2(0f, gap.y < 0f ? -1f : 1f);
-                    var contact = new Collision2D { collider = b, contacts = new[] { new ContactPoint2D { normal = normal } } };
+                    // The contact point: the middle of the overlap.
+                    var middle = new Vector2((Mathf.Max(ba.min.x, bb.min.x) + Mathf.Min(ba.max.x, bb.max.x)) * 0.5f,
+                                             (Mathf.Max(ba.min.y, bb.min.y) + Mathf.Min(ba.max.y, bb.max.y)) * 0.5f);
+                    var point = new ContactPoint2D { normal = normal, point = middle, collider = b };
+                    var contact = new Collision2D { collider = b, contacts = new[] { point } };
                     string message = _touching.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
                     touching.Add((a, b));
                     body.gameObject.SendMessage(message, contact, SendMessageOptions.DontRequireReceiver);

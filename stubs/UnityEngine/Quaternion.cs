@@ -25,6 +25,13 @@ namespace UnityEngine
             return qy * qx * qz;
         }
 
+        /// <summary>The rotation by the angle in degrees about the axis.</summary>
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized;
+            return Axis(Mathf.Deg2Rad * angle, n.x, n.y, n.z);
+        }
+
         static Quaternion Axis(float radians, float ax, float ay, float az)
         {
             float s = (float)Math.Sin(radians * 0.5f);

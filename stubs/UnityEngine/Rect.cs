@@ -21,6 +21,14 @@ namespace UnityEngine
 
         public Vector2 size { get { return new Vector2(width, height); } }
 
+        public float xMin { get { return x; } }
+
+        public float xMax { get { return x + width; } }
+
+        public float yMax { get { return y + height; } }
+
+        public Vector2 center { get { return new Vector2(x + width * 0.5f, y + height * 0.5f); } }
+
         public void Set(float x, float y, float width, float height)
         {
             this.x = x;

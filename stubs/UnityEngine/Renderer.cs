@@ -51,6 +51,9 @@ namespace UnityEngine
         public void SetMatrix(string propertyName, Matrix4x4 matrix) { _matrices[propertyName] = matrix; }
     }
 
+    /// <summary>A shader, held by name only: nothing is drawn.</summary>
+    public class Shader : Object { }
+
     public class Sprite : Object
     {
         Texture2D _texture;

@@ -113,7 +113,7 @@ namespace Pluto.Tests
         {
             LoadTheSortieFor("1", "2");
             StartWith("2001");
-            Placeholders.RunUntil(() => gv.Instance.My.Stamina == 5, "the first start");
+            Placeholders.RunUntil(() => gv.Instance.My.Stamina == 5 && UnityEngine.Object.FindObjectOfType<SceneBattle>() != null, "the first start's battle");
 
             LoadTheSortieFor("1", "2");
             StartWith("2001");

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -72,6 +73,8 @@ public class Director : SingletonBase<Director>
     private static ResourceCache _tutorialResource = new ResourceCache();
     private static ResourceCache _stageResource = new ResourceCache();
     private static ResourceCache _materialResource = new ResourceCache();
+
+    private List<GameObject> _lockedObjects = new List<GameObject>();
 
     private Dictionary<string, ResourceCache> _questMenuResourceCache = new Dictionary<string, ResourceCache>();
     private Dictionary<string, ResourceCache> _homeResourceCache = new Dictionary<string, ResourceCache>();
@@ -169,20 +172,41 @@ public class Director : SingletonBase<Director>
     // シーン遷移
     public static void LoadLevel(string scene, TransitionModes mode = TransitionModes.None, float transTime = 0.5f, bool wakeUpFlag = true)
     {
+        TransitionBase.LoadLevel(scene, transTime, PrepareTransition_(scene, mode), wakeUpFlag);
+    }
+
+    // 遷移の色を決めて、画面を隠す割合を返す
+    private static float PrepareTransition_(string scene, TransitionModes mode)
+    {
         GameHelper.Log("LoadLevel " + ThisScene + " -> " + scene);
 
-        TransitionBase transition = TransitionBase;
-        FadeTransition fade = transition as FadeTransition;
+        FadeTransition fade = TransitionBase as FadeTransition;
         if (fade != null) {
             fade.BaseColor = (mode == TransitionModes.WhiteFade) ? Color.white : Color.black;
         }
-        float alphaRatio = (mode == TransitionModes.Transparent) ? 0.0f : 1.0f;
-        transition.LoadLevel(scene, transTime, alphaRatio, wakeUpFlag);
+        return (mode == TransitionModes.Transparent) ? 0.0f : 1.0f;
     }
 
     public static void LoadLevel(string scene, float transTime, bool wakeUpFlag = true)
     {
         LoadLevel(scene, TransitionModes.None, transTime, wakeUpFlag);
+    }
+
+    // 次のシーンへ持ち越すオブジェクト (ステージやアセットを読み直さないため): シーンから外して残す
+    public static void LockObject(GameObject go)
+    {
+        if (go == null) {
+            return;
+        }
+        go.transform.parent = null;
+        DontDestroyOnLoad(go);
+        Self._lockedObjects.Add(go);
+    }
+
+    // シーン遷移 (callbackはシーン読み込み開始時に実行される)
+    public static void LoadLevelWithCallback(string scene, TransitionModes mode, float transTime, Action callback)
+    {
+        TransitionBase.LoadLevelWithCallback(scene, transTime, PrepareTransition_(scene, mode), callback);
     }
 
     // Bootからやり直すために、ログイン状態と受け取ったデータを捨てる (RebootReasonは残す)

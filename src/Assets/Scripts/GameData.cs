@@ -139,17 +139,17 @@ public partial class GameData
     // ビンゴの説明をまだ見ていないか
     public bool IsTutorialBingoStart
     {
-        get { return !IsTutorialFlagDone(gv.TutorialStep.BingoStart); }
+        get { return !TutorialFlagAt(gv.TutorialStep.BingoStart); }
     }
 
     // ビンゴ達成の説明をまだ見ていないか
     public bool IsTutorialBingoAchieve
     {
-        get { return !IsTutorialFlagDone(gv.TutorialStep.BingoAchieve); }
+        get { return !TutorialFlagAt(gv.TutorialStep.BingoAchieve); }
     }
 
     // 特殊なチュートリアル (gv.User.TutorialFlag) を終えたか
-    private bool IsTutorialFlagDone(gv.TutorialStep step)
+    public bool TutorialFlagAt(gv.TutorialStep step)
     {
         gv.User my = UniqueComponent<gv>.Instance.My;
         bool done;

@@ -6,7 +6,7 @@ using Pluto;
 using Pluto.Model;
 
 // ゲーム内ユーティリティー
-public class GameHelper
+public static class GameHelper
 {
     private static int _fieldLayer = -1;
     private static int _partyLayer = -1;
@@ -172,7 +172,7 @@ public class GameHelper
         }
     }
 
-    public static GameObjects CollectGameObjects( GameObject gameObject )
+    public static GameObjects CollectGameObjects( this GameObject gameObject )
     {
         GameObjects objects = new GameObjects();
         CollectGameObjects(objects, gameObject);
@@ -224,7 +224,7 @@ public class GameHelper
         }
     }
 
-    public static MonoBehaviour UpstreamBehaviour( GameObject go )
+    public static MonoBehaviour UpstreamBehaviour( this GameObject go )
     {
         for (Transform parent = go.transform; parent != null; parent = parent.parent) {
             MonoBehaviour behaviour = parent.GetComponent<MonoBehaviour>();

@@ -5,7 +5,6 @@ using Pluto.Network;
 using Pluto.Network.DB;
 using Pluto.Engine;
 using Pluto.Battle;
-using Pluto.Stage;
 using Pluto.Model;
 
 public partial class SceneBattle : SceneStageLoaderBase, ContinueMissionListener.IEventListener, EndMissionListener.IEventListener, EndRaidListener.IEventListener, GetTestMonsterListener.IEventListener, TutorialListener.IEventListener, IGetItemListener {
@@ -663,7 +662,7 @@ public partial class SceneBattle : SceneStageLoaderBase, ContinueMissionListener
         return false;
 	}
 
-    void QueryAI_(List<PLBtlUnit> party, List<PLBtlUnit> enemy, bool lockON) {
+    void QueryAI_(List<PLBtlUnit> party, List<PLBtlUnit> enemy, bool lockON = false) {
         PLBtlUnit pu = null;
         foreach (var _p in party) {
             pu = _p;

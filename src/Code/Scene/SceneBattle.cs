@@ -6,7 +6,6 @@ using Pluto.Engine;
 using Pluto.Model;
 using Pluto.Network.DB;
 using Pluto.Gatsha;
-using gv = PlutoGlobalVars;
 
 public partial class SceneBattle: SceneStageLoaderBase, Pluto.Network.ContinueMissionListener.IEventListener, Pluto.Network.EndMissionListener.IEventListener, Pluto.Network.EndRaidListener.IEventListener, Pluto.Network.GetTestMonsterListener.IEventListener, Pluto.Network.TutorialListener.IEventListener, Pluto.Network.DB.IGetItemListener
 {
@@ -132,7 +131,7 @@ public partial class SceneBattle: SceneStageLoaderBase, Pluto.Network.ContinueMi
 	// game over
 
 
-private OneShotSSA _gameOverSpot;
+private SojournSSA _gameOverSpot;
 	private int _continueItemCount;
 
 	// æ­ã­ã¢ãã¡ã¼ã·ã§ã³
@@ -205,6 +204,9 @@ private OneShotSSA _gameOverSpot;
 		Exec_AreaClearOk,
 		Exec_End,
 		Exec_EndOk,
+		Request,
+		Success,
+		Failure,
 	};
 
 	private TutorialAPIState _tutorialAPIState = TutorialAPIState.None;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System;
-using Pluto.Database;
 using Pluto.Network;
 using Pluto.Model;
 using Pluto.Network.DB;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using gv;
+using static gv;
 using Pluto.Model;
 using Pluto.Engine;
 

@@ -12,6 +12,7 @@ public abstract class SSABase : MonoBehaviour
 	protected int _stopFrame = -1;
 	protected bool _isStopped = false;
 	protected OneShotSSA.RenderModes _renderMode = OneShotSSA.RenderModes.ShaderSetting;
+	protected int _renderQ = 0;
 
 	// 再生し終えたときに呼ぶ.
 	public Func<bool> ExitCallback { get; set; }
@@ -103,6 +104,31 @@ public abstract class SSABase : MonoBehaviour
 		_ssRoot.NameLabelEnd = labelEnd;
 		_ssRoot.AnimationPlay(-1, _playTimes);
 		_ssRoot.AnimationPause(!_isStarted);
+	}
+
+	// 番号(tag)のアニメをframeStartから再生し直す: 終わりはframeOffsetEnd だけずらす.
+	public void PlayWithTag(int tag, int frameStart, int frameOffsetEnd = 0)
+	{
+		if (_ssRoot == null) {
+			return;
+		}
+		_ssRoot.AnimationPlay(tag, _playTimes, frameStart, 0.0f, Script_SpriteStudio_PartsRoot.PlayStyle.NO_CHANGE,
+			_ssRoot.NameLabelStart, 0, _ssRoot.NameLabelEnd, frameOffsetEnd);
+		_ssRoot.AnimationPause(!_isStarted);
+	}
+
+	// 描画キュー (指定すると RenderModes.UserSetting にして、その値から描く).
+	public int RenderQ
+	{
+		get { return _renderQ; }
+		set
+		{
+			_renderQ = value;
+			RenderMode = OneShotSSA.RenderModes.UserSetting;
+			if (_ssView != null) {
+				_ssView.OffsetDrawQueue = value;
+			}
+		}
 	}
 
 	// もう一度再生する: StopFrame で止まっていればそこから続け、そうでなければ最初から. 止めるフレームは解く.

@@ -3,7 +3,6 @@ using UnityEngine;
 using Pluto;
 using Pluto.Engine;
 using Pluto.Battle;
-using Pluto.Scene;
 using Pluto.Model;
 using Pluto.Network;
 using Pluto.Network.DB;

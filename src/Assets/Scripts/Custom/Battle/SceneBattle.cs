@@ -12,10 +12,9 @@ using UnityEngine;
 
 using Stopwatch = System.Diagnostics.Stopwatch;
 
-using gv;
+using static gv;
 using Pluto.Battle;
 using Pluto.Engine;
-using Pluto.Stage;
 
 public partial class SceneBattle :
 	SceneStageLoaderBase,
@@ -141,7 +140,7 @@ public partial class SceneBattle :
 		{
 			var name = it.name;
 			var step = int.Parse(name.Substring(1, 2));
-			var type = (name[0] == 'S') ? BattleGoods.Types.CoinS : BattleGoods.Types.CoinB;
+			var type = (name[0] == 'S') ? BattleGoods.Types.CoinS : BattleGoods.Types.CoinL;
 
 			if (type == BattleGoods.Types.CoinS)
 			{

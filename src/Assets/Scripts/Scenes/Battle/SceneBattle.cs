@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using Logger = Pluto.Logger;
 
-using HttpRequest = Pluto.Network.HttpRequest;
 using Pluto.Model;
-using Pluto.Extension;
-using Pluto.Stage;
 using Pluto.Engine;
 using Pluto.Battle;
 
-using RxLibrary;
 
 using G = UnityEngine.GameObject;
 
@@ -266,7 +261,7 @@ public partial class SceneBattle : SceneStageLoaderBase
 		int missionTurn = _controller.Turn;
 		if (missionTurn > stageInfo.TurnNum )
 		{
-			missionTurn = stageInfo.TurnNum;
+			missionTurn = (int)stageInfo.TurnNum;
 		};
 		missionTurn--;
 		if (missionTurn < 0)

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using gv;
+using static gv;
 
 namespace Pluto.Battle
 {

@@ -68,6 +68,12 @@ namespace Pluto
 				Index_( _particleTable, _particlePrefabs );
 			}
 
+			// ステージ(エリア・ステージ・難易度)のデータのプレハブ名.
+			public	string		GetStagePrefabName( int areaId, int stageId, int difficulty )
+			{
+				return	string.Format( "stage_{0:D3}_{1:D3}_{2}", areaId, stageId, difficulty );
+			}
+
 			public	GameObject	GetMonsterPrefab( string modelId )
 			{
 				return	Find_( _monsterTable, _monsterPrefabs, modelId );
