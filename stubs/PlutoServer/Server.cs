@@ -30,9 +30,13 @@ namespace PlutoServer
         const int Error_Unknown = 5;
         const int Error_Session_Time_Out = 6;
         const int Error_User_Not_Exist = 15;
+        const int Error_Gem_Not_Enough = 24;
         const int Error_Stamina_Not_Enough = 29;
         const int Error_He_Has_Been_Selected = 50;
         const int Error_Is_Already_Input_Code = 94;
+
+        // The continue drink's item id (Pluto.Model.Item.Id.ContinueDrink).
+        const string ContinueDrink = "4";
 
         // The APIs whose requests are built without a session id (ContainerHttpRequest's SessionIdUsage.None).
         static readonly string[] WithoutSession = { "launch", "login", "input_takeover" };
@@ -195,6 +199,10 @@ namespace PlutoServer
                 {
                     lock (Sessions) LastData[name] = request["data"].DeepClone();
                 }
+                else if (name == "continue_mission" && (code = SpendContinue(Text(request["session_id"]))) != Error_None)
+                {
+                    lock (Sessions) LastData[name] = null;
+                }
                 else if (name == "search_friend" && (code = SearchUser(Text(request["session_id"]), Text(request["data"]?["friend_id"]), out found)) != Error_None)
                 {
                     lock (Sessions) LastData[name] = request["data"].DeepClone();
@@ -345,6 +353,27 @@ namespace PlutoServer
                     player["stamina"] = stamina - cost;
                     break;
                 }
+            }
+            return Error_None;
+        }
+
+        // /continue_mission: a continue drink of the device's player (its kept item row) is taken, else a gem; a
+        // player with neither is refused.
+        static int SpendContinue(string sessionId)
+        {
+            lock (Sessions)
+            {
+                string device;
+                JsonNode player;
+                if (sessionId == null || !Sessions.TryGetValue(sessionId, out device) || !Players.TryGetValue(device, out player)) return Error_None;
+                foreach (JsonNode item in KeptRows(device, "item").Values)
+                {
+                    if (Text(item["item_id"]) != ContinueDrink || (double)item["count"] < 1) continue;
+                    item["count"] = (double)item["count"] - 1;
+                    return Error_None;
+                }
+                if ((double)player["gem"] < 1) return Error_Gem_Not_Enough;
+                player["gem"] = (double)player["gem"] - 1;
             }
             return Error_None;
         }

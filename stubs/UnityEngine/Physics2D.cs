@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: 2D physics, plain. Bodies and colliders hold what is set on them and forces
 // change a body's velocity by the real formulas; nothing is moved by the physics. Each physics step reports the
-// solid colliders that overlap a body's (by their boxes) as its contacts, and a ray hits the first collider box
-// on its way.
+// colliders that overlap (by their boxes) as triggers or contacts, and a ray hits the first collider box on its
+// way.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -225,23 +225,37 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The physics step: a body's solid collider overlapping another's solid collider (not of the same
-        /// body) sends the body's object OnCollisionEnter2D, then OnCollisionStay2D while they stay so, with one
-        /// contact whose normal points out of the other collider along the shallower overlap.</summary>
+        /// <summary>The physics step, for each two colliders that overlap (by their boxes), not of the same body and
+        /// one at least on a body: a trigger among them sends each collider's object (and its body's)
+        /// OnTriggerEnter2D, then OnTriggerStay2D while they stay so, with the other collider; two solid ones send the
+        /// body's object OnCollisionEnter2D, then OnCollisionStay2D, with one contact whose normal points out of the
+        /// other collider along the shallower overlap.</summary>
         internal static void Step()
         {
             var touching = new HashSet<(Collider2D, Collider2D)>();
-            var solids = new List<Collider2D>();
-            foreach (Collider2D c in LiveColliders()) if (!c.isTrigger) solids.Add(c);
-            foreach (Collider2D a in solids)
+            var live = new List<Collider2D>(LiveColliders());
+            foreach (Collider2D a in live)
             {
+                // (A message may destroy what the step has not reached yet.)
+                if (!a) continue;
                 Rigidbody2D body = Body(a);
-                if (body == null) continue;
-                foreach (Collider2D b in solids)
+                foreach (Collider2D b in live)
                 {
-                    if (b == a || Body(b) == body) continue;
+                    if (!a) break;
+                    if (!b) continue;
+                    Rigidbody2D other = Body(b);
+                    if (b == a || other == body) continue;
                     Bounds ba = a.bounds, bb = b.bounds;
                     if (!ba.Intersects(bb)) continue;
+                    string phase = _touching.Contains((a, b)) ? "Stay2D" : "Enter2D";
+                    touching.Add((a, b));
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        a.gameObject.SendMessage("OnTrigger" + phase, b, SendMessageOptions.DontRequireReceiver);
+                        if (body != null && body.gameObject != a.gameObject) body.gameObject.SendMessage("OnTrigger" + phase, b, SendMessageOptions.DontRequireReceiver);
+                        continue;
+                    }
+                    if (body == null) continue;
                     Vector3 gap = ba.center - bb.center;
                     float dx = ba.extents.x + bb.extents.x - Mathf.Abs(gap.x), dy = ba.extents.y + bb.extents.y - Mathf.Abs(gap.y);
                     Vector2 normal = dx < dy ? new Vector2(gap.x < 0f ? -1f : 1f, 0f) : new Vector2(0f, gap.y < 0f ? -1f : 1f);
@@ -249,10 +263,7 @@ namespace UnityEngine
                     var middle = new Vector2((Mathf.Max(ba.min.x, bb.min.x) + Mathf.Min(ba.max.x, bb.max.x)) * 0.5f,
                                              (Mathf.Max(ba.min.y, bb.min.y) + Mathf.Min(ba.max.y, bb.max.y)) * 0.5f);
                     var point = new ContactPoint2D { normal = normal, point = middle, collider = b };
-                    var contact = new Collision2D { collider = b, contacts = new[] { point } };
-                    string message = _touching.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
-                    touching.Add((a, b));
-                    body.gameObject.SendMessage(message, contact, SendMessageOptions.DontRequireReceiver);
+                    body.gameObject.SendMessage("OnCollision" + phase, new Collision2D { collider = b, contacts = new[] { point } }, SendMessageOptions.DontRequireReceiver);
                 }
             }
             _touching = touching;

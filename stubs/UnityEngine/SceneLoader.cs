@@ -36,6 +36,11 @@ namespace UnityEngine
 
         public static Func<GameObject, Type, Component> MissingComponent { get; set; }
 
+        /// <summary>What an asset bundle would hold (its prefabs, engine assets) that a test gives: called with the
+        /// bundle's name as it loads; the first object given is the main asset. None by default: a bundle holds a
+        /// blank placeholder.</summary>
+        public static Func<string, Object[]> BundleContents { get; set; }
+
         public static void LoadLevel(string name) { _pending = new AsyncOperation(name); }
 
         public static AsyncOperation LoadLevelAsync(string name) { return _pending = new AsyncOperation(name); }

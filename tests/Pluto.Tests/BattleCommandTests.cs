@@ -14,6 +14,8 @@ namespace Pluto.Tests
     {
         readonly List<GameObject> _made = new List<GameObject>();
 
+        public BattleCommandTests() { Placeholders.NewDevice(); }
+
         static AnimationCurve Linear { get { return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)); } }
 
         GameObject Sequence(string name)

@@ -6,12 +6,23 @@ using Pluto.Network;
 // サーバーから受け取ったゲームのデータ: 戦闘の記録
 public partial class GameData
 {
-    // 戦闘の記録 (終了 API に送る)
+    // 戦闘の記録 (終了 API に送る): 出撃するクエストのウェーブと敵を並べておき、戦闘が倒した敵と与えたダメージを書き込む
     public BattleReport MissionReport { get; private set; }
 
     public void MakeMissionReport()
     {
         MissionReport = new BattleReport();
+        if (MissionMaster == null) {
+            return;
+        }
+        foreach (WaveGroup wave in MissionMaster.WaveData) {
+            MissionReport.AddWave(wave);
+        }
+        foreach (Enemy[] enemies in MissionMaster.EnemyMonsters) {
+            foreach (Enemy enemy in enemies) {
+                MissionReport.AddEnemy(enemy);
+            }
+        }
     }
 
     // 戦闘の記録をログに出す

@@ -204,9 +204,13 @@ public partial class GameData
         return MissionMaster != null ? MissionMaster.StageData : null;
     }
 
+    // index 番目のウェーブ: 最後のウェーブを越えたら最後のウェーブ (クリアした後もその種類を読む)
     public WaveGroup GetMissionWaveAt(long index)
     {
-        return MissionMaster != null ? MissionMaster.WaveAt(index) : null;
+        if (MissionMaster == null || MissionMaster.WaveData == null || MissionMaster.WaveData.Length == 0) {
+            return null;
+        }
+        return MissionMaster.WaveAt(System.Math.Min(index, MissionMaster.WaveData.Length - 1));
     }
 
     // 敵のデータをモンスターのデータにする (戦闘ユニットはモンスターとして扱う)
