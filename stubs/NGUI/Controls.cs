@@ -27,6 +27,11 @@ public class UIButton : UIButtonColor
     /// <summary>The name of the sprite the button shows while nothing touches it (held).</summary>
     public string normalSprite { get; set; }
 
+    /// <summary>The names of the sprites shown while hovered and pressed (held).</summary>
+    public string hoverSprite { get; set; }
+
+    public string pressedSprite { get; set; }
+
     /// <summary>NGUI's click message: an enabled button runs its delegates.</summary>
     void OnClick()
     {

@@ -192,6 +192,16 @@ public class TweenAlpha : UITweener
         UIPanel panel = GetComponent<UIPanel>();
         if (panel != null) panel.alpha = alpha;
     }
+
+    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+    {
+        TweenAlpha tween = Begin<TweenAlpha>(go, duration);
+        UIWidget widget = go.GetComponent<UIWidget>();
+        UIPanel panel = go.GetComponent<UIPanel>();
+        tween.from = widget != null ? widget.alpha : panel != null ? panel.alpha : 1f;
+        tween.to = alpha;
+        return tween;
+    }
 }
 
 /// <summary>Moves the colour of the widget on the same object.</summary>

@@ -12,6 +12,8 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     public int FrameNoEnd = 0;
     public int PlayTimes = 1;
     public float RateSpeed = 1.0f;
+    /// <summary>The frame (from FrameNoStart) that a play starts at.</summary>
+    public int FrameNoInitial = 0;
     public string NameLabelStart = string.Empty;
     public string NameLabelEnd = string.Empty;
 
@@ -44,7 +46,7 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     public bool AnimationPlay(int No = -1, int TimesPlay = -1)
     {
         if (TimesPlay >= 0) PlayTimes = TimesPlay;
-        _frame = FrameNoStart;
+        _frame = Mathf.Clamp(FrameNoStart + FrameNoInitial, FrameNoStart, Mathf.Max(FrameNoStart, FrameNoEnd));
         _playedTimes = 0;
         _playing = true;
         _paused = false;
@@ -53,8 +55,8 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
 
     /// <summary>Starts the play at the frame given (within the animation's frames); a rate of 0 keeps the speed.
     /// The style and the labels' frame offsets are held by the data, which is not here.</summary>
-    public bool AnimationPlay(int No, int TimesPlay, int FrameInitial, float RateTime, PlayStyle KindStylePlay,
-        string LabelStart, int FrameOffsetStart, string LabelEnd, int FrameOffsetEnd)
+    public bool AnimationPlay(int No, int TimesPlay, int FrameInitial, float RateTime = 0f, PlayStyle KindStylePlay = PlayStyle.NO_CHANGE,
+        string LabelStart = "", int FrameOffsetStart = 0, string LabelEnd = "", int FrameOffsetEnd = 0)
     {
         AnimationPlay(No, TimesPlay);
         _frame = Mathf.Clamp(FrameInitial, FrameNoStart, FrameNoEnd);

@@ -22,7 +22,7 @@ namespace UnityEngine
         internal float LastOneShotVolume { get; private set; }
 
         /// <summary>Whether the source plays its clip now (Play with a clip, until Stop).</summary>
-        internal bool Playing { get { return _playing; } }
+        public bool isPlaying { get { return _playing; } }
 
         public void Play() { _playing = clip != null; }
 

@@ -26,6 +26,8 @@ namespace UnityEngine
 
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";

@@ -35,6 +35,9 @@ namespace Pluto.Tests
 
         public void Dispose()
         {
+            // (What the battle kept for the next scene goes, as the result menu lets it go.)
+            Director.RemoveLockedObjects();
+            PlayerLoop.RunFrame();
             Application.SceneContents = null;
             Application.BundleContents = null;
             Object.DestroyImmediate(_prefabs);

@@ -203,10 +203,26 @@ public class Director : SingletonBase<Director>
         Self._lockedObjects.Add(go);
     }
 
+    // 持ち越したオブジェクトを捨てる
+    public static void RemoveLockedObjects()
+    {
+        foreach (GameObject go in Self._lockedObjects) {
+            if (go != null) {
+                Destroy(go);
+            }
+        }
+        Self._lockedObjects.Clear();
+    }
+
     // シーン遷移 (callbackはシーン読み込み開始時に実行される)
     public static void LoadLevelWithCallback(string scene, TransitionModes mode, float transTime, Action callback)
     {
         TransitionBase.LoadLevelWithCallback(scene, transTime, PrepareTransition_(scene, mode), callback);
+    }
+
+    public static void LoadLevelWithCallback(string scene, float transTime, Action callback)
+    {
+        LoadLevelWithCallback(scene, TransitionModes.None, transTime, callback);
     }
 
     // Bootからやり直すために、ログイン状態と受け取ったデータを捨てる (RebootReasonは残す)

@@ -33,6 +33,12 @@ public class MusicManager : MonoBehaviour
         get { return _playing; }
     }
 
+    // 曲が鳴っている
+    public bool IsPlaying
+    {
+        get { return Source.isPlaying; }
+    }
+
     // 曲の音量 (流すときは全体とオプションのBGM音量をかける)
     public float Volume
     {

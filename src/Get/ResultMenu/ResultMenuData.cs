@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Pluto.Engine;
-using gv;
+using static gv;
 using Pluto.Battle;
 using Pluto.Model;
 using Pluto.Menu;

@@ -373,16 +373,16 @@ namespace Pluto.Menu
 				UILocalize getLocalize = monsterBaseObj.transform.FindChild("TypeFont1").gameObject.GetComponent<UILocalize>();
 				switch (_monsterData.DetailsFriend.LeaderType)
 				{
-					case gv.MonsterType.Power:		getLocalize.key = "MO_28"; break;
-					case gv.MonsterType.Defence:	getLocalize.key = "MO_29"; break;
-					case gv.MonsterType.Speed:		getLocalize.key = "MO_31"; break;
-					case gv.MonsterType.Technique:	getLocalize.key = "MO_30"; break;
-					case gv.MonsterType.Fire:		getLocalize.key = "MO_68"; break;
-					case gv.MonsterType.Water:		getLocalize.key = "MO_69"; break;
-					case gv.MonsterType.Wind:		getLocalize.key = "MO_70"; break;
-					case gv.MonsterType.Light:		getLocalize.key = "MO_71"; break;
-					case gv.MonsterType.Dark:		getLocalize.key = "MO_72"; break;
-					case gv.MonsterType.Zodiac:		getLocalize.key = "MO_73"; break;
+					case gv.MonsterType.Attack:		getLocalize.key = "MO_28"; break;
+					case gv.MonsterType.PhysicalFitness:	getLocalize.key = "MO_29"; break;
+					case gv.MonsterType.combo:		getLocalize.key = "MO_31"; break;
+					case gv.MonsterType.chain:	getLocalize.key = "MO_30"; break;
+					case gv.MonsterType.HpAddition:		getLocalize.key = "MO_68"; break;
+					case gv.MonsterType.AtkAddition:		getLocalize.key = "MO_69"; break;
+					case gv.MonsterType.HpAndAtkAddition:		getLocalize.key = "MO_70"; break;
+					case gv.MonsterType.Ring:		getLocalize.key = "MO_71"; break;
+					case gv.MonsterType.Material:		getLocalize.key = "MO_72"; break;
+					case gv.MonsterType.Normal:		getLocalize.key = "MO_73"; break;
 				}
 				getLocalize.value = Localized.Text(getLocalize.key);
 				

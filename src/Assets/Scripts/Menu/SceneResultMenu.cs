@@ -524,7 +524,7 @@ public class SceneResultMenu : SceneStageLoaderBase, EndMissionListener.IEventLi
                 detailsBase.StartDetailsSet();
                 detailsBase.FadeCallBack = (r) =>
                 {
-                    if (r == ResultMenuDetailsSetBase.ActionBack.STARTE)
+                    if (r == ResultMenuDetailsSetBase.ActionBack.START)
                     {
                         StageObject.SetActive(false);
                     }
@@ -874,7 +874,7 @@ public class SceneResultMenu : SceneStageLoaderBase, EndMissionListener.IEventLi
         newMonsterMenu.FadeCallBack = null;
         newMonsterMenu.FadeCallBack = (r) =>
         {
-            if (r == NewMonsterMenu.ActionBack.STARTE)
+            if (r == NewMonsterMenu.ActionBack.START)
             {
                 _shadeObj.SetActive(false);
                 StageObject.SetActive(false);

@@ -4,8 +4,7 @@ using UnityEngine;
 using Pluto.Model;
 using Pluto.Battle;
 using Pluto.Menu;
-using Library_SpriteStudio.KeyFrame;
-using Pluto.Shader;
+//KF
 
 namespace Pluto.Menu
 {

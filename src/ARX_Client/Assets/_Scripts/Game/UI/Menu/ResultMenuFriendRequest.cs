@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Pluto.Battle;
-using Pluto.Data;
 using Pluto.Network;
 using Pluto.Engine;
 using Pluto.Model;

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using Pluto.Battle;
 using Pluto.Model;
-using Pluto.Mst;
  
 namespace Pluto.Menu
 {
