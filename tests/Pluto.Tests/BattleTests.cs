@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Pluto.Battle;
 using Pluto.Engine;
+using Pluto.Menu;
 using Pluto.Network;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,7 @@ namespace Pluto.Tests
     {
         readonly GameObject _prefabs;
         SceneBattle _battle;
+        GameObject _store;
         DialogCommon _dialog;
 
         public BattleTests()
@@ -37,6 +39,7 @@ namespace Pluto.Tests
         {
             // (What the battle kept for the next scene goes, as the result menu lets it go.)
             Director.RemoveLockedObjects();
+            Object.Destroy(_store);
             PlayerLoop.RunFrame();
             Application.SceneContents = null;
             Application.BundleContents = null;
@@ -84,11 +87,13 @@ namespace Pluto.Tests
             return go;
         }
 
-        // The stage: one wave with the player's place (P) and the first enemy's pop point (E01), on a ground, 20 wide.
+        // The stage: one wave with the player's place (P) and the first enemy's pop point (E01), on a ground, 20 wide;
+        // the wave shown before and after the battle's (Wave00), with the helper's spot on the result screen (E06).
         GameObject Stage(string name)
         {
             GameObject stage = Prefab(name);
             Placeholders.Set(stage.AddComponent<PLStageParam>(), "_waveSize", new Rect(-10f, -2f, 20f, 10f));
+            Placeholders.Add(Placeholders.Add(stage, "Wave00"), "E06");
             GameObject wave = Placeholders.Add(stage, "Wave01");
             Placeholders.Add(wave, "P").transform.position = new Vector3(-4f, 0f, 0f);
             Placeholders.Add(wave, "E01").transform.position = new Vector3(4f, 0f, 0f);
@@ -132,9 +137,10 @@ namespace Pluto.Tests
         // their moves; the dialog, hidden.
         void Contents(GameObject scene)
         {
+            if (scene.name == "ResultMenu") ResultContents(scene);
             if (scene.name != "Battle") return;
             _battle = scene.GetComponent<SceneBattle>();
-            scene.AddComponent<GemGoogleIABEvent>();
+            _store = new GameObject("GemStore").AddComponent<GemGoogleIABEvent>().gameObject; // (kept across scenes)
             var assets = Placeholders.Add<AssetsController>(scene, "AssetsPool");
             Placeholders.Set(assets, "_ssaPrefabs", new List<GameObject> { Ssa("SEF_br_spotlight") });
             var camera = Placeholders.Add(scene, "FieldCamera", typeof(Camera), typeof(BattleCamera)).GetComponent<BattleCamera>();
@@ -163,6 +169,34 @@ namespace Pluto.Tests
             Placeholders.Set(_battle, "_dialog", _dialog);
             Placeholders.Fill(_battle, parts);
             Field<Component>("_gemShop").gameObject.SetActive(false);
+        }
+
+        // The result menu's parts, each with its script (the menu hides them as it starts); a monster's experience gauge;
+        // the gem shop and the dialog, hidden.
+        SceneResultMenu _result;
+        void ResultContents(GameObject scene)
+        {
+            _result = scene.GetComponent<SceneResultMenu>();
+            scene.AddComponent<Blank>();
+            Placeholders.Add(scene, "ResultMenuData", typeof(Blank), typeof(ResultMenuData));
+            foreach (var part in new[] { ("GetExp", typeof(ResultMenuGetExp)), ("FriendRequest", typeof(ResultMenuFriendRequest)),
+                ("ClearRewerd", typeof(ResultMenuClearRewerd)), ("PerfectReward", typeof(ResultMenuPerfectReward)),
+                ("TreasureGain", typeof(ResultMenuTreasureGain)), ("ScoreRanking", typeof(ResultMenuScoreRanking)),
+                ("GemShop", typeof(Pluto.Gatsha.GemShopCommon)) })
+            {
+                GameObject go = Placeholders.Add(scene, part.Item1, typeof(Blank));
+                Placeholders.Fill((Component)go.AddComponent(part.Item2), _result);
+            }
+            scene.transform.Find("GemShop").gameObject.SetActive(false);
+            GameObject gauge = Prefab("Expgauge", typeof(UIPanel));
+            Placeholders.Add(Placeholders.Add(gauge, "Expframe"), "AddExp", typeof(UILabel));
+            Placeholders.Add(gauge.transform.Find("Expframe").gameObject, "Expbar");
+            Placeholders.Set(scene.transform.Find("GetExp").GetComponent<ResultMenuGetExp>(), "expGaugePr", gauge);
+            _dialog = Placeholders.Add<DialogCommon>(scene, "Dialog");
+            _dialog.gameObject.AddComponent<Blank>();
+            _dialog.gameObject.SetActive(false);
+            Placeholders.Set(_result, "_dialog", _dialog);
+            Placeholders.Fill(_result);
         }
 
         // ---- driving the battle
@@ -326,15 +360,8 @@ namespace Pluto.Tests
         [Fact]
         public void TheClearedBattleReportsItsResultAndAsksForTheResultScreen()
         {
-            StartTheBattle();
-            RunUntilState("StateIdle_");
-            PLBtlUnit enemy = Controller.EnemyUnits[0];
-            HitWith(Shoot(), enemy);
-            RunUntilState("StateIdle_");
-            HitWith(Shoot(), enemy);
+            PLBtlUnit enemy = ClearTheBattle();
             Assert.Equal(0, enemy.Hp);
-
-            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "ResultMenu", "the result screen");
             BattleReport report = Director.GameData.MissionReport;
             Assert.Equal("1", report.StageInfo.AreaId);
             Assert.Equal("1", report.StageInfo.StageId);
@@ -342,6 +369,19 @@ namespace Pluto.Tests
             EndBattleRequest.KillEnemy killed = Assert.Single(report.Enemies);
             Assert.Equal(gv.KillEnemy.Kill, killed.Kill);
             Assert.Equal(300, killed.Damage);
+        }
+
+        // The enemy hit by both of the party: the wave cleared, the result screen asked for.
+        PLBtlUnit ClearTheBattle()
+        {
+            StartTheBattle();
+            RunUntilState("StateIdle_");
+            PLBtlUnit enemy = Controller.EnemyUnits[0];
+            HitWith(Shoot(), enemy);
+            RunUntilState("StateIdle_");
+            HitWith(Shoot(), enemy);
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "ResultMenu", "the result screen");
+            return enemy;
         }
 
         // Paused, the player retires: asked to confirm, then sent back to the quests.
@@ -414,6 +454,43 @@ namespace Pluto.Tests
             ReadTheNaviUntil("StateTutorial10_");
             Placeholders.RunUntil(() => Server.Received("tutorial")?["tutorial_step"]?.ToString() == "2", "the tap step sent");
             Assert.Equal((long)gv.TutorialStep.MissionTap, Director.GameData.TutorialProgress);
+        }
+
+        // The result menu after the cleared battle sends the battle's report (/end_mission) and stores the answer (the
+        // player's rank and experience up, the coins); the helper's invitation declined, the clear reward shows the
+        // experience and coins won from the rank it started at.
+        [Fact]
+        public void TheResultMenuSendsTheReportThenStoresAndShowsTheAnswer()
+        {
+            long coin = gv.Instance.My.Coin;
+            ClearTheBattle();
+            Placeholders.RunUntil(() => Server.Received("end_mission") != null, "the report sent");
+            Assert.Equal("1", Server.Received("end_mission")["result"]["area_id"].ToString());
+            Placeholders.RunUntil(() => Director.GameData.MissionResult != null, "the answer");
+            Assert.Equal(2L, gv.Instance.My.Level);
+            Assert.Equal(100L, gv.Instance.My.Experience);
+            Assert.Equal(coin + 100, gv.Instance.My.Coin);
+
+            var invite = _result.transform.Find("FriendRequest").GetComponent<ResultMenuFriendRequest>();
+            Placeholders.RunUntil(() => { invite.friendInviteNo(); return invite.isEnd; }, "the helper's invitation declined");
+            Transform reward = _result.transform.Find("ClearRewerd/MainWindow/RewerdArea");
+            Placeholders.RunUntil(() => reward.Find("RewerdExpNum").GetComponent<UILabel>().text == "+100", "the experience won shown");
+            Assert.Equal("1", reward.Find("RankBase/RankNum").GetComponent<UILabel>().text);
+            Assert.Equal("+100", reward.Find("RewerdExpNum").GetComponent<UILabel>().text);
+            Assert.Equal("+10", reward.Find("GetCoin/GetCoinNum").GetComponent<UILabel>().text);
+        }
+
+        // The helper of the battle, not a friend yet, invited on the result menu: /request_friend asks for them, and
+        // the request is confirmed.
+        [Fact]
+        public void TheHelperInvitedOnTheResultMenuIsSentAFriendRequest()
+        {
+            ClearTheBattle();
+            Placeholders.RunUntil(() => _result != null, "the result menu");
+            var invite = _result.transform.Find("FriendRequest").GetComponent<ResultMenuFriendRequest>();
+            Placeholders.RunUntil(() => { invite.friendInviteYes(); return Server.Received("request_friend") != null; }, "the request sent");
+            Assert.Equal(2001L, (long)Server.Received("request_friend")["user_id"]);
+            Placeholders.RunUntil(() => _dialog.gameObject.activeSelf && _dialog.Id == "FriendSendRequest", "the request confirmed");
         }
     }
 }
