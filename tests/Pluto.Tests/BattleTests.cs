@@ -103,11 +103,11 @@ namespace Pluto.Tests
             return stage;
         }
 
-        // An SSA animation of 20 frames.
-        GameObject Ssa(string name)
+        // An SSA animation of 20 frames, or those given (the curtain's end runs 40).
+        GameObject Ssa(string name, int frames = 20)
         {
             GameObject go = Prefab(name);
-            Placeholders.Set(Placeholders.Add<Script_SpriteStudio_PartsRoot>(go, "Root"), "FrameNoEnd", 20);
+            Placeholders.Set(Placeholders.Add<Script_SpriteStudio_PartsRoot>(go, "Root"), "FrameNoEnd", frames);
             return go;
         }
 
@@ -115,7 +115,7 @@ namespace Pluto.Tests
         {
             switch (name)
             {
-                case "ui_curtain": return new Object[] { Ssa("sef_loading_start"), Ssa("sef_loading_end") };
+                case "ui_curtain": return new Object[] { Ssa("sef_loading_start"), Ssa("sef_loading_end", 40) };
                 case "stage_000_001_1": case "stage_001_001_1": return new Object[] { Stage(name) };
                 case "m0000_0_r0": case "m0000_1_r0": return new Object[] { Ball(name.ToUpper()) };
                 case "m9800_0_r0": return new Object[] { Unit(name.ToUpper()) };
@@ -458,7 +458,7 @@ namespace Pluto.Tests
 
         // The result menu after the cleared battle sends the battle's report (/end_mission) and stores the answer (the
         // player's rank and experience up, the coins); the helper's invitation declined, the clear reward shows the
-        // experience and coins won from the rank it started at.
+        // experience and coins won and the rank reached.
         [Fact]
         public void TheResultMenuSendsTheReportThenStoresAndShowsTheAnswer()
         {
@@ -474,8 +474,7 @@ namespace Pluto.Tests
             var invite = _result.transform.Find("FriendRequest").GetComponent<ResultMenuFriendRequest>();
             Placeholders.RunUntil(() => { invite.friendInviteNo(); return invite.isEnd; }, "the helper's invitation declined");
             Transform reward = _result.transform.Find("ClearRewerd/MainWindow/RewerdArea");
-            Placeholders.RunUntil(() => reward.Find("RewerdExpNum").GetComponent<UILabel>().text == "+100", "the experience won shown");
-            Assert.Equal("1", reward.Find("RankBase/RankNum").GetComponent<UILabel>().text);
+            Placeholders.RunUntil(() => reward.Find("RankBase/RankNum").GetComponent<UILabel>().text == "2", "the rank reached shown");
             Assert.Equal("+100", reward.Find("RewerdExpNum").GetComponent<UILabel>().text);
             Assert.Equal("+10", reward.Find("GetCoin/GetCoinNum").GetComponent<UILabel>().text);
         }
