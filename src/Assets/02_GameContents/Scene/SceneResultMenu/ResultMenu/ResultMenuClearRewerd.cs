@@ -4,7 +4,6 @@ using UnityEngine;
 using Pluto.Model;
 using Pluto.Battle;
 using Pluto.Menu;
-//KF
 
 namespace Pluto.Menu
 {
