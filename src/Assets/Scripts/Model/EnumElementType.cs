@@ -5,7 +5,6 @@ namespace Pluto.Model
 	 */
 	public enum EnumElementType : long
 	{
-		NONE	= 0,
 		FIRE	= 1,
 		WATER	= 2,
 		WOOD	= 3,
