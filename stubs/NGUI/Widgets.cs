@@ -94,8 +94,10 @@ public class UISprite : UIWidget
 
     public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 
-    /// <summary>The name of the sprite in the atlas.</summary>
-    public string spriteName { get; set; }
+    [SerializeField] string mSpriteName;
+
+    /// <summary>The name of the sprite in the atlas (kept by a copy of the prefab).</summary>
+    public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 
     /// <summary>The atlas's data for the sprite name, or null.</summary>
     public UISpriteData GetAtlasSprite()

@@ -142,7 +142,7 @@ namespace Pluto.Tests
             _battle = scene.GetComponent<SceneBattle>();
             _store = new GameObject("GemStore").AddComponent<GemGoogleIABEvent>().gameObject; // (kept across scenes)
             var assets = Placeholders.Add<AssetsController>(scene, "AssetsPool");
-            Placeholders.Set(assets, "_ssaPrefabs", new List<GameObject> { Ssa("SEF_br_spotlight") });
+            Placeholders.Set(assets, "_ssaPrefabs", new List<GameObject> { Ssa("SEF_br_spotlight"), Ssa("sef_br_rankup") });
             var camera = Placeholders.Add(scene, "FieldCamera", typeof(Camera), typeof(BattleCamera)).GetComponent<BattleCamera>();
             var controller = Placeholders.Add<BattleController>(scene, "BattleController");
             GameObject scenePrefabs = Placeholders.Add(_prefabs, "ScenePrefabs");
@@ -192,10 +192,21 @@ namespace Pluto.Tests
             Placeholders.Add(Placeholders.Add(gauge, "Expframe"), "AddExp", typeof(UILabel));
             Placeholders.Add(gauge.transform.Find("Expframe").gameObject, "Expbar");
             Placeholders.Set(scene.transform.Find("GetExp").GetComponent<ResultMenuGetExp>(), "expGaugePr", gauge);
+            GameObject ranker = Prefab("RankingCharPanel", typeof(Blank), typeof(UIPanel));
+            UISprite plate = Placeholders.Add(ranker, "RankingCharBase", typeof(Blank), typeof(UISprite)).GetComponent<UISprite>();
+            plate.atlas = Placeholders.Atlas(scene, Placeholders.NumberSprites.Concat(new[] { plate.spriteName = "plate", "icon_medal_1", "icon_bg_select" }));
+            UISprite medal = Placeholders.Add(Placeholders.Add(plate.gameObject, "CharIcon", typeof(Blank)), "Medal", typeof(Blank), typeof(UISprite)).GetComponent<UISprite>();
+            medal.atlas = plate.atlas;
+            medal.spriteName = "icon_bg_select";
+            Placeholders.Set(scene.transform.Find("ScoreRanking").GetComponent<ResultMenuScoreRanking>(), "rankingCharPanelPr", ranker);
             _dialog = Placeholders.Add<DialogCommon>(scene, "Dialog");
             _dialog.gameObject.AddComponent<Blank>();
             _dialog.gameObject.SetActive(false);
             Placeholders.Set(_result, "_dialog", _dialog);
+            GameObject rankUp = Placeholders.Add(scene, "RankUpDialog", typeof(Blank), typeof(DialogCommon), typeof(ResultMenuRankDialog));
+            rankUp.SetActive(false);
+            Placeholders.Fill(rankUp.GetComponent<ResultMenuRankDialog>());
+            Placeholders.Set(_result, "_rankUpDialog", rankUp);
             Placeholders.Fill(_result);
         }
 
@@ -458,7 +469,8 @@ namespace Pluto.Tests
 
         // The result menu after the cleared battle sends the battle's report (/end_mission) and stores the answer (the
         // player's rank and experience up, the coins); the helper's invitation declined, the clear reward shows the
-        // experience and coins won and the rank reached.
+        // experience and coins won and the rank reached, the rank-up dialog the new rank; past the score ranking (the
+        // player among the stage's rankers) the menu goes home, as the player has not yet seen a bingo achieved.
         [Fact]
         public void TheResultMenuSendsTheReportThenStoresAndShowsTheAnswer()
         {
@@ -477,6 +489,16 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => reward.Find("RankBase/RankNum").GetComponent<UILabel>().text == "2", "the rank reached shown");
             Assert.Equal("+100", reward.Find("RewerdExpNum").GetComponent<UILabel>().text);
             Assert.Equal("+10", reward.Find("GetCoin/GetCoinNum").GetComponent<UILabel>().text);
+            DialogCommon rankUp = _result._rankUpDialog.GetComponent<DialogCommon>();
+            Placeholders.RunUntil(() => rankUp.gameObject.activeSelf, "the rank-up dialog");
+            Assert.Equal("2", rankUp.transform.Find("RankWords/newParam").GetComponent<UILabel>().text);
+            PlayerLoop.RunFrame();
+            rankUp.OnYes();
+            var ranking = _result.transform.Find("ScoreRanking").GetComponent<ResultMenuScoreRanking>();
+            Transform ok = ranking.transform.Find("MainWindow/ScoreArea/OKButton");
+            Placeholders.RunUntil(() => ok.gameObject.activeSelf, "the score ranking's OK");
+            Placeholders.RunUntil(() => { ranking.okButtonPush(); return ranking.isEnd; }, "the score ranking closed");
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "home, the bingo's achievement not yet shown");
         }
 
         // The helper of the battle, not a friend yet, invited on the result menu: /request_friend asks for them, and

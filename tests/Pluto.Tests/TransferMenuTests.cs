@@ -67,6 +67,10 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Shown("TransConfirmPWFont") == "pass1234", "the new password shown");
             Assert.Equal("TAKEOVER01", Shown("TransConfirmIDFont"));
 
+            // (Home pressed once the answer has lifted the mask that keeps the buttons from being pressed.)
+            GameObject mask = GameObject.Find("TransferMenuData").GetComponent<TransferMenuData>()._maskLayer;
+            Placeholders.RunUntil(() => !mask.activeSelf, "the answer handled");
+
             GameObject.Find("MainOKButton").GetComponent<TransferMenuHomeBtn>().HomeBtnClick();
             Placeholders.RunUntil(() => toHome.HasValue, "the transfer ended");
             Assert.True(toHome.Value);
