@@ -164,6 +164,9 @@ public class TweenPosition : UITweener
     public Vector3 from;
     public Vector3 to;
 
+    /// <summary>The tweened position (the object's local position).</summary>
+    public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+
     protected override void OnUpdate(float factor, bool isFinished)
     {
         transform.localPosition = from * (1f - factor) + to * factor;
@@ -175,6 +178,17 @@ public class TweenPosition : UITweener
         tween.from = go.transform.localPosition;
         tween.to = pos;
         return tween;
+    }
+}
+
+public class TweenRotation : UITweener
+{
+    public Vector3 from;
+    public Vector3 to;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        transform.localEulerAngles = from * (1f - factor) + to * factor;
     }
 }
 

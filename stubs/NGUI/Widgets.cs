@@ -86,6 +86,11 @@ public class UILabel : UIWidget
 
     /// <summary>The space between the lines of the text, in pixels.</summary>
     public int spacingY { get; set; }
+
+    /// <summary>The font the text is drawn in (missing art) and its size.</summary>
+    public Font trueTypeFont { get; set; }
+
+    public int fontSize { get; set; }
 }
 
 public class UISprite : UIWidget

@@ -49,6 +49,12 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>Runs the behaviour's coroutine method of that name.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine((IEnumerator)PlayerLoop.Call(this, methodName));
+        }
+
         /// <summary>Calls the method of that name after the given seconds of game time.</summary>
         public void Invoke(string methodName, float time)
         {

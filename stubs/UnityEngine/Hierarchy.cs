@@ -24,6 +24,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>The first of GetComponentsInChildren, or none.</summary>
+        public T GetComponentInChildren<T>() where T : class
+        {
+            T[] found = GetComponentsInChildren<T>();
+            return found.Length > 0 ? found[0] : null;
+        }
+
         /// <summary>This object's components of the type, then its children's, depth first; inactive ones only when asked.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

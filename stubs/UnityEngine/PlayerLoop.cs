@@ -139,6 +139,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Calls the method of that name (public or not, without arguments) and gives its result.</summary>
+        internal static object Call(Component target, string method)
+        {
+            return Find(target.GetType(), method, 0).Invoke(target, null);
+        }
+
         static MethodInfo Find(Type type, string message, int arity)
         {
             MethodInfo method;

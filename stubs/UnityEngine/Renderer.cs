@@ -54,6 +54,9 @@ namespace UnityEngine
     /// <summary>A shader, held by name only: nothing is drawn.</summary>
     public class Shader : Object { }
 
+    /// <summary>A font asset, held by name only: its glyphs are missing art.</summary>
+    public class Font : Object { }
+
     public class Sprite : Object
     {
         Texture2D _texture;

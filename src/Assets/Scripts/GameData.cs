@@ -322,6 +322,11 @@ public partial class GameData
         public string RaidID { get; set; }
         // 全力攻撃か
         public bool IsFullAttack { get; set; }
+        // 初めての挑戦か
+        public bool IsFirstRaid { get; set; }
+        // 出撃画面に出すボスの名前とレベル
+        public string BossName { get; set; }
+        public string BossLevel { get; set; }
     }
 
     private RaidWork _raidWork = new RaidWork();

@@ -120,6 +120,21 @@ public class MusicManager : MonoBehaviour
         Play(bgm);
     }
 
+    // 音量を指定の秒数をかけて変える
+    public void MoveVolume(float volume, float time)
+    {
+        StartCoroutine(CoroutineMoveVolume_(Volume, volume, time));
+    }
+
+    private System.Collections.IEnumerator CoroutineMoveVolume_(float from, float to, float time)
+    {
+        for (float t = 0f; t < time; t += Time.deltaTime) {
+            Volume = Mathf.Lerp(from, to, t / time);
+            yield return null;
+        }
+        Volume = to;
+    }
+
     // 次の曲に切り替える (空なら止める)
     public void Enqueue(string bgm, bool loop = true)
     {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pluto.Quest;
 
 namespace Pluto.Raid
 {

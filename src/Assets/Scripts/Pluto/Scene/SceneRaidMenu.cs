@@ -1,8 +1,6 @@
 using Pluto.Engine;
-using Pluto.Mission;
 using Pluto.Model;
 using Pluto.Network;
-using Pluto.PreBoot;
 using Pluto.Webview;
 using System.Collections.Generic;
 
@@ -241,7 +239,7 @@ namespace Pluto.Raid
 				return true;
 			}
 			
-			if (_dialog.Result != Dialog.Results.None)
+			if (_dialog.Result != DialogCommon.Results.None)
 			{
 				return true;
 			}
@@ -256,7 +254,7 @@ namespace Pluto.Raid
 				return true;
 			}
 			
-			if (_dialog.Result == Dialog.Results.None)
+			if (_dialog.Result == DialogCommon.Results.None)
 			{
 				return true;
 			}
@@ -270,7 +268,7 @@ namespace Pluto.Raid
 			Pluto.Webview.WebViewContets _webcontent = UnityEngine.GameObject.Find("WebViewContents").GetComponent<Pluto.Webview.WebViewContets> ();
 			_webcontent.WebURL = _raidmenuData.OpenURL;
 			GameHelper.Log(_raidmenuData.OpenURL);
-			string _url_v2 = Pluto.Webview.Urls.WebViewFromEventUrl (_raidmenuData.OpenURL);
+			string _url_v2 = Urls.WebViewFromEventUrl (_raidmenuData.OpenURL);
 			GameHelper.Log(_url_v2);
 			_webcontent.WebURL = _url_v2;
 			wa = UnityEngine.GameObject.Find("WebViewWindow").GetComponent<Pluto.Webview.WindowAnimation>();
@@ -278,7 +276,7 @@ namespace Pluto.Raid
 			wa.ShowAnim();
 		}
 
-		public void WarningDisp(bool disp, string obj_name, string name)
+		public void WarningDisp(bool disp, string obj_name, string name = "")
 		{
 			var obj = ((UnityEngine.Component)transform.FindChild(obj_name)).gameObject;
 			
@@ -1087,7 +1085,7 @@ namespace Pluto.Raid
 				_naviDialog.transform.localScale = UnityEngine.Vector3.one;
 				var _pageList = new System.Collections.Generic.List<NaviMessageBox.Page>();
 				_pageList.Add(
-					new NaviMessageBox.Page(Pluto.NaviMessageBox.Styles.Type01, "TutorialRaid01",
+					new NaviMessageBox.Page(NaviMessageBox.Styles.Type01, "TutorialRaid01",
 				                        "UI_OK", "UI_CANCEL")
 					);
 				_raidmenuData.OnServerTutorial131_();
@@ -1129,7 +1127,7 @@ namespace Pluto.Raid
 				_naviDialog.transform.localScale = UnityEngine.Vector3.one;
 				var _pageList = new System.Collections.Generic.List<NaviMessageBox.Page>();
 				_pageList.Add(
-					new NaviMessageBox.Page(Pluto.NaviMessageBox.Styles.Type01, "TutorialRaid02",
+					new NaviMessageBox.Page(NaviMessageBox.Styles.Type01, "TutorialRaid02",
 				                        "UI_OK", "UI_CANCEL")
 					);
 				_raidmenuData.OnServerTutorial132_();
@@ -1170,7 +1168,7 @@ namespace Pluto.Raid
 				_naviDialog.transform.localScale = UnityEngine.Vector3.one;
 				var _pageList = new System.Collections.Generic.List<NaviMessageBox.Page>();
 				_pageList.Add(
-					new NaviMessageBox.Page(Pluto.NaviMessageBox.Styles.Type01, "TutorialRaid03",
+					new NaviMessageBox.Page(NaviMessageBox.Styles.Type01, "TutorialRaid03",
 				                        "UI_OK", "UI_CANCEL")
 					);
 				_raidmenuData.OnServerTutorial133_();

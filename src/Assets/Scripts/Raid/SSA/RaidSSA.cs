@@ -58,7 +58,7 @@ public class RaidSSA : MonoBehaviour
 			if( prefab != null )
 			{
 				// 他のアニメーションのプレートにより　回り込んで再生される
-				_raidSSA = SojournSSA.Factory( prefab );
+				_raidSSA = OneShotSSA.Factory( prefab );
 				
 				if( _raidSSA != null )
 				{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pluto.Quest;
 
 namespace Pluto.Raid
 {

@@ -233,5 +233,22 @@ namespace Pluto.Raid
 				_raidmenuData.OnServerRaidInfoUpdateConnector_();
 			}
 		}
+
+		// ボスの召喚状態 (gv.RaidSummonStatus) の、このボタンでの呼び名: 自分で召喚 / 救援要請中 / 救援で参加
+		private enum RaidStatus_ : long
+		{
+			SELF_RAID	= gv.RaidSummonStatus.Self,
+			RESCUE		= gv.RaidSummonStatus.NeedRescue,
+			ENTER		= gv.RaidSummonStatus.Rescue,
+		}
+
+		// ボスの生存状態 (gv.RaidAliveStatus) の、このボタンでの呼び名: 生存 / 状態なし / 撃破 / 逃走
+		private enum RaidAliveStatus_ : long
+		{
+			ALIVE		= gv.RaidAliveStatus.Alive,
+			DEAD		= gv.RaidAliveStatus.None,
+			STUN		= gv.RaidAliveStatus.Dead,
+			SURVIVE		= gv.RaidAliveStatus.Escape,
+		}
 	}
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using Pack = GameHelper;	// 変更時は必ずファイル内でReplace ( PackName -> Pack )これがないとサバイバル側にコピーした時不正なクラス参照となる
 
 using Pluto.Raid;
-using Persist;
 
 public class RaidMenuListUI : MonoBehaviour {
     void Awake () {
