@@ -31,6 +31,7 @@ namespace PlutoServer
         const int Error_Session_Time_Out = 6;
         const int Error_User_Not_Exist = 15;
         const int Error_Gem_Not_Enough = 24;
+        const int Error_Raid_Ticket_Not_Enough = 28;
         const int Error_Stamina_Not_Enough = 29;
         const int Error_He_Has_Been_Selected = 50;
         const int Error_Is_Already_Input_Code = 94;
@@ -50,11 +51,14 @@ namespace PlutoServer
         static readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         static readonly Dictionary<string, JsonNode> Players = new Dictionary<string, JsonNode>();
         // The tables kept for each device: device -> table -> row id -> the row last answered to it.
-        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend", "gift", "item", "stage_progress" };
+        static readonly string[] KeptTables = { "user_monster", "friend", "user_request_friend", "gift", "item", "stage_progress", "raid_info" };
         static readonly Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>> Kept = new Dictionary<string, Dictionary<string, Dictionary<string, JsonNode>>>();
         static readonly Dictionary<string, JsonNode> LastData = new Dictionary<string, JsonNode>();
         // "device/code" of the campaign codes each device has entered.
         static readonly HashSet<string> CodesEntered = new HashSet<string>();
+        // The raid tickets each device has used (a player has RaidTickets).
+        static readonly Dictionary<string, int> RaidTicketsUsed = new Dictionary<string, int>();
+        const int RaidTickets = 3;
         static int _logins;
         static HttpListener _listener;
 
@@ -87,7 +91,7 @@ namespace PlutoServer
                 if (_listener == null) return;
                 _listener.Close();
                 _listener = null;
-                lock (Sessions) { Sessions.Clear(); Players.Clear(); Kept.Clear(); LastData.Clear(); CodesEntered.Clear(); }
+                lock (Sessions) { Sessions.Clear(); Players.Clear(); Kept.Clear(); LastData.Clear(); CodesEntered.Clear(); RaidTicketsUsed.Clear(); }
             }
         }
 
@@ -203,6 +207,10 @@ namespace PlutoServer
                 {
                     lock (Sessions) LastData[name] = null;
                 }
+                else if (name == "summon_raid" && (code = SpendRaidTicket(Text(request["session_id"]))) != Error_None)
+                {
+                    lock (Sessions) LastData[name] = null;
+                }
                 else if (name == "search_friend" && (code = SearchUser(Text(request["session_id"]), Text(request["data"]?["friend_id"]), out found)) != Error_None)
                 {
                     lock (Sessions) LastData[name] = request["data"].DeepClone();
@@ -215,6 +223,8 @@ namespace PlutoServer
                     if (found != null) result["other_user"] = new JsonArray(found);
                     Expand(result, Text(request["session_id"]), request["data"]);
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
+                    if (name == "tutorial") SeeTutorial(result, Text(request["session_id"]), request["data"]);
+                    if (name == "check_info_raid") result["ticket_num"] = RaidTickets - TicketsUsed(Text(request["session_id"]));
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
                     KeepPlayer(result, Text(name == "login" ? result["session_id"] : request["session_id"]));
                 }
@@ -302,7 +312,7 @@ namespace PlutoServer
         }
 
         // Keeps the user row an answer holds as the player of the session's device, and its rows of the kept tables
-        // (the monsters, friends, friend requests, gifts and items) as the device's (a deleted row takes the row away).
+        // (the monsters, friends, friend requests, gifts, items, stages and raid bosses) as the device's (a deleted row takes the row away).
         static void KeepPlayer(JsonNode result, string sessionId)
         {
             JsonArray users = result?["tables"]?["user"] as JsonArray;
@@ -376,6 +386,30 @@ namespace PlutoServer
                 player["gem"] = (double)player["gem"] - 1;
             }
             return Error_None;
+        }
+
+        // /summon_raid: a raid ticket of the device's is spent; a device with none left is refused.
+        static int SpendRaidTicket(string sessionId)
+        {
+            lock (Sessions)
+            {
+                string device;
+                if (sessionId == null || !Sessions.TryGetValue(sessionId, out device)) return Error_None;
+                int used = TicketsUsed(sessionId);
+                if (used >= RaidTickets) return Error_Raid_Ticket_Not_Enough;
+                RaidTicketsUsed[device] = used + 1;
+            }
+            return Error_None;
+        }
+
+        static int TicketsUsed(string sessionId)
+        {
+            lock (Sessions)
+            {
+                string device;
+                int used;
+                return sessionId != null && Sessions.TryGetValue(sessionId, out device) && RaidTicketsUsed.TryGetValue(device, out used) ? used : 0;
+            }
         }
 
         // /search_friend: the player of that friend code among those the server knows (the devices' players and the
@@ -494,6 +528,24 @@ namespace PlutoServer
             JsonObject tables = result["tables"] as JsonObject;
             if (tables == null) result["tables"] = tables = new JsonObject();
             tables["user_monster"] = rows;
+        }
+
+        // /tutorial: a step of 100 or more is a special tutorial seen (its tutorial_flag set), the progress kept; a
+        // smaller one is the tutorial's progress.
+        static void SeeTutorial(JsonNode result, string sessionId, JsonNode data)
+        {
+            JsonObject user = result?["tables"]?["user"]?[0] as JsonObject;
+            string step = Text(data?["tutorial_step"]);
+            long number;
+            if (user == null || !long.TryParse(step, out number) || number < 100) return;
+            lock (Sessions)
+            {
+                string device;
+                JsonNode player;
+                if (sessionId == null || !Sessions.TryGetValue(sessionId, out device) || !Players.TryGetValue(device, out player)) return;
+                user["tutorial_progress"] = player["tutorial_progress"].DeepClone();
+            }
+            if (user["tutorial_flag"] is JsonObject flags) flags[step] = 1;
         }
 
         // Replaces each string "$data.<field>" by the request's data field of that name (a dotted name goes

@@ -126,6 +126,24 @@ namespace Pluto.Tests
             Assert.Equal(Pluto.Model.Item.Id.StaminaDrink, (string)Server.Received("use_item")["item_id"]);
         }
 
+        // The raid boss the raid menu challenged (normal attack, not full power): the sortie sends /start_raid with the
+        // boss, the attack, the party and the helper, and asks for the Battle scene.
+        [Fact]
+        public void ARaidChallengeFromTheRaidMenuStartsTheBossBattle()
+        {
+            typeof(Director).GetField("_thisScene", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, "RaidMenu");
+            Director.GameData.GetRaidWork().RaidID = "1";
+            LoadTheSortieFor("1", "1");
+            StartWith("2001");
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Battle", "the boss's battle");
+
+            var sent = Server.Received("start_raid");
+            Assert.Equal("1", (string)sent["boss_id"]);
+            Assert.Equal((long)gv.RaidAttackType.Normal, (long)sent["attack_type"]);
+            Assert.Equal("2001", (string)sent["friend_id"]);
+            Assert.Null(Server.Received("start_mission"));
+        }
+
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
         void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
         void CheckInfoQuestListener.IEventListener.onCheckInfoQuest(CheckInfoQuestResponse response) { }

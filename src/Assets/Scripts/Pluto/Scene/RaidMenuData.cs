@@ -226,13 +226,12 @@ public class RaidMenuData : ScenePlutoBase
 		});
 	}
 
-	// レイドの情報を読み直して、リストを作り直す
+	// レイドの情報を読み直す (リストは作り直される)
 	public void OnServerRaidInfoUpdateConnector_()
 	{
 		Connect_(() => RequestHelper.checkInfoRaid(this), () => {
 			RequestHelper.getRaidInfoList(this);
 			RequestHelper.getRaidAttackerInfoList(this);
-			RaidListUpdateFlag = true;
 			SetMaskDisp(false);
 		});
 	}
@@ -365,6 +364,7 @@ public class RaidMenuData : ScenePlutoBase
 	{
 		RaidInfo = result;
 		RaidInfoLoaded = true;
+		RaidListUpdateFlag = true;
 	}
 	public void onGetRaidAttackerInfo(RaidAttackerInfo result) { }
 	public void onGetRaidAttackerInfoList(List<RaidAttackerInfo> result)
