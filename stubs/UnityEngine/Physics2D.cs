@@ -245,7 +245,10 @@ namespace UnityEngine
                     if (!b) continue;
                     Rigidbody2D other = Body(b);
                     if (b == a || other == body) continue;
+                    // (2D physics: the shapes meet in the plane, whatever their depths)
                     Bounds ba = a.bounds, bb = b.bounds;
+                    ba.center = (Vector2)ba.center;
+                    bb.center = (Vector2)bb.center;
                     if (!ba.Intersects(bb)) continue;
                     string phase = _touching.Contains((a, b)) ? "Stay2D" : "Enter2D";
                     touching.Add((a, b));

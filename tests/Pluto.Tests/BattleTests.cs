@@ -17,7 +17,7 @@ namespace Pluto.Tests
     // stand-in on this machine. Its units, stage and effects are engine assets from asset bundles: the test gives the
     // bundles blank prefabs holding what the scripts look for (a unit's parts and sequences, the stage's wave, pop
     // points, ground and size, the curtain's animations).
-    public class BattleTests : IDisposable, StartMissionListener.IEventListener, TutorialListener.IEventListener
+    public class BattleTests : IDisposable, StartMissionListener.IEventListener, StartRaidListener.IEventListener, TutorialListener.IEventListener
     {
         readonly GameObject _prefabs;
         SceneBattle _battle;
@@ -67,7 +67,9 @@ namespace Pluto.Tests
             Placeholders.Add<BoxCollider2D>(go, "Collision").isTrigger = true;
             Placeholders.Add(go, "Shape");
             Placeholders.Add(go, "Sight", typeof(PLSight));
-            Placeholders.Add(Placeholders.Add(go, "Locator"), "Center_flat");
+            GameObject locator = Placeholders.Add(go, "Locator");
+            Placeholders.Add(locator, "Center_flat");
+            Placeholders.Add(locator, "LocatorOverhead");
             go.AddComponent<PLBtlUnit>();
             foreach (string seq in new[] { "Idle", "Enter", "Attack", "Tap", "Chain", "Damage", "Dead", "Win", "Pull", "GameOver", "Continue" })
                 Sequence(go, seq, seq == "Idle" ? 0 : 20);
@@ -116,10 +118,10 @@ namespace Pluto.Tests
             switch (name)
             {
                 case "ui_curtain": return new Object[] { Ssa("sef_loading_start"), Ssa("sef_loading_end", 40) };
-                case "stage_000_001_1": case "stage_001_001_1": return new Object[] { Stage(name) };
+                case "stage_000_000_1": case "stage_000_001_1": case "stage_001_001_1": return new Object[] { Stage(name) };
                 case "m0000_0_r0": case "m0000_1_r0": return new Object[] { Ball(name.ToUpper()) };
                 case "m9800_0_r0": return new Object[] { Unit(name.ToUpper()) };
-                case "101": case "201": return new Object[] { Unit(name) };
+                case "101": case "201": case "301": return new Object[] { Unit(name) };
             }
             return null;
         }
@@ -252,6 +254,9 @@ namespace Pluto.Tests
         StartMissionResponse _started;
         void StartMissionListener.IEventListener.onStartMission(StartMissionResponse response) { Director.GameData.SetMissionMaster(response); _started = response; }
         void StartMissionListener.IEventListener.onStartMissionFailed(int errorCode) { }
+        void StartRaidListener.IEventListener.onStartRaid(StartRaidResponse response) { Director.GameData.SetMissionMaster(response); _raidStarted = response; }
+        void StartRaidListener.IEventListener.onStartRaidFailed(int errorCode) { }
+        StartRaidResponse _raidStarted;
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
         void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
 
@@ -393,6 +398,25 @@ namespace Pluto.Tests
             HitWith(Shoot(), enemy);
             Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "ResultMenu", "the result screen");
             return enemy;
+        }
+
+        // A raid battle, as the sortie starts the boss the raid menu challenged, on a stage of one turn: the boss hit once
+        // (the Slime's attack less the boss's defence), the turn over ends the raid, and the result menu sends /end_raid
+        // with the boss and the damage dealt.
+        [Fact]
+        public void TheRaidBattlesEndIsSentWithTheBossAndTheDamageDealt()
+        {
+            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
+            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            RequestHelper.startRaid(this, "1", gv.RaidAttackType.Normal, 0L, "2001");
+            Placeholders.RunUntil(() => _raidStarted != null, "the raid");
+            Director.GameData.MissionMaster.StageData.TurnNum = 1;
+            Application.LoadLevel("Battle");
+            RunUntilState("StateIdle_");
+            HitWith(Shoot(), Controller.EnemyUnits[0]);
+            Placeholders.RunUntil(() => Server.Received("end_raid") != null, "the raid's end sent");
+            Assert.Equal("1", (string)Server.Received("end_raid")["boss_id"]);
+            Assert.Equal(180L, (long)Server.Received("end_raid")["damage"]);
         }
 
         // Paused, the player retires: asked to confirm, then sent back to the quests.
