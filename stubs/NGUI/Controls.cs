@@ -62,6 +62,11 @@ public class UIInput : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
+    public delegate void OnDragNotification();
+
+    /// <summary>Called when the view comes to rest after it was moved (the engine's drags are a test's).</summary>
+    public OnDragNotification onStoppedMoving;
+
     /// <summary>The panel that clips the view's content.</summary>
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 

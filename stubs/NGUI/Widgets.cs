@@ -144,6 +144,9 @@ public class UIPanel : UIRect
 
     /// <summary>How far the clipped area is moved from the panel's place.</summary>
     public Vector2 clipOffset { get; set; }
+
+    /// <summary>The clipped area's height.</summary>
+    public float height { get { return baseClipRegion.w; } }
 }
 
 /// <summary>An atlas: the sheet of sprites a UISprite takes its picture from (the pictures are missing art).</summary>

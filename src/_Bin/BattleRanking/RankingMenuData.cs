@@ -1,30 +1,16 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using gcc = GameCommonConst;
-using gcd = GameCommonData;
-using gcm = GameCommonMethod;
-using gv = GameVariable;
-using gsdi = GameStateDataInherit;
-using fgi = FriendGuildInherit;
-using hai = GameHelper.AppInfo;
-using hel = GameHelper.Error;
-using hef = GameHelper.EffectWork;
 using P = Pluto.Network;
 using M = Pluto.Model;
-using prd = Pluto.Resource.ParameterResource;
-using crd = Pluto.Resource.CharacterResource;
-using prr = Pluto.Resource.PanelResource;
-using IFE = Pluto.IFaceManager;
 using Pluto.Network;
 using Pluto.Model;
-using Pluto.Resource;
 
 namespace Pluto.BattleRanking
 {
 	//----------------------------------------
 	//ランキングメニュー
-	public class RankingMenuData : ScenePlutoBase, GetRankingListener.IEventListener , DB.IGetMonsterListener ,DB.IGetMonsterListListener , DB.IGetEventInfoListener
+	public class RankingMenuData : ScenePlutoBase, GetRankingListener.IEventListener , Pluto.Network.DB.IGetMonsterListener ,Pluto.Network.DB.IGetMonsterListListener , Pluto.Network.DB.IGetEventInfoListener
 	{
         public GameObject _maskLayer;
 

@@ -1,10 +1,5 @@
 using UnityEngine;
-using gcc = GameCommonConst;
-using gcd = GameCommonData;
 
-using hai = GameHelper.AppInfo;
-using hel = GameHelper.Error;
-using hef = GameHelper.EffectWork;
 using P = Pluto.Network;
 using M = Pluto.Model;
 
@@ -50,7 +45,7 @@ namespace Pluto.BattleRanking
 			_rankingmenuData.SePlay( _seName );
             _rankingmenuData.SetMaskDisp(false);
             SceneRankingMenu sce =GameObject.Find("RankingMenu").GetComponent<SceneRankingMenu>();
-            sce.root_id = (int)SceneRankingMenu.RetStatus.BTN_HOME;
+            sce.root_id = (int)SceneRankingMenu.Ranking_ROOT_ID.HOME;
 
 		}
 		

@@ -1,11 +1,5 @@
 using UnityEngine;
-using gcc = GameCommonConst;
-using gcd = GameCommonData;
-using prr = Pluto.Resource.PanelResource;
 
-using hai = GameHelper.AppInfo;
-using hel = GameHelper.Error;
-using hef = GameHelper.EffectWork;
 using P = Pluto.Network;
 using M = Pluto.Model;
 

@@ -235,34 +235,34 @@ namespace Pluto.BattleRanking
 					
 					switch( _rankingmenuData.SelectRanking[0].LeaderType)
 					{
-					case gv.MonsterType.fire_1:
+					case gv.MonsterType.Attack:
 						uiLocalize1.key = "MO_28";
 						break;
-					case gv.MonsterType.water_2:
+					case gv.MonsterType.PhysicalFitness:
 						uiLocalize1.key = "MO_29";
 						break;
-					case gv.MonsterType.rock_3:
+					case gv.MonsterType.combo:
 						uiLocalize1.key = "MO_31";
 						break;
-					case gv.MonsterType.tree_4:
+					case gv.MonsterType.chain:
 						uiLocalize1.key = "MO_30";
 						break;
-					case gv.MonsterType.heart_5:
+					case gv.MonsterType.HpAddition:
 						uiLocalize1.key = "MO_68";
 						break;
-					case gv.MonsterType.fast_6:
+					case gv.MonsterType.AtkAddition:
 						uiLocalize1.key = "MO_69";
 						break;
-					case gv.MonsterType.tactics_7:
+					case gv.MonsterType.HpAndAtkAddition:
 						uiLocalize1.key = "MO_70";
 						break;
-					case gv.MonsterType.evil_8:
+					case gv.MonsterType.Ring:
 						uiLocalize1.key = "MO_71";
 						break;
-					case gv.MonsterType.mind_9:
+					case gv.MonsterType.Material:
 						uiLocalize1.key = "MO_72";
 						break;
-					case gv.MonsterType.power_10:
+					case gv.MonsterType.Normal:
 						uiLocalize1.key = "MO_73";
 						break;
 					}

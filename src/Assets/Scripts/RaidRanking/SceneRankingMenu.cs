@@ -173,7 +173,7 @@ namespace Pluto.BattleRanking
 			{
 				return true;
 			}
-			if( _dialog.Result != DIALOG_RESULT.NONE )
+			if( _dialog.Result != DialogCommon.Results.None )
 			{
 				return true;
 			}
@@ -187,7 +187,7 @@ namespace Pluto.BattleRanking
 			{
 				return true;
 			}
-			if( _dialog.Result == DIALOG_RESULT.NONE )
+			if( _dialog.Result == DialogCommon.Results.None )
 			{
 				return true;
 			}

@@ -220,7 +220,7 @@ namespace Pluto.RaidRanking{
 			if(_dialog == null){
 				return true;
 			}
-			if((int)(_dialog.Result) != (int)DialogAnimation.RESULT.none){
+			if(_dialog.Result != DialogCommon.Results.None){
 				return true;
 			}
 			return false;
@@ -230,7 +230,7 @@ namespace Pluto.RaidRanking{
 				return true;
 			}
 			
-			if((int)(_dialog.Result) == (int)DialogAnimation.RESULT.none){
+			if(_dialog.Result == DialogCommon.Results.None){
 				return true;
 			}
 			return false;

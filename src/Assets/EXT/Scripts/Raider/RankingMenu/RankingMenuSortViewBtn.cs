@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pluto.Initializers;
 using Pluto.Engine;
 
 namespace Pluto.RaidRanking

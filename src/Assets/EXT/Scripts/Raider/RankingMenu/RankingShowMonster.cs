@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using Pluto.Encounter;
-using Pluto.Ranking;
-using Pluto.Initializers;
 using Pluto.Engine;
 using Pluto.Model;
 
@@ -257,7 +254,7 @@ namespace Pluto.RaidRanking
 					// モンスター属性
 					UILocalize loc = transform.FindChild("TypeFont1").gameObject.GetComponent<UILocalize>();
 					gv.MonsterType tempEleType = _rankingmenuData.SelectRanking[0].LeaderType;
-					if(tempEleType >= gv.MonsterType.FIRE && tempEleType <= gv.MonsterType.DRAGON)
+					if(tempEleType >= gv.MonsterType.Attack && tempEleType <= gv.MonsterType.Normal)
 					{
 						switch((int)(tempEleType-1))
 						{

@@ -101,6 +101,8 @@ namespace Pluto.Network {
 		Error_Is_Already_Input_Code = 94,
 		// フレンド申請済み (the friends' scene reads it; the number is this build's own, after the last one known)
 		Error_It_Is_Already_Request_Friends = 95,
+		// ランキングなし (the ranking menu reads it; the number is this build's own, as the one above)
+		Error_Ranking_Not_Found = 96,
 		No_Contact = 900,
 		Error_Unknown_Client_Exception = 901,
 		Error_Commit_Table_Failed = 902,

@@ -209,7 +209,7 @@ namespace Pluto.BattleRanking
 
         }
 
-        public void MonsterIconRightSetSprite(GameObject icon ,RankingInfo user)
+        public void MonsterIconRightSetSprite(GameObject icon ,Pluto.Model.RankingInfo user)
         {
             long skillUpValue = user.LeaderSkillUpCount;
             if (skillUpValue > 4)

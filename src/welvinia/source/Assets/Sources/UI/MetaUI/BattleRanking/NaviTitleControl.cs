@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using Pluto;
-using Pluto.Web;
-using Jigbox;
-using Jigbox.Effect;
-using Jigbox.UI;
 
 
 namespace Pluto.BattleRanking

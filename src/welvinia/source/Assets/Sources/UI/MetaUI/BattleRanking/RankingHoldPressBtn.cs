@@ -1,7 +1,4 @@
 using UnityEngine;
-using Jigbox.UI;
-using Jigbox.Effect;
-using Pluto.BattleRaid.View;
 
 namespace Pluto.BattleRanking
 {

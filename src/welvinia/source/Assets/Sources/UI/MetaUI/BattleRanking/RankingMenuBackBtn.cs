@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-using Jigbox.UI;
-using Jigbox.Effect;
 
 
 namespace Pluto.BattleRanking
