@@ -224,6 +224,7 @@ namespace PlutoServer
                     Expand(result, Text(request["session_id"]), request["data"]);
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "tutorial") SeeTutorial(result, Text(request["session_id"]), request["data"]);
+                    if (name == "get_ranking") Rank(result, Text(request["session_id"]), request["data"]);
                     if (name == "check_info_raid") result["ticket_num"] = RaidTickets - TicketsUsed(Text(request["session_id"]));
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
                     KeepPlayer(result, Text(name == "login" ? result["session_id"] : request["session_id"]));
@@ -546,6 +547,35 @@ namespace PlutoServer
                 user["tutorial_progress"] = player["tutorial_progress"].DeepClone();
             }
             if (user["tutorial_flag"] is JsonObject flags) flags[step] = 1;
+        }
+
+        // /get_ranking: the rankers in their order (the device's player among them), only the player's friends and the
+        // player when the friends' ranking is asked for (search_type 1); each ranked by its place, the player's place
+        // the answer's my_index.
+        static void Rank(JsonNode result, string sessionId, JsonNode data)
+        {
+            JsonArray ranking = result?["ranking"] as JsonArray;
+            if (ranking == null) return;
+            string me = null;
+            lock (Sessions)
+            {
+                string device;
+                JsonNode player;
+                if (sessionId != null && Sessions.TryGetValue(sessionId, out device) && Players.TryGetValue(device, out player)) me = Text(player["user_id"]);
+            }
+            bool friends = Text(data?["search_type"]) == "1";
+            var ranked = new JsonArray();
+            foreach (JsonNode ranker in ranking)
+            {
+                bool mine = Text(ranker["user_id"]) == me;
+                if (friends && !mine && Text(ranker["is_friend"]) != "true") continue;
+                JsonNode row = ranker.DeepClone();
+                ranked.Add(row);
+                row["rank"] = ranked.Count;
+                if (mine) result["my_index"] = ranked.Count;
+            }
+            result["ranking"] = ranked;
+            result["ranking_count"] = ranked.Count;
         }
 
         // Replaces each string "$data.<field>" by the request's data field of that name (a dotted name goes

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Application.LoadLevel and LoadLevelAsync. Engine scenes are not here: loading
 // a scene destroys what DontDestroyOnLoad did not keep, then makes the scene's GameObject with its scene class,
-// found by name among the game's classes ("Scene<name>", else "<name>"); a scene with no class is not loaded, with
+// found by name among the game's classes ("Scene<name>", else "<name>", else the Scene... class of the namespace
+// named <name>, as a menu's scene of its own namespace holds); a scene with no class is not loaded, with
 // an error, as Unity does for a scene missing from the build. The scene's other objects and its serialized fields
 // stay empty, unless SceneContents (a test) gives them, before the scene wakes, as the scene file would. As in
 // Unity, the load happens at the end of the frame.
@@ -88,7 +89,8 @@ namespace UnityEngine
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
                 .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract)
                 .ToList();
-            return types.FirstOrDefault(t => t.Name == "Scene" + name) ?? types.FirstOrDefault(t => t.Name == name);
+            return types.FirstOrDefault(t => t.Name == "Scene" + name) ?? types.FirstOrDefault(t => t.Name == name)
+                ?? types.FirstOrDefault(t => t.Name.StartsWith("Scene") && t.Namespace != null && t.Namespace.EndsWith("." + name));
         }
     }
 }

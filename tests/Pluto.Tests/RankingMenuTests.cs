@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using Pluto.Network;
+using UnityEngine;
+using Xunit;
+using BattleRank = Pluto.BattleRanking;
+using RaidRank = Pluto.RaidRanking;
+using Server = PlutoServer.Server;
+
+namespace Pluto.Tests
+{
+    // The two ranking menus (the RaidRanking scene, Pluto.RaidRanking, and the BattleRanking scene, Pluto.BattleRanking)
+    // under the engine's stand-in, with the game server's stand-in on this machine: its ranking of three (a friend, a
+    // rival who is not a friend, the player third).
+    public class RankingMenuTests : IDisposable, TutorialListener.IEventListener
+    {
+        GameObject _scene;
+
+        public RankingMenuTests()
+        {
+            Placeholders.NewDevice();
+            Placeholders.Connect();
+            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
+            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+        }
+
+        public void Dispose() { Application.SceneContents = null; }
+
+        // The scene's objects that the scripts look for, as blank placeholders (the scene's root object is
+        // "RankingMenu"): the menu's parts with their animations, the details, the web view, the header, the shared
+        // data, the ranking list with its cell and the sort button with its icons.
+        void Contents<TData, TList, TSort>(GameObject scene) where TData : Component where TList : Component where TSort : Component
+        {
+            scene.name = "RankingMenu";
+            _scene = scene;
+            UIAtlas atlas = Placeholders.Atlas(scene, Placeholders.NumberSprites.Concat(new[] { "btn_allrank", "btn_friendrank" }));
+            Placeholders.Add(scene, "RaidMenuRoot", typeof(Blank));
+            GameObject ranking = Placeholders.Add(scene, "RaidMenuRanking", typeof(Blank));
+            foreach (string part in new[] { "MainHomeBtn", "MainBackBtn", "MainContent", "NaviContents", "MainDispSortBtn", "MainPosSortBtn" })
+                Placeholders.Add(ranking, part, typeof(Blank), typeof(Pluto.Raid.RaidAnimationController));
+            Placeholders.Add(scene, "MonsterDetails", typeof(Blank));
+            Placeholders.Add(Placeholders.Add(scene, "WebView"), "WebViewWindow", typeof(Pluto.Webview.WindowAnimation));
+            Placeholders.Add(scene, "MainHeader", typeof(Pluto.Raid.RaidAnimationController));
+            Placeholders.Fill(Placeholders.Add<TData>(scene, "RankingMenuData"), scene.GetComponent<SceneBase>());
+            GameObject list = Placeholders.Add(scene, "RankingList", typeof(UIPanel), typeof(UIScrollView));
+            Placeholders.Add(list, "RankingGrid", typeof(UIGrid));
+            GameObject cell = Placeholders.Add(Placeholders.Add(scene, "Prefabs"), "RankingCell", typeof(Blank));
+            cell.transform.parent.gameObject.SetActive(false);
+            Placeholders.Add(cell, "LeaderICN", typeof(UISprite), typeof(UIButton));
+            Placeholders.Set(list.AddComponent<TList>(), "RankingObj", cell);
+            GameObject sort = Placeholders.Add(scene, "SortButton", typeof(Blank));
+            Placeholders.Fill(sort.AddComponent<TapReaction>());
+            Placeholders.Add<UISprite>(sort, "BtnSort").atlas = atlas;
+            sort.AddComponent<TSort>();
+            Placeholders.Fill(scene.GetComponent<SceneBase>());
+        }
+
+        // The names on the list's cells, in the list's order.
+        string[] Listed()
+        {
+            Transform grid = _scene.transform.Find("RankingList/RankingGrid");
+            return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).OrderBy(c => c.name)
+                .Select(c => c.Find("PlayerNameFont").GetComponent<UILabel>().text).ToArray();
+        }
+
+        // The menu opened: the ranking of all (/get_ranking of its type) listed in its order with the player third;
+        // the sort button changed to the friends' ranking: asked for again (search type 1), the rival left out, the
+        // player second.
+        void ListsTheRankersThenSortsByFriends(string scene, gv.RankingType type, Func<int> myIndex, Action sort)
+        {
+            Application.LoadLevel(scene);
+            Placeholders.RunUntil(() => _scene != null && Listed().Length == 3, "the ranking listed");
+            Assert.Equal((long)type, (long)Server.Received("get_ranking")["type"]);
+            Assert.Equal(new[] { "Friend", "Rival", gv.Instance.My.Name }, Listed());
+            Assert.Equal(3, myIndex());
+
+            PlayerLoop.RunFrame();
+            sort();
+            Placeholders.RunUntil(() => Listed().Length == 2, "the friends' ranking listed");
+            Assert.Equal((long)gv.RankingSearchType.Friend, (long)Server.Received("get_ranking")["search_type"]);
+            Assert.Equal(new[] { "Friend", gv.Instance.My.Name }, Listed());
+            Assert.Equal(2, myIndex());
+        }
+
+        [Fact]
+        public void TheRaidRankingListsTheRankersAndThePlayersRankThenSortsByFriends()
+        {
+            Application.SceneContents = Contents<RaidRank.RankingMenuData, RaidRank.GenerateRankingList, RaidRank.RankingMenuSortViewBtn>;
+            ListsTheRankersThenSortsByFriends("RaidRanking", gv.RankingType.Raid,
+                () => _scene.GetComponentInChildren<RaidRank.RankingMenuData>().MyIndex,
+                () => _scene.GetComponentInChildren<RaidRank.RankingMenuSortViewBtn>().HomeBtnClick());
+        }
+
+        [Fact]
+        public void TheBattleRankingListsTheRankersAndThePlayersRankThenSortsByFriends()
+        {
+            Application.SceneContents = Contents<BattleRank.RankingMenuData, BattleRank.GenerateRankingList, BattleRank.RankingMenuSortViewBtn>;
+            ListsTheRankersThenSortsByFriends("BattleRanking", gv.RankingType.Battle,
+                () => _scene.GetComponentInChildren<BattleRank.RankingMenuData>().MyIndex,
+                () => _scene.GetComponentInChildren<BattleRank.RankingMenuSortViewBtn>().HomeBtnClick());
+        }
+
+        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
+        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
+    }
+}
