@@ -39,7 +39,8 @@ namespace Pluto.Tests
             foreach (string part in new[] { "MainHomeBtn", "MainBackBtn", "MainContent", "NaviContents", "MainDispSortBtn", "MainPosSortBtn" })
                 Placeholders.Add(ranking, part, typeof(Blank), typeof(Pluto.Raid.RaidAnimationController));
             Placeholders.Add(scene, "MonsterDetails", typeof(Blank));
-            Placeholders.Add(Placeholders.Add(scene, "WebView"), "WebViewWindow", typeof(Pluto.Webview.WindowAnimation));
+            GameObject window = Placeholders.Add(Placeholders.Add(scene, "WebView"), "WebViewWindow", typeof(Pluto.Webview.WindowAnimation));
+            Placeholders.Add(window, "WebViewContents", typeof(Pluto.Webview.WebViewContets));
             Placeholders.Add(scene, "MainHeader", typeof(Pluto.Raid.RaidAnimationController));
             Placeholders.Fill(Placeholders.Add<TData>(scene, "RankingMenuData"), scene.GetComponent<SceneBase>());
             GameObject list = Placeholders.Add(scene, "RankingList", typeof(UIPanel), typeof(UIScrollView));
@@ -98,6 +99,23 @@ namespace Pluto.Tests
             ListsTheRankersThenSortsByFriends("BattleRanking", gv.RankingType.Battle,
                 () => _scene.GetComponentInChildren<BattleRank.RankingMenuData>().MyIndex,
                 () => _scene.GetComponentInChildren<BattleRank.RankingMenuSortViewBtn>().HomeBtnClick());
+        }
+
+        // The raid ranking's rewards button opens the gift page of the ranking's answer in the web view.
+        [Fact]
+        public void TheRewardsButtonOpensTheRankingsGiftPage()
+        {
+            Application.SceneContents = Contents<RaidRank.RankingMenuData, RaidRank.GenerateRankingList, RaidRank.RankingMenuSortViewBtn>;
+            Application.LoadLevel("RaidRanking");
+            Placeholders.RunUntil(() => _scene != null && Listed().Length == 3, "the ranking listed");
+            GameObject button = Placeholders.Add(_scene, "RewardButton", typeof(Blank));
+            Placeholders.Fill(button.AddComponent<TapReaction>());
+            var reward = button.AddComponent<RaidRank.RankingMenuRewardBtn>();
+            PlayerLoop.RunFrame();
+            reward.BtnClickAnim();
+            reward.BtnClick();
+            var contents = _scene.GetComponentsInChildren<Pluto.Webview.WebViewContets>(true)[0];
+            Placeholders.RunUntil(() => contents.WebURL == Urls.WebViewFromEventUrl("ranking_gift"), "the gift page");
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
