@@ -46,7 +46,8 @@ namespace UnityEngine
             return copy;
         }
 
-        /// <summary>Copies the objects, inactive, with their transforms' values and blank components.</summary>
+        /// <summary>Copies the objects, inactive, with their transforms' values and blank components (enabled or not as
+        /// the original's).</summary>
         static GameObject CopyHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(source.name);
@@ -65,6 +66,7 @@ namespace UnityEngine
                 if (c is Transform || c.Destroyed) continue;
                 var made = (Component)Activator.CreateInstance(c.GetType(), true);
                 made.gameObject = copy;
+                if (c is Behaviour behaviour) ((Behaviour)made).enabled = behaviour.enabled; // (kept, as the engine keeps it)
                 copy.Components.Add(made);
                 map[c] = made;
             }
