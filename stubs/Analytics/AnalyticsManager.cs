@@ -19,6 +19,7 @@ public class AnalyticsManager
     public const string SCENE_MONSTER_UI = "scene_monster_ui";
     public const string SCENE_GACHA_UI = "scene_gacha_ui";
     public const string SCENE_FRIEND_UI = "scene_friend_ui";
+    public const string SCENE_SHAKE_UI = "scene_shake_ui";
     public const string SCENE_QUEST_UI = "scene_quest_ui";
     public const string SCENE_BATTLE_GAME = "scene_battle_game";
 

@@ -134,6 +134,12 @@ public class UICenterOnClick : MonoBehaviour
 
 /// <summary>Lays its active children out in cells of cellWidth by cellHeight: left to right from this object's
 /// origin, a new row down after maxPerLine of them (0: all in one row).</summary>
+/// <summary>Keeps a scrolled grid's rows filled as they wrap (held: the stand-in does not scroll).</summary>
+public class UIWrapContent : MonoBehaviour
+{
+    public int minIndex = 0;
+}
+
 public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 200f;

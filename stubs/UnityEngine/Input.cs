@@ -28,6 +28,10 @@ namespace UnityEngine
         /// <summary>The touches of this frame; a test may set them.</summary>
         public static readonly List<Touch> Touches = new List<Touch>();
 
+        /// <summary>The device's acceleration in g (at rest, gravity alone, pointing down through the screen); a
+        /// test shakes the device by setting it.</summary>
+        public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
+
         public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount { get { return Touches.Count; } }

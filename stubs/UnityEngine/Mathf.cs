@@ -37,6 +37,8 @@ namespace UnityEngine
 
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+
         public static float Min(float a, float b) { return a < b ? a : b; }
 
         public static float Max(float a, float b) { return a > b ? a : b; }

@@ -7,6 +7,9 @@ namespace UnityEngine
 
         public static float Range(float min, float max) { return min + (float)Source.NextDouble() * (max - min); }
 
+        /// <summary>A number from 0 to 1.</summary>
+        public static float value { get { return (float)Source.NextDouble(); } }
+
         public static int Range(int min, int max) { return max <= min ? min : Source.Next(min, max); }
     }
 }

@@ -343,6 +343,36 @@ namespace Pluto.Menu {
 			return result;
 		}
 
+		// シェイクのトップ: トレード・ガチャ・フレンドのボタンを待ち、選ばれたらトップを閉じて次の状態へ
+		private StateStack.Result smShakeTop()
+		{
+			stateName = "ShakeTop";
+			StateStack.Result result = StateStack.Result.Yield;
+			IsEnableClick = false;
+			switch (State.Phase) {
+			case 0:
+				shakeTopT.gameObject.SetActive(true);
+				if (!shakeTopTween.IsEnter) {
+					shakeTopTween.enter();
+				}
+				if (!rightMenuTween.IsEnter) {
+					rightMenuTween.enter();
+				}
+				State.Phase++;
+				break;
+			case 1:
+				IsEnableClick = true;
+				if (!isNextState("None")) {
+					IsEnableClick = false;
+					shakeTopTween.leave();
+					State.Pull();
+					return result;
+				}
+				break;
+			}
+			return result;
+		}
+
 		private StateStack.Result smMatching()
 		{
 			StateStack.Result result = StateStack.Result.Yield;

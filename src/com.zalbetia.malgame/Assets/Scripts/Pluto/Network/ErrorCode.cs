@@ -103,6 +103,8 @@ namespace Pluto.Network {
 		Error_It_Is_Already_Request_Friends = 95,
 		// ランキングなし (the ranking menu reads it; the number is this build's own, as the one above)
 		Error_Ranking_Not_Found = 96,
+		// シェイクの取り消し (the shake menu reads it; the number is this build's own, as the ones above)
+		Error_Shake_Cancel = 97,
 		No_Contact = 900,
 		Error_Unknown_Client_Exception = 901,
 		Error_Commit_Table_Failed = 902,
