@@ -17,6 +17,11 @@ namespace UnityEngine
 
         public void SetParent(Transform value)
         {
+            // (a transform under itself is refused, as the engine refuses it)
+            for (Transform t = value; t != null; t = t._parent)
+            {
+                if (t == this) { Debug.LogError("Can't set the parent of " + name + " to itself or one of its children"); return; }
+            }
             if (_parent != null) _parent.Children.Remove(this);
             _parent = value;
             if (value != null) value.Children.Add(this);

@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using Pluto.Menu;
+using Pluto.Network;
+using UnityEngine;
+using Xunit;
+using Server = PlutoServer.Server;
+
+namespace Pluto.Tests
+{
+    // The shake menu (Pluto.Menu.SceneShakeMenu, the ShakeMenu scene) under the engine's stand-in, with the game
+    // server's stand-in on this machine: the device's location allowed, the device shaken by the test.
+    public class ShakeMenuTests : IDisposable, TutorialListener.IEventListener
+    {
+        SceneShakeMenu _shake;
+
+        public ShakeMenuTests()
+        {
+            Placeholders.NewDevice();
+            Application.SceneContents = Contents;
+            Input.location.isEnabledByUser = true;
+            Input.location.lastData = new LocationInfo { latitude = 35.6f, longitude = 139.7f };
+            Placeholders.Connect();
+            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
+            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+        }
+
+        public void Dispose()
+        {
+            Application.SceneContents = null;
+            Input.location.isEnabledByUser = false;
+            Input.acceleration = new Vector3(0f, 0f, -1f);
+        }
+
+        // The scene's objects that the scripts look for, as blank placeholders (the scene's parts are found by name
+        // under it): the bundle loader, the location's loader, the assets.
+        void Contents(GameObject scene)
+        {
+            if (scene.name != "ShakeMenu") return;
+            _shake = scene.GetComponent<SceneShakeMenu>();
+            scene.AddComponent<Blank>();
+            Placeholders.Add(scene, "BundleData", typeof(BundleLoad));
+            Placeholders.Add(scene, "GPSLoader", typeof(GPSLoader));
+            Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
+            Placeholders.Fill(_shake);
+        }
+
+        void OpenTheShakeMenu()
+        {
+            Application.LoadLevel("ShakeMenu");
+            Placeholders.RunUntil(() => _shake != null && _shake.isState("ShakeTop") && _shake.IsEnableClick, "the shake menu");
+        }
+
+        // The device shaken until the menu starts a shake (/start_shake).
+        void Shake()
+        {
+            Placeholders.RunUntil(() =>
+            {
+                Input.acceleration = Input.acceleration.z < -2f ? new Vector3(0f, 0f, -1f) : new Vector3(0f, 0f, -3f);
+                return Server.Received("start_shake") != null;
+            }, "the shake started");
+            Input.acceleration = new Vector3(0f, 0f, -1f);
+        }
+
+        // The shake gacha chosen and the device shaken: the shake started (/start_shake of the gacha, at the device's
+        // location) and its partners searched; back before choosing one, the shake is cancelled (/cancel_shake).
+        [Fact]
+        public void AShakeIsCancelledBeforeAPartnerIsChosen()
+        {
+            OpenTheShakeMenu();
+            _shake.onClickGacha();
+            Placeholders.RunUntil(() => _shake.isState("Matching"), "the gacha's shake");
+            Shake();
+            Assert.Equal((long)gv.ShakeType.Gacha, (long)Server.Received("start_shake")["shake_type"]);
+            Assert.Equal(35.6, (double)Server.Received("start_shake")["latitude"], 3);
+            Placeholders.RunUntil(() => _shake.isState("TargetSelect") && _shake.IsEnableClick, "the partners searched");
+            _shake.onClickReturn();
+            Placeholders.RunUntil(() => Server.Received("cancel_shake") != null, "the shake cancelled");
+            Placeholders.RunUntil(() => _shake.isState("GachaShake") || _shake.isState("Matching"), "back to the gacha's shake");
+        }
+
+        // The shake gacha with the partner found: the partner chosen (/select_shake) and agreeing, the draw started and
+        // drawn (/start_shake_gacha, /draw_shake_gacha); the monster drawn is stored and shown.
+        [Fact]
+        public void AShakeGachaDrawIsStored()
+        {
+            OpenTheShakeMenu();
+            _shake.onClickGacha();
+            Placeholders.RunUntil(() => _shake.isState("Matching"), "the gacha's shake");
+            Shake();
+            Placeholders.RunUntil(() => _shake.isState("TargetSelect") && _shake.IsEnableClick, "the partners searched");
+            Transform partner = _shake.transform.Find("SearchList/ScrollView/Grid").GetChild(0);
+            EventDelegate.Execute(partner.Find("Button").GetComponent<UIButton>().onClick);
+            Placeholders.RunUntil(() => Server.Received("draw_shake_gacha") != null, "the draw");
+            Assert.Equal("2001", Server.Received("select_shake")["target_user_id"].ToString());
+            Placeholders.RunUntil(() => Stored("1003") != null, "the monster drawn stored");
+        }
+
+        static Pluto.Model.Monster Stored(string id)
+        {
+            Pluto.Model.Monster stored = null;
+            UnityLibs.Database.Instance.get<Pluto.Model.Monster>(r => stored = r, new UnityLibs.Column("id", id));
+            return stored;
+        }
+
+        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
+        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
+    }
+}
