@@ -225,6 +225,7 @@ namespace PlutoServer
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "tutorial") SeeTutorial(result, Text(request["session_id"]), request["data"]);
                     if (name == "get_ranking") Rank(result, Text(request["session_id"]), request["data"]);
+                    if (name == "end_trade") Trade(result, Text(request["session_id"]));
                     if (name == "check_info_raid") result["ticket_num"] = RaidTickets - TicketsUsed(Text(request["session_id"]));
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
                     KeepPlayer(result, Text(name == "login" ? result["session_id"] : request["session_id"]));
@@ -547,6 +548,24 @@ namespace PlutoServer
                 user["tutorial_progress"] = player["tutorial_progress"].DeepClone();
             }
             if (user["tutorial_flag"] is JsonObject flags) flags[step] = 1;
+        }
+
+        // /end_trade: the monster the device offered on /start_trade leaves its monsters (answered deleted) as the
+        // partner's monster of the answer joins them.
+        static void Trade(JsonNode result, string sessionId)
+        {
+            JsonArray monsters = result?["tables"]?["user_monster"] as JsonArray;
+            lock (Sessions)
+            {
+                string device;
+                JsonNode offered, started;
+                if (monsters == null || sessionId == null || !Sessions.TryGetValue(sessionId, out device)) return;
+                if (!LastData.TryGetValue("start_trade", out started) || started == null) return;
+                if (!KeptRows(device, "user_monster").TryGetValue(Text(started["user_monster_id"]), out offered)) return;
+                JsonNode gone = offered.DeepClone();
+                gone["deleted"] = 1;
+                monsters.Add(gone);
+            }
         }
 
         // /get_ranking: the rankers in their order (the device's player among them), only the player's friends and the

@@ -10,7 +10,7 @@ namespace Pluto.Tests
 {
     // The shake menu (Pluto.Menu.SceneShakeMenu, the ShakeMenu scene) under the engine's stand-in, with the game
     // server's stand-in on this machine: the device's location allowed, the device shaken by the test.
-    public class ShakeMenuTests : IDisposable, TutorialListener.IEventListener
+    public class ShakeMenuTests : IDisposable, TutorialListener.IEventListener, DrawShakeGachaListener.IEventListener
     {
         SceneShakeMenu _shake;
 
@@ -42,6 +42,10 @@ namespace Pluto.Tests
             Placeholders.Add(scene, "BundleData", typeof(BundleLoad));
             Placeholders.Add(scene, "GPSLoader", typeof(GPSLoader));
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
+            // the trade's monster select: a row of six places for the monsters' icons
+            GameObject select = Placeholders.Add(scene, "TradeMonsterSelect", typeof(Blank));
+            GameObject row = Placeholders.Add(Placeholders.Add(Placeholders.Add(select, "MonsterList", typeof(Blank)), "IconGrid", typeof(Blank), typeof(UIGrid), typeof(UIWrapContent)), "Row0");
+            for (int m = 0; m < 6; m++) Placeholders.Add(row, "Monster" + m, typeof(Blank));
             Placeholders.Fill(_shake);
         }
 
@@ -95,6 +99,36 @@ namespace Pluto.Tests
             Assert.Equal("2001", Server.Received("select_shake")["target_user_id"].ToString());
             Placeholders.RunUntil(() => Stored("1003") != null, "the monster drawn stored");
         }
+
+        // A rare monster of the player's (drawn at the shake gacha before) offered in a trade with the partner found:
+        // the monster chosen and shaken for (/start_shake with it), the partner chosen and agreeing, the trade
+        // confirmed (/start_trade of the monster, /end_trade); the monster leaves the player's monsters and the
+        // partner's joins them.
+        [Fact]
+        public void ATradeMovesTheMonsters()
+        {
+            RequestHelper.drawShakeGacha(this);
+            Placeholders.RunUntil(() => Stored("1003") != null, "a rare monster of the player's");
+            OpenTheShakeMenu();
+            _shake.onClickTrade();
+            Placeholders.RunUntil(() => _shake.isState("TradeMonsterSelect") && _shake.IsEnableClick, "the monsters to offer");
+            GameObject icon = _shake.GetComponentsInChildren<ShakeMonsterIcon>().First(i => i.MemberMonster != null && i.MemberMonster.Id == "1003").gameObject;
+            _shake.onClickMonsterSelect(icon);
+            Placeholders.RunUntil(() => _shake.isState("Matching"), "the trade's shake");
+            Shake();
+            Assert.Equal("1003", Server.Received("start_shake")["user_monster_id"].ToString());
+            Placeholders.RunUntil(() => _shake.isState("TargetSelect") && _shake.IsEnableClick, "the partners searched");
+            Transform partner = _shake.transform.Find("SearchList/ScrollView/Grid").GetChild(0);
+            EventDelegate.Execute(partner.Find("Button").GetComponent<UIButton>().onClick);
+            Placeholders.RunUntil(() => _shake.isState("TradeConfirm") && _shake.IsEnableClick, "the trade to confirm");
+            _shake.onClickTradeFinish();
+            Placeholders.RunUntil(() => Server.Received("end_trade") != null, "the trade ended");
+            Assert.Equal("1003", Server.Received("start_trade")["user_monster_id"].ToString());
+            Placeholders.RunUntil(() => Stored("3003") != null && Stored("1003").DeleteFlag, "the monsters moved");
+        }
+
+        void DrawShakeGachaListener.IEventListener.onDrawShakeGacha(DrawShakeGachaResponse response) { }
+        void DrawShakeGachaListener.IEventListener.onDrawShakeGachaFailed(int errorCode) { }
 
         static Pluto.Model.Monster Stored(string id)
         {
