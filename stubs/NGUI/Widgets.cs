@@ -176,4 +176,7 @@ public class UIRoot : MonoBehaviour
     public bool fitHeight { get; set; }
 
     public int manualHeight { get; set; } = 720;
+
+    /// <summary>The height the UI keeps at the least, in pixels.</summary>
+    public int minimumHeight { get; set; } = 320;
 }

@@ -8,6 +8,7 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
+        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,

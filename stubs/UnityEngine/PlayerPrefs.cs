@@ -33,6 +33,12 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Load().ContainsKey(key); }
 
+        public static void DeleteKey(string key)
+        {
+            var prefs = Load();
+            if (prefs.Remove(key)) File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs));
+        }
+
         public static int GetInt(string key, int defaultValue = 0)
         {
             int value;

@@ -148,6 +148,12 @@ namespace UnityEngine
         /// <summary>The camera rendering now: none, since the stand-in renders nothing.</summary>
         public static Camera current { get { return null; } }
 
+        /// <summary>The first live camera tagged "MainCamera", or none.</summary>
+        public static Camera main
+        {
+            get { foreach (Camera c in FindObjectsOfType(typeof(Camera))) if (c.enabled && c.gameObject.tag == "MainCamera") return c; return null; }
+        }
+
         public Matrix4x4 worldToCameraMatrix { get; set; } = Matrix4x4.identity;
 
         /// <summary>Half the height of the view in world units (an orthographic camera).</summary>

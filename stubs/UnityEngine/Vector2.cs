@@ -33,6 +33,9 @@ namespace UnityEngine
 
         public static float Dot(Vector2 lhs, Vector2 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y; }
 
+        /// <summary>The angle in degrees between two vectors, from 0 to 180.</summary>
+        public static float Angle(Vector2 from, Vector2 to) { return Vector3.Angle(from, to); }
+
         /// <summary>The point between a and b at t, clamped to 0..1.</summary>
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
