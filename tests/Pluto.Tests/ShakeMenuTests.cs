@@ -127,6 +127,26 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Stored("3003") != null && Stored("1003").DeleteFlag, "the monsters moved");
         }
 
+        // A friend made by shaking: the friends' shake with the partner found, the partner chosen and agreeing, the
+        // request made (/start_shake_friend, /shake_friend): the partner is among the player's friends, and the
+        // friendship confirmed.
+        [Fact]
+        public void AFriendIsMadeByShaking()
+        {
+            OpenTheShakeMenu();
+            _shake.onClickFriend();
+            Placeholders.RunUntil(() => _shake.isState("Matching"), "the friends' shake");
+            Shake();
+            Assert.Equal((long)gv.ShakeType.Friend, (long)Server.Received("start_shake")["shake_type"]);
+            Placeholders.RunUntil(() => _shake.isState("TargetSelect") && _shake.IsEnableClick, "the partners searched");
+            Transform partner = _shake.transform.Find("SearchList/ScrollView/Grid").GetChild(0);
+            EventDelegate.Execute(partner.Find("Button").GetComponent<UIButton>().onClick);
+            Placeholders.RunUntil(() => Server.Received("shake_friend") != null, "the friendship asked");
+            Placeholders.RunUntil(() => Director.UserData.FriendTable.ToList().Any(f => f.UserId == "2001" && f.IsFriend), "the partner a friend");
+            DialogCommon dialog = null;
+            Placeholders.RunUntil(() => (dialog = _shake.GetComponentsInChildren<DialogCommon>().FirstOrDefault(d => d.Id == "ShakeFriendCompleted")) != null, "the friendship confirmed");
+        }
+
         void DrawShakeGachaListener.IEventListener.onDrawShakeGacha(DrawShakeGachaResponse response) { }
         void DrawShakeGachaListener.IEventListener.onDrawShakeGachaFailed(int errorCode) { }
 
