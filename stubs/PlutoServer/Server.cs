@@ -545,7 +545,8 @@ namespace PlutoServer
                 string device;
                 JsonNode player;
                 if (sessionId == null || !Sessions.TryGetValue(sessionId, out device) || !Players.TryGetValue(device, out player)) return;
-                user["tutorial_progress"] = player["tutorial_progress"].DeepClone();
+                if (player["tutorial_progress"] == null) user.Remove("tutorial_progress"); // (none yet: the start)
+                else user["tutorial_progress"] = player["tutorial_progress"].DeepClone();
             }
             if (user["tutorial_flag"] is JsonObject flags) flags[step] = 1;
         }

@@ -516,13 +516,35 @@ namespace Pluto.Tests
             DialogCommon rankUp = _result._rankUpDialog.GetComponent<DialogCommon>();
             Placeholders.RunUntil(() => rankUp.gameObject.activeSelf, "the rank-up dialog");
             Assert.Equal("2", rankUp.transform.Find("RankWords/newParam").GetComponent<UILabel>().text);
+            CloseTheRankUpAndTheRanking();
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "home, the bingo's achievement not yet shown");
+        }
+
+        // The rank-up dialog answered, then the score ranking closed by its OK, as the player does.
+        void CloseTheRankUpAndTheRanking()
+        {
+            DialogCommon rankUp = _result._rankUpDialog.GetComponent<DialogCommon>();
+            Placeholders.RunUntil(() => rankUp.gameObject.activeSelf, "the rank-up dialog");
             PlayerLoop.RunFrame();
             rankUp.OnYes();
             var ranking = _result.transform.Find("ScoreRanking").GetComponent<ResultMenuScoreRanking>();
             Transform ok = ranking.transform.Find("MainWindow/ScoreArea/OKButton");
             Placeholders.RunUntil(() => ok.gameObject.activeSelf, "the score ranking's OK");
             Placeholders.RunUntil(() => { ranking.okButtonPush(); return ranking.isEnd; }, "the score ranking closed");
-            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "home, the bingo's achievement not yet shown");
+        }
+
+        // A player who has seen a bingo achieved (its guide's flag): past the result menu, back to the quests.
+        [Fact]
+        public void TheResultMenuGoesBackToTheQuestsOnceABingoAchievementWasSeen()
+        {
+            RequestHelper.tutorial(this, (long)gv.TutorialStep.BingoAchieve);
+            Placeholders.RunUntil(() => Director.GameData.TutorialFlagAt(gv.TutorialStep.BingoAchieve), "the bingo's achievement seen");
+            ClearTheBattle();
+            Placeholders.RunUntil(() => _result != null, "the result menu");
+            var invite = _result.transform.Find("FriendRequest").GetComponent<ResultMenuFriendRequest>();
+            Placeholders.RunUntil(() => { invite.friendInviteNo(); return invite.isEnd; }, "the helper's invitation declined");
+            CloseTheRankUpAndTheRanking();
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "QuestMenu", "back to the quests");
         }
 
         // The helper of the battle, not a friend yet, invited on the result menu: /request_friend asks for them, and
