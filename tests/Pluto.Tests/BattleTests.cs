@@ -106,12 +106,7 @@ namespace Pluto.Tests
         }
 
         // An SSA animation of 20 frames, or those given (the curtain's end runs 40).
-        GameObject Ssa(string name, int frames = 20)
-        {
-            GameObject go = Prefab(name);
-            Placeholders.Set(Placeholders.Add<Script_SpriteStudio_PartsRoot>(go, "Root"), "FrameNoEnd", frames);
-            return go;
-        }
+        GameObject Ssa(string name, int frames = 20) { return Placeholders.Ssa(_prefabs, name, frames); }
 
         Object[] Bundle(string name)
         {

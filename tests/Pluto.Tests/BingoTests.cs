@@ -57,12 +57,8 @@ namespace Pluto.Tests
         {
             if (name != "ui_bingo") return null;
             return new[] { "SEF_bingo_mission_font", "SEF_bingo_mission_panel_nor", "SEF_bingo_line_font", "SEF_bingo_line_light_wid",
-                "SEF_bingo_line_panel_width_nor", "SEF_bingo_box", "SEF_bingo_complete_light", "SEF_bingo_complete_panel_nor" }.Select(ssa =>
-            {
-                GameObject go = Placeholders.Add(_prefabs, ssa);
-                Placeholders.Set(Placeholders.Add<Script_SpriteStudio_PartsRoot>(go, "Root"), "FrameNoEnd", 20);
-                return (Object)go;
-            }).ToArray();
+                "SEF_bingo_line_panel_width_nor", "SEF_bingo_box", "SEF_bingo_complete_light", "SEF_bingo_complete_panel_nor" }
+                .Select(ssa => (Object)Placeholders.Ssa(_prefabs, ssa)).ToArray();
         }
 
         // The card opened as its button opens it, once it is idle.

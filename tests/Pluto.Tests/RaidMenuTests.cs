@@ -50,12 +50,7 @@ namespace Pluto.Tests
         Object[] Bundle(string name)
         {
             if (name != "raid_event001") return null;
-            return new[] { "SEF_rs_normal", "SEF_rs_awake", "SEF_rs_battleawake" }.Select(ssa =>
-            {
-                GameObject go = Prefab(ssa);
-                Placeholders.Set(Placeholders.Add<Script_SpriteStudio_PartsRoot>(go, "Root"), "FrameNoEnd", 20);
-                return (Object)go;
-            }).ToArray();
+            return new[] { "SEF_rs_normal", "SEF_rs_awake", "SEF_rs_battleawake" }.Select(ssa => (Object)Placeholders.Ssa(_prefabs, ssa)).ToArray();
         }
 
         // A button as the scene holds it: its script and the tap's tween.
