@@ -34,11 +34,13 @@ namespace Pluto.Tests
             scene.name = "RankingMenu";
             _scene = scene;
             UIAtlas atlas = Placeholders.Atlas(scene, Placeholders.NumberSprites.Concat(new[] { "btn_allrank", "btn_friendrank" }));
+            Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
             Placeholders.Add(scene, "RaidMenuRoot", typeof(Blank));
             GameObject ranking = Placeholders.Add(scene, "RaidMenuRanking", typeof(Blank));
             foreach (string part in new[] { "MainHomeBtn", "MainBackBtn", "MainContent", "NaviContents", "MainDispSortBtn", "MainPosSortBtn" })
                 Placeholders.Add(ranking, part, typeof(Blank), typeof(Pluto.Raid.RaidAnimationController));
-            Placeholders.Add(scene, "MonsterDetails", typeof(Blank));
+            GameObject details = Placeholders.Add(scene, "MonsterDetails", typeof(Blank));
+            Placeholders.Add(details, "MainContent", typeof(Blank), typeof(Pluto.Raid.RaidAnimationController));
             GameObject window = Placeholders.Add(Placeholders.Add(scene, "WebView"), "WebViewWindow", typeof(Pluto.Webview.WindowAnimation));
             Placeholders.Add(window, "WebViewContents", typeof(Pluto.Webview.WebViewContets));
             Placeholders.Add(scene, "MainHeader", typeof(Pluto.Raid.RaidAnimationController));
@@ -48,6 +50,7 @@ namespace Pluto.Tests
             GameObject cell = Placeholders.Add(Placeholders.Add(scene, "Prefabs"), "RankingCell", typeof(Blank));
             cell.transform.parent.gameObject.SetActive(false);
             Placeholders.Add(cell, "LeaderICN", typeof(UISprite), typeof(UIButton));
+            Placeholders.Fill(Placeholders.Add(cell, "HoldBtn", typeof(Blank), typeof(UIButton), typeof(TapReaction)).GetComponent<TapReaction>());
             Placeholders.Set(list.AddComponent<TList>(), "RankingObj", cell);
             GameObject sort = Placeholders.Add(scene, "SortButton", typeof(Blank));
             Placeholders.Fill(sort.AddComponent<TapReaction>());
@@ -116,6 +119,26 @@ namespace Pluto.Tests
             reward.BtnClick();
             var contents = _scene.GetComponentsInChildren<Pluto.Webview.WebViewContets>(true)[0];
             Placeholders.RunUntil(() => contents.WebURL == Urls.WebViewFromEventUrl("ranking_gift"), "the gift page");
+        }
+
+        // A ranker held on the raid ranking's list: the details show the ranker's leader (its name and attack).
+        [Fact]
+        public void AHeldRankersLeaderIsShown()
+        {
+            Application.SceneContents = scene =>
+            {
+                Contents<RaidRank.RankingMenuData, RaidRank.GenerateRankingList, RaidRank.RankingMenuSortViewBtn>(scene);
+                scene.transform.Find("MonsterDetails/MainContent").gameObject.AddComponent<RaidRank.RankingShowMonster>();
+            };
+            Application.LoadLevel("RaidRanking");
+            Placeholders.RunUntil(() => _scene != null && Listed().Length == 3, "the ranking listed");
+            Transform grid = _scene.transform.Find("RankingList/RankingGrid");
+            var hold = Enumerable.Range(0, grid.childCount).Select(grid.GetChild).First(c => c.name == "RankingCell1").Find("HoldBtn").GetComponent<RaidRank.RankingHoldPressBtn>();
+            PlayerLoop.RunFrame();
+            hold.ReturnSortieDetailsBtnClick();
+            Transform details = _scene.transform.Find("MonsterDetails/MainContent");
+            Placeholders.RunUntil(() => details.gameObject.activeInHierarchy && details.Find("MonsterNameFont1").GetComponent<UILabel>().text == "Slime", "the leader shown");
+            Assert.Equal("300", details.Find("AtkFont1").GetComponent<UILabel>().text);
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
