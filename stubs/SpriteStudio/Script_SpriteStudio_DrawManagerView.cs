@@ -15,13 +15,6 @@ public class Script_SpriteStudio_DrawManagerView : MonoBehaviour
 /// <summary>The meshes a view draws, in their render queue.</summary>
 public class Script_SpriteStudio_DrawMeshAll
 {
-    public Library_SpriteStudio.DrawManager.KindDrawQueue KindRenderQueue { get; private set; }
-
-    public int OffsetRenderQueue { get; private set; }
-
-    public void RenderQueueSet(Library_SpriteStudio.DrawManager.KindDrawQueue Kind, int Offset)
-    {
-        KindRenderQueue = Kind;
-        OffsetRenderQueue = Offset;
-    }
+    /// <summary>Puts the meshes in a render queue (nothing is drawn, so nothing changes).</summary>
+    public void RenderQueueSet(Library_SpriteStudio.DrawManager.KindDrawQueue Kind, int Offset) { }
 }

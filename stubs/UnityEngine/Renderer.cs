@@ -190,12 +190,8 @@ namespace UnityEngine
     {
         Vector3[] _positions = new Vector3[0];
 
-        public int positionCount { get { return _positions.Length; } }
-
         public void SetVertexCount(int count) { System.Array.Resize(ref _positions, count); }
 
         public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-
-        public Vector3 GetPosition(int index) { return _positions[index]; }
     }
 }
