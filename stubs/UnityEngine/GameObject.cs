@@ -7,7 +7,7 @@ namespace UnityEngine
     public sealed partial class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
-        // Components added while MissingComponent sets an asset's part up: they wake once it is set up.
+        // Components added while a blank part is set up (Blank.Part): they wake once it is set up.
         static List<Component> _settingUp;
         bool _activeSelf = true;
 
@@ -50,14 +50,15 @@ namespace UnityEngine
             if (was && !activeInHierarchy) PlayerLoop.Deactivated(this);
         }
 
-        /// <summary>The first active object of that name, as Unity's Find gives it; null when there is none.</summary>
+        /// <summary>The first active object of that name, as Unity's Find gives it; null when there is none (a blank
+        /// object, with the blank placeholders on, when no live object bears the name).</summary>
         public static GameObject Find(string name)
         {
             foreach (var go in PlayerLoop.Objects.ToArray())
             {
                 if (!go.Destroyed && go.activeInHierarchy && go.name == name) return go;
             }
-            return null;
+            return Blank.Named(name);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -111,12 +112,12 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in Components) if (type.IsInstanceOfType(c) && !c.Destroyed) return c;
-            if (Application.MissingComponent == null) return null;
+            if (!Application.blankPlaceholders) return null;
             bool outer = _settingUp == null;
             if (outer) _settingUp = new List<Component>();
             try
             {
-                return Application.MissingComponent(this, type);
+                return Blank.Part(this, type);
             }
             finally
             {

@@ -132,7 +132,7 @@ namespace UnityEngine
                 {
                     if (child.name == part) { next = child; break; }
                 }
-                if (next == null && Application.MissingChild != null) next = Application.MissingChild(current, part);
+                if (next == null) next = Blank.Child(current, part);
                 if (next == null) return null;
                 current = next;
             }

@@ -3,7 +3,8 @@
 // found by name among the game's classes ("Scene<name>", else "<name>", else the Scene... class of the namespace
 // named <name>, as a menu's scene of its own namespace holds); a scene with no class is not loaded, with
 // an error, as Unity does for a scene missing from the build. The scene's other objects and its serialized fields
-// stay empty, unless SceneContents (a test) gives them, before the scene wakes, as the scene file would. As in
+// stay empty, unless SceneContents (a test) gives them, before the scene wakes, as the scene file would, or the
+// blank placeholders fill the scene class's empty fields (Blank.cs). As in
 // Unity, the load happens at the end of the frame.
 using System;
 using System.Linq;
@@ -29,13 +30,6 @@ namespace UnityEngine
         /// <summary>What the engine scene would hold: called with the scene's object, before it wakes, to give it
         /// its serialized fields and objects. None by default: the scene's fields stay empty.</summary>
         public static Action<GameObject> SceneContents { get; set; }
-
-        /// <summary>What an asset would hold that a test gives blank: asked for a child (Transform.FindChild) or a
-        /// component (GetComponent) that an object lacks, may give it (the components it adds wake once it returns,
-        /// as set up). None by default: nothing is found.</summary>
-        public static Func<Transform, string, Transform> MissingChild { get; set; }
-
-        public static Func<GameObject, Type, Component> MissingComponent { get; set; }
 
         /// <summary>What an asset bundle would hold (its prefabs, engine assets) that a test gives: called with the
         /// bundle's name as it loads; the first object given is the main asset. None by default: a bundle holds a
@@ -68,6 +62,7 @@ namespace UnityEngine
             scene.SetActive(false);
             scene.AddComponent(sceneClass);
             if (SceneContents != null) SceneContents(scene);
+            if (blankPlaceholders) foreach (var c in scene.GetComponents<MonoBehaviour>()) Blank.Fill(c, Blank.Shared.ToArray());
             // The scene's other objects wake before the scene class (a scene script's Awake may turn them off).
             scene.SetActiveQuietly(true);
             foreach (Transform child in scene.transform.Children.ToArray())

@@ -150,12 +150,12 @@ namespace Pluto.Tests
             var gauge = Placeholders.Add<BattlePowerGauge>(scene, "PowerGauge");
             Placeholders.Set(gauge, "_angleCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
             var parts = new Object[] { assets, camera, controller, combo, gauge };
-            foreach (Object part in parts.Skip(2)) Placeholders.Fill((Component)part, parts);
+            foreach (Object part in parts.Skip(2)) Blank.Fill((Component)part, parts);
             GameObject icons = Placeholders.Add(Placeholders.Add(scene, "LayoutCB", typeof(Blank)), "PartyIconRoot");
             for (int i = 0; i < 6; i++)
             {
                 GameObject icon = Placeholders.Add(icons, "PartyIcon" + i, typeof(Blank));
-                Placeholders.Fill(icon.AddComponent<BattlePartyIcon>(), parts);
+                Blank.Fill(icon.AddComponent<BattlePartyIcon>(), parts);
                 icon.AddComponent<TweenPosition>().tweenTagId = "NormalTween";
                 icon.AddComponent<TweenPosition>().tweenTagId = "WavyTween";
             }
@@ -164,7 +164,7 @@ namespace Pluto.Tests
             _dialog = Placeholders.Add<DialogCommon>(scene, "Dialog");
             _dialog.gameObject.SetActive(false);
             Placeholders.Set(_battle, "_dialog", _dialog);
-            Placeholders.Fill(_battle, parts);
+            Blank.Fill(_battle, parts);
             Field<Component>("_gemShop").gameObject.SetActive(false);
         }
 
@@ -182,7 +182,7 @@ namespace Pluto.Tests
                 ("GemShop", typeof(Pluto.Gatsha.GemShopCommon)) })
             {
                 GameObject go = Placeholders.Add(scene, part.Item1, typeof(Blank));
-                Placeholders.Fill((Component)go.AddComponent(part.Item2), _result);
+                Blank.Fill((Component)go.AddComponent(part.Item2), _result);
             }
             scene.transform.Find("GemShop").gameObject.SetActive(false);
             GameObject gauge = Prefab("Expgauge", typeof(UIPanel));
@@ -202,9 +202,9 @@ namespace Pluto.Tests
             Placeholders.Set(_result, "_dialog", _dialog);
             GameObject rankUp = Placeholders.Add(scene, "RankUpDialog", typeof(Blank), typeof(DialogCommon), typeof(ResultMenuRankDialog));
             rankUp.SetActive(false);
-            Placeholders.Fill(rankUp.GetComponent<ResultMenuRankDialog>());
+            Blank.Fill(rankUp.GetComponent<ResultMenuRankDialog>());
             Placeholders.Set(_result, "_rankUpDialog", rankUp);
-            Placeholders.Fill(_result);
+            Blank.Fill(_result);
         }
 
         // ---- driving the battle

@@ -39,7 +39,7 @@ namespace Pluto.Tests
             Placeholders.Add(square, "Achievement", typeof(Blank), typeof(TweenScale));
             foreach (TweenScale tween in square.GetComponentsInChildren<TweenScale>(true)) tween.enabled = false;
             Placeholders.Set(_card, "_normalSquarePrefab", square);
-            Placeholders.Fill(_card);
+            Blank.Fill(_card);
             card.SetActive(true);
             Placeholders.RunUntil(() => _card.IsIdle, "the card loaded");
         }

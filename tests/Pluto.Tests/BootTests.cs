@@ -10,8 +10,9 @@ namespace Pluto.Tests
     // The start: the Boot scene under the engine's stand-in, as the host program runs it.
     public class BootTests
     {
+        // Then the title, its objects blank placeholders as the host gives them, connects: a new device's player made.
         [Fact]
-        public void BootRunsItsStatesAndAsksForTheTitleMenu()
+        public void BootRunsItsStatesAndTheTitleMakesTheNewPlayer()
         {
             Placeholders.NewDevice();
             Director.RebootReason = Director.RebootReasons.None;
@@ -25,6 +26,9 @@ namespace Pluto.Tests
 
             PlayerLoop.RunFrames(40);
             Assert.Equal("TitleMenu", Director.TransitionBase.NextScene);
+            Placeholders.RunUntil(() => Director.IsLoggedIn, "the title's login");
+            Assert.Equal("TitleMenu", Application.loadedLevelName);
+            Assert.NotNull(PlutoServer.Server.Received("create_character"));
         }
 
         // A scene keeps the server error it must deal with most severely; between equals, the bigger code.

@@ -25,7 +25,7 @@ namespace Pluto.Tests
         void Contents(GameObject scene)
         {
             if (scene.name != "DebugMenu") return;
-            _debug = Placeholders.Fill(scene.GetComponent<SceneDebugMenu>());
+            _debug = Blank.Fill(scene.GetComponent<SceneDebugMenu>());
             Placeholders.Add(scene.transform.Find("_uiRoot").gameObject, "GPSLoader", typeof(GPSLoader)).SetActive(false);
         }
 

@@ -52,16 +52,16 @@ namespace Pluto.Tests
             Placeholders.Add(scene, "WarningFriendAgreementConfirm", typeof(WarningFriendAgreementConfirm)).SetActive(false);
             Placeholders.Add(scene, "WarningFriendRejectConfirm", typeof(WarningFriendRejectConfirm)).SetActive(false);
             _menu = scene.GetComponent<SceneFriendMenu>();
-            _data = Placeholders.Fill(Placeholders.Add<FriendMenuData>(scene, "FriendMenuData"), _menu);
-            Placeholders.Fill(_data.gameObject.AddComponent<FriendMenuCommon>());
-            Placeholders.Fill(_menu);
+            _data = Blank.Fill(Placeholders.Add<FriendMenuData>(scene, "FriendMenuData"), _menu);
+            Blank.Fill(_data.gameObject.AddComponent<FriendMenuCommon>());
+            Blank.Fill(_menu);
             Placeholders.Atlas(scene, Placeholders.NumberSprites);
         }
 
         // A part of the scene at its place (the path of objects above it), as the scene file holds it.
         static T Part<T>(GameObject scene, string path) where T : Component
         {
-            return Placeholders.Fill(scene.transform.Find(path).gameObject.AddComponent<T>());
+            return Blank.Fill(scene.transform.Find(path).gameObject.AddComponent<T>());
         }
 
         // The friends as the game opens them, up to the friend list with the friends and requests loaded.

@@ -50,19 +50,19 @@ namespace Pluto.Tests
             Placeholders.Add(scene, "BundleData", typeof(GatshaBundleLoad));
             foreach (string root in Roots) Placeholders.Add(scene, root, typeof(Blank));
             _gatsha = scene.GetComponent<SceneGatsha>();
-            Placeholders.Fill(Placeholders.Add<GatshaData>(scene, "GatshaData"), _gatsha);
-            Placeholders.Fill(_gatsha);
+            Blank.Fill(Placeholders.Add<GatshaData>(scene, "GatshaData"), _gatsha);
+            Blank.Fill(_gatsha);
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
             var warnings = new System.Collections.Generic.List<GameObject>();
             warnings.Add(Placeholders.Add(prefabs, "WarningGatshaConfirm", typeof(Dalledex.Gatsha.WarningBtnGatshaConf)));
             warnings.Add(Placeholders.Add(prefabs, "WarningGatshaNoGem", typeof(WarningBtnNoGem)));
-            foreach (GameObject warning in warnings) Placeholders.Fill(warning.GetComponents<Component>()[1]);
+            foreach (GameObject warning in warnings) Blank.Fill(warning.GetComponents<Component>()[1]);
             GameObject gemShop = Placeholders.Add(Placeholders.Add(prefabs, "GemShopDisp"), "GemShop", typeof(Blank));
-            GemShopCommon common = Placeholders.Fill(gemShop.AddComponent<GemShopCommon>());
+            GemShopCommon common = Blank.Fill(gemShop.AddComponent<GemShopCommon>());
             gemShop.transform.Find("_goBase").gameObject.AddComponent<TweenScale>();
             GameObject item = Placeholders.Add(prefabs, "ShopItem", typeof(Blank), typeof(GemBuyBtnClick));
-            Placeholders.Fill(item.AddComponent<TapReaction>());
+            Blank.Fill(item.AddComponent<TapReaction>());
             Placeholders.Set(common, "_goShopItemNormal", item);
             warnings.Add(gemShop.transform.parent.gameObject);
             Placeholders.Set(_gatsha, "_warningObjList", warnings);
@@ -74,12 +74,12 @@ namespace Pluto.Tests
         static void GiveTheShop()
         {
             var shop = new GameObject("GemShopLoad");
-            GemShopLoad load = Placeholders.Fill(shop.AddComponent<GemShopLoad>());
+            GemShopLoad load = Blank.Fill(shop.AddComponent<GemShopLoad>());
             GameObject prefabs = Placeholders.Add(shop, "Prefabs");
             prefabs.SetActive(false);
             GameObject error = Placeholders.Add(prefabs, "WarningShopError", typeof(WarningBtnShopError));
             GameObject dialog = Placeholders.Add(error, "Dialog", typeof(Blank), typeof(UIPanel), typeof(DialogCommon));
-            Placeholders.Fill(dialog.GetComponent<DialogCommon>());
+            Blank.Fill(dialog.GetComponent<DialogCommon>());
             Placeholders.Set(error.GetComponent<WarningBtnShopError>(), "_dialogBase", dialog);
             Placeholders.Set(load, "_warningShopError", error);
             shop.AddComponent<GemGoogleIABEvent>();
@@ -189,7 +189,7 @@ namespace Pluto.Tests
         void Press(Action<GatshaBtnClick> click)
         {
             GameObject button = Placeholders.Add(_gatsha.gameObject, "Button", typeof(Blank));
-            Placeholders.Fill(button.AddComponent<TapReaction>());
+            Blank.Fill(button.AddComponent<TapReaction>());
             GatshaBtnClick handler = button.AddComponent<GatshaBtnClick>();
             PlayerLoop.RunFrame();
             click(handler);

@@ -45,9 +45,9 @@ namespace Pluto.Tests
                 tween.tweenTagId = tag;
                 EventDelegate.Add(tween.onFinished, _loginBonus.TweenEnd);
             }
-            var item = Placeholders.Fill(Placeholders.Add<HomeLoginBonusItemData>(scene, "LoginBonusItem"));
+            var item = Blank.Fill(Placeholders.Add<HomeLoginBonusItemData>(scene, "LoginBonusItem"));
             Placeholders.Set(_loginBonus, "itemBoxPref", item.gameObject);
-            Placeholders.Fill(Placeholders.Set(_loginBonus, "getDialog", Dialog(_loginBonus.gameObject)));
+            Blank.Fill(Placeholders.Set(_loginBonus, "getDialog", Dialog(_loginBonus.gameObject)));
             _presentButton = Placeholders.Add(scene, "PresentButton");
             _messageButton = Placeholders.Add(scene, "MessageButton");
             foreach (GameObject button in new[] { _presentButton, _messageButton }) Placeholders.Add<UILabel>(Placeholders.Add(button, "Sprite"), "Label");
@@ -58,27 +58,27 @@ namespace Pluto.Tests
             // My page's option menu (its BGM slider and two notification toggles) and user menu (its inputs).
             _option = Placeholders.Add<SceneOptionMenu>(scene, "OptionMenu");
             GameObject optionRoot = Placeholders.Add(_option.gameObject, "OptionMenuRoot", typeof(Blank));
-            Placeholders.Fill(Placeholders.Add<OptionMenuData>(scene, "OptionMenuData"));
+            Blank.Fill(Placeholders.Add<OptionMenuData>(scene, "OptionMenuData"));
             Placeholders.Add(Placeholders.Add(optionRoot, "BGMGroup", typeof(OptionMenuBGMGroup)), "BGM_Bar", typeof(UISlider), typeof(OptionMenuBGMSet));
             GameObject notifications = Placeholders.Add(optionRoot, "NotificationGroup", typeof(OptionMenuNotificationGroup));
             Placeholders.Add(notifications, "Toggle_Stamina", typeof(UISprite), typeof(UIButton), typeof(OptionMenuToggleSwitch));
             Placeholders.Add(notifications, "Toggle_Offer", typeof(UISprite), typeof(UIButton), typeof(OptionMenuToggleSwitch)).GetComponent<OptionMenuToggleSwitch>()._toggleID = 1;
-            Placeholders.Fill(_option);
+            Blank.Fill(_option);
             UIAtlas atlas = Placeholders.Atlas(scene, Placeholders.NumberSprites);
-            _user = Placeholders.Fill(Placeholders.Add<SceneUserMenu>(scene, "UserMenu"), atlas);
+            _user = Blank.Fill(Placeholders.Add<SceneUserMenu>(scene, "UserMenu"), atlas);
             foreach (MonoBehaviour page in new MonoBehaviour[] { _user.m_ChangeNamePage, _user.m_ChangeCommentPage })
             {
                 var input = (page is UserMenuChangeNamePage ? _user.m_ChangeNamePage.m_uiInput : _user.m_ChangeCommentPage.m_uiInput).gameObject.AddComponent<UserMenuInput>();
                 input.m_PageObject = page.gameObject;
                 input.IsNameInput = page is UserMenuChangeNamePage;
             }
-            Placeholders.Fill(_home, header, _loginBonus, _option, _user);
+            Blank.Fill(_home, header, _loginBonus, _option, _user);
             // The message and present boxes' rows (prefabs with their two lines of text), the camera and the
             // messages' scroll panel.
-            var messageRow = Placeholders.Fill(_home.transform.Find("m_messageBox").GetComponent<MessageBoxMain>().m_messageSort.prefab_MessageData.AddComponent<MessageData>());
+            var messageRow = Blank.Fill(_home.transform.Find("m_messageBox").GetComponent<MessageBoxMain>().m_messageSort.prefab_MessageData.AddComponent<MessageData>());
             messageRow.label_description = Lines(messageRow.gameObject);
             var presents = _home.transform.Find("m_presentBox").GetComponent<PresentBox>();
-            var presentRow = Placeholders.Fill(presents.m_presentSort.prefab_PresentData.AddComponent<PresentData>());
+            var presentRow = Blank.Fill(presents.m_presentSort.prefab_PresentData.AddComponent<PresentData>());
             presentRow.label_description = Lines(presentRow.gameObject);
             Placeholders.Add(scene, "Camera", typeof(Camera));
             Placeholders.Add(scene, "MessageScroll", typeof(UIPanel));

@@ -51,7 +51,7 @@ namespace Pluto.Tests
             Placeholders.Set(_box, "_warningObjList", warnings);
             Placeholders.Set(_box, "_homeBtnObj", Placeholders.Add(scene, "HomeBtn", typeof(MonsterBoxMainContent)));
             Placeholders.Set(_box, "_headerBtnObj", Placeholders.Add(scene, "HeaderBtn", typeof(MonsterBoxMainContent)));
-            Placeholders.Fill(_box);
+            Blank.Fill(_box);
             Placeholders.Atlas(scene, Enumerable.Range(1, 5).Select(i => "icon_select_" + i));
         }
 
@@ -280,7 +280,7 @@ namespace Pluto.Tests
         // A part of a screen of the box, as the scene holds it under the screen's object.
         T Part<T>(string screen) where T : Component
         {
-            return Placeholders.Fill(Placeholders.Add(_box.transform.Find(screen).gameObject, typeof(T).Name, typeof(Blank), typeof(T)).GetComponent<T>());
+            return Blank.Fill(Placeholders.Add(_box.transform.Find(screen).gameObject, typeof(T).Name, typeof(Blank), typeof(T)).GetComponent<T>());
         }
 
         // The icon of the monster that a screen shows.
@@ -313,7 +313,7 @@ namespace Pluto.Tests
         {
             GameObject button = Placeholders.Add(_box.gameObject, "Button", typeof(Blank));
             button.AddComponent<MonsterIconData>().BaseMonster = monster;
-            Placeholders.Fill(button.AddComponent<TapReaction>());
+            Blank.Fill(button.AddComponent<TapReaction>());
             MonsterMenuBtnClick handler = button.AddComponent<MonsterMenuBtnClick>();
             PlayerLoop.RunFrame();
             click(handler);

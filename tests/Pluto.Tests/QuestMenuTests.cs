@@ -31,7 +31,7 @@ namespace Pluto.Tests
             _quests = scene.GetComponent<QuestMenu>();
             Placeholders.Add(scene, "BundleLoader");
             Placeholders.Atlas(scene, Placeholders.NumberSprites);
-            Placeholders.Fill(_quests);
+            Blank.Fill(_quests);
             // the posters' moves when one is picked
             foreach (QuestPosterSort posters in _quests.m_posterSort)
             {

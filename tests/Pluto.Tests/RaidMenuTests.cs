@@ -57,7 +57,7 @@ namespace Pluto.Tests
         static T Button<T>(GameObject parent, string name) where T : Component
         {
             GameObject go = Placeholders.Add(parent, name, typeof(Blank));
-            Placeholders.Fill(go.AddComponent<TapReaction>());
+            Blank.Fill(go.AddComponent<TapReaction>());
             return go.AddComponent<T>();
         }
 
@@ -79,7 +79,7 @@ namespace Pluto.Tests
             Placeholders.Add<BingoCardCommon>(Placeholders.Add(Placeholders.Add(Placeholders.Add(scene, "MainHeader"), "HeaderArea"), "BingoBtn"), "BingoCard");
             Placeholders.Add(Placeholders.Add(scene, "WebView"), "WebViewWindow", typeof(Pluto.Webview.WindowAnimation));
             Placeholders.Add(scene, "SkipCover");
-            _data = Placeholders.Fill(Placeholders.Add<RaidMenuData>(scene, "RaidMenuData"), _raid);
+            _data = Blank.Fill(Placeholders.Add<RaidMenuData>(scene, "RaidMenuData"), _raid);
             Placeholders.Add(scene, "BundleData", typeof(RaidMenuBundleLoad));
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
             GameObject list = Placeholders.Add(scene, "RaidList", typeof(UIScrollView));
@@ -99,7 +99,7 @@ namespace Pluto.Tests
             foreach (GameObject dialog in others.Concat(new[] { summons, challenge, relief }).ToList()) dialog.SetActive(false);
             var show = Placeholders.Add<GenerateNormalSSA>(scene, "GenerateNormalSSA");
             Placeholders.Set(show, "_ssaBase", Placeholders.Add(show.gameObject, "SSABase", typeof(RaidNormalSSA))).transform.Find("SSABase").gameObject.SetActive(false);
-            Placeholders.Fill(_raid, _data);
+            Blank.Fill(_raid, _data);
         }
 
         // The raid menu opened, its bosses read.
@@ -120,7 +120,7 @@ namespace Pluto.Tests
             Assert.NotNull(Server.Received("check_info_raid"));
             Assert.Equal(new[] { "1", "2" }, _data.RaidInfo.Select(r => r.Id).ToArray());
             Assert.Equal(3L, _data.CheckInfoRaidResponse.TicketNum);
-            Placeholders.RunUntil(() => GameObject.Find("SummonBtn1") != null, "the friend's boss listed");
+            Placeholders.RunUntil(() => Object.FindObjectOfType<RaidMenuRaidListBtn>() != null, "the friend's boss listed");
             Transform cell = GameObject.Find("SummonBtn1").transform;
             Assert.Equal("Friend", cell.Find("SummonPlayerFont").GetComponent<UILabel>().text);
             Assert.Equal("2", cell.GetComponent<RaidMenuRaidListBtn>().raidID);
@@ -133,7 +133,7 @@ namespace Pluto.Tests
         public void ASummonedBossIsChallengedOnTheSortie()
         {
             OpenTheRaidMenu();
-            Placeholders.RunUntil(() => GameObject.Find("SummonBtn0") != null, "the summon button");
+            Placeholders.RunUntil(() => Object.FindObjectOfType<RaidMenuRaidSummonsBtn>() != null, "the summon button");
             GameObject.Find("SummonBtn0").GetComponent<RaidMenuRaidSummonsBtn>().ChallengeBtnClick();
             Placeholders.RunUntil(() => Dialog("WarningRaidMenuSummons").activeSelf, "the summon's dialog");
             PlayerLoop.RunFrame();

@@ -44,19 +44,19 @@ namespace Pluto.Tests
             GameObject window = Placeholders.Add(Placeholders.Add(scene, "WebView"), "WebViewWindow", typeof(Pluto.Webview.WindowAnimation));
             Placeholders.Add(window, "WebViewContents", typeof(Pluto.Webview.WebViewContets));
             Placeholders.Add(scene, "MainHeader", typeof(Pluto.Raid.RaidAnimationController));
-            Placeholders.Fill(Placeholders.Add<TData>(scene, "RankingMenuData"), scene.GetComponent<SceneBase>());
+            Blank.Fill(Placeholders.Add<TData>(scene, "RankingMenuData"), scene.GetComponent<SceneBase>());
             GameObject list = Placeholders.Add(scene, "RankingList", typeof(UIPanel), typeof(UIScrollView));
             Placeholders.Add(list, "RankingGrid", typeof(UIGrid));
             GameObject cell = Placeholders.Add(Placeholders.Add(scene, "Prefabs"), "RankingCell", typeof(Blank));
             cell.transform.parent.gameObject.SetActive(false);
             Placeholders.Add(cell, "LeaderICN", typeof(UISprite), typeof(UIButton));
-            Placeholders.Fill(Placeholders.Add(cell, "HoldBtn", typeof(Blank), typeof(UIButton), typeof(TapReaction)).GetComponent<TapReaction>());
+            Blank.Fill(Placeholders.Add(cell, "HoldBtn", typeof(Blank), typeof(UIButton), typeof(TapReaction)).GetComponent<TapReaction>());
             Placeholders.Set(list.AddComponent<TList>(), "RankingObj", cell);
             GameObject sort = Placeholders.Add(scene, "SortButton", typeof(Blank));
-            Placeholders.Fill(sort.AddComponent<TapReaction>());
+            Blank.Fill(sort.AddComponent<TapReaction>());
             Placeholders.Add<UISprite>(sort, "BtnSort").atlas = atlas;
             sort.AddComponent<TSort>();
-            Placeholders.Fill(scene.GetComponent<SceneBase>());
+            Blank.Fill(scene.GetComponent<SceneBase>());
         }
 
         // The names on the list's cells, in the list's order.
@@ -112,7 +112,7 @@ namespace Pluto.Tests
             Application.LoadLevel("RaidRanking");
             Placeholders.RunUntil(() => _scene != null && Listed().Length == 3, "the ranking listed");
             GameObject button = Placeholders.Add(_scene, "RewardButton", typeof(Blank));
-            Placeholders.Fill(button.AddComponent<TapReaction>());
+            Blank.Fill(button.AddComponent<TapReaction>());
             var reward = button.AddComponent<RaidRank.RankingMenuRewardBtn>();
             PlayerLoop.RunFrame();
             reward.BtnClickAnim();

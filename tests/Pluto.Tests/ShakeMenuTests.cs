@@ -46,7 +46,7 @@ namespace Pluto.Tests
             GameObject select = Placeholders.Add(scene, "TradeMonsterSelect", typeof(Blank));
             GameObject row = Placeholders.Add(Placeholders.Add(Placeholders.Add(select, "MonsterList", typeof(Blank)), "IconGrid", typeof(Blank), typeof(UIGrid), typeof(UIWrapContent)), "Row0");
             for (int m = 0; m < 6; m++) Placeholders.Add(row, "Monster" + m, typeof(Blank));
-            Placeholders.Fill(_shake);
+            Blank.Fill(_shake);
         }
 
         void OpenTheShakeMenu()

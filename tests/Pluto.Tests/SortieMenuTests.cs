@@ -36,13 +36,13 @@ namespace Pluto.Tests
             if (scene.name != "SortieMenu") return;
             scene.name = "SortieMain";
             foreach (string root in new[] { "ForeignSel", "PartySel", "SortieDetails" }) Placeholders.Add(scene, root, typeof(Blank));
-            Placeholders.Fill(Placeholders.Add<ForeignIconCreate>(scene.transform.Find("ForeignSel/Panel").gameObject, "Icons"));
+            Blank.Fill(Placeholders.Add<ForeignIconCreate>(scene.transform.Find("ForeignSel/Panel").gameObject, "Icons"));
             Placeholders.Add(scene, "PartyScrollView");
             Placeholders.Atlas(scene, Placeholders.NumberSprites);
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
             Placeholders.Add(scene, "BundleData", typeof(SortieBundleLoad));
             _sortie = scene.GetComponent<SceneSortieMenu>();
-            _data = Placeholders.Fill(Placeholders.Add<SortieData>(scene, "SortieData"), _sortie);
+            _data = Blank.Fill(Placeholders.Add<SortieData>(scene, "SortieData"), _sortie);
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
             Placeholders.Set(_sortie, "_warningObjList", new System.Collections.Generic.List<GameObject>
@@ -52,7 +52,7 @@ namespace Pluto.Tests
                 Placeholders.Add(prefabs, "WarningStaminaGem", typeof(WarningBtnStaminaGem)),
                 Placeholders.Add(prefabs, "WarningStamina", typeof(WarningBtnStamina)),
             });
-            Placeholders.Fill(_sortie);
+            Blank.Fill(_sortie);
         }
 
         // The sortie for the stage the quest menu picked, up to its helpers.
@@ -82,7 +82,7 @@ namespace Pluto.Tests
             click.PartySelBtnClick();
             Placeholders.RunUntil(() => _sortie.transform.Find("PartySel").gameObject.activeSelf, "the party screen");
             GameObject enter = Placeholders.Add(_sortie.gameObject, "EnterButton", typeof(Blank));
-            Placeholders.Fill(enter.AddComponent<TapReaction>());
+            Blank.Fill(enter.AddComponent<TapReaction>());
             var button = enter.AddComponent<SortieEnterBtn>();
             PlayerLoop.RunFrame();
             button.OnEnterBtn();

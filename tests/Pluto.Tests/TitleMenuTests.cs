@@ -31,14 +31,14 @@ namespace Pluto.Tests
             {
                 GameObject window = Placeholders.Add(scene, "WebViewWindow");
                 var contents = Placeholders.Add<WebViewContets>(window, "WebViewContents");
-                _webView = Placeholders.Fill(Placeholders.Add<BootWebView>(scene, "WebView"), window, contents);
-                var menu = Placeholders.Fill(scene.GetComponent<SceneTitleMenu>(), _webView);
+                _webView = Blank.Fill(Placeholders.Add<BootWebView>(scene, "WebView"), window, contents);
+                var menu = Blank.Fill(scene.GetComponent<SceneTitleMenu>(), _webView);
                 Placeholders.Add(scene, "TitleMenuTitle");
                 Placeholders.Add(scene, "TitleMenuTransfer");
                 Placeholders.Add<DialogCommon>(Placeholders.Add(scene, "WarningTransfer", typeof(WarningTransfer)), "Dialog").gameObject.SetActive(false);
                 Placeholders.Add<DialogCommon>(Placeholders.Add(scene, "WarningNoInput"), "Dialog").gameObject.SetActive(false);
                 Placeholders.Add(scene, "TouchScreenFont", typeof(TitleTimer));
-                Placeholders.Fill(Placeholders.Add<TitleMenuData>(scene, "TitleMenuData"), menu);
+                Blank.Fill(Placeholders.Add<TitleMenuData>(scene, "TitleMenuData"), menu);
                 GameObject input = Placeholders.Add(scene, "TransConfirmInput");
                 Placeholders.Add(input, "InputPW1", typeof(UIInput));
                 Placeholders.Add(input, "InputPW2", typeof(UIInput));

@@ -35,7 +35,7 @@ namespace Pluto.Tests
             Placeholders.Add(typed, "InputPW1", typeof(UIInput));
             Placeholders.Add(typed, "InputPW2", typeof(UIInput));
             Placeholders.Add(typed, "MainOKButton", typeof(TransferMenuOKBtn), typeof(TransferMenuHomeBtn));
-            Placeholders.Fill(new GameObject("TransferMenuData").AddComponent<TransferMenuData>(), _menu);
+            Blank.Fill(new GameObject("TransferMenuData").AddComponent<TransferMenuData>(), _menu);
             _menuObject.SetActive(true);
         }
 

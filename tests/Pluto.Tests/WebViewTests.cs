@@ -18,7 +18,7 @@ namespace Pluto.Tests
         public void Dispose()
         {
             Object.DestroyImmediate(_root);
-            for (GameObject view; (view = GameObject.Find("WebViewObject")) != null;) Object.DestroyImmediate(view);
+            foreach (WebViewObject view in Object.FindObjectsOfType(typeof(WebViewObject))) Object.DestroyImmediate(view.gameObject);
         }
 
         [Fact]
@@ -29,7 +29,7 @@ namespace Pluto.Tests
             GameObject window = Placeholders.Add(viewObject, "WebViewWindow", typeof(WindowAnimation));
             var contents = Placeholders.Add<WebViewContets>(window, "WebViewContents");
             Placeholders.Add(window, "CloseButton", typeof(BoxCollider), typeof(UIWidget), typeof(WebViewCloseBtn));
-            var home = Placeholders.Fill(Placeholders.Add<HomeWebView>(_root, "HomeWebView"), viewObject, contents, window.GetComponent<WindowAnimation>());
+            var home = Blank.Fill(Placeholders.Add<HomeWebView>(_root, "HomeWebView"), viewObject, contents, window.GetComponent<WindowAnimation>());
 
             home.ShowWebView(HomeWebView.WebType.HELP);
             Assert.Equal(Urls.WebViewHelp, contents.WebURL);
