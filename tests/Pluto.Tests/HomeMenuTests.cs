@@ -4,6 +4,7 @@ using Pluto.Menu;
 using Pluto.Network;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 using Server = PlutoServer.Server;
 
 namespace Pluto.Tests
@@ -119,6 +120,25 @@ namespace Pluto.Tests
             Assert.Equal("1", _messageButton.transform.Find("Sprite/Label").GetComponent<UILabel>().text); // its unread message
 
             Placeholders.RunUntil(() => { _home.OnClickMonster(); return Director.TransitionBase.NextScene == "MonsterBox"; }, "the monster box");
+        }
+
+        // The notice (the web view's top page) shows on the way home from the title only: home again from the monster
+        // box, which the transition loads itself, it does not.
+        [Fact]
+        public void TheNoticeShowsOnTheWayFromTheTitleOnly()
+        {
+            Application.LoadLevel("TitleMenu");
+            PlayerLoop.RunFrame();
+            LoadHomeUpToTheLoginBonus().OnYes();
+            var notice = _home.transform.Find("m_webView/normalWindow").GetComponent<Pluto.Webview.WindowAnimation>();
+            Placeholders.RunUntil(() => notice.ShowWebViewFlag, "the notice");
+            notice.HideAnim(0f);
+            Placeholders.RunUntil(() => { _home.OnClickMonster(); return Application.loadedLevelName == "MonsterBox"; }, "the monster box");
+            var box = Object.FindObjectOfType<SceneMonsterBox>();
+            Placeholders.RunUntil(() => box.NowRootId == SceneMonsterBox.MONSTERBOX_ROOT_ID.MONSTER_MENU, "the box's menu");
+            box.root_id = SceneMonsterBox.MONSTERBOX_ROOT_ID.HOME;
+            Placeholders.RunUntil(() => Application.loadedLevelName == "HomeMenu" && _presentButton.activeSelf, "home again, past the notice");
+            Assert.False(_home.transform.Find("m_webView/normalWindow").GetComponent<Pluto.Webview.WindowAnimation>().ShowWebViewFlag);
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Pluto.Tests
             _prefabs = new GameObject("RaidPrefabs");
             _prefabs.SetActive(false);
             Object.DontDestroyOnLoad(_prefabs);
-            Application.SceneContents = Contents;
+            Application.SceneContents = scene => { Contents(scene); SortieMenuTests.Contents(scene); };
             Application.BundleContents = Bundle;
             Placeholders.Connect();
             RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
@@ -92,7 +92,7 @@ namespace Pluto.Tests
             GameObject summons = Placeholders.Add(scene, "WarningRaidMenuSummons", typeof(Blank));
             Button<RaidMenuSummonsBtnClick>(summons, "SummonButton");
             GameObject challenge = Placeholders.Add(scene, "WarningRaidMenuFirstChallenge", typeof(Blank));
-            Button<RaidMenuChallengeBtnClick>(challenge, "ChallengeButton");
+            Button<RaidMenuFirstChallengeBtnClick>(challenge, "ChallengeButton");
             GameObject relief = Placeholders.Add(scene, "WarningRaidMenuRelief", typeof(Blank));
             Button<ReliefBtnClick>(relief, "AgreeButton");
             var others = new[] { "WarningNoTicket", "WarningSendRequestRescue", "WarningRaidMenuChallenge", "WarningBravo" }.Select(d => Placeholders.Add(scene, d, typeof(Blank)));
@@ -128,7 +128,9 @@ namespace Pluto.Tests
         }
 
         // The summon button shows the boss to summon; its dialog, with a ticket, sends /summon_raid; the summon's show
-        // played, the first challenge's dialog comes, and its challenge takes the summoned boss to the sortie.
+        // played, the first challenge's dialog comes, and its challenge (normal attack, not full power) takes the
+        // summoned boss to the sortie, which sends /start_raid with the boss, the attack and the helper, and asks for
+        // the Battle scene.
         [Fact]
         public void ASummonedBossIsChallengedOnTheSortie()
         {
@@ -140,13 +142,20 @@ namespace Pluto.Tests
             Dialog("WarningRaidMenuSummons").GetComponentInChildren<RaidMenuSummonsBtnClick>().BtnClickAnim();
             Placeholders.RunUntil(() => Server.Received("summon_raid") != null, "the summon sent");
             Placeholders.RunUntil(() => Dialog("WarningRaidMenuFirstChallenge").activeSelf, "the first challenge's dialog");
-            Assert.Equal("1", _data.SummonRaidResponse.SummonRaid.Id);
+            string summoned = _data.SummonRaidResponse.SummonRaid.Id;
 
             PlayerLoop.RunFrame();
-            Dialog("WarningRaidMenuFirstChallenge").GetComponentInChildren<RaidMenuChallengeBtnClick>().FirstBtnClickAnim();
+            Dialog("WarningRaidMenuFirstChallenge").GetComponentInChildren<RaidMenuFirstChallengeBtnClick>().FirstBtnClickAnim();
             Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "SortieMenu", "the sortie");
-            Assert.Equal("1", Director.GameData.GetRaidWork().RaidID);
             Assert.True(Director.GameData.GetRaidWork().IsFirstRaid);
+            Placeholders.RunUntil(() => SortieMenuTests.Sortie != null && SortieMenuTests.HelperIcon("2001") != null, "the sortie's helpers");
+            SortieMenuTests.StartWith("2001");
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Battle", "the boss's battle");
+            var sent = Server.Received("start_raid");
+            Assert.Equal(summoned, (string)sent["boss_id"]);
+            Assert.Equal((long)gv.RaidAttackType.Normal, (long)sent["attack_type"]);
+            Assert.Equal("2001", (string)sent["friend_id"]);
+            Assert.Null(Server.Received("start_mission"));
         }
 
         // Three tickets a player: with none left, the summon's dialog warns and sends nothing; the server, asked all the

@@ -127,6 +127,18 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Stored("3003") != null && Stored("1003").DeleteFlag, "the monsters moved");
         }
 
+        // An empty place of the trade's row pressed: no monster is chosen, and the menu waits on for one.
+        [Fact]
+        public void AnEmptyPlaceOfTheTradeRowChoosesNothing()
+        {
+            OpenTheShakeMenu();
+            _shake.onClickTrade();
+            Placeholders.RunUntil(() => _shake.isState("TradeMonsterSelect") && _shake.IsEnableClick, "the monsters to offer");
+            _shake.onClickMonsterSelect(_shake.GetComponentsInChildren<ShakeMonsterIcon>().First(i => i.MemberMonster == null).gameObject);
+            PlayerLoop.RunFrames(5);
+            Assert.True(_shake.isState("TradeMonsterSelect") && _shake.IsEnableClick);
+        }
+
         // A friend made by shaking: the friends' shake with the partner found, the partner chosen and agreeing, the
         // request made (/start_shake_friend, /shake_friend): the partner is among the player's friends, and the
         // friendship confirmed.

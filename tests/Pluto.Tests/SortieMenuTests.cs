@@ -5,6 +5,7 @@ using Pluto.Network;
 using Pluto.Sortie;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 using Server = PlutoServer.Server;
 
 namespace Pluto.Tests
@@ -12,9 +13,6 @@ namespace Pluto.Tests
     // The sortie (SortieMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
     public class SortieMenuTests : IDisposable, TutorialListener.IEventListener, CheckInfoQuestListener.IEventListener
     {
-        SceneSortieMenu _sortie;
-        SortieData _data;
-
         public SortieMenuTests()
         {
             Placeholders.NewDevice();
@@ -31,7 +29,7 @@ namespace Pluto.Tests
         public void Dispose() { Application.SceneContents = null; }
 
         // The scene's objects that the scripts look for, as blank placeholders.
-        void Contents(GameObject scene)
+        internal static void Contents(GameObject scene)
         {
             if (scene.name != "SortieMenu") return;
             scene.name = "SortieMain";
@@ -41,19 +39,22 @@ namespace Pluto.Tests
             Placeholders.Atlas(scene, Placeholders.NumberSprites);
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
             Placeholders.Add(scene, "BundleData", typeof(SortieBundleLoad));
-            _sortie = scene.GetComponent<SceneSortieMenu>();
-            _data = Blank.Fill(Placeholders.Add<SortieData>(scene, "SortieData"), _sortie);
+            var sortie = scene.GetComponent<SceneSortieMenu>();
+            Blank.Fill(Placeholders.Add<SortieData>(scene, "SortieData"), sortie);
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            Placeholders.Set(_sortie, "_warningObjList", new System.Collections.Generic.List<GameObject>
+            Placeholders.Set(sortie, "_warningObjList", new System.Collections.Generic.List<GameObject>
             {
                 Placeholders.Add(prefabs, "WarningStaminaUse", typeof(WarningBtnStaminaUse)),
                 Placeholders.Add(prefabs, "WarningStaminaMax"),
                 Placeholders.Add(prefabs, "WarningStaminaGem", typeof(WarningBtnStaminaGem)),
                 Placeholders.Add(prefabs, "WarningStamina", typeof(WarningBtnStamina)),
             });
-            Blank.Fill(_sortie);
+            Blank.Fill(sortie);
         }
+
+        // The sortie's scene class.
+        internal static SceneSortieMenu Sortie { get { return Object.FindObjectOfType<SceneSortieMenu>(); } }
 
         // The sortie for the stage the quest menu picked, up to its helpers.
         void LoadTheSortieFor(string area, string stage)
@@ -61,27 +62,27 @@ namespace Pluto.Tests
             Director.GameData.MissionInfo.AreaId = area;
             Director.GameData.MissionInfo.StageId = stage;
             Director.GameData.MissionInfo.Difficulty = 1;
-            _sortie = null;
             Application.LoadLevel("SortieMenu");
-            Placeholders.RunUntil(() => _sortie != null && HelperIcon("2001") != null, "the sortie's helpers");
+            PlayerLoop.RunFrame();
+            Placeholders.RunUntil(() => HelperIcon("2001") != null, "the sortie's helpers");
         }
 
         // The helper's icon on the helpers' list.
-        OtherUserIconData HelperIcon(string userId)
+        internal static OtherUserIconData HelperIcon(string userId)
         {
-            return _sortie.GetComponentsInChildren<OtherUserIconData>().FirstOrDefault(d => d.name == "FriendBg" && d.OtherUserData.baseData.UserId == userId);
+            return Sortie.GetComponentsInChildren<OtherUserIconData>().FirstOrDefault(d => d.name == "FriendBg" && d.OtherUserData.baseData.UserId == userId);
         }
 
         // Picks the helper, then presses the party screen's start button, as the player does.
-        void StartWith(string helper)
+        internal static void StartWith(string helper)
         {
             OtherUserIconData icon = HelperIcon(helper);
             SortieBtnClick click = icon.GetComponent<SortieBtnClick>();
             icon.GetComponent<TapReaction>();
             PlayerLoop.RunFrame();
             click.PartySelBtnClick();
-            Placeholders.RunUntil(() => _sortie.transform.Find("PartySel").gameObject.activeSelf, "the party screen");
-            GameObject enter = Placeholders.Add(_sortie.gameObject, "EnterButton", typeof(Blank));
+            Placeholders.RunUntil(() => Sortie.transform.Find("PartySel").gameObject.activeSelf, "the party screen");
+            GameObject enter = Placeholders.Add(Sortie.gameObject, "EnterButton", typeof(Blank));
             Blank.Fill(enter.AddComponent<TapReaction>());
             var button = enter.AddComponent<SortieEnterBtn>();
             PlayerLoop.RunFrame();
@@ -117,31 +118,13 @@ namespace Pluto.Tests
 
             LoadTheSortieFor("1", "2");
             StartWith("2001");
-            Placeholders.RunUntil(() => _sortie.transform.Find("WarningStaminaUse") != null, "the stamina warning");
+            Placeholders.RunUntil(() => Sortie.transform.Find("WarningStaminaUse") != null, "the stamina warning");
             Assert.Equal(5, gv.Instance.My.Stamina);
 
             PlayerLoop.RunFrame();
-            _sortie.transform.Find("WarningStaminaUse").GetComponent<WarningBtnStaminaUse>().OnYesClick();
+            Sortie.transform.Find("WarningStaminaUse").GetComponent<WarningBtnStaminaUse>().OnYesClick();
             Placeholders.RunUntil(() => Director.UserData.ItemTable.ToList().Any(i => i.ItemId == Pluto.Model.Item.Id.StaminaDrink && i.Count == 1), "one drink fewer");
             Assert.Equal(Pluto.Model.Item.Id.StaminaDrink, (string)Server.Received("use_item")["item_id"]);
-        }
-
-        // The raid boss the raid menu challenged (normal attack, not full power): the sortie sends /start_raid with the
-        // boss, the attack, the party and the helper, and asks for the Battle scene.
-        [Fact]
-        public void ARaidChallengeFromTheRaidMenuStartsTheBossBattle()
-        {
-            typeof(Director).GetField("_thisScene", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, "RaidMenu");
-            Director.GameData.GetRaidWork().RaidID = "1";
-            LoadTheSortieFor("1", "1");
-            StartWith("2001");
-            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Battle", "the boss's battle");
-
-            var sent = Server.Received("start_raid");
-            Assert.Equal("1", (string)sent["boss_id"]);
-            Assert.Equal((long)gv.RaidAttackType.Normal, (long)sent["attack_type"]);
-            Assert.Equal("2001", (string)sent["friend_id"]);
-            Assert.Null(Server.Received("start_mission"));
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }

@@ -346,6 +346,12 @@ public class Director : SingletonBase<Director>
         get { TrackScene_(); return _prevScene; }
     }
 
+    // シーンが読み込まれるたびに記録する (どの遷移で読み込まれても)
+    private void OnLevelWasLoaded(int level)
+    {
+        TrackScene_();
+    }
+
     private static void TrackScene_()
     {
         string now = Application.loadedLevelName;

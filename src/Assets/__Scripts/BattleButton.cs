@@ -25,9 +25,11 @@ namespace Pluto.Battle {
 			gameObject.SetActive(value);
 		}
 
-		// 押されたとき
+		// 押されたとき (速さの切り替えの音は BattleFastModeUI が切り替わったときに鳴らす)
 		public void OnDone() {
-			Director.SoundManager.Play("se_button_decide");
+			if (_id != Ids.FastMode) {
+				Director.SoundManager.Play("se_button_decide");
+			}
 		}
 	}
 }

@@ -354,7 +354,7 @@ public class BattleCamera : MonoBehaviour
 		_swipeOffset = Vector3.Lerp(_swipeOffset, Vector3.zero, r);
 	}
 
-	// カメラの位置が決まった後に OnCameraFixed を受け取る (毎フレーム登録し直す)
+	// カメラの位置が決まった後に OnCameraFixed を受け取る (毎フレーム登録し直す; 主人公が決まるまでは位置が決まらない)
 	private void RegisterCallback(GameObject go)
 	{
 		if (go != null && !_callbacks.Contains(go)) {
@@ -563,7 +563,7 @@ public class BattleCamera : MonoBehaviour
 		GameObject[] callbacks = _callbacks.ToArray();
 		_callbacks.Clear();
 		foreach (GameObject go in callbacks) {
-			if (go != null) {
+			if (go != null && _playerObject != null) {
 				go.SendMessage("OnCameraFixed", null, SendMessageOptions.DontRequireReceiver);
 			}
 		}

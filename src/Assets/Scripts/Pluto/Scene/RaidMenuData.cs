@@ -236,12 +236,13 @@ public class RaidMenuData : ScenePlutoBase
 		});
 	}
 
-	// ボスの召喚 (summon_raid): 召喚の演出へ
+	// ボスの召喚 (summon_raid): 召喚したボスをレイドの作業に持ち、召喚の演出へ
 	public void OnServerSummonConnector_()
 	{
 		Connect_(() => RequestHelper.summonRaid(this), () => {
 			SummonLastTime = SummonRaidResponse.SummonRaid.LastTime;
 			InfoRaidID = SummonRaidResponse.SummonRaid.Id;
+			Director.GameData.GetRaidWork().RaidID = InfoRaidID;
 			InfoRaidHP = SummonRaidResponse.SummonRaid.Hp;
 			Scene.WarningDisp(false, "WarningRaidMenuSummons");
 			Scene.ShowSkipCover();

@@ -3,7 +3,7 @@ using System;
 
 public class RaidSSA : MonoBehaviour
 {
-	private OneShotSSA _raidSSA = null;
+	private SojournSSA _raidSSA = null;
 	private Script_SpriteStudio_PartsRoot _raidSSPR = null;
 	private Script_SpriteStudio_DrawManagerView _raidDMV = null;
 	
@@ -58,7 +58,7 @@ public class RaidSSA : MonoBehaviour
 			if( prefab != null )
 			{
 				// 他のアニメーションのプレートにより　回り込んで再生される
-				_raidSSA = OneShotSSA.Factory( prefab );
+				_raidSSA = SojournSSA.Factory( prefab );
 				
 				if( _raidSSA != null )
 				{
