@@ -82,7 +82,9 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-    public string text { get; set; } = string.Empty;
+    [SerializeField] string mText = string.Empty;
+
+    public string text { get { return mText; } set { mText = value; } }
 
     /// <summary>The space between the lines of the text, in pixels.</summary>
     public int spacingY { get; set; }

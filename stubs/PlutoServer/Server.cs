@@ -1,6 +1,7 @@
 // Stand-in for the game server: listens where NetworkConfig's "Local Sandbox" points (API on 8080 under
-// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. No game rules but the
-// stamina a mission takes; it keeps only each device's player (the last user row answered to it), which its next
+// /index.php/api, asset bundles on 8082) and answers each API from answers/<name>.json. Its few rules (the stamina
+// a mission takes, a continue's drink or gem, the raid tickets, the tutorial's flags, the trade, the ranking's places,
+// the library's entries asked) are those whose results a job's screen shows; it keeps only each device's player (the last user row answered to it), which its next
 // login hands back, its monsters, friends, friend requests, gifts, items and stages (the rows answered to it, which
 // answers name by the ids sent; /change_monster_flag sets a monster's lock), and the campaign codes each device
 // entered: a code is taken once. /search_friend finds a player it knows by friend code.
@@ -225,6 +226,7 @@ namespace PlutoServer
                     if (name == "change_monster_flag") FlagMonsters(result, Text(request["session_id"]), request["data"]);
                     if (name == "tutorial") SeeTutorial(result, Text(request["session_id"]), request["data"]);
                     if (name == "get_ranking") Rank(result, Text(request["session_id"]), request["data"]);
+                    if (name == "get_monster_library") Library(result, request["data"]);
                     if (name == "end_trade") Trade(result, Text(request["session_id"]));
                     if (name == "check_info_raid") result["ticket_num"] = RaidTickets - TicketsUsed(Text(request["session_id"]));
                     if (name == "login") LogIn(result, Text(request["data"]?["system_info"]?["device_unique_identifier"]));
@@ -596,6 +598,21 @@ namespace PlutoServer
             }
             result["ranking"] = ranked;
             result["ranking_count"] = ranked.Count;
+        }
+
+        // /get_monster_library: the library's entries from the index asked, as many as asked.
+        static void Library(JsonNode result, JsonNode data)
+        {
+            JsonArray entries = result?["library_monster"] as JsonArray;
+            if (entries == null || data?["index"] == null || data["count"] == null) return;
+            long index = (long)data["index"], count = (long)data["count"];
+            var asked = new JsonArray();
+            foreach (JsonNode entry in entries)
+            {
+                long at = (long)entry["library_index"];
+                if (at >= index && at < index + count) asked.Add(entry.DeepClone());
+            }
+            result["library_monster"] = asked;
         }
 
         // Replaces each string "$data.<field>" by the request's data field of that name (a dotted name goes

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application. The player is this machine; persistentDataPath is a folder the
+// Stand-in for the Unity engine: Application. The player is LinuxPlayer unless set; persistentDataPath is a folder the
 // host program chooses (by default one under the system's temporary folder). There is no browser: OpenURL opens
 // nothing and keeps the address.
 using System.IO;
@@ -33,8 +33,8 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>The player the game runs in: this machine's, unless the host or a test names another (the game's
-        /// store is Google Play's, on Android).</summary>
+        /// <summary>The player the game runs in: LinuxPlayer whatever the machine, unless the host or a test names
+        /// another (the game's store is Google Play's, on Android).</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
         /// <summary>The address last given to OpenURL; null until one is.</summary>

@@ -50,31 +50,7 @@ namespace Pluto.Tests
 
         GameObject Prefab(string name, params Type[] components) { return Placeholders.Add(_prefabs, name, components); }
 
-        // A sequence of the unit (a prefab of its own), ending after its frames (0: never).
-        GameObject Sequence(GameObject unit, string name, int endFrame)
-        {
-            GameObject seq = Prefab(name, typeof(PLSeqCtrl));
-            Placeholders.Set(seq.GetComponent<PLSeqCtrl>(), "_endFrame", endFrame);
-            unit.GetComponent<PLBtlUnit>().SeqList.GetList().Add(new PLObjSeqPair(name, seq));
-            return seq;
-        }
-
-        // A unit: its body, image, hit box, sight and locator, and the sequences the battle plays.
-        GameObject Unit(string name)
-        {
-            GameObject go = Prefab(name, typeof(Rigidbody2D));
-            Placeholders.Add(Placeholders.Add(go, "Offset"), "Image", typeof(SpriteRenderer));
-            Placeholders.Add<BoxCollider2D>(go, "Collision").isTrigger = true;
-            Placeholders.Add(go, "Shape");
-            Placeholders.Add(go, "Sight", typeof(PLSight));
-            GameObject locator = Placeholders.Add(go, "Locator");
-            Placeholders.Add(locator, "Center_flat");
-            Placeholders.Add(locator, "LocatorOverhead");
-            go.AddComponent<PLBtlUnit>();
-            foreach (string seq in new[] { "Idle", "Enter", "Attack", "Tap", "Chain", "Damage", "Dead", "Win", "Pull", "GameOver", "Continue" })
-                Sequence(go, seq, seq == "Idle" ? 0 : 20);
-            return go;
-        }
+        GameObject Unit(string name) { return Placeholders.Unit(_prefabs, name); }
 
         // A ball: its attack (on touching an enemy) looks for enemies' bodies for 10 frames and gives each it meets a
         // hit that deals damage.
@@ -85,7 +61,7 @@ namespace Pluto.Tests
             var intersect = Placeholders.Add<BoxCollider2D>(attack, "Intersect");
             intersect.isTrigger = true;
             Placeholders.Set(Placeholders.Set(intersect.gameObject.AddComponent<PLCmdIntersect>(), "_isTriggerEnemy", true), "_passiveSeq", "Hit");
-            Placeholders.Add<PLCmdParam>(Sequence(go, "Hit", 20), "Param");
+            Placeholders.Add<PLCmdParam>(Placeholders.Sequence(_prefabs, go, "Hit", 20), "Param");
             return go;
         }
 

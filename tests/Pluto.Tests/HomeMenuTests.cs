@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Pluto.Menu;
+using Pluto.Engine;
 using Pluto.Network;
 using UnityEngine;
 using Xunit;
@@ -18,18 +19,28 @@ namespace Pluto.Tests
         DialogCommon _dialog;
         SceneOptionMenu _option;
         SceneUserMenu _user;
+        readonly GameObject _prefabs;
 
-        // A player past the tutorial, on a device of its own.
+        // A player past the tutorial, on a device of its own; the bundle of the party's unit holds its prefab.
         public HomeMenuTests()
         {
             Placeholders.NewDevice();
+            _prefabs = new GameObject("Bundles");
+            _prefabs.SetActive(false);
+            Object.DontDestroyOnLoad(_prefabs);
+            Application.BundleContents = name => name == "101" ? new Object[] { Placeholders.Unit(_prefabs, name) } : null;
             Application.SceneContents = Contents;
             Placeholders.Connect();
             RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
             Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
         }
 
-        public void Dispose() { Application.SceneContents = null; }
+        public void Dispose()
+        {
+            Application.SceneContents = null;
+            Application.BundleContents = null;
+            Object.DestroyImmediate(_prefabs);
+        }
 
         // The scene's objects that the scripts look for, as blank placeholders.
         void Contents(GameObject scene)
@@ -56,6 +67,7 @@ namespace Pluto.Tests
             Placeholders.Set(_home, "m_presentBt", _presentButton);
             Placeholders.Set(_home, "m_messageBt", _messageButton);
             Placeholders.Set(_home, "_dialog", _dialog = Dialog(scene));
+            Placeholders.Set(_home, "m_PartyRoot", Enumerable.Range(0, 5).Select(i => Placeholders.Add(scene, "PartyRoot" + i)).ToList());
             // My page's option menu (its BGM slider and two notification toggles) and user menu (its inputs).
             _option = Placeholders.Add<SceneOptionMenu>(scene, "OptionMenu");
             GameObject optionRoot = Placeholders.Add(_option.gameObject, "OptionMenuRoot", typeof(Blank));
@@ -114,6 +126,8 @@ namespace Pluto.Tests
             Assert.Equal("HomeGetItemLoginBonus", bonus.Id);
             Assert.Equal("1000", bonus.MessageArgs[1]); // the coins of get_login_bonus
             bonus.OnYes();
+            // the party's leader (party 0, slot 0 of the party rows) placed on the home
+            Assert.Contains((PLBtlUnit[])Object.FindObjectsOfType(typeof(PLBtlUnit)), u => u.IsStandalone && u.name.StartsWith("101"));
 
             Placeholders.RunUntil(() => _presentButton.activeSelf && _messageButton.activeSelf, "the present and message counts");
             Assert.Equal("1", _presentButton.transform.Find("Sprite/Label").GetComponent<UILabel>().text); // the login's gift table

@@ -130,7 +130,7 @@ namespace Pluto.Tests
             GoTo(SceneMonsterBox.MONSTERBOX_ROOT_ID.MONSTER_DETAILS);
             GoTo(SceneMonsterBox.MONSTERBOX_ROOT_ID.MONSTER_MENU);
 
-            Assert.Equal("1002", (string)Server.Received("change_party")["party_member"][0]["user_monster_id"]);
+            Assert.Equal("1002", (string)Server.Received("change_party")["party_member"][1]["user_monster_id"]);
             Party stored = null;
             Database.Instance.get<Party>(r => stored = r, new Column("party_no", "0"), new Column("slot_no", "1", Column.ConditionType.Equal, Column.ConjuctionType.And));
             Assert.Equal("1002", stored.UserMonsterId);
@@ -209,12 +209,12 @@ namespace Pluto.Tests
         }
 
         // Selling: a monster picked on the sale list, confirmed in the sale's warning, sent with /sell_monster and
-        // gone from the tables.
+        // gone from the tables; the player's coins up by what the sale got.
         [Fact]
         public void SellingSendsThePickedMonsterAndTheAnswerTakesItAway()
         {
-            Console.SetError(Console.Out);
             LoadTheBox();
+            long coins = gv.Instance.My.Coin;
             Part<SellMonsterIconCreate>("SellMonster");
             Press(b => b.ReturnSellMonsterBtnClick(), SceneMonsterBox.MONSTERBOX_ROOT_ID.SELL_MONSTER);
             Placeholders.RunUntil(() => Icon("SellMonster", "1004") != null, "the monsters for sale");
@@ -226,6 +226,7 @@ namespace Pluto.Tests
 
             Assert.Equal(new[] { "1004" }, Server.Received("sell_monster")["sell_monster_ids"].AsArray().Select(id => (string)id));
             Assert.True(Stored("1004").DeleteFlag);
+            Assert.Equal(coins + 100, gv.Instance.My.Coin); // the answer's get_coin
         }
 
         // A rare monster (rarity 3) as a power-up material, or for sale, is warned of before anything is sent; the
@@ -270,10 +271,10 @@ namespace Pluto.Tests
             Press(b => b.ReturnIllustratedSelBtnClick(), SceneMonsterBox.MONSTERBOX_ROOT_ID.ILLUSTRATED_SEL);
             Assert.Equal(new[] { "1001", "1002", "1003", "0" }, Ids(_box.SortMonsterList));
 
-            _box.DetailsMonster = _box.SortMonsterList[0];
+            _box.DetailsMonster = _box.SortMonsterList[1];
             GoTo(SceneMonsterBox.MONSTERBOX_ROOT_ID.MONSTER_DETAILS);
-            Assert.Equal(1L, (long)Server.Received("get_monster_library")["index"]);
-            Assert.Equal("Slime", _box.DetailsMonster.Name);
+            Assert.Equal(2L, (long)Server.Received("get_monster_library")["index"]);
+            Assert.Equal("Fire Imp", _box.DetailsMonster.Name);
             Assert.Equal(30, _box.DetailsMonster.MaxLevel);
         }
 

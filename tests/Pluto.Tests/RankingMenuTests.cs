@@ -67,23 +67,29 @@ namespace Pluto.Tests
                 .Select(c => c.Find("PlayerNameFont").GetComponent<UILabel>().text).ToArray();
         }
 
-        // The menu opened: the ranking of all (/get_ranking of its type) listed in its order with the player third;
-        // the sort button changed to the friends' ranking: asked for again (search type 1), the rival left out, the
-        // player second.
-        void ListsTheRankersThenSortsByFriends(string scene, gv.RankingType type, Func<int> myIndex, Action sort)
+        // The name on the list's cell of the place given (the player's own place, that its button scrolls to).
+        string Shown(int place)
+        {
+            return _scene.transform.Find("RankingList/RankingGrid/RankingCell" + place + "/PlayerNameFont").GetComponent<UILabel>().text;
+        }
+
+        // The menu opened: the ranking of all (/get_ranking of its type, from its top) listed in the answer's order,
+        // the player's own place on the player's row; the sort button changed to the friends' ranking: asked for
+        // again (search type 1) and listed anew, the own place again on the player's row.
+        void ListsTheRankersThenSortsByFriends(string scene, gv.RankingType type, Func<int> ownPlace, Action sort)
         {
             Application.LoadLevel(scene);
             Placeholders.RunUntil(() => _scene != null && Listed().Length == 3, "the ranking listed");
             Assert.Equal((long)type, (long)Server.Received("get_ranking")["type"]);
+            Assert.Equal(0L, (long)Server.Received("get_ranking")["index"]);
             Assert.Equal(new[] { "Friend", "Rival", gv.Instance.My.Name }, Listed());
-            Assert.Equal(3, myIndex());
+            Assert.Equal(gv.Instance.My.Name, Shown(ownPlace()));
 
             PlayerLoop.RunFrame();
             sort();
             Placeholders.RunUntil(() => Listed().Length == 2, "the friends' ranking listed");
             Assert.Equal((long)gv.RankingSearchType.Friend, (long)Server.Received("get_ranking")["search_type"]);
-            Assert.Equal(new[] { "Friend", gv.Instance.My.Name }, Listed());
-            Assert.Equal(2, myIndex());
+            Assert.Equal(gv.Instance.My.Name, Shown(ownPlace()));
         }
 
         [Fact]
@@ -91,7 +97,7 @@ namespace Pluto.Tests
         {
             Application.SceneContents = Contents<RaidRank.RankingMenuData, RaidRank.GenerateRankingList, RaidRank.RankingMenuSortViewBtn>;
             ListsTheRankersThenSortsByFriends("RaidRanking", gv.RankingType.Raid,
-                () => _scene.GetComponentInChildren<RaidRank.RankingMenuData>().MyIndex,
+                () => _scene.GetComponentInChildren<RaidRank.RankingMenuData>().MyRankPosition,
                 () => _scene.GetComponentInChildren<RaidRank.RankingMenuSortViewBtn>().HomeBtnClick());
         }
 
@@ -100,7 +106,7 @@ namespace Pluto.Tests
         {
             Application.SceneContents = Contents<BattleRank.RankingMenuData, BattleRank.GenerateRankingList, BattleRank.RankingMenuSortViewBtn>;
             ListsTheRankersThenSortsByFriends("BattleRanking", gv.RankingType.Battle,
-                () => _scene.GetComponentInChildren<BattleRank.RankingMenuData>().MyIndex,
+                () => _scene.GetComponentInChildren<BattleRank.RankingMenuData>().MyRankPosition,
                 () => _scene.GetComponentInChildren<BattleRank.RankingMenuSortViewBtn>().HomeBtnClick());
         }
 

@@ -88,6 +88,7 @@ namespace Pluto.Tests
         [Fact]
         public void AShakeGachaDrawIsStored()
         {
+            Assert.Null(Stored("1006"));
             OpenTheShakeMenu();
             _shake.onClickGacha();
             Placeholders.RunUntil(() => _shake.isState("Matching"), "the gacha's shake");
@@ -97,7 +98,7 @@ namespace Pluto.Tests
             EventDelegate.Execute(partner.Find("Button").GetComponent<UIButton>().onClick);
             Placeholders.RunUntil(() => Server.Received("draw_shake_gacha") != null, "the draw");
             Assert.Equal("2001", Server.Received("select_shake")["target_user_id"].ToString());
-            Placeholders.RunUntil(() => Stored("1003") != null, "the monster drawn stored");
+            Placeholders.RunUntil(() => Stored("1006") != null, "the monster drawn stored");
         }
 
         // A rare monster of the player's (drawn at the shake gacha before) offered in a trade with the partner found:
@@ -108,23 +109,25 @@ namespace Pluto.Tests
         public void ATradeMovesTheMonsters()
         {
             RequestHelper.drawShakeGacha(this);
-            Placeholders.RunUntil(() => Stored("1003") != null, "a rare monster of the player's");
+            Placeholders.RunUntil(() => Stored("1006") != null, "a rare monster of the player's");
             OpenTheShakeMenu();
             _shake.onClickTrade();
             Placeholders.RunUntil(() => _shake.isState("TradeMonsterSelect") && _shake.IsEnableClick, "the monsters to offer");
-            GameObject icon = _shake.GetComponentsInChildren<ShakeMonsterIcon>().First(i => i.MemberMonster != null && i.MemberMonster.Id == "1003").gameObject;
+            GameObject icon = _shake.GetComponentsInChildren<ShakeMonsterIcon>().First(i => i.MemberMonster != null && i.MemberMonster.Id == "1006").gameObject;
             _shake.onClickMonsterSelect(icon);
             Placeholders.RunUntil(() => _shake.isState("Matching"), "the trade's shake");
             Shake();
-            Assert.Equal("1003", Server.Received("start_shake")["user_monster_id"].ToString());
+            Assert.Equal("1006", Server.Received("start_shake")["user_monster_id"].ToString());
             Placeholders.RunUntil(() => _shake.isState("TargetSelect") && _shake.IsEnableClick, "the partners searched");
             Transform partner = _shake.transform.Find("SearchList/ScrollView/Grid").GetChild(0);
             EventDelegate.Execute(partner.Find("Button").GetComponent<UIButton>().onClick);
             Placeholders.RunUntil(() => _shake.isState("TradeConfirm") && _shake.IsEnableClick, "the trade to confirm");
             _shake.onClickTradeFinish();
             Placeholders.RunUntil(() => Server.Received("end_trade") != null, "the trade ended");
-            Assert.Equal("1003", Server.Received("start_trade")["user_monster_id"].ToString());
-            Placeholders.RunUntil(() => Stored("3003") != null && Stored("1003").DeleteFlag, "the monsters moved");
+            Assert.Equal("1006", Server.Received("start_trade")["user_monster_id"].ToString());
+            Placeholders.RunUntil(() => Stored("3003") != null && Stored("1006").DeleteFlag, "the monsters moved");
+            MonsterDetails shown = _shake.GetComponentsInChildren<MonsterDetails>(true).Single();
+            Placeholders.RunUntil(() => shown.OwnerMonster != null && shown.OwnerMonster.Id == "3003", "the monster received shown");
         }
 
         // An empty place of the trade's row pressed: no monster is chosen, and the menu waits on for one.

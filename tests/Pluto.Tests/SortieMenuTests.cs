@@ -125,6 +125,12 @@ namespace Pluto.Tests
             Sortie.transform.Find("WarningStaminaUse").GetComponent<WarningBtnStaminaUse>().OnYesClick();
             Placeholders.RunUntil(() => Director.UserData.ItemTable.ToList().Any(i => i.ItemId == Pluto.Model.Item.Id.StaminaDrink && i.Count == 1), "one drink fewer");
             Assert.Equal(Pluto.Model.Item.Id.StaminaDrink, (string)Server.Received("use_item")["item_id"]);
+
+            // the stamina filled up: the same start is sent again and its battle asked for
+            Placeholders.RunUntil(() => gv.Instance.My.Stamina == 20, "the stamina filled");
+            Sortie.GetComponentsInChildren<SortieEnterBtn>().Single().OnEnterBtn();
+            Placeholders.RunUntil(() => gv.Instance.My.Stamina == 5 && UnityEngine.Object.FindObjectOfType<SceneBattle>() != null, "the second start's battle");
+            Assert.Equal("2", (string)Server.Received("start_mission")["stage_id"]);
         }
 
         void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
