@@ -17,7 +17,7 @@ namespace Pluto.Tests
     // stand-in on this machine. Its units, stage and effects are engine assets from asset bundles: the test gives the
     // bundles blank prefabs holding what the scripts look for (a unit's parts and sequences, the stage's wave, pop
     // points, ground and size, the curtain's animations).
-    public class BattleTests : IDisposable, StartMissionListener.IEventListener, StartRaidListener.IEventListener, TutorialListener.IEventListener
+    public class BattleTests : IDisposable, StartMissionListener.IEventListener, StartRaidListener.IEventListener
     {
         readonly GameObject _prefabs;
         SceneBattle _battle;
@@ -228,14 +228,11 @@ namespace Pluto.Tests
         void StartRaidListener.IEventListener.onStartRaid(StartRaidResponse response) { Director.GameData.SetMissionMaster(response); _raidStarted = response; }
         void StartRaidListener.IEventListener.onStartRaidFailed(int errorCode) { }
         StartRaidResponse _raidStarted;
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
 
         // A mission started as the home menu starts the tutorial's (stage 0-1, no helper), then the Battle scene.
         void StartTheTutorialBattle()
         {
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.MissionStart);
-            Placeholders.RunUntil(() => Director.GameData.TutorialProgress == 1, "the tutorial's mission step");
+            Placeholders.Tutorial(gv.TutorialStep.MissionStart);
             RequestHelper.startMission(this, "0", "1", 1L, 0L, "0");
             Placeholders.RunUntil(() => _started != null, "the mission");
             Application.LoadLevel("Battle");
@@ -244,8 +241,7 @@ namespace Pluto.Tests
         // A mission started as the sortie starts it (stage 1-1, the first party, a helper), then the Battle scene.
         void StartTheBattle()
         {
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.Tutorial(gv.TutorialStep.End);
             RequestHelper.startMission(this, "1", "1", 1L, 0L, "2001");
             Placeholders.RunUntil(() => _started != null, "the mission");
             Application.LoadLevel("Battle");
@@ -377,8 +373,7 @@ namespace Pluto.Tests
         [Fact]
         public void TheRaidBattlesEndIsSentWithTheBossAndTheDamageDealt()
         {
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.Tutorial(gv.TutorialStep.End);
             RequestHelper.startRaid(this, "1", gv.RaidAttackType.Normal, 0L, "2001");
             Placeholders.RunUntil(() => _raidStarted != null, "the raid");
             Director.GameData.MissionMaster.StageData.TurnNum = 1;
@@ -508,8 +503,7 @@ namespace Pluto.Tests
         [Fact]
         public void TheResultMenuGoesBackToTheQuestsOnceABingoAchievementWasSeen()
         {
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.BingoAchieve);
-            Placeholders.RunUntil(() => Director.GameData.TutorialFlagAt(gv.TutorialStep.BingoAchieve), "the bingo's achievement seen");
+            Placeholders.Tutorial(gv.TutorialStep.BingoAchieve);
             ClearTheBattle();
             Placeholders.RunUntil(() => _result != null, "the result menu");
             var invite = _result.transform.Find("FriendRequest").GetComponent<ResultMenuFriendRequest>();

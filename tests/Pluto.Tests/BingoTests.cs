@@ -10,7 +10,7 @@ namespace Pluto.Tests
 {
     // The bingo card (BingoCardCommon, on the menus' headers) under the engine's stand-in, with the game server's
     // stand-in on this machine: the player's normal card in the bingo tables of the login.
-    public class BingoTests : IDisposable, TutorialListener.IEventListener, CheckBingoListener.IEventListener
+    public class BingoTests : IDisposable, CheckBingoListener.IEventListener
     {
         readonly GameObject _root;
         readonly BingoCardCommon _card;
@@ -22,13 +22,10 @@ namespace Pluto.Tests
             _prefabs = new GameObject("BingoPrefabs");
             _prefabs.SetActive(false);
             Application.BundleContents = Bundle;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
             foreach (gv.TutorialStep step in new[] { gv.TutorialStep.BingoStart, gv.TutorialStep.BingoAchieve })
             {
-                RequestHelper.tutorial(this, (long)step);
-                Placeholders.RunUntil(() => Director.GameData.TutorialFlagAt(step), "the guide " + step + " seen");
+                Placeholders.Tutorial(step);
             }
             _root = new GameObject("Header");
             GameObject card = Placeholders.Add(_root, "BingoCard", typeof(Blank));
@@ -125,7 +122,5 @@ namespace Pluto.Tests
         bool _checked;
         void CheckBingoListener.IEventListener.onCheckBingo(CheckBingoResponse response) { _checked = true; }
         void CheckBingoListener.IEventListener.onCheckBingoFailed(int errorCode) { _checked = true; }
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

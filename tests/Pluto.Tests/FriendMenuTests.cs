@@ -10,7 +10,7 @@ using Server = PlutoServer.Server;
 namespace Pluto.Tests
 {
     // The friends (FriendMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
-    public class FriendMenuTests : IDisposable, TutorialListener.IEventListener
+    public class FriendMenuTests : IDisposable
     {
         SceneFriendMenu _menu;
         FriendMenuData _data;
@@ -19,9 +19,7 @@ namespace Pluto.Tests
         {
             Placeholders.NewDevice();
             Application.SceneContents = Contents;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose() { Application.SceneContents = null; }
@@ -166,8 +164,5 @@ namespace Pluto.Tests
         }
 
         GameObject Warning(string name) { return _menu.transform.Find(name).gameObject; }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

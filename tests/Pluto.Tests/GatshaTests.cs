@@ -12,7 +12,7 @@ namespace Pluto.Tests
 {
     // The gacha and the gem shop (Gatsha scene) under the engine's stand-in, with the game server's stand-in on this
     // machine.
-    public class GatshaTests : IDisposable, TutorialListener.IEventListener
+    public class GatshaTests : IDisposable
     {
         SceneGatsha _gatsha;
 
@@ -20,22 +20,13 @@ namespace Pluto.Tests
         {
             Placeholders.NewDevice();
             Application.SceneContents = Contents;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose()
         {
             Application.SceneContents = null;
             Application.platform = RuntimePlatform.LinuxPlayer;
-        }
-
-        static Monster Stored(string id)
-        {
-            Monster stored = null;
-            Database.Instance.get<Monster>(r => stored = r, new Column("id", id));
-            return stored;
         }
 
         static readonly string[] Roots = { "GatshaTop", "GatshaGetPossible", "GetMonsterList", "ShopTop", "GemExchangeTop",
@@ -110,11 +101,11 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Warning("WarningGatshaConfirm") != null, "the draw's warning");
             PlayerLoop.RunFrame();
             Warning("WarningGatshaConfirm").GetComponent<Dalledex.Gatsha.WarningBtnGatshaConf>().OnYesClick();
-            Placeholders.RunUntil(() => Stored("1005") != null, "the drawn monster stored");
+            Placeholders.RunUntil(() => Placeholders.Stored("1005") != null, "the drawn monster stored");
 
             Assert.Equal((long)gv.GachaType.PremiumGachaOneGem, (long)Server.Received("draw_gacha")["type"]);
             Assert.Equal(5, gv.Instance.My.Gem);
-            Assert.Equal("Thunder Bird", Stored("1005").Name);
+            Assert.Equal("Thunder Bird", Placeholders.Stored("1005").Name);
         }
 
         // The ten-draw (50 gems) with 10 gems held: its warning says the gems are short, and nothing is drawn.
@@ -126,6 +117,7 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Warning("WarningGatshaNoGem") != null, "the gems' warning");
 
             Assert.Null(Warning("WarningGatshaConfirm"));
+            Placeholders.LetSentRequestsArrive();
             Assert.Null(Server.Received("draw_gacha"));
             Assert.Equal(10, gv.Instance.My.Gem);
         }
@@ -194,8 +186,5 @@ namespace Pluto.Tests
             PlayerLoop.RunFrame();
             click(handler);
         }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

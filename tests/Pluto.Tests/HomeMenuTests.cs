@@ -11,14 +11,15 @@ using Server = PlutoServer.Server;
 namespace Pluto.Tests
 {
     // The home (HomeMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
-    public class HomeMenuTests : IDisposable, TutorialListener.IEventListener, InputCampaignCodeListener.IEventListener
+    public class HomeMenuTests : IDisposable, InputCampaignCodeListener.IEventListener
     {
-        HomeMenu _home;
-        HomeLoginBonus _loginBonus;
-        GameObject _presentButton, _messageButton;
-        DialogCommon _dialog;
-        SceneOptionMenu _option;
-        SceneUserMenu _user;
+        // The home's parts as its scene holds them (the last home loaded).
+        static HomeMenu _home;
+        static HomeLoginBonus _loginBonus;
+        static GameObject _presentButton, _messageButton;
+        static DialogCommon _dialog;
+        static SceneOptionMenu _option;
+        static SceneUserMenu _user;
         readonly GameObject _prefabs;
 
         // A player past the tutorial, on a device of its own; the bundle of the party's unit holds its prefab.
@@ -30,9 +31,7 @@ namespace Pluto.Tests
             Object.DontDestroyOnLoad(_prefabs);
             Application.BundleContents = name => name == "101" ? new Object[] { Placeholders.Unit(_prefabs, name) } : null;
             Application.SceneContents = Contents;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose()
@@ -43,7 +42,7 @@ namespace Pluto.Tests
         }
 
         // The scene's objects that the scripts look for, as blank placeholders.
-        void Contents(GameObject scene)
+        internal static void Contents(GameObject scene)
         {
             if (scene.name != "HomeMenu") return;
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
@@ -286,8 +285,6 @@ namespace Pluto.Tests
             Assert.Equal(new string('a', 40), (string)Server.Received("change_comment")["message"]);
         }
 
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
         void InputCampaignCodeListener.IEventListener.onInputCampaignCode(InputCampaignCodeResponse response) { }
         void InputCampaignCodeListener.IEventListener.onInputCampaignCodeFailed(int errorCode) { }
     }

@@ -11,7 +11,7 @@ using Server = PlutoServer.Server;
 namespace Pluto.Tests
 {
     // The monster box (MonsterBox scene) under the engine's stand-in, with the game server's stand-in on this machine.
-    public class MonsterBoxTests : IDisposable, TutorialListener.IEventListener
+    public class MonsterBoxTests : IDisposable
     {
         SceneMonsterBox _box;
 
@@ -19,9 +19,7 @@ namespace Pluto.Tests
         {
             Placeholders.NewDevice();
             Application.SceneContents = Contents;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose() { Application.SceneContents = null; }
@@ -72,13 +70,6 @@ namespace Pluto.Tests
 
         static Monster Owned(string id) { return Director.GameData.GetMonsterWithId(id); }
 
-        static Monster Stored(string id)
-        {
-            Monster stored = null;
-            Database.Instance.get<Monster>(r => stored = r, new Column("id", id));
-            return stored;
-        }
-
         static string[] Ids(System.Collections.Generic.IEnumerable<Monster> monsters)
         {
             var ids = new System.Collections.Generic.List<string>();
@@ -117,7 +108,7 @@ namespace Pluto.Tests
             var sent = Server.Received("change_monster_flag");
             Assert.Equal((long)gv.MonsterFlag.SetLocked, (long)sent["flag"]);
             Assert.Equal("1001", (string)sent["monster_ids"][0]);
-            Assert.True(Stored("1001").Locked);
+            Assert.True(Placeholders.Stored("1001").Locked);
         }
 
         // A member put in the first party's second slot is sent when the player comes back to the menu.
@@ -159,8 +150,8 @@ namespace Pluto.Tests
             var sent = Server.Received("strengthen_monster");
             Assert.Equal("1003", (string)sent["base_monster_id"]);
             Assert.Equal(new[] { "1002" }, sent["material_monster_ids"].AsArray().Select(id => (string)id));
-            Assert.Equal(6, Stored("1003").Level);
-            Assert.True(Stored("1002").DeleteFlag);
+            Assert.Equal(6, Placeholders.Stored("1003").Level);
+            Assert.True(Placeholders.Stored("1002").DeleteFlag);
         }
 
         // Evolution: the Slime picked on the evolve list, sent with /evolve_monster, stored as the King Slime its
@@ -172,10 +163,10 @@ namespace Pluto.Tests
             Press(b => b.ReturnEvolveBaseSelBtnClick(), SceneMonsterBox.MONSTERBOX_ROOT_ID.EVOLVE_BASESEL);
             Press(b => b.ReturnEvolveConfirmBtnClick(), SceneMonsterBox.MONSTERBOX_ROOT_ID.EVOLVE_CONFIRM, Owned("1001"));
             Press(b => b.ReturnEvolveResultBtnClick(), SceneMonsterBox.MONSTERBOX_ROOT_ID.EVOLVE_DIRECT);
-            Placeholders.RunUntil(() => Server.Received("evolve_monster") != null && Stored("1001").Name == "King Slime", "the evolution");
+            Placeholders.RunUntil(() => Server.Received("evolve_monster") != null && Placeholders.Stored("1001").Name == "King Slime", "the evolution");
 
             Assert.Equal("1001", (string)Server.Received("evolve_monster")["base_monster_id"]);
-            Assert.Equal("102", Stored("1001").MonsterId);
+            Assert.Equal("102", Placeholders.Stored("1001").MonsterId);
         }
 
         // Skill-up, closed below the player's level 5: the party's Slime as the base, the other Slime (the only
@@ -204,8 +195,8 @@ namespace Pluto.Tests
             var sent = Server.Received("strengthen_skill");
             Assert.Equal("1001", (string)sent["base_monster_id"]);
             Assert.Equal(new[] { "1004" }, sent["material_monster_id"].AsArray().Select(id => (string)id));
-            Assert.Equal(1, Stored("1001").SkillUpCount);
-            Assert.True(Stored("1004").DeleteFlag);
+            Assert.Equal(1, Placeholders.Stored("1001").SkillUpCount);
+            Assert.True(Placeholders.Stored("1004").DeleteFlag);
         }
 
         // Selling: a monster picked on the sale list, confirmed in the sale's warning, sent with /sell_monster and
@@ -225,7 +216,7 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Owned("1004") == null, "the monster sold");
 
             Assert.Equal(new[] { "1004" }, Server.Received("sell_monster")["sell_monster_ids"].AsArray().Select(id => (string)id));
-            Assert.True(Stored("1004").DeleteFlag);
+            Assert.True(Placeholders.Stored("1004").DeleteFlag);
             Assert.Equal(coins + 100, gv.Instance.My.Coin); // the answer's get_coin
         }
 
@@ -247,6 +238,7 @@ namespace Pluto.Tests
             Assert.Equal("WarningPowerUpRare", _box.WarningObj.name);
             Assert.Equal(SceneMonsterBox.MONSTERBOX_ROOT_ID.POWERUP_CONFIRM, _box.NowRootId);
             _box.WarningObj.GetComponent<WarningBtnPowerUpRare>().OnNoClick();
+            Placeholders.LetSentRequestsArrive();
             Assert.Null(Server.Received("strengthen_monster"));
 
             LoadTheBox();
@@ -259,6 +251,7 @@ namespace Pluto.Tests
             Assert.Equal("WarningSellRare", _box.WarningObj.name);
             _box.WarningObj.GetComponent<WarningBtnSellRare>().OnYesClick();
             Assert.Equal("WarningSell", _box.WarningObj.name);
+            Placeholders.LetSentRequestsArrive();
             Assert.Null(Server.Received("sell_monster"));
         }
 
@@ -319,8 +312,5 @@ namespace Pluto.Tests
             PlayerLoop.RunFrame();
             click(handler);
         }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

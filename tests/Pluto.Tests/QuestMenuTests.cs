@@ -8,7 +8,7 @@ using Server = PlutoServer.Server;
 namespace Pluto.Tests
 {
     // The quests (QuestMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
-    public class QuestMenuTests : IDisposable, TutorialListener.IEventListener
+    public class QuestMenuTests : IDisposable
     {
         QuestMenu _quests;
 
@@ -16,9 +16,7 @@ namespace Pluto.Tests
         {
             Placeholders.NewDevice();
             Application.SceneContents = Contents;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose() { Application.SceneContents = null; }
@@ -83,8 +81,5 @@ namespace Pluto.Tests
             Assert.Equal("1", Director.GameData.MissionInfo.AreaId);
             Assert.Equal("2", Director.GameData.MissionInfo.StageId);
         }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

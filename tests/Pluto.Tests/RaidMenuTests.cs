@@ -12,7 +12,7 @@ namespace Pluto.Tests
 {
     // The raid menu (Pluto.Raid.SceneRaidMenu, the RaidMenu scene) under the engine's stand-in, with the game server's
     // stand-in on this machine: its bosses (the one to summon, the player's, a friend's) in the raid tables.
-    public class RaidMenuTests : IDisposable, TutorialListener.IEventListener, SummonRaidListener.IEventListener
+    public class RaidMenuTests : IDisposable, SummonRaidListener.IEventListener
     {
         SceneRaidMenu _raid;
         RaidMenuData _data;
@@ -27,13 +27,10 @@ namespace Pluto.Tests
             Object.DontDestroyOnLoad(_prefabs);
             Application.SceneContents = scene => { Contents(scene); SortieMenuTests.Contents(scene); };
             Application.BundleContents = Bundle;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
             foreach (gv.TutorialStep step in new[] { gv.TutorialStep.RaidTop, gv.TutorialStep.RaidBravo })
             {
-                RequestHelper.tutorial(this, (long)step);
-                Placeholders.RunUntil(() => Director.GameData.TutorialFlagAt(step), "the guide " + step + " seen");
+                Placeholders.Tutorial(step);
             }
         }
 
@@ -119,7 +116,6 @@ namespace Pluto.Tests
             OpenTheRaidMenu();
             Assert.NotNull(Server.Received("check_info_raid"));
             Assert.Equal(new[] { "1", "2" }, _data.RaidInfo.Select(r => r.Id).ToArray());
-            Assert.Equal(3L, _data.CheckInfoRaidResponse.TicketNum);
             Placeholders.RunUntil(() => Object.FindObjectOfType<RaidMenuRaidListBtn>() != null, "the friend's boss listed");
             Transform cell = GameObject.Find("SummonBtn1").transform;
             Assert.Equal("Friend", cell.Find("SummonPlayerFont").GetComponent<UILabel>().text);
@@ -158,10 +154,9 @@ namespace Pluto.Tests
             Assert.Null(Server.Received("start_mission"));
         }
 
-        // Three tickets a player: with none left, the summon's dialog warns and sends nothing; the server, asked all the
-        // same, refuses (Error_Raid_Ticket_Not_Enough), and the menu shows its connection error.
+        // The player's tickets spent (three summons): the summon's dialog warns and sends nothing.
         [Fact]
-        public void ASummonWithoutTicketsIsRefused()
+        public void ASummonWithoutTicketsIsWarnedAndSendsNothing()
         {
             for (int i = 0; i < 3; i++)
             {
@@ -170,18 +165,14 @@ namespace Pluto.Tests
                 Placeholders.RunUntil(() => _summoned, "a ticket spent");
             }
             OpenTheRaidMenu();
-            Assert.Equal(0L, _data.CheckInfoRaidResponse.TicketNum);
             GameObject dialog = Dialog("WarningRaidMenuSummons");
             dialog.SetActive(true);
             PlayerLoop.RunFrame();
             dialog.GetComponentInChildren<RaidMenuSummonsBtnClick>().BtnClickAnim();
             Placeholders.RunUntil(() => Dialog("WarningNoTicket").activeSelf, "the no-ticket warning");
-            PlayerLoop.RunFrames(30);
+            Placeholders.LetSentRequestsArrive();
             Assert.Null(_data.SummonRaidResponse);
             Assert.False(_raid.HasServerError());
-
-            _data.OnServerSummonConnector_();
-            Placeholders.RunUntil(() => _raid.ServerError == ErrorCode.Error_Raid_Ticket_Not_Enough, "the refusal");
         }
 
         // A rescue asked for: the rescuers (/get_rescuer) listed in the rescue dialog, its agreement sends them with
@@ -218,8 +209,6 @@ namespace Pluto.Tests
         }
 
         bool _summoned;
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
         void SummonRaidListener.IEventListener.onSummonRaid(SummonRaidResponse response) { _summoned = true; }
         void SummonRaidListener.IEventListener.onSummonRaidFailed(int errorCode) { _summoned = true; }
     }

@@ -12,16 +12,14 @@ namespace Pluto.Tests
     // The two ranking menus (the RaidRanking scene, Pluto.RaidRanking, and the BattleRanking scene, Pluto.BattleRanking)
     // under the engine's stand-in, with the game server's stand-in on this machine: its ranking of three (a friend, a
     // rival who is not a friend, the player third).
-    public class RankingMenuTests : IDisposable, TutorialListener.IEventListener
+    public class RankingMenuTests : IDisposable
     {
         GameObject _scene;
 
         public RankingMenuTests()
         {
             Placeholders.NewDevice();
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose() { Application.SceneContents = null; }
@@ -146,8 +144,5 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => details.gameObject.activeInHierarchy && details.Find("MonsterNameFont1").GetComponent<UILabel>().text == "Slime", "the leader shown");
             Assert.Equal("300", details.Find("AtkFont1").GetComponent<UILabel>().text);
         }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

@@ -10,7 +10,7 @@ namespace Pluto.Tests
 {
     // The shake menu (Pluto.Menu.SceneShakeMenu, the ShakeMenu scene) under the engine's stand-in, with the game
     // server's stand-in on this machine: the device's location allowed, the device shaken by the test.
-    public class ShakeMenuTests : IDisposable, TutorialListener.IEventListener, DrawShakeGachaListener.IEventListener
+    public class ShakeMenuTests : IDisposable, DrawShakeGachaListener.IEventListener
     {
         SceneShakeMenu _shake;
 
@@ -20,9 +20,7 @@ namespace Pluto.Tests
             Application.SceneContents = Contents;
             Input.location.isEnabledByUser = true;
             Input.location.lastData = new LocationInfo { latitude = 35.6f, longitude = 139.7f };
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
         }
 
         public void Dispose()
@@ -88,7 +86,7 @@ namespace Pluto.Tests
         [Fact]
         public void AShakeGachaDrawIsStored()
         {
-            Assert.Null(Stored("1006"));
+            Assert.Null(Placeholders.Stored("1006"));
             OpenTheShakeMenu();
             _shake.onClickGacha();
             Placeholders.RunUntil(() => _shake.isState("Matching"), "the gacha's shake");
@@ -98,7 +96,7 @@ namespace Pluto.Tests
             EventDelegate.Execute(partner.Find("Button").GetComponent<UIButton>().onClick);
             Placeholders.RunUntil(() => Server.Received("draw_shake_gacha") != null, "the draw");
             Assert.Equal("2001", Server.Received("select_shake")["target_user_id"].ToString());
-            Placeholders.RunUntil(() => Stored("1006") != null, "the monster drawn stored");
+            Placeholders.RunUntil(() => Placeholders.Stored("1006") != null, "the monster drawn stored");
         }
 
         // A rare monster of the player's (drawn at the shake gacha before) offered in a trade with the partner found:
@@ -109,7 +107,7 @@ namespace Pluto.Tests
         public void ATradeMovesTheMonsters()
         {
             RequestHelper.drawShakeGacha(this);
-            Placeholders.RunUntil(() => Stored("1006") != null, "a rare monster of the player's");
+            Placeholders.RunUntil(() => Placeholders.Stored("1006") != null, "a rare monster of the player's");
             OpenTheShakeMenu();
             _shake.onClickTrade();
             Placeholders.RunUntil(() => _shake.isState("TradeMonsterSelect") && _shake.IsEnableClick, "the monsters to offer");
@@ -125,7 +123,7 @@ namespace Pluto.Tests
             _shake.onClickTradeFinish();
             Placeholders.RunUntil(() => Server.Received("end_trade") != null, "the trade ended");
             Assert.Equal("1006", Server.Received("start_trade")["user_monster_id"].ToString());
-            Placeholders.RunUntil(() => Stored("3003") != null && Stored("1006").DeleteFlag, "the monsters moved");
+            Placeholders.RunUntil(() => Placeholders.Stored("3003") != null && Placeholders.Stored("1006").DeleteFlag, "the monsters moved");
             MonsterDetails shown = _shake.GetComponentsInChildren<MonsterDetails>(true).Single();
             Placeholders.RunUntil(() => shown.OwnerMonster != null && shown.OwnerMonster.Id == "3003", "the monster received shown");
         }
@@ -164,15 +162,5 @@ namespace Pluto.Tests
 
         void DrawShakeGachaListener.IEventListener.onDrawShakeGacha(DrawShakeGachaResponse response) { }
         void DrawShakeGachaListener.IEventListener.onDrawShakeGachaFailed(int errorCode) { }
-
-        static Pluto.Model.Monster Stored(string id)
-        {
-            Pluto.Model.Monster stored = null;
-            UnityLibs.Database.Instance.get<Pluto.Model.Monster>(r => stored = r, new UnityLibs.Column("id", id));
-            return stored;
-        }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }

@@ -11,15 +11,13 @@ using Server = PlutoServer.Server;
 namespace Pluto.Tests
 {
     // The sortie (SortieMenu scene) under the engine's stand-in, with the game server's stand-in on this machine.
-    public class SortieMenuTests : IDisposable, TutorialListener.IEventListener, CheckInfoQuestListener.IEventListener
+    public class SortieMenuTests : IDisposable, CheckInfoQuestListener.IEventListener
     {
         public SortieMenuTests()
         {
             Placeholders.NewDevice();
             Application.SceneContents = Contents;
-            Placeholders.Connect();
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.End);
-            Placeholders.RunUntil(() => !Director.GameData.IsTutorial, "the tutorial over");
+            Placeholders.PastTheTutorial();
             // the stages opened, as the quest menu reads them before the sortie
             RequestHelper.checkInfoQuest(this);
             Placeholders.RunUntil(() => Server.Received("check_info_quest") != null, "the stages");
@@ -133,8 +131,6 @@ namespace Pluto.Tests
             Assert.Equal("2", (string)Server.Received("start_mission")["stage_id"]);
         }
 
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
         void CheckInfoQuestListener.IEventListener.onCheckInfoQuest(CheckInfoQuestResponse response) { }
         void CheckInfoQuestListener.IEventListener.onCheckInfoQuestFailed(int errorCode) { }
     }

@@ -12,7 +12,7 @@ namespace Pluto.Tests
 {
     // The title (TitleMenu scene) and the opening movie (TitleMovie scene) under the engine's stand-in, with the
     // game server's stand-in on this machine.
-    public class TitleMenuTests : IDisposable, TutorialListener.IEventListener
+    public class TitleMenuTests : IDisposable
     {
         BootWebView _webView;
 
@@ -111,7 +111,7 @@ namespace Pluto.Tests
             string before = Server.Received("input_takeover")?.ToJsonString();
             TypeTakeover("TAKEOVER01", "");
             Assert.True(Warned("WarningNoInput"));
-            PlayerLoop.RunFrames(30);
+            Placeholders.LetSentRequestsArrive();
             Assert.Equal(before, Server.Received("input_takeover")?.ToJsonString());
         }
 
@@ -132,8 +132,7 @@ namespace Pluto.Tests
         public void AReturningPlayerPastTheTutorialGoesStraightHome()
         {
             Placeholders.Connect(); // the player was made on this device
-            RequestHelper.tutorial(this, (long)gv.TutorialStep.MissionEnd);
-            Placeholders.RunUntil(() => Director.GameData.TutorialProgress > 0, "the tutorial step stored");
+            Placeholders.Tutorial(gv.TutorialStep.MissionEnd);
 
             Director.Reboot(); // the game starts again on the same device
             LoadTitle();
@@ -142,8 +141,5 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "the home");
             Assert.Equal("TitleMenu", Application.loadedLevelName);
         }
-
-        void TutorialListener.IEventListener.onTutorial(TutorialResponse response) { }
-        void TutorialListener.IEventListener.onTutorialFailed(int errorCode) { }
     }
 }
