@@ -1,7 +1,7 @@
 // Stand-in for Prime31's Google Play billing plug-in: there is no store on this machine and nothing is paid.
 // Billing connects; the inventory holds no purchase and knows the products asked for, without a price (the store's
 // prices are not here); a purchase asked for fails as the user's cancel, its failure event reaching the game.
-// Only a test's own call (LetNextPurchaseSucceed) has the next purchase paid: the store then hands the game the
+// Only a test's own call (LetNextPurchaseSucceed) has the device's next purchase paid: the store then hands the game the
 // purchase's data and a signature of it, and the purchase can be consumed once.
 using System;
 using System.Collections.Generic;
@@ -67,7 +67,9 @@ namespace Prime31
         // Google Play's response code for a purchase the user did not pay (BILLING_RESPONSE_RESULT_USER_CANCELED).
         const int UserCanceled = 1;
 
-        static bool _nextPaid;
+        // The device (SystemInfo.deviceUniqueIdentifier) whose next purchase is paid: none at first, and a new device
+        // starts with none.
+        static string _paidDevice;
         // The paid purchases not consumed yet.
         static readonly List<GooglePurchase> Unconsumed = new List<GooglePurchase>();
 
@@ -75,7 +77,7 @@ namespace Prime31
 
         /// <summary>For a test's own call only (nothing in the game or the host calls it): the store pays the next
         /// purchase asked for.</summary>
-        public static void LetNextPurchaseSucceed() { _nextPaid = true; }
+        public static void LetNextPurchaseSucceed() { _paidDevice = SystemInfo.deviceUniqueIdentifier; }
 
         public static void init(string publicKey) { GoogleIABManager.BillingSupported(); }
 
@@ -90,12 +92,12 @@ namespace Prime31
 
         public static void purchaseProduct(string sku, string developerPayload)
         {
-            if (!_nextPaid)
+            if (_paidDevice != SystemInfo.deviceUniqueIdentifier)
             {
                 GoogleIABManager.PurchaseFailed(NotPaid, UserCanceled);
                 return;
             }
-            _nextPaid = false;
+            _paidDevice = null;
             string token = Guid.NewGuid().ToString("N");
             string json = "{\"orderId\":\"" + token + "\",\"productId\":\"" + sku + "\",\"purchaseTime\":"
                 + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ",\"purchaseState\":0,\"developerPayload\":\""

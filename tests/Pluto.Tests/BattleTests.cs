@@ -17,11 +17,10 @@ namespace Pluto.Tests
     // stand-in on this machine. Its units, stage and effects are engine assets from asset bundles: the test gives the
     // bundles blank prefabs holding what the scripts look for (a unit's parts and sequences, the stage's wave, pop
     // points, ground and size, the curtain's animations).
-    public class BattleTests : IDisposable, StartMissionListener.IEventListener, StartRaidListener.IEventListener
+    public class BattleTests : IDisposable
     {
         readonly GameObject _prefabs;
         SceneBattle _battle;
-        GameObject _store;
         DialogCommon _dialog;
 
         public BattleTests()
@@ -30,7 +29,7 @@ namespace Pluto.Tests
             _prefabs = new GameObject("Bundles");
             _prefabs.SetActive(false);
             Object.DontDestroyOnLoad(_prefabs);
-            Application.SceneContents = Contents;
+            Application.SceneContents = scene => { Contents(scene); SortieMenuTests.Contents(scene); HomeMenuTests.Contents(scene); };
             Application.BundleContents = Bundle;
             Placeholders.Connect();
         }
@@ -39,7 +38,6 @@ namespace Pluto.Tests
         {
             // (What the battle kept for the next scene goes, as the result menu lets it go.)
             Director.RemoveLockedObjects();
-            Object.Destroy(_store);
             PlayerLoop.RunFrame();
             Application.SceneContents = null;
             Application.BundleContents = null;
@@ -113,7 +111,7 @@ namespace Pluto.Tests
             if (scene.name == "ResultMenu") ResultContents(scene);
             if (scene.name != "Battle") return;
             _battle = scene.GetComponent<SceneBattle>();
-            _store = new GameObject("GemStore").AddComponent<GemGoogleIABEvent>().gameObject; // (kept across scenes)
+            if (Object.FindObjectOfType<GemGoogleIABEvent>() == null) new GameObject("GemStore").AddComponent<GemGoogleIABEvent>(); // (kept across scenes)
             var assets = Placeholders.Add<AssetsController>(scene, "AssetsPool");
             Placeholders.Set(assets, "_ssaPrefabs", new List<GameObject> { Ssa("SEF_br_spotlight"), Ssa("sef_br_rankup") });
             var camera = Placeholders.Add(scene, "FieldCamera", typeof(Camera), typeof(BattleCamera)).GetComponent<BattleCamera>();
@@ -222,29 +220,30 @@ namespace Pluto.Tests
             }, state);
         }
 
-        StartMissionResponse _started;
-        void StartMissionListener.IEventListener.onStartMission(StartMissionResponse response) { Director.GameData.SetMissionMaster(response); _started = response; }
-        void StartMissionListener.IEventListener.onStartMissionFailed(int errorCode) { }
-        void StartRaidListener.IEventListener.onStartRaid(StartRaidResponse response) { Director.GameData.SetMissionMaster(response); _raidStarted = response; }
-        void StartRaidListener.IEventListener.onStartRaidFailed(int errorCode) { }
-        StartRaidResponse _raidStarted;
 
-        // A mission started as the home menu starts the tutorial's (stage 0-1, no helper), then the Battle scene.
+        // The tutorial's battle, as the home starts it for a new player: the home's guide read through, its mission
+        // (stage 0-1, no helper) started and the Battle scene loaded.
         void StartTheTutorialBattle()
         {
-            Placeholders.Tutorial(gv.TutorialStep.MissionStart);
-            RequestHelper.startMission(this, "0", "1", 1L, 0L, "0");
-            Placeholders.RunUntil(() => _started != null, "the mission");
-            Application.LoadLevel("Battle");
+            Application.LoadLevel("HomeMenu");
+            FieldInfo navi = typeof(ScenePlutoBase).GetField("_naviDialog", BindingFlags.Instance | BindingFlags.NonPublic);
+            Placeholders.RunUntil(() =>
+            {
+                HomeMenu home = Object.FindObjectOfType<HomeMenu>();
+                var dialog = home == null ? null : (NaviDialog)navi.GetValue(home);
+                if (dialog != null && dialog.Result == NaviDialog.Results.Yield) dialog.OnDecide();
+                return _battle != null;
+            }, "the tutorial's battle");
         }
 
-        // A mission started as the sortie starts it (stage 1-1, the first party, a helper), then the Battle scene.
+        // A mission started from the sortie's start button (stage 1-1, the first party, a helper), as a player past
+        // the tutorial starts it; the Battle scene asked for.
         void StartTheBattle()
         {
             Placeholders.Tutorial(gv.TutorialStep.End);
-            RequestHelper.startMission(this, "1", "1", 1L, 0L, "2001");
-            Placeholders.RunUntil(() => _started != null, "the mission");
-            Application.LoadLevel("Battle");
+            SortieMenuTests.LoadTheSortieFor("1", "1");
+            SortieMenuTests.StartWith("2001");
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Battle", "the battle");
         }
 
         // The player's shot: a touch on the power gauge, pulled back down and to the left, let go; then the ball
@@ -367,21 +366,25 @@ namespace Pluto.Tests
             return enemy;
         }
 
-        // A raid battle, as the sortie starts the boss the raid menu challenged, on a stage of one turn: the boss hit once
-        // (the Slime's attack less the boss's defence), the turn over ends the raid, and the result menu sends /end_raid
-        // with the boss and the damage dealt.
+        // A raid battle, the sortie's start button pressed for the friend's boss that the raid menu challenged, on a
+        // stage of one turn: the boss hit once (the Slime's attack less the boss's defence), the turn over ends the
+        // raid, and the result menu sends /end_raid with the boss and the damage dealt.
         [Fact]
         public void TheRaidBattlesEndIsSentWithTheBossAndTheDamageDealt()
         {
             Placeholders.Tutorial(gv.TutorialStep.End);
-            RequestHelper.startRaid(this, "1", gv.RaidAttackType.Normal, 0L, "2001");
-            Placeholders.RunUntil(() => _raidStarted != null, "the raid");
+            Application.LoadLevel("RaidMenu");
+            PlayerLoop.RunFrame();
+            Director.GameData.GetRaidWork().RaidID = "2"; // the boss challenged on the raid menu
+            Application.LoadLevel("SortieMenu");
+            Placeholders.RunUntil(() => SortieMenuTests.Sortie != null && SortieMenuTests.HelperIcon("2001") != null, "the sortie's helpers");
+            SortieMenuTests.StartWith("2001");
+            Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "Battle", "the boss's battle");
             Director.GameData.MissionMaster.StageData.TurnNum = 1;
-            Application.LoadLevel("Battle");
             RunUntilState("StateIdle_");
             HitWith(Shoot(), Controller.EnemyUnits[0]);
             Placeholders.RunUntil(() => Server.Received("end_raid") != null, "the raid's end sent");
-            Assert.Equal("1", (string)Server.Received("end_raid")["boss_id"]);
+            Assert.Equal("2", (string)Server.Received("end_raid")["boss_id"]);
             Assert.Equal(180L, (long)Server.Received("end_raid")["damage"]);
         }
 

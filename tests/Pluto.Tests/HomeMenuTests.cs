@@ -30,7 +30,7 @@ namespace Pluto.Tests
             _prefabs.SetActive(false);
             Object.DontDestroyOnLoad(_prefabs);
             Application.BundleContents = name => name == "101" ? new Object[] { Placeholders.Unit(_prefabs, name) } : null;
-            Application.SceneContents = Contents;
+            Application.SceneContents = scene => { Contents(scene); MonsterBoxTests.Contents(scene); };
             Placeholders.PastTheTutorial();
         }
 
@@ -46,7 +46,8 @@ namespace Pluto.Tests
         {
             if (scene.name != "HomeMenu") return;
             Placeholders.Add(scene, "AssetsPool", typeof(Pluto.Engine.AssetsController));
-            Placeholders.Add(scene, "GemShop", typeof(GemShopLoad), typeof(GemGoogleIABEvent));
+            // (the shop's object, kept across scenes)
+            if (Object.FindObjectOfType<GemGoogleIABEvent>() == null) new GameObject("GemShop").AddComponent<GemShopLoad>().gameObject.AddComponent<GemGoogleIABEvent>();
             var header = Placeholders.Add<TweenPosition>(scene, "HeaderIn");
             Placeholders.Add<BingoCardCommon>(Placeholders.Add(header.gameObject, "BingoBtn"), "BingoCard");
             _loginBonus = Placeholders.Add(scene, "LoginBonus", typeof(QuestBundleLoad), typeof(HomeLoginBonus)).GetComponent<HomeLoginBonus>();
@@ -147,7 +148,7 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => notice.ShowWebViewFlag, "the notice");
             notice.HideAnim(0f);
             Placeholders.RunUntil(() => { _home.OnClickMonster(); return Application.loadedLevelName == "MonsterBox"; }, "the monster box");
-            var box = Object.FindObjectOfType<SceneMonsterBox>();
+            var box = Object.FindObjectOfType<SceneMonsterBox>(); // (its objects as the monster box's tests give them)
             Placeholders.RunUntil(() => box.NowRootId == SceneMonsterBox.MONSTERBOX_ROOT_ID.MONSTER_MENU, "the box's menu");
             box.root_id = SceneMonsterBox.MONSTERBOX_ROOT_ID.HOME;
             Placeholders.RunUntil(() => Application.loadedLevelName == "HomeMenu" && _presentButton.activeSelf, "home again, past the notice");

@@ -13,7 +13,7 @@ namespace Pluto.Tests
     // The monster box (MonsterBox scene) under the engine's stand-in, with the game server's stand-in on this machine.
     public class MonsterBoxTests : IDisposable
     {
-        SceneMonsterBox _box;
+        static SceneMonsterBox _box; // (the box last loaded)
 
         public MonsterBoxTests()
         {
@@ -30,7 +30,7 @@ namespace Pluto.Tests
             "SkillUpConfirm", "SkillUpMatSel", "SkillUpDirect", "SkillUpResult", "IllustratedSel" };
 
         // The scene's objects that the scripts look for, as blank placeholders.
-        void Contents(GameObject scene)
+        internal static void Contents(GameObject scene)
         {
             if (scene.name != "MonsterBox") return;
             scene.AddComponent<MonsterBoxCommon>();
@@ -272,7 +272,7 @@ namespace Pluto.Tests
         }
 
         // A part of a screen of the box, as the scene holds it under the screen's object.
-        T Part<T>(string screen) where T : Component
+        static T Part<T>(string screen) where T : Component
         {
             return Blank.Fill(Placeholders.Add(_box.transform.Find(screen).gameObject, typeof(T).Name, typeof(Blank), typeof(T)).GetComponent<T>());
         }

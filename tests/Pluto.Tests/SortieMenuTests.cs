@@ -55,7 +55,7 @@ namespace Pluto.Tests
         internal static SceneSortieMenu Sortie { get { return Object.FindObjectOfType<SceneSortieMenu>(); } }
 
         // The sortie for the stage the quest menu picked, up to its helpers.
-        void LoadTheSortieFor(string area, string stage)
+        internal static void LoadTheSortieFor(string area, string stage)
         {
             Director.GameData.MissionInfo.AreaId = area;
             Director.GameData.MissionInfo.StageId = stage;

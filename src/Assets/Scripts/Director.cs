@@ -331,19 +331,20 @@ public class Director : SingletonBase<Director>
         ++FixedCount;
     }
 
-    private static string _thisScene = string.Empty;
-    private static string _prevScene = string.Empty;
+    // この Director が見たシーン (今とひとつ前)
+    private string _thisScene = string.Empty;
+    private string _prevScene = string.Empty;
 
     // 今のシーンの名前
     public static string ThisScene
     {
-        get { TrackScene_(); return _thisScene; }
+        get { TrackScene_(); return Self._thisScene; }
     }
 
     // ひとつ前のシーンの名前
     public static string PrevScene
     {
-        get { TrackScene_(); return _prevScene; }
+        get { TrackScene_(); return Self._prevScene; }
     }
 
     // シーンが読み込まれるたびに記録する (どの遷移で読み込まれても)
@@ -354,10 +355,11 @@ public class Director : SingletonBase<Director>
 
     private static void TrackScene_()
     {
+        Director self = Self;
         string now = Application.loadedLevelName;
-        if (now != _thisScene) {
-            _prevScene = _thisScene;
-            _thisScene = now;
+        if (now != self._thisScene) {
+            self._prevScene = self._thisScene;
+            self._thisScene = now;
         }
     }
 }
