@@ -1,4 +1,4 @@
-// Stand-in for the analytics service: it is ready at once and keeps the events logged to it (sent nowhere).
+// Stand-in for the analytics service: it is ready at once and logs the events to the console (sent nowhere).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,16 +25,12 @@ public class AnalyticsManager
 
     static AnalyticsManager _instance;
 
-    /// <summary>The events logged, oldest first.</summary>
-    readonly List<string> _events = new List<string>();
-
     public static AnalyticsManager Instance { get { return _instance ?? (_instance = new AnalyticsManager()); } }
 
     public bool IsInited() { return true; }
 
     public static void LogEvent(string eventName)
     {
-        Instance._events.Add(eventName);
         Debug.Log("Analytics: " + eventName);
     }
 

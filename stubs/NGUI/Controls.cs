@@ -108,14 +108,11 @@ public class SpringPanel : MonoBehaviour
 /// <summary>Keeps one of its children in the middle of the scroll view above it.</summary>
 public class UICenterOnChild : MonoBehaviour
 {
-    public GameObject centeredObject { get; private set; }
-
     /// <summary>Moves the children so that the target stands at this object's origin.</summary>
     public void CenterOn(Transform target)
     {
         Vector3 offset = target.localPosition;
         foreach (Transform child in transform) child.localPosition -= offset;
-        centeredObject = target.gameObject;
     }
 }
 

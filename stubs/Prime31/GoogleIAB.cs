@@ -16,8 +16,6 @@ namespace Prime31
         public enum GooglePurchaseState
         {
             Purchased,
-            Canceled,
-            Refunded,
         }
 
         public string productId { get; set; }

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
         public Keyframe(float time, float value, float inTangent, float outTangent) : this()
         {
             this.time = time;

@@ -1,18 +1,12 @@
-// Stand-in for the Unity engine: Animator, plain. It holds the state it was asked to play; nothing is animated.
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine: Animator, plain: there is no controller, and nothing is animated.
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        /// <summary>The state last given to Play.</summary>
-        internal string PlayingState { get; private set; }
+        /// <summary>Plays the state: there is no controller here, nothing is played.</summary>
+        public void Play(string stateName) { }
 
-        public void Play(string stateName) { PlayingState = stateName; }
-
-        /// <summary>The triggers set and not yet taken by a transition (none is taken: there is no controller).</summary>
-        internal HashSet<string> Triggers { get; } = new HashSet<string>();
-
-        public void SetTrigger(string name) { Triggers.Add(name); }
+        /// <summary>Sets the trigger: there is no controller here to take it.</summary>
+        public void SetTrigger(string name) { }
     }
 }

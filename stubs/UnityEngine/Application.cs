@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Application. The player is LinuxPlayer unless set; persistentDataPath is a folder the
 // host program chooses (by default one under the system's temporary folder). There is no browser: OpenURL opens
-// nothing and keeps the address.
+// nothing.
 using System.IO;
 
 namespace UnityEngine
@@ -37,10 +37,7 @@ namespace UnityEngine
         /// another (the game's store is Google Play's, on Android).</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
-        /// <summary>The address last given to OpenURL; null until one is.</summary>
-        public static string OpenedURL { get; private set; }
-
-        /// <summary>Opens the address in the browser: there is none, the address is kept in OpenedURL.</summary>
-        public static void OpenURL(string url) { OpenedURL = url; }
+        /// <summary>Opens the address in the browser: there is none, nothing is opened.</summary>
+        public static void OpenURL(string url) { }
     }
 }

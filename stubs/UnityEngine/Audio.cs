@@ -16,11 +16,6 @@ namespace UnityEngine
 
         bool _playing;
 
-        /// <summary>The last clip given to PlayOneShot, and its volume scale.</summary>
-        internal AudioClip LastOneShot { get; private set; }
-
-        internal float LastOneShotVolume { get; private set; }
-
         /// <summary>Whether the source plays its clip now (Play with a clip, until Stop).</summary>
         public bool isPlaying { get { return _playing; } }
 
@@ -28,10 +23,7 @@ namespace UnityEngine
 
         public void Stop() { _playing = false; }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            LastOneShot = clip;
-            LastOneShotVolume = volumeScale;
-        }
+        /// <summary>Plays the clip once: there is no sound here.</summary>
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 }

@@ -38,15 +38,10 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) { return Touches[index]; }
 
-        /// <summary>The keys held down this frame; a test may set them.</summary>
-        public static readonly List<KeyCode> Keys = new List<KeyCode>();
+        /// <summary>There is no keyboard or mouse here: no key is held and no button pressed.</summary>
+        public static bool GetKey(KeyCode key) { return false; }
 
-        public static bool GetKey(KeyCode key) { return Keys.Contains(key); }
-
-        /// <summary>The mouse buttons (0 left, 1 right, 2 middle) pressed down this frame; a test may set them.</summary>
-        public static readonly List<int> MouseButtonsDown = new List<int>();
-
-        public static bool GetMouseButtonDown(int button) { return MouseButtonsDown.Contains(button); }
+        public static bool GetMouseButtonDown(int button) { return false; }
 
         public static LocationService location { get; } = new LocationService();
     }

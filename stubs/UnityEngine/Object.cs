@@ -27,9 +27,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        /// <summary>A copy made by MemberwiseClone gets an id of its own.</summary>
-        internal void NewInstanceID() { _id = ++_lastId; }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public override bool Equals(object other) { return this == other as Object; }

@@ -33,8 +33,6 @@ namespace UnityEngine
 
         public Vector2 velocity { get; set; }
 
-        public float angularVelocity { get; set; }
-
         public float mass { get; set; } = 1f;
 
         public float drag { get; set; }
@@ -52,15 +50,10 @@ namespace UnityEngine
             if (mass > 0f) velocity += force * (step / mass);
         }
 
-        /// <summary>As AddForce, and the force's lever arm about the body's position turns it (unit inertia).</summary>
+        /// <summary>As AddForce (the body's turning is not kept: nothing is moved by the physics here).</summary>
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (isKinematic) return;
             AddForce(force, mode);
-            Vector2 arm = position - (Vector2)transform.position;
-            float torque = arm.x * force.y - arm.y * force.x;
-            float step = mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime;
-            if (mass > 0f) angularVelocity += torque * (step / mass) * Mathf.Rad2Deg;
         }
     }
 

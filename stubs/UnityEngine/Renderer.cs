@@ -24,8 +24,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
-        readonly Dictionary<string, Matrix4x4> _matrices = new Dictionary<string, Matrix4x4>();
         readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -46,9 +44,10 @@ namespace UnityEngine
         /// <summary>The place in the drawing order of the objects drawn with this material (held; nothing is drawn).</summary>
         public int renderQueue { get; set; }
 
-        public void SetVector(string propertyName, Vector4 vector) { _vectors[propertyName] = vector; }
+        /// <summary>Sets a shader's vector or matrix: nothing is drawn, nothing reads them.</summary>
+        public void SetVector(string propertyName, Vector4 vector) { }
 
-        public void SetMatrix(string propertyName, Matrix4x4 matrix) { _matrices[propertyName] = matrix; }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { }
     }
 
     /// <summary>A shader, held by name only: nothing is drawn.</summary>
@@ -88,18 +87,16 @@ namespace UnityEngine
     /// <summary>A texture holding its pixels in memory (nothing is uploaded anywhere).</summary>
     public class Texture2D : Texture
     {
-        Color[] _pixels = new Color[0];
-
         public Texture2D() { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.width = width;
             this.height = height;
-            _pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color) { _pixels[y * width + x] = color; }
+        /// <summary>Sets a pixel: nothing is drawn, nothing reads it.</summary>
+        public void SetPixel(int x, int y, Color color) { }
 
         /// <summary>Uploads the pixels to the graphics card: there is none.</summary>
         public void Apply() { }
@@ -112,7 +109,7 @@ namespace UnityEngine
         public string text { get; set; } = string.Empty;
     }
 
-    /// <summary>A particle system: nothing is emitted, it holds whether it plays or is paused.</summary>
+    /// <summary>A particle system: nothing is emitted.</summary>
     public class ParticleSystem : Component
     {
         public float startSize { get; set; } = 1f;
@@ -122,25 +119,10 @@ namespace UnityEngine
         /// <summary>The particles' first rotation, in radians.</summary>
         public float startRotation { get; set; }
 
-        internal bool Playing { get; private set; }
+        /// <summary>Plays this system and, when asked, those of its children: nothing is emitted here.</summary>
+        public void Play(bool withChildren = true) { }
 
-        internal bool Paused { get; private set; }
-
-        /// <summary>Plays this system and, when asked, those of its children.</summary>
-        public void Play(bool withChildren = true)
-        {
-            foreach (var ps in Systems(withChildren)) { ps.Playing = true; ps.Paused = false; }
-        }
-
-        public void Pause(bool withChildren = true)
-        {
-            foreach (var ps in Systems(withChildren)) { if (ps.Playing) { ps.Playing = false; ps.Paused = true; } }
-        }
-
-        ParticleSystem[] Systems(bool withChildren)
-        {
-            return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
-        }
+        public void Pause(bool withChildren = true) { }
     }
 
     public class Camera : Behaviour
@@ -185,13 +167,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A line through points: it holds its points (nothing is drawn).</summary>
+    /// <summary>A line through points: nothing is drawn, its points are not kept.</summary>
     public class LineRenderer : Renderer
     {
-        Vector3[] _positions = new Vector3[0];
+        public void SetVertexCount(int count) { }
 
-        public void SetVertexCount(int count) { System.Array.Resize(ref _positions, count); }
-
-        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
+        public void SetPosition(int index, Vector3 position) { }
     }
 }

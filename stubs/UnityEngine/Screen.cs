@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Screen, a plain one of the game's design size; it holds what is set on it.
-// Handheld plays no movie: it keeps the last one asked for.
+// Handheld plays no movie.
 namespace UnityEngine
 {
     public static class SleepTimeout
@@ -27,12 +27,9 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        /// <summary>The address of the last movie asked for.</summary>
-        internal static string LastMovie { get; private set; }
-
+        /// <summary>Plays the movie: there is no screen here, the movie is over at once.</summary>
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
         {
-            LastMovie = path;
             return true;
         }
     }

@@ -1,14 +1,11 @@
 // Stand-in for the native web view plug-in: there is no browser to show a page in. It keeps the page asked for
-// and those before it, its margins, whether it is shown, and reports the page loaded at once; a page's message
-// comes only from a test (CallFromJS).
+// and those before it, and reports the page loaded at once; a page's message comes only from a test (CallFromJS).
 using System;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
     string Url { get; set; }
-
-    bool Visible { get; set; }
 
     Action<string> _callback;
 
@@ -35,12 +32,10 @@ public class WebViewObject : MonoBehaviour
         if (_history.Count > 0) Url = _history.Pop();
     }
 
-    /// <summary>The view's distances from the screen's edges, in pixels.</summary>
-    public void SetMargins(int left, int top, int right, int bottom) { Margins = (left, top, right, bottom); }
+    /// <summary>The view's distances from the screen's edges, and whether it is shown: there is no view here.</summary>
+    public void SetMargins(int left, int top, int right, int bottom) { }
 
-    (int left, int top, int right, int bottom) Margins { get; set; }
-
-    public void SetVisibility(bool visibility) { Visible = visibility; }
+    public void SetVisibility(bool visibility) { }
 
     /// <summary>1 once a page is loaded, 0 before.</summary>
     public int GetLoadingMode() { return Url == null ? 0 : 1; }

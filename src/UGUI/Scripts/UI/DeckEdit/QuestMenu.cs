@@ -7,7 +7,7 @@ using Pluto.Model;
 using Pluto.Network;
 using Pluto.Network.DB;
 
-public partial class QuestMenu : ScenePlutoBase
+public class QuestMenu : ScenePlutoBase
 	, ActionLogListener.IEventListener
 	, CheckInfoQuestListener.IEventListener
 	, CheckInfoRaidListener.IEventListener
@@ -59,6 +59,14 @@ public partial class QuestMenu : ScenePlutoBase
 		QUESTMENU_END,
 		EVENT_TUTORIAL,
 		FORCING_TUTORIAL,
+		NONE,
+	}
+
+	public	enum	DifficultType
+	{
+		EASY = 1,
+		NORMAL,
+		HARD,
 		NONE,
 	}
 
