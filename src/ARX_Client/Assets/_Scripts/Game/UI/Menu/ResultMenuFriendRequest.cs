@@ -250,7 +250,7 @@ namespace Pluto.Menu
                                             break;
                                         case ErrorCode.Error_User_Not_Exist:
                                             GameHelper.Log("Error_User_Not_Exist");
-                                            _isWarning = false;
+                                            _isWarning = true;
                                             subMode = (int)SubMode.SubExtra;
                                             resultMenu.setDialog("FriendNotFound", false, false);
                                             break;
