@@ -489,13 +489,19 @@ namespace Pluto.Tests
             Placeholders.RunUntil(() => Director.TransitionBase.NextScene == "HomeMenu", "home, the bingo's achievement not yet shown");
         }
 
-        // The rank-up dialog answered, then the score ranking closed by its OK, as the player does.
+        // The rank-up dialog answered, then the clear reward and the score ranking closed by their OKs, as the player does.
         void CloseTheRankUpAndTheRanking()
         {
             DialogCommon rankUp = _result._rankUpDialog.GetComponent<DialogCommon>();
             Placeholders.RunUntil(() => rankUp.gameObject.activeSelf, "the rank-up dialog");
             PlayerLoop.RunFrame();
             rankUp.OnYes();
+            var clear = _result.transform.Find("ClearRewerd").GetComponent<ResultMenuClearRewerd>();
+            Transform clearOk = clear.transform.Find("MainWindow/DropArea/OKButton");
+            Placeholders.RunUntil(() => clearOk.gameObject.activeSelf, "the clear reward's OK");
+            PlayerLoop.RunFrames(120);
+            Assert.False(clear.isEnd);
+            Placeholders.RunUntil(() => { clear.okButtonPush(); return clear.isEnd; }, "the clear reward closed");
             var ranking = _result.transform.Find("ScoreRanking").GetComponent<ResultMenuScoreRanking>();
             Transform ok = ranking.transform.Find("MainWindow/ScoreArea/OKButton");
             Placeholders.RunUntil(() => ok.gameObject.activeSelf, "the score ranking's OK");

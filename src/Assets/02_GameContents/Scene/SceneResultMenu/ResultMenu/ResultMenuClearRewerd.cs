@@ -700,7 +700,7 @@ namespace Pluto.Menu
 					subMode = (int)SubMode.SubEnd;
 					Destroy(this._expTws);
 					expAddData.nowUpLevel = expAddData.upLevel;
-					expAddData.nextExp = battleResult.LevelExperiences [expAddData.upLevel + 1] - battleResult.LevelExperiences [expAddData.nowUpLevel];
+					expAddData.nextExp = expAddData.upLevel == 0 ? UniqueComponent<gv>.Instance.My.NextExperience - battleResult.LevelExperiences [0] : battleResult.LevelExperiences [expAddData.upLevel + 1] - battleResult.LevelExperiences [expAddData.nowUpLevel];
 					expAddData.endExp = battleResult.Result.AfterExperience - battleResult.LevelExperiences [expAddData.upLevel];
 
 					if(expAddData.nextExp > 0) {
@@ -1373,7 +1373,7 @@ namespace Pluto.Menu
 					ts.from = Vector3.zero;
 					ts.method = UITweener.Method.BounceIn;
 
-					subMode = (int)SubMode.SubEnd;
+					subMode = (int)SubMode.SubMain;
 					break;
 				case SubMode.SubMain:
 					break;
