@@ -866,7 +866,7 @@ namespace Pluto.Engine
 
             shape = this.LockOnObject;
 
-            if(obj != null && shape != null)
+            if(obj != null && shape == null)
             {
                 shape = new GameObject();
                 shape.name = PLBtlUnit.LockOnNode;
@@ -905,10 +905,10 @@ namespace Pluto.Engine
                         poly2.points = poly.points;
                     }
 
+                    shape.transform.parent = obj.transform;
                     shape.transform.localPosition = Vector3.zero;
                     shape.transform.localEulerAngles = Vector3.zero;
                     shape.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
-                    shape.transform.parent = obj.transform;
                 }
             }
 
