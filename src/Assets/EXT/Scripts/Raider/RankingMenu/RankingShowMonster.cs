@@ -381,7 +381,7 @@ namespace Pluto.RaidRanking
 								/((_rankingmenuData.SelectRanking[0].LeaderNextExperience - nowLevelExp) / 100d));
 							
 							// スタートだけ少し下げて、今のゲージはその上に表示するように
-							aGauge.StartGauge -= 0.1f;
+							aGauge.StartGauge = aGauge.EndGauge - 0.1f;
 						}
 					}
 					
