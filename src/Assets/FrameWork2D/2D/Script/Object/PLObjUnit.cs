@@ -293,6 +293,9 @@ namespace Pluto.Engine
 			if (_requestSeq != null) {
 				if (!AttachSequence(_requestSeq)) {
 					GameObject.Destroy(_requestSeq.gameObject);
+					if (_currentSeq != null) {
+						_currentSeq.gameObject.SetActive(true);
+					}
 				}
 				_requestSeq = null;
 			}
@@ -458,6 +461,9 @@ namespace Pluto.Engine
 
 		public PLSeqCtrl AttachContactSequence(PLBtlUnit target, string seqName) {
 			PLSeqCtrl seqCtrl = InstantiateSequence(seqName);
+			if (seqCtrl == null) {
+				return null;
+			}
 
 			GameObject locator = target.FindObject("Center_flat");
 			if (locator == null) {
@@ -480,6 +486,9 @@ namespace Pluto.Engine
 
 		public PLSeqCtrl AttachContactSequence(Vector3 p, string seqName) {
 			PLSeqCtrl seqCtrl = InstantiateSequence(seqName);
+			if (seqCtrl == null) {
+				return null;
+			}
 
 			seqCtrl.transform.position = p;
 			seqCtrl.transform.parent = transform;
