@@ -289,7 +289,7 @@ namespace Pluto.Menu
 			}
 			else
 			{
-				GameObject obj = base.transform.FindChild(obj_name).gameObject;
+				GameObject obj = _evolveConfirmBaseCloneObj.transform.FindChild(obj_name).gameObject;
 				//必要アイテムがないので対象オブジェクトは非表示
 				obj.SetActive(false);
 				//×表示をＯＮにセットする
