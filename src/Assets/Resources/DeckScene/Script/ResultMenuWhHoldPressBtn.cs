@@ -71,6 +71,15 @@ namespace Pluto
             {
                 _Pressed = pressed;
                 _NextTime = Time.realtimeSinceStartup + _IntervalAction;
+                if (pressed)
+                {
+                    _pressNotScroll = true;
+                    UIDragScrollView drag = GetComponent<UIDragScrollView>();
+                    if (drag != null && drag.scrollView != null)
+                    {
+                        _scrollPos = drag.scrollView.transform.localPosition;
+                    }
+                }
             }
             /// <summary>
             /// 戻るボタンを押した時の動作
