@@ -71,7 +71,7 @@ public class IllustratedIconCreate : MonoBehaviour {
 			pageObj.name = "IllustratedPage" + pageCnt.ToString();
 			_monsterPageList.Add(pageObj);
 			if (pageCnt == 0) {
-				param.RightId = "IllustratedPage" + (pageCnt + 1).ToString();
+				param.RightId = (maxPage > 1) ? "IllustratedPage" + (pageCnt + 1).ToString() : null;
 				param.LeftId = null;
 			}
 			else if (pageCnt == maxPage - 1) {
