@@ -71,7 +71,7 @@ public class IllustratedSlidBtnUpdate : MonoBehaviour {
 			_pageDispRight 	= "IllustratedPage" + (page + 1).ToString();
 			_pageDispLeft 	= "IllustratedPage" + (page - 1).ToString();
 		}
-		else if (page >= maxPage) {
+		else if (page >= maxPage && maxPage > 0) {
 			_centerObj = _centerChild.transform.FindChild("IllustratedPage" + (maxPage - 1).ToString()).gameObject;
 			_pageDispCenter = "IllustratedPage" + (maxPage - 1).ToString();
 			_pageDispRight 	= null;
