@@ -581,7 +581,7 @@ public class SortieData : ScenePlutoBase
 				this._loadStep = 1;
 			}
 		}else{
-			this._loadStep = 1;
+			this._loadStep = Math.Max(this._loadStep, 1);
 		}
 
 		if( this._loadStep == 1 ){
@@ -598,7 +598,7 @@ public class SortieData : ScenePlutoBase
 				this._loadStep = 2;
 			}
 		}else if(this._serverError == ErrorCode.Error_None ){
-			this._loadStep = 2;
+			this._loadStep = Math.Max(this._loadStep, 2);
 		}
 
 		if( this._loadStep == 2 ){
@@ -614,7 +614,7 @@ public class SortieData : ScenePlutoBase
 				this._loadStep = 3;
 			}
 		}else if(this._serverError == ErrorCode.Error_None ){
-			this._loadStep = 3;
+			this._loadStep = Math.Max(this._loadStep, 3);
 		}
 
 		if( this._loadStep == 3 ){
@@ -640,7 +640,7 @@ public class SortieData : ScenePlutoBase
 				this._loadStep = 4;
 			}
 		}else if(this._serverError == ErrorCode.Error_None ){
-			this._loadStep = 4;
+			this._loadStep = Math.Max(this._loadStep, 4);
 		}
 
 		if( this._loadStep == 4 ){
@@ -689,6 +689,7 @@ public class SortieData : ScenePlutoBase
 		// r_001
 		if( this._loadStep == 0 ){
 			GameHelper.Log("use stamina item  request.");
+			this._monsterLoaded = false;
 			Pluto.Network.RequestHelper.useItem(this, Pluto.Model.Item.Id.StaminaDrink);
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false);
@@ -732,6 +733,7 @@ public class SortieData : ScenePlutoBase
 		// r_001
 		if( this._loadStep == 0 ){
 			GameHelper.Log("use stamina item  request.");
+			this._monsterLoaded = false;
 			Pluto.Network.RequestHelper.useGem(this, "10");
 			yield return StartCoroutine(this.CoroutineTimeOut(()=>{
 				return (this._monsterLoaded==false);
@@ -970,6 +972,8 @@ public class SortieData : ScenePlutoBase
 		this._eventInfoQuestTreasure = null;
 		this.EventInfoRaid.Clear ();
 		this._eventInfoRaidGetScore = null;
+		this._eventInfoQuestOpen = null;
+		this._openRaidFlag = false;
 
 		if(this.SelectStageProg==null){
 			return;
