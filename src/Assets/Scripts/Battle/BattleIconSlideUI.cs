@@ -153,7 +153,7 @@ namespace Pluto.Battle
                         findUnits.Add(unit);
 					}
 
-					if (selectUnit == unit)
+					else if (selectUnit == unit)
 					{
 						valid = true;
 						findUnits.Add(unit);
