@@ -213,6 +213,9 @@ namespace Pluto.Battle
 			tmpCurrentTurnData.DefeatLastWithAttack = controller.DefeatLastWithAttack;
 			tmpCurrentTurnData.DefeatLastWithTap = controller.DefeatLastWithTap;
 			tmpCurrentTurnData.DefeatLastWithChain = controller.DefeatLastWithChain;
+			tmpCurrentTurnData.DefeatWithAttack = controller.DefeatWithAttack;
+			tmpCurrentTurnData.DefeatWithTap = controller.DefeatWithTap;
+			tmpCurrentTurnData.DefeatWithChain = controller.DefeatWithChain;
 			tmpCurrentTurnData.DefeatWithAssistant = controller.DefeatWithAssistant;
 			tmpCurrentTurnData.DefeatWithHuge = controller.DefeatWithHuge;
 

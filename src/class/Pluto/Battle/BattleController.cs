@@ -1777,6 +1777,9 @@ public	void	SetInterruptTurnData(BattleInterruptRecord.InterruptTurnData turnDat
 	DefeatLastWithAttack = turnData.DefeatLastWithAttack;
 	DefeatLastWithTap = turnData.DefeatLastWithTap;
 	DefeatLastWithChain = turnData.DefeatLastWithChain;
+	DefeatWithAttack = turnData.DefeatWithAttack;
+	DefeatWithTap = turnData.DefeatWithTap;
+	DefeatWithChain = turnData.DefeatWithChain;
 	DefeatWithAssistant = turnData.DefeatWithAssistant;
 	DefeatWithHuge = turnData.DefeatWithHuge;
 
