@@ -510,11 +510,6 @@ public partial class SceneBattle :
 
 					degit = (num % 10);
 
-					if (degit == 0)
-					{
-						degit = 10;
-					}
-
 					sr.sprite = resCache.GetResource<Sprite>(numbers[degit]);
 					sr.sortingOrder = 1;
 					sr.color = new Color(1f, 1f, 1f, 0.625f);
