@@ -321,6 +321,7 @@ public class Director : SingletonBase<Director>
         _textResource.Update();
         _tutorialResource.Update();
         _stageResource.Update();
+        _materialResource.Update();
     }
 
     // 物理演算の回数 (FixedUpdate ごとに進む)
