@@ -239,9 +239,10 @@ public static class GameHelper
     public static GameObject UpstreamObjectWithBehaviourType( GameObject go, Type type )
     {
         for (Transform parent = go.transform; parent != null; parent = parent.parent) {
-            MonoBehaviour  behaviour = parent.GetComponent<MonoBehaviour>();
-            if (behaviour != null && behaviour.GetType().Equals(type)) {
-                return behaviour.gameObject ;
+            foreach (MonoBehaviour  behaviour in parent.GetComponents<MonoBehaviour>()) {
+                if (behaviour != null && behaviour.GetType().Equals(type)) {
+                    return behaviour.gameObject ;
+                }
             }
         }
 
