@@ -278,7 +278,10 @@ namespace Pluto.Menu
 
             // まず左右の奴等は消えないように表示しときゃー
             this._visibleIcons.Add(this._monsterIconList[0]);
-            this._visibleIcons.Add(this._monsterIconList[(int)this._monsterData.MonsterListNum - 1]);
+            if (this._monsterData.MonsterListNum > 0)
+            {
+                this._visibleIcons.Add(this._monsterIconList[(int)this._monsterData.MonsterListNum - 1]);
+            }
 
             int start = row * this._monsterIconColumn;
             int limit = start + this._monsterIconColumn * this._monsterIconRow;
