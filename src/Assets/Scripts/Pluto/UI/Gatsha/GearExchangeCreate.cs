@@ -89,7 +89,7 @@ namespace Pluto.Gatsha
 				if (shopLineup.LastCount == 0) {
 					continue;
 				}
-				if((shopLineup.BonusIconId != "0")&&shopLineup.TimeLimit&&shopLineup.CountLimit && (shopLineup.LastCount > 0)){
+				if(shopLineup.BonusIconId != "0"){
 					addcnt = 0;
 					j++;
 					if(shopLineup.AddGiftType1 ==  gv.GiftType.Monster || shopLineup.AddGiftType1 ==  gv.GiftType.Item) {
@@ -165,7 +165,7 @@ namespace Pluto.Gatsha
 						tmp2.SetActive(false);
 					}
 					
-					if(shopLineup.CountLimit) {
+					if(shopLineup.CountLimit && shopLineup.LastCount > 0) {
 						GameObject tmp = baseIcon.transform.FindChild("BounsBg/RestFont").gameObject;
 						GameObject tmp1 = baseIcon.transform.FindChild("BounsBg/RestTimesNumFont").gameObject;
 						GameObject tmp2 = baseIcon.transform.FindChild("BounsBg/RestTimesFont").gameObject;
