@@ -142,10 +142,13 @@ public class PresentBox : ScenePlutoBase, ReceiveGiftListener.IEventListener, Pl
                     {
                         m_getNoMonsterBt.SetActive(false);
                     }
-
-                    if (monsterlist.Count == m_PresentList.Count)
+                    else if (monsterlist.Count == m_PresentList.Count)
                     {
                         m_getNoMonsterBt.SetActive(false);
+                    }
+                    else
+                    {
+                        m_getNoMonsterBt.SetActive(true);
                     }
                 }
                 else {
