@@ -187,7 +187,7 @@ public class PresentData : MonoBehaviour
                 if (label_description[label_id].drawingDimensions.z > MASSAGE_MAX_WIDTH1 || c == NEXT_LINE_CODE)
                 { label_id = 1; }
             }
-            if (label_id == 1)
+            else if (label_id == 1)
             {
                 if (label_description[label_id].drawingDimensions.z > MASSAGE_MAX_WIDTH1 || c == NEXT_LINE_CODE)
                 { label_description[label_id].text += "..."; break; }
@@ -201,7 +201,7 @@ public class PresentData : MonoBehaviour
     public string SetDeadLine(string _deadline)
     {
         //残り時間がない場合の処理
-        if (string.IsNullOrEmpty(_deadline))
+        if (string.IsNullOrEmpty(_deadline) || _deadline == "0")
         {
             time_next.SetActive(false);
             time_day.SetActive(false);
