@@ -352,7 +352,7 @@ namespace Pluto.BattleRanking
 							double LeaderExp = _rankingmenuData.SelectRanking[0].LeaderExperience;
 							double MaxRange = _rankingmenuData.SelectRanking[0].LeaderNextExperience - NowLvExp;
 							gauge.EndGauge = (float)((LeaderExp - NowLvExp) / (MaxRange / 100.0) );
-							gauge.StartGauge  = gauge.StartGauge - 0.1f;
+							gauge.StartGauge  = gauge.EndGauge - 0.1f;
 						}
 					}
 					
