@@ -343,6 +343,9 @@ public class ResourceCache
         Stack<WWW> requireStack = null;
         GameData.AssetInfo info = null;
         GameData.AssetInfo cachedInfo = null;
+        bool failed = false;
+        Action<bool> track = ok => { if (!ok) failed = true; };
+        Action<bool> done = callback == null ? null : (Action<bool>)(ok => callback(!failed));
 
         if (!safeMode) {
             if (list.Count > 0) {
@@ -359,12 +362,12 @@ public class ResourceCache
                         cachedInfo = FindCachedAsset(info.Name);
                         cachedInfo.State = GameData.AssetInfo.Status.None;            
                         
-                        _runner.Append(new IteratorTask(LoadAssetBundle_(cachedInfo, loadType, requireStack)));
+                        _runner.Append(new IteratorTask(LoadAssetBundle_(cachedInfo, loadType, requireStack, track)));
                     }
                 }
             }
             
-            _runner.Append(new IteratorTask(Done_(requireStack, callback)));
+            _runner.Append(new IteratorTask(Done_(requireStack, done)));
         } else {
             IteratorTaskQueue task = new IteratorTaskQueue("RequestAssetBundle");
             
@@ -382,12 +385,12 @@ public class ResourceCache
                         cachedInfo = FindCachedAsset(info.Name);
                         cachedInfo.State = GameData.AssetInfo.Status.None;            
                         
-                        task.Append(new IteratorTask(LoadAssetBundle_(cachedInfo, loadType, requireStack)));
+                        task.Append(new IteratorTask(LoadAssetBundle_(cachedInfo, loadType, requireStack, track)));
                     }
                 }
             }
             
-            task.Append(new IteratorTask(Done_(requireStack, callback)));
+            task.Append(new IteratorTask(Done_(requireStack, done)));
             _runner.Append(task) ;
         }
         
@@ -409,19 +412,22 @@ public class ResourceCache
         }
 
         IteratorTaskQueue queue = new IteratorTaskQueue("RequestStreamingAssets");
+        bool failed = false;
+        Action<bool> track = ok => { if (!ok) failed = true; };
 
         for (int i = 0, imax = bundles.Count; i < imax; i++) {
             string unity3d = bundles[i];
             if(i == (imax - 1) && requireStack == null) {
-                queue.Append(new IteratorTask(LoadStreamingAssets_(unity3d, loadType, requireStack, callback)));
+                queue.Append(new IteratorTask(LoadStreamingAssets_(unity3d, loadType, requireStack, track)));
             } else {
-                queue.Append(new IteratorTask(LoadStreamingAssets_(unity3d, loadType, requireStack, null)));
+                queue.Append(new IteratorTask(LoadStreamingAssets_(unity3d, loadType, requireStack, track)));
             }
         }
         
         if (requireStack != null) {
-            queue.Append(new IteratorTask(RemoveWWW_(requireStack, callback)));
+            queue.Append(new IteratorTask(RemoveWWW_(requireStack, null)));
         }
+        queue.Append(new IteratorTask(Report_(() => failed, callback)));
         
         _runner.Append(queue);
     }
@@ -451,19 +457,22 @@ public class ResourceCache
         }
         
         IteratorTaskQueue queue = new IteratorTaskQueue("RequestDocumentAssets");
+        bool failed = false;
+        Action<bool> track = ok => { if (!ok) failed = true; };
         
         for (int i = 0, imax = bundles.Count; i < imax; i++) {
             string unity3d = bundles[i];
             if(i == (imax - 1) && requireStack == null) {
-                queue.Append(new IteratorTask(LoadDocumentAssets_(unity3d, loadType, requireStack, callback)));
+                queue.Append(new IteratorTask(LoadDocumentAssets_(unity3d, loadType, requireStack, track)));
             } else {
-                queue.Append(new IteratorTask(LoadDocumentAssets_(unity3d, loadType, requireStack, null)));
+                queue.Append(new IteratorTask(LoadDocumentAssets_(unity3d, loadType, requireStack, track)));
             }
         }
         
         if (requireStack != null) {
-            queue.Append(new IteratorTask(RemoveWWW_(requireStack, callback)));
+            queue.Append(new IteratorTask(RemoveWWW_(requireStack, null)));
         }
+        queue.Append(new IteratorTask(Report_(() => failed, callback)));
         
         _runner.Append(queue);
     }
@@ -545,6 +554,14 @@ public class ResourceCache
             www.assetBundle.Unload(false);
             www.Dispose();
         } else {
+            if (loadType == LoadTypes.All) {
+                UnityEngine.Object[] objects = www.assetBundle.LoadAll();
+                foreach (UnityEngine.Object item in objects) {
+                    AddResource(item);
+                }
+            } else {
+                AddResource(www.assetBundle.mainAsset);
+            }
             stack.Push(www);
         }
 
@@ -662,6 +679,14 @@ public class ResourceCache
         yield return null;
     }
     
+    private IEnumerator Report_( Func<bool> failed, Action<bool> callback )
+    {
+        if (callback != null) {
+            callback(!failed());
+        }
+        yield break;
+    }
+
     private IEnumerator Done_( Stack<WWW> stack, Action<bool> callback )
     {
         bool loopFlag = false ;
