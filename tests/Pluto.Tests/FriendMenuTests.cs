@@ -101,8 +101,9 @@ namespace Pluto.Tests
             Assert.Equal(new[] { "2003" }, Ids(_data.SortFriendList));
         }
 
-        // Searching by friend code: the code typed is sent with /search_friend and the player found is shown; a code
-        // nobody has brings the "not found" dialog and no result.
+        // Searching by friend code: the code typed is sent with /search_friend and the player found is shown, and a
+        // request to them sent with /request_friend is done once answered; a code nobody has brings the "not found"
+        // dialog and no result.
         [Fact]
         public void ASearchByIdShowsThePlayerFoundOrWarnsWhenNobodyIs()
         {
@@ -113,6 +114,13 @@ namespace Pluto.Tests
             Assert.Equal("200100200", (string)Server.Received("search_friend")["friend_id"]);
             Assert.Equal("2001", _data.InfoFriendUserID);
             Assert.Equal("Friend", _data.InfoFriendName);
+            var send = Placeholders.Add(_menu.gameObject, "FriendRequestButton").AddComponent<FriendRequestBtnClick>();
+            PlayerLoop.RunFrame();
+            send.FriendRequestSendBtnClick();
+            GameObject mask = _data._maskLayer;
+            Placeholders.RunUntil(() => Server.Received("request_friend") != null && !mask.activeSelf, "the request answered");
+            Assert.Equal(2001L, (long)Server.Received("request_friend")["user_id"]);
+            Assert.NotEqual("FriendSendRequestFailure", Dialog().Id);
 
             GoTo(SceneFriendMenu.FriendMenu_ROOT_ID.FRIEND_SEARCH, "FriendSearch");
             Search("999999999");

@@ -85,7 +85,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 	}
 	public bool FriendLoading
 	{
-		get{ return _friendrequestLoading; }
+		get{ return _friendLoading; }
 	}
 	public bool DetailUpdateFlag {
 		get { return _detailUpdateFlag; }
@@ -672,7 +672,7 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 
 		RequestHelper.keepAlive(this);
 
-		yield return StartCoroutine (CoroutineTimeOut (() => !_friendrequestLoaded));
+		yield return StartCoroutine (CoroutineTimeOut (() => !m_isExitKeepAliveFinished && !HasServerError()));
 
 		callback (ServerError);
 	}
@@ -1795,7 +1795,9 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 				continue;
 			}
 				
-			if (!_sortTapFlag [int.Parse (friend.TapSkillId) - 1]) {
+			if (int.Parse (friend.TapSkillId) >= 1 
+				&& int.Parse (friend.TapSkillId) <= 9 
+				&& !_sortTapFlag [int.Parse (friend.TapSkillId) - 1]) {
 				continue;
 			}
 
@@ -2002,11 +2004,11 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 	{   
 		//攻撃力順
 		if (_sortOrderFlag) {
-			if ((obj.LeaderAttack + obj.LeaderHpAddition) > (friend.LeaderAttack + friend.LeaderHpAddition)) {
+			if ((obj.LeaderAttack + obj.LeaderAttackAddition) > (friend.LeaderAttack + friend.LeaderAttackAddition)) {
 				friend = obj;
 			}
 		} else {
-			if ((obj.LeaderAttack + obj.LeaderHpAddition) < (friend.LeaderAttack + friend.LeaderHpAddition)) {
+			if ((obj.LeaderAttack + obj.LeaderAttackAddition) < (friend.LeaderAttack + friend.LeaderAttackAddition)) {
 				friend = obj;
 			}
 		}
@@ -2158,11 +2160,11 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
 	{   
 		//攻撃力順
 		if (_sortOrderFlag) {
-			if ((obj.LeaderAttack + obj.LeaderHpAddition) > (friend.LeaderAttack + friend.LeaderHpAddition)) {
+			if ((obj.LeaderAttack + obj.LeaderAttackAddition) > (friend.LeaderAttack + friend.LeaderAttackAddition)) {
 				friend = obj;
 			}
 		} else {
-			if ((obj.LeaderAttack + obj.LeaderHpAddition) < (friend.LeaderAttack + friend.LeaderHpAddition)) {
+			if ((obj.LeaderAttack + obj.LeaderAttackAddition) < (friend.LeaderAttack + friend.LeaderAttackAddition)) {
 				friend = obj;
 			}
 		}
@@ -2406,9 +2408,10 @@ public class FriendMenuData : ScenePlutoBase, AcceptRequestFriendListener.IEvent
         ClearServerError(true);
         GameHelper.Log("CoroutineServerSearchRequestFriend_");
 
+        _friendrequestLoaded = false;
         RequestHelper.requestFriend(this, long.Parse(_infofriendUserID));
 
-        yield return StartCoroutine(CoroutineTimeOut(() => !HasServerError()));
+        yield return StartCoroutine(CoroutineTimeOut(() => !_friendrequestLoaded && !HasServerError()));
 
         callback(ServerError);
     }
