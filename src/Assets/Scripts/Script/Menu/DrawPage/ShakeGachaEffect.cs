@@ -491,6 +491,7 @@ namespace Pluto.Menu{
 		{
 			_isSkip = true;
 			DrumAudioSourceStop();
+			Director.MusicManager.Volume = 1.0f;
 
 			_timeLineId = DrawGatshaTimeLine.NextWait;
 		}
