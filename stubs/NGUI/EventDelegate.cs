@@ -58,6 +58,11 @@ public class EventDelegate
         list.Add(new EventDelegate(callback));
     }
 
+    public static bool Remove(List<EventDelegate> list, Callback callback)
+    {
+        return list != null && list.RemoveAll(d => d._callback == callback) > 0;
+    }
+
     /// <summary>Makes the callback the list's only one.</summary>
     public static void Set(List<EventDelegate> list, Callback callback)
     {

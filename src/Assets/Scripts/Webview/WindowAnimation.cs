@@ -27,7 +27,8 @@ namespace Pluto.Webview
 		{
 			ShowWebViewFlag = true;
 			transform.localScale = Vector3.zero;
-			TweenScale.Begin(gameObject, AnimTime, Vector3.one);
+			TweenScale tween = TweenScale.Begin(gameObject, AnimTime, Vector3.one);
+			EventDelegate.Remove(tween.onFinished, OnHidden_);
 		}
 
 		// delay秒後にしまう
