@@ -501,9 +501,7 @@ namespace Pluto.RaidRanking{
 				}
 
 			}else{
-				if(!_mainContent.TweenMoveFlag
-				&& !_mainHomeBtn.TweenMoveFlag
-				&&!_mainHeader.TweenMoveFlag){
+				if(!_rmainContent.TweenMoveFlag){
 
 					_rankingmenu_detail.SetActive(false);	
 					if( root_id == (int)Ranking_ROOT_ID.RANKING){
