@@ -120,7 +120,7 @@ namespace Pluto.Battle
             foreach (var item in _enemies)
             {
                 var enemy = master.EnemyAtPopPoint(item.WaveIndex, item.PopIndex);
-                if (master.IsNormalBattle && enemy.EnemyType != EnemyType.Treasure) item.Kill = KillEnemy.Kill;
+                if (master.IsNormalBattle && enemy != null && enemy.EnemyType != EnemyType.Treasure) item.Kill = KillEnemy.Kill;
 
                 // 倒した時のみ、ダメージを算出する
                 if (item.Kill == KillEnemy.Kill && enemy != null)
