@@ -2316,6 +2316,7 @@ public class GatshaData : ScenePlutoBase,
 				GameHelper.Log( "Gem Change id " + GemChangeData.MasterId );
 				GameHelper.Log( "Gem Change request.." );
 				
+				_monsterLoaded = false;
 				RequestHelper.exchangeGem(this , GemChangeData.MasterId);
 				
 				//格納待ち
@@ -2372,6 +2373,7 @@ public class GatshaData : ScenePlutoBase,
 				GameHelper.Log( "Gear Change id " + GearChangeData.MasterId );
 				GameHelper.Log( "Gear Change request.." );
 				
+				_monsterLoaded = false;
 				RequestHelper.exchangeGear(this , GearChangeData.MasterId);
 				
 				//格納待ち
