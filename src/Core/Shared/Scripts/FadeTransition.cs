@@ -99,6 +99,7 @@ public class FadeTransition : TransitionBase
         if (transTime > (1.0f / 60.0f)) {
             StartCoroutine(CoroutineFade_(nextScene, transTime, callback));
         } else {
+            if (callback != null) { callback(); }
             Application.LoadLevel(nextScene);
         }
     }
