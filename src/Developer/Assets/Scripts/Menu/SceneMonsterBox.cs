@@ -451,7 +451,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -476,7 +476,7 @@ namespace Pluto.Menu
                                 tapFlag = selFlag;
                                 GameHelper.Log("adagafbnyjw5mkyjwrjnrshn:" + tapFlag);
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortPwBaTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -499,7 +499,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortPwMaTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -522,7 +522,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortEvBaTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -545,7 +545,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortSkBaTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -568,7 +568,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortSkMaTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -591,7 +591,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortSellTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
@@ -615,7 +615,7 @@ namespace Pluto.Menu
 
                                 tapFlag = selFlag;
                             }
-                            else
+                            else if (int.Parse(monster.TapSkillId) >= 1 && int.Parse(monster.TapSkillId) <= 9)
                             {
                                 tapFlag = _sortMoLiTapFlag[int.Parse(monster.TapSkillId) - 1];
                             }
