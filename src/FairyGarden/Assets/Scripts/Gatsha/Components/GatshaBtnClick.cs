@@ -531,7 +531,7 @@ namespace Pluto.Gatsha
 			if (_gatshaData.GatshaTicketItem != null && _gatshaData.GatshaTicketItem.Count > 0)
 			{
 				// ガチャチケットの必要価格を取得
-				long	ticketPrice	= _gatshaData.GatshaInfoPreTicOne.Price;
+				long	ticketPrice	= (_gatshaData.GatshaInfoPreTicOne != null) ? _gatshaData.GatshaInfoPreTicOne.Price : gv.Instance.Config.PremiumGachaTicketPrice;
 				if (_gatshaData.GatshaInfoPreTicOne != null)
 				{
 					// 初回購入価格なら
@@ -729,7 +729,7 @@ namespace Pluto.Gatsha
 			{
 			case GatshaData.UnderBtnIdType.Raid:		// レイドの場合はレイドポイントにぶら下がる
 				{
-					price	= _gatshaData.GatshaInfoRaidOne.Price;
+					price	= (_gatshaData.GatshaInfoRaidOne != null) ? _gatshaData.GatshaInfoRaidOne.Price : gv.Instance.Config.RaidGachaPrice;
 
 					// 初回購入価格なら
 					if (_gatshaData.GatshaInfoRaidOne != null)
@@ -757,7 +757,7 @@ namespace Pluto.Gatsha
 				break;
 			default:
 				{
-					price	= _gatshaData.GatshaInfoSpOne.Price;
+					price	= (_gatshaData.GatshaInfoSpOne != null) ? _gatshaData.GatshaInfoSpOne.Price : gv.Instance.Config.SpecialGachaPrice;
 
 					// 初回購入価格なら
 					if (_gatshaData.GatshaInfoSpOne != null)
@@ -839,7 +839,7 @@ namespace Pluto.Gatsha
 
 
 			// ガチャの価格を取得
-			long	price	= _gatshaData.GatshaInfoLimOne.Price;
+			long	price	= (_gatshaData.GatshaInfoLimOne != null) ? _gatshaData.GatshaInfoLimOne.Price : gv.Instance.Config.PremiumLimitedGachaTicketPrice;
 
 			// 初回購入価格なら
 			if (_gatshaData.GatshaInfoLimOne != null)
@@ -1088,7 +1088,7 @@ namespace Pluto.Gatsha
 			{
 			case GatshaData.UnderBtnIdType.Raid:		// レイドの場合はレイドポイントにぶら下がる
 				{
-					price	= _gatshaData.GatshaInfoRaidTen.Price;
+					price	= (_gatshaData.GatshaInfoRaidTen != null) ? _gatshaData.GatshaInfoRaidTen.Price : gv.Instance.Config.RaidGachaPrice;
 
 					// 初回購入価格なら
 					if (_gatshaData.GatshaInfoRaidTen != null)
@@ -1116,7 +1116,7 @@ namespace Pluto.Gatsha
 				break;
 			default:
 				{
-					price	= _gatshaData.GatshaInfoSpTen.Price;
+					price	= (_gatshaData.GatshaInfoSpTen != null) ? _gatshaData.GatshaInfoSpTen.Price : gv.Instance.Config.SpecialGachaPrice * 10;
 
 					// 初回購入価格なら
 					if (_gatshaData.GatshaInfoSpTen != null)
@@ -1198,7 +1198,7 @@ namespace Pluto.Gatsha
 
 
 			// ガチャの価格を取得
-			long	price	= _gatshaData.GatshaInfoLimTen.Price;
+			long	price	= (_gatshaData.GatshaInfoLimTen != null) ? _gatshaData.GatshaInfoLimTen.Price : gv.Instance.Config.PremiumLimitedGachaTicketPrice * 10;
 
 			// 初回購入価格なら
 			if (_gatshaData.GatshaInfoLimTen != null)
