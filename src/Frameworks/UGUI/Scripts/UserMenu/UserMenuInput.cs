@@ -77,7 +77,10 @@ public class UserMenuInput : MonoBehaviour {
 			
 			//入力NaviMessage表示
 			if (m_naviMessage != null){
-				NameLockTenWord();
+				if (IsNameInput)
+				{
+					NameLockTenWord();
+				}
 				m_naviMessage.SendMessage("onInputEnd");
 			}
 
