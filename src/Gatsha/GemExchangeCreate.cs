@@ -356,6 +356,7 @@ namespace Dalledex.Gatsha
                 {
                     GameObject clone = NGUITools.AddChild(this.gameObject, this._hitObj);
                     clone.transform.localPosition = ofs;
+                    this._scrollIconList.Add(clone);
                     ofs.y += this._hitOfsY;
                 }
             }
@@ -366,6 +367,7 @@ namespace Dalledex.Gatsha
                 {
                     GameObject clone = NGUITools.AddChild(this.gameObject, this._hitObj);
                     clone.transform.localPosition = ofs;
+                    this._scrollIconList.Add(clone);
                     ofs.y += this._hitOfsY;
                 }
             }
