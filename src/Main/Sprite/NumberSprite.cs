@@ -146,6 +146,7 @@ public class NumberSprite:MonoBehaviour {
 		
 		int j = 0;
 		foreach(UISprite spr in spObj) {
+			spr.atlas = this.mAtlas;
 			if(this.mText[j] == ':') {
 				spr.spriteName = "icon_select_colon";
 			}
