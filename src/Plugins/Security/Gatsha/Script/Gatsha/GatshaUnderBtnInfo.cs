@@ -280,7 +280,7 @@ public class GatshaUnderBtnInfo : MonoBehaviour {
 		}else{
 			_spBtn.SetActive(true);
 		}
-		if( _gatshaData.GatshaInfoLimOne == null ) {
+		if( _gatshaData.GatshaInfoLimTicOne == null ) {
 			_limitBtn.SetActive(false);
 		}else{
 			_limitBtn.SetActive(true);
@@ -544,6 +544,13 @@ public class GatshaUnderBtnInfo : MonoBehaviour {
         // ボタンのアイコン表示数
         GameObject ten = _eventCampaign.transform.FindChild("GatshaTenTimesBtn").gameObject;
         NumberSprite tenFont = ten.transform.FindChild("TenFont").gameObject.GetComponent<NumberSprite>();
+        
+        _eventCampaign.transform.FindChild("GatshaOnceBtn").gameObject.SetActive(true);
+        _eventCampaign.transform.FindChild("GatshaTenTimesBtn").gameObject.SetActive(true);
+        _eventCampaign.transform.FindChild("GatshaOnceSingleBtn").gameObject.SetActive(false);
+        _eventCampaign.transform.FindChild("GatshaOnceHead").gameObject.SetActive(true);
+        _eventCampaign.transform.FindChild("GatshaTenTimesHead").gameObject.SetActive(true);
+        _eventCampaign.transform.FindChild("GatshaOnceSingleHead").gameObject.SetActive(false);
         
         switch (_gatshaData.UnderBtnId) {
 		case GatshaData.UnderBtnIdType.Raid: {
