@@ -1359,7 +1359,7 @@ namespace Pluto.Menu
         private StateStack.Result _stateSetEventBoard()
         {
             StateStack.Result yield = StateStack.Result.Yield;
-            if (base.State.Begin && (this.m_boardLoad == null))
+            if (base.State.Begin && (this.m_boardCache == null))
             {
                 base.State.Pull();
                 return yield;
