@@ -289,8 +289,10 @@ public class MonsterListIconCreate : MonoBehaviour {
         // 表示されているモンスターアイコンを更新
         List<GameObject> oldIcons = _visibleIcons;
         _visibleIcons = new List<GameObject>();
-        _visibleIcons.Add( _monsterIconList[0] );
-        _visibleIcons.Add( _monsterIconList[ (int)_monsterData.MonsterListNum-1 ] );
+        if( _monsterData.MonsterListNum > 0 && _monsterIconList.Count >= _monsterData.MonsterListNum ) {
+            _visibleIcons.Add( _monsterIconList[0] );
+            _visibleIcons.Add( _monsterIconList[ (int)_monsterData.MonsterListNum-1 ] );
+        }
 
         int firstIcon = visibleRow * _monsterIconColumn;
         int lastIcon = firstIcon + _monsterIconColumn * _monsterIconRow;
