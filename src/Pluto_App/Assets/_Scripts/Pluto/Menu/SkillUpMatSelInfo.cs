@@ -51,7 +51,7 @@ namespace Pluto.Menu
                 _costOverFlag = false;
                 _delayTime = 0.0f;
                 _costOverObj = _skillUpMatSelPanelCloneObj.transform.FindChild("InfoCoinFont").gameObject;
-                if (gv.Instance.My != null && gv.Instance.My.Coin < _monsterData.NeedCoinNum)
+                if (gv.Instance.My != null && gv.Instance.My.Coin < needCoinNum)
                 {
                     _costOverFlag = true;
                     _delayTime = _switchTime;
