@@ -21,6 +21,7 @@ public class QuestHomeBtTween : QuestTweenBase
 			}
 		}else {
 			PlayTweenWithTagId("HomeBtLeave",true);
+			_viewFlg = false;
 		}
 	}
 
