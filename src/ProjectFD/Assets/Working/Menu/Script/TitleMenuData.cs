@@ -128,6 +128,7 @@ public class TitleMenuData : ScenePlutoBase,
                 {
                     _maskLayer.SetActive(false);
 					
+                    State.Phase = 9;
 					setDialog("TransferFailure", null);
                 }
                 else
