@@ -2277,7 +2277,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 		for (int wIdx = 0; wIdx < _normalBingoList.Count; wIdx++)
 		{
 			Bingo wBingo = _normalBingoList[wIdx];
-			if (Int64.Parse(wBingo.Id) >= Int64.Parse(_normalBingo.Id))
+			if (_normalBingo != null && Int64.Parse(wBingo.Id) >= Int64.Parse(_normalBingo.Id))
 			{
 				continue;
 			}
@@ -2421,6 +2421,7 @@ public partial class BingoCardCommon : ScenePlutoBase,
 		tweenAnimation(1);
 		setState("Close");
 		_closeArrow.gameObject.SetActive(false);
+		_isTutorialClose = false;
 		State.Pull();
 	}
 
