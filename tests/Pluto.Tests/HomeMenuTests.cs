@@ -214,6 +214,14 @@ namespace Pluto.Tests
             return myPage;
         }
 
+        // My page's shake, on a system whose name holds no Android version (this machine's), goes to the shake menu.
+        [Fact]
+        public void MyPagesShakeGoesToTheShakeMenu()
+        {
+            MyPage myPage = OpenMyPage();
+            Placeholders.RunUntil(() => { myPage.OnClickShake(); return Director.TransitionBase.NextScene == "ShakeMenu"; }, "the shake menu");
+        }
+
         void OpenTheOptions()
         {
             MyPage myPage = OpenMyPage();

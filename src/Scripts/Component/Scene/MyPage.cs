@@ -430,8 +430,13 @@ namespace Pluto.Menu
 			if(ClickJudg() == true ) return;
 			string version = UnityEngine.SystemInfo.operatingSystem.Replace ("Android OS ", string.Empty);
 			string[] versionList = version.Split ('.', ' ');
-			int versionMajor = int.Parse (versionList [0]);
-			int versionMinor = int.Parse (versionList [1]);
+			int versionMajor;
+			if (!int.TryParse (versionList [0], out versionMajor)) {
+				SceneMove("ShakeMenu");
+				return;
+			}
+			int versionMinor = 0;
+			if (versionList.Length > 1) int.TryParse (versionList [1], out versionMinor);
 			
 			// ウィンドウサイズ初期化
 			
