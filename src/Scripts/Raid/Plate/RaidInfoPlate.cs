@@ -71,6 +71,7 @@ public class RaidInfoPlate : MonoBehaviour
 
 
     float intervalTime = 0.0f;
+    bool timerExpired = false;
     public void RaidTimer()
     {
 
@@ -85,9 +86,11 @@ public class RaidInfoPlate : MonoBehaviour
 
             string time = mmm.ToString("00") + ":" + mm.ToString("00") + ":" + ms.ToString("00");
             RestTitmer.text = time;
+            timerExpired = false;
         }
-        else
+        else if (!timerExpired)
         {
+            timerExpired = true;
             RestTitmer.text = string.Empty;
             _raidmenuData.SetMaskDisp(false);
             _raidmenuData.ShowBossFlag = false;
