@@ -411,6 +411,7 @@ namespace Pluto
 			public void MonsterIconRightSetSprite(GameObject icon, Monster monster)
 			{
 				long val = monster.SkillUpCount;
+				if (val > 4) val = 4;
 
 				if (val > 0)
 				{
