@@ -144,7 +144,7 @@ namespace Pluto.Engine
                                 bestPos.y = Mathf.Clamp(bestPos.y, bounds.min.y, bounds.max.y);
 
                                 // length candidate
-                                float length = (bestPos - currentPos).magnitude;
+                                float length = (bestPos - owner.gameObject.transform.position).magnitude;
                                 if (minLength > length)
                                 {
                                     attackTarget = candidate;
@@ -208,7 +208,7 @@ namespace Pluto.Engine
                         calculatedPos.y = Mathf.Clamp(calculatedPos.y, _bounds.min.y, _bounds.max.y);
 
                         // length candidate
-                        float length = (calculatedPos - bestPos).magnitude;
+                        float length = (calculatedPos - pos).magnitude;
                         if (minLength > length)
                         {
                             bestPos = calculatedPos;
