@@ -278,20 +278,20 @@ namespace Pluto.Engine
                 // position
                 if (_isP)
                 {
-                    transform.localPosition = Vector3.Slerp(_p0, _p1, sf);
+                    transform.localPosition = Vector3.Lerp(_p0, _p1, sf);
                 }
 
                 // rotation
                 if (_isR)
                 {
-                    Vector3 r = Vector3.Slerp(_r0, _r1, sf);
+                    Vector3 r = Vector3.Lerp(_r0, _r1, sf);
                     transform.localEulerAngles = r;
                 }
 
                 // scale
                 if (_isS)
                 {
-                    transform.localScale = Vector3.Slerp(_s0, _s1, sf);
+                    transform.localScale = Vector3.Lerp(_s0, _s1, sf);
                 }
             }
 
