@@ -106,6 +106,7 @@ public class SortieDetailsSetBase : MonoBehaviour {
     public void MonsterIconRightSetSprite( GameObject icon , Pluto.Model.Monster user )
 	{
 		long upPoint = user.SkillUpCount;
+		if( upPoint > 4 )upPoint = 4;
 
 		//アイコン表示タイプ決め
 		if( upPoint > 0 )
@@ -501,7 +502,7 @@ public class SortieDetailsSetBase : MonoBehaviour {
 		}
 		else
 		{
-			monoExpgauge.EndGauge = (float)( (mon.Experience - nowExpProb) / ((mon.NextExperience - nowExpProb) / 100.0)  );
+			monoExpgauge.StartGauge = monoExpgauge.EndGauge = (float)( (mon.Experience - nowExpProb) / ((mon.NextExperience - nowExpProb) / 100.0)  );
 			//Gaugeの更新スピードがはやいので
 			monoExpgauge.StartGauge -= 0.1f;
 		}
