@@ -504,9 +504,9 @@ namespace Pluto
 				}
 				else if(f_a)
 				{
-					return 1;
+					return isDecSort ? 1 : -1;
 				}
-				return -1;
+				return isDecSort ? -1 : 1;
 			}
 			
 			//入手順
