@@ -2083,7 +2083,7 @@ public class QuestMenu : ScenePlutoBase
 				for(int k = 0;k < temp.Count;k++)
 				{
 					// エリアに関する情報を一回だけ通す
-					if (k == 0 && j == 0)
+					if (m_eventUseData[i].areaData.initFlg == false)
 					{
 						m_eventUseData[i].areaData.areaID = int.Parse(nsArray [k].AreaId);
 						m_eventUseData[i].areaData.areaNo = i;
@@ -2094,6 +2094,7 @@ public class QuestMenu : ScenePlutoBase
 						m_eventUseData[i].areaData.lastTime = nsArray[k].CampaignTerminationTime;
 						m_eventUseData[i].areaData.lastCnt = (int)nsArray[k].CampaignRemainingCount;
 						m_eventUseData[i].areaData.assetBundle = nsArray[k].AreaPic;
+						m_eventUseData[i].areaData.initFlg = true;
 						m_eventUseData[i].areaData.bingoAchieve =
 							new int[3] {(int)nsArray[k].ChallengeEasyRate, (int)nsArray[k].ChallengeNormalRate, (int)nsArray[k].ChallengeHardRate};
 					}
