@@ -204,7 +204,7 @@ namespace Pluto {
 							commandParam.Spawner = spawner;
 							commandParam.IsWeakHit = trigger.IsWeak;
 							float amendRatio = 1.0f;
-							if (spawner.IsPartyUnit) {
+							if (spawner != null && spawner.IsPartyUnit) {
 								amendRatio = this._controller.ComboRatio * 0.01f;
 							}
 							if (commandParam.Correction) {
@@ -215,7 +215,7 @@ namespace Pluto {
 								commandParam.Ratio *= 2.0f;
 							}
 							if (owner.IsChild) {
-								if (spawner.IsHuge) {
+								if (spawner != null && spawner.IsHuge) {
 									commandParam.Ratio *= 1.5f;
 								}
 							}
@@ -266,7 +266,7 @@ namespace Pluto {
 						}
 					}	// foreach(GameObject gameObject in gameObjects) {
 
-					if (target.IsTreasure) {
+					if (target.IsTreasure && spawner != null) {
 						target.IsFlipped = target.transform.position.x > spawner.transform.position.x;
 					}
 					if (!target.IsRetired) {
