@@ -49,7 +49,7 @@ namespace Pluto.Menu
 			SceneFriendMenu mansmenu = GameObject.Find("FriendMenu").GetComponent<SceneFriendMenu>();
 
 			//フレンドマックス
-			if(maxfriendcount < friendcount){
+			if(maxfriendcount <= friendcount){
 				//フレンドマックスダイアログに変更
 				mansmenu.WarningDisp(true,"WarningMaxFriend",string.Empty);
 			}else{
