@@ -39,7 +39,7 @@ BingoBtnClick : MonoBehaviour
 			_bingoObj.name = _bingoObject.name;
 			_bingoObj.SetActive(false);
 		}
-		else	{ return; }
+		else	{ _bingoObj = bingo.gameObject; }
 
 		var	pos = gameObject.transform.localPosition;
 		pos.x *= -1.0f;
