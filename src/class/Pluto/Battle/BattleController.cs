@@ -799,12 +799,13 @@ public	void	AttachLifeGauge(PLBtlUnit unit)
 	}
 	else {
 		gauge = _gauges.FindLast( delegate(BattleLifeGauge item) {
-			return item.OwnerUnit == null;
+			return item.OwnerUnit == null && !item.IsBoss;
 			});
 	}
 
 	if (gauge == null) {
 		gauge = LifeGaugeFactory(unit).GetComponent<BattleLifeGauge>();
+		_gauges.Add(gauge);
 	}
 
 	// ゲージの主を設定
