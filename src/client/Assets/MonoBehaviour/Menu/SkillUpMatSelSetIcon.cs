@@ -143,7 +143,20 @@ namespace Pluto
 				_monsterData.MonsterMatUpdateFlag = true;
 				if(_monsterData.MonsterEventOpenCheck(_monsterData.EventInfoMixCostSkillUp)) {
 					double costMag = float.Parse(_monsterData.EventInfoMixCostSkillUp.Object2) / 10000;
-					_monsterData.NeedCoinNum = (long)System.Math.Ceiling(_monsterData.NeedCoinNum * costMag);
+					long rawCoin = 0;
+					for(int i = 1; i <= _monsterData.SelectMonsters.Count; i++) {
+						long n = _monsterData.SelectMonster.SkillUpCount + i;
+						if(n == 1) {
+							rawCoin += _monsterData.SelectMonster.SkillUpCoin1;
+						} else if(n == 2) {
+							rawCoin += _monsterData.SelectMonster.SkillUpCoin2;
+						} else if(n == 3) {
+							rawCoin += _monsterData.SelectMonster.SkillUpCoin3;
+						} else {
+							rawCoin += _monsterData.SelectMonster.SkillUpCoin4;
+						}
+					}
+					_monsterData.NeedCoinNum = (long)System.Math.Ceiling(rawCoin * costMag);
 				}
 				_monsterData.SetMonsterHpAddParam(_monsterData.SelectMonster);
 				_monsterData.SetMonsterAtkAddParam(_monsterData.SelectMonster);
