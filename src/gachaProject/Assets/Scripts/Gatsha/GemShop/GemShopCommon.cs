@@ -333,7 +333,7 @@ namespace Pluto.Gatsha
 					if (buyData.AddGiftType3 != GiftType.None) addTypeReg += 1;
 					if (addTypeReg > 0) {
 						int idx = 0;
-						int argSize = addTypeReg + 4;
+						int argSize = (buyData.SaleGiftCount > 0) ? 7 : 6;
 						dialogId = "ShopGemBuyAddItem";
 						dialogParam = new string[argSize];
 						dialogParam[idx] = buyData.GiftCount.ToString();	idx++;
