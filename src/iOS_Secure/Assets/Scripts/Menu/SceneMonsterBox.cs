@@ -25,54 +25,54 @@ namespace Pluto
 	                    _dummyElementflag = _sortElementFlag;
 	                    _dummyTapflag = _sortTapFlag;
 	                    this.SortSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortOrderFlagDummy = this.SortOrderFlag;
-	                    this.SortFlagIdDummy = this.SortFlagId;
+	                    this.SortOrderFlag = this.SortOrderFlagDummy;
+	                    this.SortFlagId = this.SortFlagIdDummy;
 	                    break;
                     case SortPlaceMode.PowerUpBase:
 	                    this.SortPwBaSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortPwBaOrderFlag = this.SortOrderFlag;
+	                    this.SortPwBaOrderFlag = this.SortOrderFlagDummy;
 	                    this.SortPwBaFlagId = this.SortFlagIdDummy;
 	                    _dummyElementflag = _sortPwBaElementFlag;
 	                    _dummyTapflag = _sortPwBaTapFlag;
 	                    break;
                     case SortPlaceMode.PowerUpMat:
 		                this.SortPwMaSelectAllFlag = this.SortSelectAllFlagDummy;
-		                this.SortPwMaOrderFlag = this.SortOrderFlag;
+		                this.SortPwMaOrderFlag = this.SortOrderFlagDummy;
 		                this.SortPwMaFlagId = this.SortFlagIdDummy;
 		                _dummyElementflag = _sortPwMaElementFlag;
 		                _dummyTapflag = _sortPwMaTapFlag;
 	                    break;
                     case SortPlaceMode.EvolveBase:
 	                    this.SortEvBaSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortEvBaOrderFlag = this.SortOrderFlag;
+	                    this.SortEvBaOrderFlag = this.SortOrderFlagDummy;
 	                    this.SortEvBaFlagId = this.SortFlagIdDummy;
 	                    _dummyElementflag = _sortEvBaElementFlag;
 	                    _dummyTapflag = _sortEvBaTapFlag;
 	                    break;
                     case SortPlaceMode.SkillUpBase:
 	                    this.SortSkBaSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortSkBaOrderFlag = this.SortOrderFlag;
+	                    this.SortSkBaOrderFlag = this.SortOrderFlagDummy;
 	                    this.SortSkBaFlagId = this.SortFlagIdDummy;
 	                    _dummyElementflag = _sortSkBaElementFlag;
 	                    _dummyTapflag = _sortSkBaTapFlag;
 	                    break;
                     case SortPlaceMode.SkillUpMat:
 	                    this.SortSkMaSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortSkMaOrderFlag = this.SortOrderFlag;
+	                    this.SortSkMaOrderFlag = this.SortOrderFlagDummy;
 	                    this.SortSkMaFlagId = this.SortFlagIdDummy;
 	                    _dummyElementflag = _sortSkMaElementFlag;
 	                    _dummyTapflag = _sortSkMaTapFlag;
 	                    break;
                     case SortPlaceMode.Sell:
 	                    this.SortSellSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortSellOrderFlag = this.SortOrderFlag;
+	                    this.SortSellOrderFlag = this.SortOrderFlagDummy;
 	                    this.SortSellFlagId = this.SortFlagIdDummy;
 	                    _dummyElementflag = _sortSellElementFlag;
 	                    _dummyTapflag = _sortSellTapFlag;
 	                    break;
 	                case SortPlaceMode.MonsterList:
 	                    this.SortMoLiSelectAllFlag = this.SortSelectAllFlagDummy;
-	                    this.SortMoLiOrderFlag = this.SortOrderFlag;
+	                    this.SortMoLiOrderFlag = this.SortOrderFlagDummy;
 	                    this.SortMoLiFlagId = this.SortFlagIdDummy;
 	                    _dummyElementflag = _sortMoLiElementFlag;
 	                    _dummyTapflag = _sortMoLiTapFlag;
