@@ -66,6 +66,7 @@ public class SceneTransferMenu : ScenePlutoBase {
     /// </summary>
     public void StartTransfer(Action<bool> callback) {
         m_callback = callback;
+        _sceneId = SCENE_MODE.FadeIn;
         this.gameObject.SetActive(true);
         State.Push( StateTransferDataLoad );
     }
