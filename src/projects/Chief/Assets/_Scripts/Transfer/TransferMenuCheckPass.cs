@@ -38,6 +38,7 @@ public class TransferMenuCheckPass : MonoBehaviour
         if(pw1.value.Length >= 1 && pw1.value.Length <= 3 && pw2.value.Length == 0) { 
             warningObj.SetActive(true);
         }else if(pw1.value.Length >= 4 && pw2.value.Length == 0){
+            btn.SetActive(false);
             warningObj.SetActive(false);
         }else if(pw1.value != null && pw1.value.Length >= 4) { // pw1が4文字以上
             if(pw1.value == pw2.value && pw1.value.Length == pw2.value.Length) {
@@ -48,6 +49,7 @@ public class TransferMenuCheckPass : MonoBehaviour
                 warningObj.SetActive(true);
             }
         }else if((pw1.value.Length >= 1 && pw1.value.Length <= 3) || (pw2.value.Length >= 1 && pw2.value.Length <= 3)){
+            btn.SetActive(false);
             warningObj.SetActive(true);
         }else {
             btn.SetActive(false);
