@@ -103,7 +103,7 @@ public class QuestAnimationController : MonoBehaviour
 	/// </summary>
 	void Update()
 	{
-		if(_delayTime > 0f)
+		if(_mode != MODE.None)
 		{
 			_delayTime -= Director.DeltaTime;
 			if(_delayTime <= 0f)
