@@ -525,6 +525,8 @@ namespace Pluto.Gatsha
 		public void OnClickDirectSkip()
 		{
 			_gatshaData.SkipFlag = true;
+			DrumAudioSourceStop();
+			Director.MusicManager.Volume = 1f;
 			_timeLineId = DrawGatshaTimeLine.NextWait;	// モンスター一覧リストシーンセットへ
 		}
 	}
