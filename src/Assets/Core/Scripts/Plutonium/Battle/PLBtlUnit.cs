@@ -1850,6 +1850,10 @@ namespace Pluto.Engine
                 if(!this.AttachSequence(this._requestSeq, false))
                 {
                     GameObject.Destroy(this._requestSeq.gameObject);
+                    if(this._currentSeq != null)
+                    {
+                        this._currentSeq.gameObject.SetActive(true);
+                    }
                 }
                 this._requestSeq = null;
             }
@@ -1986,6 +1990,10 @@ namespace Pluto.Engine
                 if(!this.AttachSequence(this._requestSeq, false))
                 {
                     GameObject.Destroy(this._requestSeq.gameObject);
+                    if(this._currentSeq != null)
+                    {
+                        this._currentSeq.gameObject.SetActive(true);
+                    }
                 }
                 this._requestSeq = null;
             }
