@@ -1585,7 +1585,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 1;
+			_loadStep = Math.Max(_loadStep, 1);
 		}
 
 		if(_loadStep == 1 && _serverError == ErrorCode.Error_None)
@@ -1605,7 +1605,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 2;
+			_loadStep = Math.Max(_loadStep, 2);
 		}
 
 		if(_loadStep == 2 && _serverError == ErrorCode.Error_None)
@@ -1625,7 +1625,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 3;
+			_loadStep = Math.Max(_loadStep, 3);
 		}
 
 		GameHelper.Log( "Get Gatsha Monster List request..." );
@@ -1659,7 +1659,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 4;
+			_loadStep = Math.Max(_loadStep, 4);
 		}
 		
 		//フレンドガチャが無い時は飛ばして問題なし
@@ -1683,7 +1683,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 5;
+			_loadStep = Math.Max(_loadStep, 5);
 		}
 		
 		//イベントガチャが無い時は飛ばして問題なし
@@ -1707,7 +1707,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 6;
+			_loadStep = Math.Max(_loadStep, 6);
 		}
 		
 		//リミットガチャが無い時は飛ばして問題なし
@@ -1731,7 +1731,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 7;
+			_loadStep = Math.Max(_loadStep, 7);
 		}
 
 		if(_gatshaInfoRaidOne != null)
@@ -1753,7 +1753,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 8;
+			_loadStep = Math.Max(_loadStep, 8);
 		}
 
 
@@ -1781,7 +1781,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 10;
+			_loadStep = Math.Max(_loadStep, 10);
 		}
 		if(_loadStep == 10 && _serverError == ErrorCode.Error_None)
 		{
@@ -1800,7 +1800,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 11;
+			_loadStep = Math.Max(_loadStep, 11);
 		}
 
 		if(_loadStep == 11 && _serverError == ErrorCode.Error_None)
@@ -1820,7 +1820,7 @@ public class GatshaData : ScenePlutoBase,
 		}
 		else if(_serverError == ErrorCode.Error_None)
 		{
-			_loadStep = 12;
+			_loadStep = Math.Max(_loadStep, 12);
 		}
 
 
