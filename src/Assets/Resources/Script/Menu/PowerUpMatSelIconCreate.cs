@@ -372,7 +372,10 @@ namespace Pluto.Menu
 
             // 0番が決定ボタン、 MonsterListNumが次に確認ボタンがあるので表示は必ず行う
             _visibleIcons.Add(_monsterIconList[0]);
-            _visibleIcons.Add(_monsterIconList[(int)_monsterData.MonsterListNum - 1]);
+            if (_monsterData.MonsterListNum > 0)
+            {
+                _visibleIcons.Add(_monsterIconList[(int)_monsterData.MonsterListNum - 1]);
+            }
 
             var min = y * _monsterIconColumn;
             var max = min + _monsterIconColumn * _monsterIconRow;
