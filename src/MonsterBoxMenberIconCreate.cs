@@ -304,7 +304,10 @@ namespace Menu
 			_visibleIcons = new List<GameObject>();
 
 			_visibleIcons.Add(_monsterIconList[0]);
-			_visibleIcons.Add(_monsterIconList[(int)(_monsterData.MonsterListNum - 1)]);
+			if (_monsterData.MonsterListNum > 0)
+			{
+				_visibleIcons.Add(_monsterIconList[(int)(_monsterData.MonsterListNum - 1)]);
+			}
 			
 			int startIndex = index * _monsterIconColumn;
 			int endIndex = startIndex + _monsterIconColumn * _monsterIconRow;
