@@ -485,7 +485,10 @@ namespace Pluto
 	
 				//最上段と最下段は物理位置が変わらないので、生成完了時に作る
 				_visibleIcons.Add(_monsterIconList[0]);
-				_visibleIcons.Add(_monsterIconList[(int)_monsterData.MonsterListNum-1]);
+				if( _monsterData.MonsterListNum > 0 )
+				{
+					_visibleIcons.Add(_monsterIconList[(int)_monsterData.MonsterListNum-1]);
+				}
 	
 				//描画ブロックを要素番号に変換
 				start = currentOfs * _monsterIconColumn;
