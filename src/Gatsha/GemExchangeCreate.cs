@@ -80,10 +80,7 @@ namespace Dalledex.Gatsha
                 {
                     continue;
                 }
-                if ((shop.BonusIconId != "0")
-                    && shop.TimeLimit
-                    && shop.CountLimit
-                    && (shop.LastCount > 0))
+                if (shop.BonusIconId != "0")
                 {
                     bonusCount = 0;
                     ++normalCount;
@@ -163,7 +160,7 @@ namespace Dalledex.Gatsha
                         clone.transform.FindChild("BounsBg/RestClockFont").gameObject.SetActive(false);
                     }
 
-                    if (shop.CountLimit)
+                    if (shop.CountLimit && (shop.LastCount > 0))
                     {
                         clone.transform.FindChild("BounsBg/RestFont").gameObject.SetActive(true);
                         clone.transform.FindChild("BounsBg/RestTimesNumFont").gameObject.SetActive(true);
