@@ -353,6 +353,7 @@ namespace Pluto.Gatsha
 				for(int i=0; i<hitnum; i++) {
 					GameObject hit = NGUITools.AddChild(gameObject, _hitObj);
 					hit.transform.localPosition = iconStatrPos;
+					_scrollIconList.Add (hit);
 					iconStatrPos.y += _hitOfsY;
 				}
 			}
@@ -362,6 +363,7 @@ namespace Pluto.Gatsha
 				for(int i=0; i<hitnum; i++) {
 					GameObject hit = NGUITools.AddChild(gameObject, _hitObj);
 					hit.transform.localPosition = iconStatrPos;
+					_scrollIconList.Add (hit);
 					iconStatrPos.y += _hitOfsY;
 				}
 			}
