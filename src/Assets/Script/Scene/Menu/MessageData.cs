@@ -130,8 +130,7 @@ public class MessageData : MonoBehaviour
 					_isBBCodeNow = false;
 				}
 			}
-
-			if( num == 1 )
+			else if( num == 1 )
 			{
 				if( label_description[ num ].drawingDimensions.z > MASSAGE_MAX_WIDTH2 && !_isBBCodeNow )
 				{
