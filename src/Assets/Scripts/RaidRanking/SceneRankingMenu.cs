@@ -507,11 +507,7 @@ namespace Pluto.BattleRanking
 				}
 			}
 			else {
-				if(
-				    ( _mainContent.TweenMoveFlag == false) &&
-				    ( _mainHomeBtn.TweenMoveFlag == false) &&
-				    ( _mainHeader.TweenMoveFlag == false) 
-				    )
+				if( _rmainContent.TweenMoveFlag == false )
 				{				
 					/// ステートは終了し、次の状態に進む
 					_rankingmenu_detail.SetActive(false);
