@@ -5,6 +5,7 @@ namespace Pluto.Raid
 	public class RaidFirstInfoPlate : MonoBehaviour
 	{
 		float intervalTime = 0f;
+		bool timerExpired = false;
 
 		GameObject obj;
 
@@ -82,9 +83,11 @@ namespace Pluto.Raid
 				long second = ts.Seconds;
 				string hms = hour.ToString("00") + ":" + minute.ToString("00") + ":" + second.ToString("00");
 				RestTitmer.text = hms;
+				timerExpired = false;
 			}
-			else
+			else if (!timerExpired)
 			{
+				timerExpired = true;
 				RestTitmer.text = string.Empty;
 				_raidmenuData.SetMaskDisp(false);
 				_raidmenuData.ShowBossFlag = false;
