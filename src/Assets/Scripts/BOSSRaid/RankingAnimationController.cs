@@ -43,7 +43,7 @@ public class RankingAnimationController : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		if( 0.0f < _delayTime )
+		if( _mode != MODE.None )
 		{
 			_delayTime -= Director.DeltaTime;
 
