@@ -37,7 +37,7 @@ public class ResultMenuMainContent : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if(_delayTime > 0.0f){
+		if(_mode != MODE.None){
 			_delayTime -= Director.DeltaTime;
 			if(_delayTime <= 0.0f){
 				if(_mode == MODE.Start){
