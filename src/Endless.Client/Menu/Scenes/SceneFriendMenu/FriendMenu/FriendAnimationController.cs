@@ -48,7 +48,7 @@ public class FriendAnimationController : MonoBehaviour
 	void Update()
 	{        
 		//待ち時間の消費。
-		if (_delayTime > 0.0f){
+		if (_mode != MODE.None){
 			_delayTime -= Director.DeltaTime;
 			
 			//	 0になったらループアニメーションを再生開始する。
