@@ -53,7 +53,7 @@ public class OptionAnimationController : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-		if( _delayTime > 0 )
+		if( _mode != MODE.None )
 		{
 			_delayTime -= Director.DeltaTime;
 			if( _delayTime <= 0f )
