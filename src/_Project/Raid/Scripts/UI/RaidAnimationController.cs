@@ -31,7 +31,7 @@ namespace Pluto.Raid
 		// Update is called once per frame
 		void Update()
 		{
-			if(0 < _delayTime)
+			if(_mode != MODE.None)
 			{
 				_delayTime -= Director.DeltaTime;
 
