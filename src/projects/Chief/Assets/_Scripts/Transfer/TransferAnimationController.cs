@@ -40,7 +40,7 @@ public class TransferAnimationController : MonoBehaviour
 
 	void Update () {
         // 各アニメの終了時間
-        if(_delayTime > 0.0f) {
+        if(_mode != MODE.None) {
             _delayTime -= Director.DeltaTime;
             if(_delayTime <= 0.0f ) {
                 // メインループをループモーションにする
