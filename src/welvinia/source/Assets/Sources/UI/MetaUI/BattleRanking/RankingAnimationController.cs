@@ -45,7 +45,7 @@ namespace Pluto.BattleRanking
         // Update is called once per frame
         void Update()
         {
-            if (_delayTime > 0)
+            if (_mode != MODE.None)
             {
                 _delayTime -= Director.DeltaTime;
 
