@@ -382,7 +382,7 @@ namespace Pluto.Menu
                         else
                         {
                             _gauge.EndGauge = (float)((_monsterData.DetailsMonster.Experience - nowLvExp) / ((_monsterData.DetailsMonster.NextExperience - nowLvExp) / 100.0d));
-                            _gauge.StartGauge -= 0.1f;		//ゲージ拡縮後、1フレーム前のゲージと変化ないと拡縮せず
+                            _gauge.StartGauge = _gauge.EndGauge - 0.1f;		//ゲージ拡縮後、1フレーム前のゲージと変化ないと拡縮せず
                         }
                     }
                 }
