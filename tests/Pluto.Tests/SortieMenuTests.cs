@@ -131,6 +131,43 @@ namespace Pluto.Tests
             Assert.Equal("2", (string)Server.Received("start_mission")["stage_id"]);
         }
 
+        // A helper held on the helpers' list: the details show its leader's stars, and a nine-star leader's ninth
+        // star is hidden again for a leader with fewer.
+        [Fact]
+        public void AHeldHelpersLeaderShowsItsStars()
+        {
+            Application.SceneContents = scene =>
+            {
+                Contents(scene);
+                if (scene.name == "SortieMain") Blank.Fill(Placeholders.Add<SortieDetailsSetBase>(scene.transform.Find("SortieDetails").gameObject, "Details"));
+            };
+            Application.LoadLevel("QuestMenu");
+            PlayerLoop.RunFrame();
+            LoadTheSortieFor("1", "1");
+            OtherUserIconData icon = HelperIcon("2001").transform.Find("MonsterIcon").GetComponent<OtherUserIconData>();
+            var hold = icon.GetComponent<SortieHoldPressBtn>();
+            icon.GetComponent<TapReaction>();
+            PlayerLoop.RunFrame();
+            // the details' base, cloned last when the details first show
+            Transform root = Sortie.transform.Find("SortieDetails/Details");
+            Func<Transform> Details = () => root.GetChild(root.childCount - 1);
+            icon.OtherUserData.baseData.LeaderRarity = 9;
+            hold.ReturnSortieDetailsBtnClickHp();
+            Placeholders.RunUntil(() => Details().Find("AtkFont1").GetComponent<UILabel>().text != "", "the nine-star leader shown");
+            Assert.True(Details().Find("StarIcon9").gameObject.activeSelf);
+            // back to the helpers' list, and a leader with fewer stars held
+            GameObject back = Placeholders.Add(Sortie.gameObject, "DetailsBackButton", typeof(Blank));
+            Blank.Fill(back.AddComponent<TapReaction>());
+            var click = back.AddComponent<SortieDetailsOnClick>();
+            PlayerLoop.RunFrame();
+            click.OnSortieDetailsClick();
+            Placeholders.RunUntil(() => !root.gameObject.activeInHierarchy, "the helpers' list");
+            icon.OtherUserData.baseData.LeaderRarity = 3;
+            hold.ReturnSortieDetailsBtnClickHp();
+            Placeholders.RunUntil(() => !Details().Find("StarIcon4").gameObject.activeSelf, "the three-star leader shown");
+            Assert.False(Details().Find("StarIcon9").gameObject.activeSelf);
+        }
+
         void CheckInfoQuestListener.IEventListener.onCheckInfoQuest(CheckInfoQuestResponse response) { }
         void CheckInfoQuestListener.IEventListener.onCheckInfoQuestFailed(int errorCode) { }
     }

@@ -465,7 +465,7 @@ public class SortieDetailsSetBase : MonoBehaviour {
 			child.SetActive(true );
 	    }
 		//星は９個まで
-		for(; starNum < 9; starNum++)
+		for(; starNum <= 9; starNum++)
 		{
 			GameObject child = baseObj.transform.FindChild ("StarIcon"+starNum.ToString()).gameObject;
 			child.SetActive(false );
@@ -733,7 +733,7 @@ public class SortieDetailsSetBase : MonoBehaviour {
 			child.SetActive(true );
 	    }
 		//星は９個まで
-		for(; starNum < 9; starNum++)
+		for(; starNum <= 9; starNum++)
 		{
 			GameObject child = baseObj.transform.FindChild ("StarIcon"+starNum.ToString()).gameObject;
 			child.SetActive(false );
