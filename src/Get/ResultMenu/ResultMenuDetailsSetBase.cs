@@ -393,7 +393,7 @@ namespace Pluto.Menu
 					monsterBaseObj.transform.FindChild("StarIcon" + num).gameObject.SetActive(true);
 				}
 
-				for(; num < 9; num++)
+				for(; num <= 9; num++)
 				{
 					monsterBaseObj.transform.FindChild("StarIcon" + num).gameObject.SetActive(false);
 				}

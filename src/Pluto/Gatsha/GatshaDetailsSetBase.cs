@@ -150,7 +150,7 @@ namespace Pluto.Gatsha{
 				for( starCount = 1 ; starCount < _gatshaData.DetailsMonster.Rarity + 1 ; starCount++ ){
 					parent.transform.FindChild( "StarIcon" + starCount ).gameObject.SetActive( true );
 				}
-				for( ; starCount < 9 ; starCount++ ){
+				for( ; starCount <= 9 ; starCount++ ){
 					parent.transform.FindChild( "StarIcon" + starCount ).gameObject.SetActive( false );
 				}
 

@@ -142,7 +142,7 @@ namespace Pluto.Menu
 				for(j = 1; j < _monsterData.SelectMonster.Rarity + 1; j++) {
 					_evolveResultBaseCloneObj.transform.FindChild("IconStar" + j.ToString()).gameObject.SetActive(true);
 				}
-				for(;j < 9; j++) {
+				for(;j <= 9; j++) {
 					_evolveResultBaseCloneObj.transform.FindChild("IconStar" + j.ToString()).gameObject.SetActive(false);
 				}
 			}

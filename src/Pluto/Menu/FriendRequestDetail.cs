@@ -184,7 +184,7 @@ namespace Pluto.Menu
 			long InfoLeaderRarityLevelFont = _friendmenuData.InfoLeaderRarity;
 			GameHelper.Log("rare:"+InfoLeaderRarityLevelFont);
 			
-			for (long i = 1; i < 9; ++i){
+			for (long i = 1; i <= 9; ++i){
 				transform.FindChild ( FriendInfo.name + "/IconStar" + i.ToString ()).gameObject.SetActive (false);
 			}
 			

@@ -320,7 +320,7 @@ namespace Pluto.BattleRanking
 						transform.FindChild("StarIcon" + total).gameObject.SetActive(true);
 					}
 					
-					for(; total < 9; total++)
+					for(; total <= 9; total++)
 					{
 						transform.FindChild("StarIcon" + total).gameObject.SetActive(false);
 					}

@@ -180,7 +180,7 @@ namespace Pluto.Menu
 			//レア度の表示
 			long rare = _friendmenuData.InfoLeaderRarity;
 			GameHelper.Log("rare:" + rare);
-			for (long i = 1; i < 9; i++) {
+			for (long i = 1; i <= 9; i++) {
 				transform.FindChild(FriendInfo.name + "/IconStar" + i).gameObject.SetActive(false);
 			}
 			for (long i = 1; i < (rare + 1); i++) {

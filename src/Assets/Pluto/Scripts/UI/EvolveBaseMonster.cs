@@ -145,7 +145,7 @@ namespace Pluto.Menu
 				{
 					_evolveConfirmBaseCloneObj.transform.FindChild("IconStar" + i.ToString()).gameObject.SetActive(true);
 				}
-				for (; i < 9; ++i)
+				for (; i <= 9; ++i)
 				{
 					_evolveConfirmBaseCloneObj.transform.FindChild("IconStar" + i.ToString()).gameObject.SetActive(false);
 				}

@@ -347,7 +347,7 @@ namespace Pluto.RaidRanking
 					{
 						transform.FindChild("StarIcon"+j.ToString()).gameObject.SetActive(true);
 					}
-					for(;j<9;j++)
+					for(;j<=9;j++)
 					{
 						transform.FindChild("StarIcon"+j.ToString()).gameObject.SetActive(false);
 					}

@@ -147,7 +147,7 @@ namespace Pluto.Gatsha
 					for(; r<_tmpitem.Rarity+1; r++) {
 						copy.transform.FindChild("StarIcon"+r).gameObject.SetActive(true);
 					}
-					for(; r<9; r++) {//星表示最大9個
+					for(; r<=9; r++) {//星表示最大9個
 						copy.transform.FindChild("StarIcon"+r).gameObject.SetActive(false);
 					}
 					

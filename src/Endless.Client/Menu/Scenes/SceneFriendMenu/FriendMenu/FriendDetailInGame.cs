@@ -235,7 +235,7 @@ namespace Pluto.Menu
 			long rare = this._friendmenuData.InfoLeaderRarity;
 			GameHelper.Log("rare:" + rare);
 
-			for (long i = 1; i < 9; i++) { base.transform.FindChild(FriendInfo.name + "/IconStar" + i).gameObject.SetActive(false); }
+			for (long i = 1; i <= 9; i++) { base.transform.FindChild(FriendInfo.name + "/IconStar" + i).gameObject.SetActive(false); }
 
 			for (long i = 1; i < rare + 1; i++) { base.transform.FindChild(FriendInfo.name + "/IconStar" + i).gameObject.SetActive(true); }
 

@@ -216,7 +216,7 @@ namespace Pluto.Menu
                 {
                     parent_obj.transform.FindChild("StarIcon" + i).gameObject.SetActive(true);
                 }
-                for (long i = _monsterData.DetailsMonster.Rarity + 1; i < 9; i++)
+                for (long i = _monsterData.DetailsMonster.Rarity + 1; i <= 9; i++)
                 {
                     parent_obj.transform.FindChild("StarIcon" + i).gameObject.SetActive(false);
                 }

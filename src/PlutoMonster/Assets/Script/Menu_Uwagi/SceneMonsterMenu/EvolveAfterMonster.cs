@@ -110,7 +110,7 @@ namespace Pluto.Menu
                 {
                     _evolveConfirmAfterCloneObj.transform.FindChild("IconStar" + i).gameObject.SetActive(true);
                 }
-                for (long i = _monsterData.SelectMonster.EvolutionRarity + 1; i < 9; i++)
+                for (long i = _monsterData.SelectMonster.EvolutionRarity + 1; i <= 9; i++)
                 {
                     _evolveConfirmAfterCloneObj.transform.FindChild("IconStar" + i).gameObject.SetActive(false);
                 }
