@@ -141,6 +141,7 @@ namespace Pluto.Tests
                 Contents(scene);
                 if (scene.name == "SortieMain") Blank.Fill(Placeholders.Add<SortieDetailsSetBase>(scene.transform.Find("SortieDetails").gameObject, "Details"));
             };
+            // entered from the quest menu, as the player does: the header that the details wait on shows
             Application.LoadLevel("QuestMenu");
             PlayerLoop.RunFrame();
             LoadTheSortieFor("1", "1");
